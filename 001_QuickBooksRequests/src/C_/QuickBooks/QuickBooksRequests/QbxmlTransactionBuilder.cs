@@ -1,0 +1,1107 @@
+using System ;
+using System.Security.Cryptography ;
+using System.Xml.Schema ;
+using System.Xml.Serialization ;
+using System.Management ;
+using System.Windows.Forms ;
+
+namespace QuickBooksRequests
+{
+    internal class QbxmlTransactionBuilder : QbRequestWriter
+    {
+        protected internal virtual string GetItemFields()
+        {
+            string fields = "<input name=itemname#     " +
+                    "\t\t\t\t    desc='The name of the kind of item.' />" +
+                    "<input name=itemid#     " +
+                    "\t\t\t\t            desc='The id of the kind of item.' />" +
+                    "<input name=itemgroup#     " +
+                    "\t\t\t\t        desc='The name of the group of line items.' />" +
+                    "<input name=itemgroupid#     " +
+                    "\t\t\t\t      desc='The id of the group of line items.' />" +
+                    "<input name=itemdescription#     " +
+                    "\t\t\t\t  desc='A description of the item.' />" +
+                    "<input name=itemquantity#     " +
+                    "\t\t\t\t      desc='The quantity of items or item group.' />" +
+                    "<input name=itemtaxcode#     " +
+                    "\t\t\t    \t  desc='Sales tax information for this item. This requires QBXML Version 6.0 or higher.' />" +
+                    "<input name=itemtaxcodeid#     " +
+                    "\t\t\t\t    desc='Sales tax information for this item. This requires QBXML Version 6.0 or higher.' />" +
+                    "<input name=itemamount#     " +
+                    "\t\t\t\t        desc='The total amount of this item.' />" +
+                    "<input name=itemunitofmeasure#     " +
+                    "\t\t\t\tdesc='Unit of measure describing the Quantity. This requires QBXML Version 7.0 or higher.' />" +
+                    "<input name=itemoverrideaccount#     " +
+                    "\t\t\tdesc='An account which will override the default account for the line item.' />" +
+                    "<input name=itemoverrideaccountid#     " +
+                    "\t\tdesc='An account which will override the default account for the line item.' />" +
+                    "<input name=itemcost#     " +
+                    "\t\t\t\t          desc='Unit cost for an item.' />" +
+                    "<input name=itemcustomer#     " +
+                    "\t\t\t\t      desc='The name of the customer who ordered the item. ' />" +
+                    "<input name=itemcustomerid#     " +
+                    "\t\t\t\t    desc='The unique id of the customer who ordered the item. ' />" +
+                    "<input name=itemclass#     " +
+                    "\t\t\t\t        desc='The class of item.' />" +
+                    "<input name=itemclassid#     " +
+                    "\t\t\t\t      desc='Unique id for the class of item.' />" +
+                    (GetQbXmlMode() == 1 ? "<input name=itemlineid#     " +
+                "desc='The line id of the item. This lineId used to update this item.' />" : "") +
+                    (GetQbXmlMode() == 1 ? "<input name=item_behavior#   " +
+                "desc='The behavior for the item. This is required for updating items. There are three behaviors: Add, Delete and Update.' " +
+                "values='ADD,DELETE,UPDATE'/>" : "") +
+                    "<input name=itembillablestatus#     " +
+                    "\t\t\t\tdesc='Billing status of this item.' " +
+                "values='EMPTY,BILLABLE,NOTBILLABLE,HASBEENBILLED' />";
+
+            return fields;
+        }
+
+        protected internal virtual string GetExpenseFields()
+        {
+            string fields = "<input name=expenseaccount#            " +
+                "desc='The account that this expense is being charged to.'/>" +
+                "<input name=expenseaccountid#               " +
+                "desc='The account that this expense is being charged to.'/>" +
+                "<input name=expensememo#                    " +
+                "desc='A memo for this expense line.'/>" +
+                "<input name=expenseamount#     " +
+                "\t           desc='The total amount of this expense line.' />" +
+                "<input name=expensebillablestatus#     " +
+                "\t\t desc='The billing status of this expense line. '  " +
+                "values='EMPTY,BILLABLE,NOTBILLABLE,HASBEENBILLED' />" +
+                "<input name=expensecustomer#     " +
+                "\t\t\t\t   desc='The customer associated with this expense line.' />" +
+                "<input name=expensecustomerid#     " +
+                "\t\t\t\t desc='The unique id of the customer associated with this expense line.' />" +
+                "<input name=expenseclass#     " +
+                "\t\t\t\t       desc='The class name of this expense. ' />" +
+                "<input name=expenseclassid#     " +
+                "\t\t\t\t     desc='The class name of this expense. ' />" +
+                "<input name=expensetaxcode#     " +
+                "\t\t\t\t     desc='Sales tax information for this item. Needs QuickBooks 2007 or higher.' />" +
+                "<input name=expensetaxcodeid#     " +
+                "\t\t\t\t   desc='Sales tax information for this item. Needs QuickBooks 2007 or higher.' />" +
+                (GetQbXmlMode() == 1 ? "<input name=expensebehavior#  " +
+                "desc='The behavior for the expense. This is required for updating expenses. There are three behaviors: Add, Delete and Update.' " +
+                "values='ADD,DELETE,UPDATE'/>" : "") +
+                "<input name=expenselineid#                  " +
+                "desc='The line id of this item. The lineId can be used to update this item.'/> ";
+
+            return fields;
+        }
+
+        protected internal virtual string GetBillFields()
+        {
+            string fields = "<input name=vendorname    " +
+                "desc='Reference to the vendor for this transaction.' />" +
+                "<input name=vendorid           " +
+                "desc='Unique id of the vendor for this transaction.' />" +
+                "<input name=date               " +
+                "desc='Date of transaction.' />" +
+                "<input name=referencenumber    " +
+                "desc='Reference number for the transaction.'/>" +
+                "<input name=duedate            " +
+                "desc='Date when payment is due.'/>" +
+                "<input name=terms              " +
+                "desc='Reference to terms of payment.'/>" +
+                "<input name=termsid            " +
+                "desc='Reference to terms of payment.'/>" +
+                "<input name=accountspayable    " +
+                "desc='Reference to the Accounts Payable account.'/>" +
+                "<input name=accountspayableid  " +
+                "desc='Reference to the Accounts Payable account.'/>" +
+                "<input name=includelinkedtxns  " +
+                "desc='Boolean indicating whether to include linked transactions in the response.' />" +
+                "<input name=linktotxnid        " +
+                "desc='The LinkToTxnId property allows you to link to an entire transaction, pulling in all of its line items.'/>" +
+                "<input name=exchangerate       " +
+                "desc='Exchange Rate is the market price for which this currency can be exchanged for the currency " +
+                "used by the QuickBooks company file as the 'home' currency.'/>" +
+                "<input name=istaxincluded      " +
+                "desc='Determines if tax is included in the transaction amount. " +
+                "Only available in international editions of QuickBooks.'/>" +
+                "<input name=memo               " +
+                "desc='Memo of transaction.'/>" +
+                "<input name=customFieldMode    " +
+                "desc='What format custom fields should be in. Specify either XML or JSON.' default='XML'/>";
+
+            return fields;
+        }
+
+        protected internal void ApplyRequest(IDocumentModel request, BillRequest bill)
+        {
+            string retElementList = request.Yh("includeretelements");
+            FieldSet<string> retElements = new FieldSet<string>();
+            QbRequestWriter.SplitIntoList(retElementList, retElements);
+
+            string referenceNumber = request.Yh("referencenumber");
+            if (HasRequestValue(referenceNumber))
+            {
+                bill.hx(referenceNumber);
+            }
+
+            string vendorName = request.Yh("vendorname");
+            if (HasRequestValue(vendorName))
+            {
+                bill.hr(vendorName);
+            }
+            
+            string vendorId = request.Yh("vendorid");
+            if (HasRequestValue(vendorId))
+            {
+                bill.hc(vendorId);
+            }
+            
+            string date = request.Yh("date");
+            if (HasRequestValue(date))
+            {
+                bill.hu(FormatIsoDate(date));
+            }
+            
+            string dueDate = request.Yh("duedate");
+            if (HasRequestValue(dueDate))
+            {
+                bill.G(FormatIsoDate(dueDate));
+            }
+            
+            string terms = request.Yh("terms");
+            if (HasRequestValue(terms))
+            {
+                bill.hL(terms);
+            }
+            
+            string termsId = request.Yh("termsid");
+            if (HasRequestValue(termsId))
+            {
+                bill.hq(termsId);
+            }
+            
+            string accountsPayable = request.Yh("accountspayable");
+            if (HasRequestValue(accountsPayable))
+            {
+                bill.y(accountsPayable);
+            }
+            
+            string accountsPayableId = request.Yh("accountspayableid");
+            if (HasRequestValue(accountsPayableId))
+            {
+                bill.e(accountsPayableId);
+            }
+            
+            string memo = request.Yh("memo");
+            if (HasRequestValue(memo))
+            {
+                bill.hJ(memo);
+            }
+
+            string boolValue = request.Yh("");
+            if (HasRequestValue(boolValue))
+            {
+                bill.yw(BoolParser.I(boolValue));
+            }
+
+            string linkToTxnId = request.Yh("linktotxnid");
+            if (HasRequestValue(linkToTxnId))
+            {
+                bill.hV(linkToTxnId);
+            }
+
+            string tax1Total = request.Yh("tax1total");
+            if (HasRequestValue(tax1Total))
+            {
+                bill.hA("Tax1Total=" + tax1Total);
+            }
+            
+            string tax2Total = request.Yh("tax2total");
+            if (HasRequestValue(tax2Total))
+            {
+                bill.hA("Tax2Total=" + tax2Total);
+            }
+
+            string exchangeRate = request.Yh("exchangerate");
+            if (HasRequestValue(exchangeRate))
+            {
+                bill.hA("ExchangeRate=" + exchangeRate);
+            }
+
+            string isTaxIncluded = request.Yh("istaxincluded");
+            if (HasRequestValue(isTaxIncluded))
+            {
+                bill.hA("IsTaxIncluded=" + StringUtil.kO(isTaxIncluded, false));
+            }
+            
+            ApplyItemLines(request, bill);
+            ApplyExpenseLines(request, bill);
+            
+            if (GetQbXmlMode() == 1 && bill.v() == 0 && bill.t() == 0)
+            {
+                throw new QbxmlException("You may not delete the last Line Item in a Transaction. If you need to delete the transaction, perform a delete using the Transaction Id.");
+            }
+        }
+
+        private void ApplyItemLines(IDocumentModel request, BillRequest bill)
+        {
+            string[] existingLineIds = null;
+            LineItemList groupLines = new LineItemList();
+            int lineCount = 0;
+
+            if (GetQbXmlMode() == 1)
+            {
+                // Build a list of existing line items.
+                existingLineIds = new string[bill.t()];
+                for (int k = 0; k < bill.t(); k++)
+                {
+                    existingLineIds[k] = bill.yV(k);
+                    if (!StringUtil.wG(bill.yZ(k)))
+                    {
+                        LineItemRecord groupLine = new LineItemRecord();
+                        groupLine.S(0);
+                        groupLine.wh(bill.cs());
+                        groupLine.wV(bill.yJ(k));
+                        groupLines.Add(groupLine);
+                    }
+                }
+                
+                lineCount = request.Yd("item_behavior");
+            }
+            else if (GetQbXmlMode() == 0)
+            {
+                IPropertyMap properties = request.Pg();
+                string[] itemKeys = properties.Pg("item*");
+                lineCount = 0;
+                for (int k = 0; k < itemKeys.Length; k++)
+                {
+                    if (properties.Pk(itemKeys[k]) > lineCount)
+                        lineCount = properties.Pk(itemKeys[k]);
+                }
+                bill.D();
+            }
+
+            string processedIds = "";
+            for (int k = 0; k < lineCount; k++)
+            {
+                string lineId = request.Ym("itemlineid", k);
+                string itemName = request.Ym("itemname", k);
+                string itemId = request.Ym("itemid", k);
+                string description = request.Ym("itemdescription", k);
+                string quantity = request.Ym("itemquantity", k);
+                string unitOfMeasure = request.Ym("itemunitofmeasure", k);
+                string cost = request.Ym("itemcost", k);
+                string amount = request.Ym("itemamount", k);
+                string customer = request.Ym("itemcustomer", k);
+                string customerId = request.Ym("itemcustomerid", k);
+                string itemClass = request.Ym("itemclass", k);
+                string classId = request.Ym("itemclassid", k);
+                string taxCode = request.Ym("itemtaxcode", k);
+                string taxCodeId = request.Ym("itemtaxcodeid", k);
+                string billableStatus = request.Ym("itembillablestatus", k);
+                string overrideAccount = request.Ym("itemoverrideaccount", k);
+                string overrideAccountId = request.Ym("itemoverrideaccountid", k);
+                string group = request.Ym("itemgroup", k);
+                string groupId = request.Ym("itemgroupid", k);
+                string behavior = request.Ym("item_behavior", k);
+
+                int index = k;
+                if (GetQbXmlMode() == 1)
+                {
+                    // Check for required values
+                    if (StringUtil.wG(behavior))
+                    {
+                        throw new QbxmlException("The item_behavior must be specified for Update items.");
+                    }
+
+                    if (!(StringUtil.wG(group) && StringUtil.wG(groupId) && StringUtil.wG(lineId))) {
+                        if (SyncLineItems(groupLines, 0, request, k)) {
+                            continue;
+                        }
+                    }
+
+                    if (behavior.ToUpper().Equals("ADD"))
+                    {
+                        lineId = "-1";
+                        index = bill.t();
+                        bill.G();
+                    } else if (!StringUtil.wG(lineId)) {
+                        processedIds = processedIds + lineId + ",";
+                        int found;
+                        for (found = 0; found < existingLineIds.Length; found++)
+                        {
+                            if (existingLineIds[found].Equals(lineId))
+                            {
+                                index = found;
+                                break;
+                            }
+                        }
+                        
+                        if (found == existingLineIds.Length)
+                        {
+                            throw new QbxmlException("The line item of lineid " + lineId + " can not be found.");
+                        }
+                    } else {
+                        throw new QbxmlException("The itemlineid must be specified for update or delete line items.");
+                    }
+
+                    if (behavior.ToUpper().Equals("DELETE"))
+                    {
+                        bill.yT(index);
+                        continue;
+                    }
+                    else if (behavior.ToUpper().Equals("UPDATE"))
+                    {
+                        if (group == null) {
+                            group = bill.he(index);
+                        }
+                        if (groupId == null) {
+                            groupId = bill.yZ(index);
+                        }
+                        if (itemName == null) {
+                            itemName = bill.yn(index);
+                        }
+                        if (itemId == null) {
+                            itemId = bill.yp(index);
+                        }
+                    }
+                    
+                    bill.tt(index, lineId);
+                } else if (GetQbXmlMode() == 0) {
+                    bill.G();
+                }
+
+                bool isGroup = false;
+                // A group name or group id makes this a group line.
+                if (!(StringUtil.wG(group) && StringUtil.wG(groupId))) {
+                    isGroup = true;
+                } else {
+                    if (!(StringUtil.wG(itemName) && StringUtil.wG(itemId))) {
+                        isGroup = false;
+                    }
+                }
+
+                if (!StringUtil.wG(quantity))
+                {
+                    bill.tG(index, quantity);
+                }
+
+                if (HasRequestValue(unitOfMeasure))
+                {
+                    bill.tb(index, unitOfMeasure);
+                }
+
+                if (isGroup)
+                {
+                    if (!StringUtil.wG(group))
+                    {
+                        bill.tH(index, group);
+                    }
+                    if (!StringUtil.wG(groupId))
+                    {
+                        bill.ty(index, groupId);
+                    }
+                }
+                else
+                {
+                    if (!StringUtil.wG(itemName))
+                    {
+                        bill.tn(index, itemName);
+                    }
+                    if (!StringUtil.wG(itemId))
+                    {
+                        bill.tj(index, itemId);
+                    }
+
+                    if (HasRequestValue(description))
+                    {
+                        bill.tM(index, description);
+                    }
+                    if (!StringUtil.wG(cost))
+                    {
+                        bill.tO(index, cost);
+                    }
+                    if (!StringUtil.wG(amount))
+                    {
+                        bill.ts(index, amount);
+                    }
+                    if (HasRequestValue(customer))
+                    {
+                        bill.tC(index, customer);
+                    }
+                    if (HasRequestValue(customerId))
+                    {
+                        bill.tU(index, customerId);
+                    }
+                    if (HasRequestValue(itemClass))
+                    {
+                        bill.tv(index, itemClass);
+                    }
+                    if (HasRequestValue(classId))
+                    {
+                        bill.tk(index, classId);
+                    }
+                    if (HasRequestValue(taxCode))
+                    {
+                        bill.tw(index, taxCode);
+                    }
+                    if (HasRequestValue(taxCodeId))
+                    {
+                        bill.tP(index, taxCodeId);
+                    }
+                    if (!StringUtil.wG(billableStatus))
+                    {
+                        bill.tD(index, BillableStatusConverter.ParseBillableStatus(billableStatus));
+                    }
+                    if (HasRequestValue(overrideAccount))
+                    {
+                        bill.tl(index, overrideAccount);
+                    }
+                    if (HasRequestValue(overrideAccountId))
+                    {
+                        bill.tq(index, overrideAccountId);
+                    }
+                }
+
+                if (GetQbXmlMode() == 1 && behavior.ToUpper().Equals("UPDATE") && StringUtil.wG(amount))
+                {
+                    double unitCost = 0;
+                    double itemQuantity = 0;
+                    
+                    unitCost = ParseAmountOrNegative(bill.yL(index));
+                    itemQuantity = ParseAmountOrNegative(bill.yx(index));
+
+                    if (unitCost >= 0 && itemQuantity >= 0)
+                    {
+                        bill.ts(index, FormatAmount(unitCost * itemQuantity));
+                    }
+                }
+            }
+
+            if (GetQbXmlMode() == 1)
+            {
+                // Now walk ItemLineAdd objects for new entries
+                for (int k = 0; k < groupLines.U(); k++)
+                {
+                    int lineTotal = bill.t();
+
+                    LineItemRecord groupLine = (LineItemRecord)groupLines.t(k);
+                    string groupLineId = groupLine.F();
+                    
+                    if (groupLineId.Equals("-1"))
+                    {
+                        bill.G();
+                        bill.tE(lineTotal, groupLine.Q());
+                        continue;
+                    }
+
+                    processedIds = processedIds + groupLineId + ",";
+                    int found;
+                    for (found = 0; found < lineTotal; found++)
+                    {
+                        if (groupLineId.Equals(bill.yV(found)))
+                        {
+                            bill.tE(found, groupLine.Q());
+                            break;
+                        }
+                    }
+                }
+
+                if (StringUtil.wG(request.Yh("deleteabsentlines")) == false)
+                {
+                    string deleteMode = request.Yh("deleteabsentlines").ToLower();
+
+                    if (deleteMode.Contains("billlineitems"))
+                    {
+                        for (int k = 0; k < existingLineIds.Length; k++)
+                        {
+                            string existingId = existingLineIds[k];
+                            
+                            if (processedIds.IndexOf(existingId) == -1)
+                            {
+                                for (int j = 0; j < bill.t(); j++)
+                                {
+                                    if (existingId.Equals(bill.yV(j)))
+                                    {
+                                        bill.yT(j);
+                                        break;
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+                
+                if (lineCount > 0 && bill.t() == 0)
+                {
+                    bill.hA("ClearItemLinesFlag=True");
+                }
+            }
+
+        }
+
+        private void ApplyExpenseLines(IDocumentModel request, BillRequest bill)
+        {
+            string[] existingLineIds = null;
+            int lineCount = 0;
+
+            if (GetQbXmlMode() == 1)
+            {
+                // Build a list of existing line items.
+                existingLineIds = new string[bill.v()];
+                for (int k = 0; k < bill.v(); k++)
+                {
+                    existingLineIds[k] = bill.yy(k);
+                }
+
+                lineCount = request.Yd("expensebehavior");
+            }
+            else if (GetQbXmlMode() == 0)
+            {
+                IPropertyMap properties = request.Pg();
+                string[] expenseKeys = properties.Pg("expense*");
+                lineCount = 0;
+                for (int k = 0; k < expenseKeys.Length; k++)
+                {
+                    if (properties.Pk(expenseKeys[k]) > lineCount)
+                        lineCount = properties.Pk(expenseKeys[k]);
+                }
+                bill.M();
+            }
+
+            string processedIds = "";
+            for (int k = 0; k < lineCount; k++)
+            {
+                string account = request.Ym("expenseaccount", k);
+                string accountId = request.Ym("expenseaccountid", k);
+                string memo = request.Ym("expensememo", k);
+                string amount = request.Ym("expenseamount", k);
+                string billableStatus = request.Ym("expensebillablestatus", k);
+                string customer = request.Ym("expensecustomer", k);
+                string customerId = request.Ym("expensecustomerid", k);
+                string expenseClass = request.Ym("expenseclass", k);
+                string classId = request.Ym("expenseclassid", k);
+                string taxCode = request.Ym("expensetaxcode", k);
+                string taxCodeId = request.Ym("expensetaxcodeid", k);
+                string lineId = request.Ym("expenselineid", k);
+                string behavior = request.Ym("expensebehavior", k);
+
+                int index = k;
+                if (GetQbXmlMode() == 1)
+                {
+                    // Check for required values
+                    if (StringUtil.wG(behavior))
+                    {
+                        throw new QbxmlException("The expensebehavior must be specified for Update items.");
+                    }
+
+                    if (behavior.ToUpper().Equals("ADD"))
+                    {
+                        lineId = "-1";
+                        index = bill.v();
+                        bill.l();
+                    }
+                    else if (!StringUtil.wG(lineId))
+                    {
+                        processedIds = processedIds + lineId + ",";
+                        int found;
+                        for (found = 0; found < existingLineIds.Length; found++)
+                        {
+                            if (existingLineIds[found].Equals(lineId))
+                            {
+                                index = found;
+                                break;
+                            }
+                        }
+                        
+                        if (found == existingLineIds.Length)
+                        {
+                            throw new QbxmlException("The expense item of lineid " + lineId + " can not be found.");
+                        }
+                    } else {
+                        throw new QbxmlException("The expenselineid must be specified for update or delete line items.");
+                    }
+
+                    if (behavior.ToUpper().Equals("DELETE"))
+                    {
+                        bill.J(index);
+                        continue;
+                    }
+
+                    bill.y(index, lineId);
+                } else if (GetQbXmlMode() == 0) {
+                    bill.l();
+                }
+
+                if (!StringUtil.wG(account))
+                {
+                    bill.M(index, account);
+                }
+
+                if (!StringUtil.wG(accountId))
+                {
+                    bill.t(index, accountId);
+                }
+
+                if (HasRequestValue(memo))
+                {
+                    bill.H(index, memo);
+                }
+
+                if (!StringUtil.wG(amount))
+                {
+                    bill.G(index, amount);
+                }
+
+                if (!StringUtil.wG(billableStatus))
+                {
+                    bill.O(index, BillableStatusConverter.ParseBillableStatus(billableStatus));
+                }
+
+                if (HasRequestValue(customer))
+                {
+                    bill.l(index, customer);
+                }
+
+                if (HasRequestValue(customerId))
+                {
+                    bill.D(index, customerId);
+                }
+
+                if (HasRequestValue(expenseClass))
+                {
+                    bill.v(index, expenseClass);
+                }
+
+                if (HasRequestValue(classId))
+                {
+                    bill.U(index, classId);
+                }
+
+                if (HasRequestValue(taxCode))
+                {
+                    bill.tX(index, taxCode);
+                }
+
+                if (HasRequestValue(taxCodeId))
+                {
+                    bill.F(index, taxCodeId);
+                }
+            }
+
+            if (GetQbXmlMode() == 1)
+            {
+                if (StringUtil.wG(request.Yh("deleteabsentlines")) == false)
+                {
+                    string deleteMode = request.Yh("deleteabsentlines").ToLower();
+
+                    if (deleteMode.Contains("billexpenseitems"))
+                    {
+                        for (int k = 0; k < existingLineIds.Length; k++)
+                        {
+                            string existingId = existingLineIds[k];
+                            
+                            if (processedIds.IndexOf(existingId) == -1)
+                            {
+                                for (int j = 0; j < bill.v(); j++)
+                                {
+                                    if (existingId.Equals(bill.yy(j)))
+                                    {
+                                        bill.J(j);
+                                        break;
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+                
+                if (lineCount > 0 && bill.v() == 0)
+                {
+                    bill.hA("ClearExpenseLinesFlag=True");
+                }
+            }
+        }
+
+        protected internal void ApplyCustomFields(IDocumentModel request, BillRequest bill)
+        {
+            int fieldCount = request.Yd("customfield_name");
+            bool fieldsSet = false;
+            bill.hA("IncludeRetElements=TxnID,EditSequence,DataExtRet");
+
+            if (fieldCount > 0) {
+                bill.hB(bill.co());
+            }
+
+            for (int j = 0; j < fieldCount; j++) {
+                string name = request.Ym("customfield_name", j);
+                if (StringUtil.wG(name) == false) {
+                    string value = request.Ym("customfield_value", j);
+                    if (value == null) {
+                        value = "";
+                    }
+                    bill.tr(name, value);
+                    fieldsSet = true;
+                }
+            }
+            
+            if (fieldsSet) {
+                bill.hB(bill.co());
+            }
+
+            AddBillCustomFields(request, bill);
+        }
+
+        protected internal void WriteDefaultOutput(IDocumentModel request, BillRequest bill)
+        {
+            WriteOutputFields(request, bill, new FieldSet<string>());
+        }
+
+        protected internal void WriteOutputFields(IDocumentModel request, BillRequest bill, FieldSet<string> retElements)
+        {
+            WriteFilteredOutput(request, bill, "", retElements);
+        }
+
+        protected internal void WriteFilteredOutput(IDocumentModel request, BillRequest bill, string rowTag,
+            FieldSet<string> retElements)
+        {
+            LogResponse(request, bill);
+            
+            string outputItem = request.Yh("outputitem");
+            if (StringUtil.wG(outputItem) == false && outputItem.Equals("lineitem"))
+            {
+                WriteLineItems(request, bill, true, rowTag, retElements);
+            }
+            else
+            {
+                if (StringUtil.wG(outputItem) == false && outputItem.Equals("expenseitem"))
+                {
+                    WriteExpenseItems(request, bill, true, rowTag, retElements);
+                }
+                else
+                {
+                    if (StringUtil.wG(outputItem) == false && outputItem.Equals("linkedtxn"))
+                    {
+                        WriteLinkedTxns(request, bill, true, rowTag, retElements);
+                    }
+                    else
+                    {
+                        // Write the general rows
+                        WriteGeneralFields(request, bill, retElements);
+
+                        // Write the item rows
+                        WriteLineItems(request, bill, false, rowTag, retElements);
+
+                        // Write the expense item rows
+                        WriteExpenseItems(request, bill, false, rowTag, retElements);
+
+                        // Write the linked txn rows
+                        WriteLinkedTxns(request, bill, false, rowTag, retElements);
+
+                        // End the data packet
+                        request.Yw("rows@next", rowTag);
+                        request.Ps();
+                    }
+                }
+            }
+        }
+
+        private void WriteGeneralFields(IDocumentModel request, BillRequest bill, FieldSet<string> retElements)
+        {
+            int count = retElements.B();
+
+            if (count == 0 || retElements.Contains("TxnID")) {
+                request.Yw("id", bill.co());
+            }
+            if (count == 0 || retElements.Contains("RefNumber")) {
+                request.Yw("referencenumber", bill.cY());
+            }
+            if (count == 0 || retElements.Contains("AmountDue")) {
+                request.Yw("amount", bill.c());
+            }
+            if (count == 0 || retElements.Contains("Memo")) {
+                request.Yw("memo", bill.cn());
+            }
+            request.Yw("includelinkedtxns", "" + bill.U());
+            request.Yw("linktotxnid", bill.z());
+            if (count == 0 || retElements.Contains("ExchangeRate")) {
+                request.Yw("exchangerate", bill.hA("ExchangeRate"));
+            }
+            if (count == 0 || retElements.Contains("IsTaxIncluded")) {
+                request.Yw("istaxincluded", bill.hA("IsTaxIncluded"));
+            }
+            if (count == 0 || retElements.Contains("TxnNumber")) {
+                request.Yw("txnnumber", bill.hA("TransactionNumber"));
+            }
+            if (count == 0 || retElements.Contains("IsPaid")) {
+                request.Yw("ispaid", "" + bill.B());
+            }
+            if (count == 0 || retElements.Contains("VendorRef")) {
+                request.Yw("vendorname", bill.ck());
+                request.Yw("vendorid", bill.ci());
+            }
+            if (count == 0 || retElements.Contains("APAccountRef")) {
+                request.Yw("accountspayable", bill.p());
+                request.Yw("accountspayableid", bill.W());
+            }
+            if (count == 0 || retElements.Contains("TermsRef")) {
+                request.Yw("terms", bill.cj());
+                request.Yw("termsid", bill.cp());
+            }
+            if ((count == 0 || retElements.Contains("TxnDate")) && StringUtil.wG(bill.ce()) == false) {
+                request.Yw("date", bill.ce());
+            }
+            if ((count == 0 || retElements.Contains("DueDate")) && StringUtil.wG(bill.e()) == false) {
+                request.Yw("duedate", bill.e());
+            }
+
+            if ((count == 0 || retElements.Contains("TimeCreated")) && StringUtil.wG(bill.hA("TimeCreated")) == false) {
+                request.Yw("timecreated", bill.hA("TimeCreated"));
+            }
+
+            if ((count == 0 || retElements.Contains("TimeModified")) && StringUtil.wG(bill.hA("TimeModified")) == false) {
+                request.Yw("timemodified", bill.hA("TimeModified"));
+            }
+
+            AddCustomFieldsFromXml(request, bill.cX());
+        }
+
+        private void WriteLinkedTxns(IDocumentModel request, BillRequest bill, bool asRows, string rowTag, FieldSet<string> retElements)
+        {
+            int txnCount = bill.Q();
+
+            request.Yw("transactioncount", ""+txnCount);
+
+            for (int k = 0; k < bill.Q(); k++) {
+                request.Yw("transactionid#", bill.hw(k));
+                if (StringUtil.wG(bill.hh(k)) == false) {
+                    request.Yw("transactiondate#", bill.hh(k));
+                }
+                request.Yw("transactionlinktype#", bill.hi(k));
+                request.Yw("transactionreferencenumber#", bill.hG(k));
+                request.Yw("transactiontype#", bill.hT(k));
+                request.Yw("transactionamount#", bill.hy(k));
+
+                if (asRows) {
+                    request.Yw("rows@next", rowTag);
+                    WriteGeneralFields(request, bill, retElements);
+                    request.Ps();
+                }
+            }
+        }
+
+        private void WriteExpenseItems(IDocumentModel request, BillRequest bill, bool asRows, string rowTag, FieldSet<string> retElements)
+        {
+            int expenseCount = bill.v();
+
+            request.Yw("expenseitemcount", ""+expenseCount);
+
+            for (int k = 0; k < expenseCount; k++) {
+                request.Yw("expensememo#", bill.yh(k));
+                request.Yw("expenseaccount#", bill.S(k));
+                request.Yw("expenseaccountid#", bill.p(k));
+                request.Yw("expenseamount#", bill.x(k));
+                request.Yw("expensebillablestatus#", BillableStatusConverter.FormatBillableStatus(bill.c(k)));
+                request.Yw("expensecustomer#", bill.ye(k));
+                request.Yw("expensecustomerid#", bill.K(k));
+                request.Yw("expenseclass#", bill.M(k));
+                request.Yw("expenseclassid#", bill.B(k));
+                request.Yw("expensetaxcode#", bill.yG(k));
+                request.Yw("expensetaxcodeid#", bill.yi(k));
+                request.Yw("expenselineid#", bill.yy(k));
+                request.Yw("expensecustomfield#", GetCustomFieldXml(request, bill.hA("ExpenseLineAggregate[" + k + "]")));
+
+                if (asRows) {
+                    WriteGeneralFields(request, bill, retElements);
+                    request.Yw("rows@next", rowTag);
+                    request.Ps();
+                }
+            }
+        }
+
+        private void WriteLineItems(IDocumentModel request, BillRequest bill, bool asRows, string rowTag, FieldSet<string> retElements)
+        {
+            int itemCount = bill.t();
+
+            request.Yw("itemcount", "" + itemCount);
+
+            for (int k = 0; k < itemCount; k++) {
+                request.Yw("itemname#", bill.yn(k));
+                request.Yw("itemid#", bill.yp(k));
+                request.Yw("itemlineid#", bill.yV(k));
+                request.Yw("itemgroup#", bill.he(k));
+                request.Yw("itemgroupid#", bill.yZ(k));
+                request.Yw("itemdescription#", bill.yS(k));
+                request.Yw("itemquantity#", bill.yx(k));
+                request.Yw("itemtaxcode#", bill.yM(k));
+                request.Yw("itemtaxcodeid#", bill.yo(k));
+                request.Yw("itemunitofmeasure#", bill.yq(k));
+                request.Yw("itemoverrideaccount#", bill.yd(k));
+                request.Yw("itemoverrideaccountid#", bill.yK(k));
+                request.Yw("itemcost#", bill.yL(k));
+                request.Yw("itemcustomer#", bill.yc(k));
+                request.Yw("itemcustomerid#", bill.yr(k));
+                request.Yw("itemclass#", bill.yA(k));
+                request.Yw("itemclassid#", bill.yB(k));
+                request.Yw("itembillablestatus#", BillableStatusConverter.FormatBillableStatus(bill.yf(k)));
+                string groupName = bill.he(k);
+                if (StringUtil.wG(groupName) == false)
+                {
+                    LineItemRecord groupLine = new LineItemRecord();
+                    groupLine.S(0);
+                    groupLine.wh(bill.cs());
+                    groupLine.wV(bill.yJ(k));
+
+                    request.Yw("itemamount#", groupLine.R());
+                    request.Yw("itemcustomfields#", ExtractDataExtXml(request, bill.yJ(k), true, request.Yh("customFieldMode")));
+                    if (asRows)
+                    {
+                        WriteGeneralFields(request, bill, retElements);
+                        request.Yw("rows@next", rowTag);
+                        request.Ps();
+                    }
+                    for (int j = 0; j < groupLine.l(); j++)
+                    {
+                        request.Yw("itemamount#", groupLine.e(j));
+                        request.Yw("itemname#", groupLine.wm(j));
+                        request.Yw("itemid#", groupLine.ww(j));
+                        request.Yw("itemlineid#", groupLine.wb(j));
+                        request.Yw("itemgroup#", groupLine.y());
+                        request.Yw("itemgroupid#", groupLine.N());
+                        request.Yw("itemdescription#", groupLine.wf(j));
+                        request.Yw("itemquantity#", groupLine.wT(j));
+                        request.Yw("itemtaxcode#", groupLine.wa(j));
+                        request.Yw("itemtaxcodeid#", groupLine.wr(j));
+                        request.Yw("itemunitofmeasure#", groupLine.wG(j));
+                        request.Yw("itemoverrideaccount#", groupLine.wJ(j));
+                        request.Yw("itemoverrideaccountid#", groupLine.wI(j));
+                        request.Yw("itemcost#", groupLine.y(j));
+                        request.Yw("itemcustomer#", groupLine.O(j));
+                        request.Yw("itemcustomerid#", groupLine.K(j));
+                        request.Yw("itemclass#", groupLine.Q(j));
+                        request.Yw("itemclassid#", groupLine.G(j));
+                        request.Yw("itembillablestatus#", BillableStatusConverter.FormatBillableStatus(groupLine.a(j)));
+                        request.Yw("itemcustomfields#", GetCustomFieldXml(request, groupLine.c(j)));
+                        if (asRows)
+                        {
+                            WriteGeneralFields(request, bill, retElements);
+                            request.Yw("rows@next", rowTag);
+                            request.Ps();
+                        }
+                    }
+                }
+                else
+                {
+                    request.Yw("itemcustomfields#", GetCustomFieldXml(request, bill.yJ(k)));
+                    request.Yw("itemamount#", bill.yu(k));
+                    if (asRows)
+                    {
+                        WriteGeneralFields(request, bill, retElements);
+                        request.Yw("rows@next", rowTag);
+                        request.Ps();
+                    }
+                }
+
+            }
+        }
+
+        protected internal void LogRequest(IDocumentModel request, BillRequest bill)
+        {
+            string logFile = request.Yh("logfile");
+
+            if (StringUtil.wG(logFile) == false)
+            {
+                string message = "";
+                if (GetQbXmlMode() == 1)
+                {
+                    message = message + "Update request:\r\n" + bill.cW() + "\r\n";
+                } else if (GetQbXmlMode() == 0) {
+                    message = message + "Add request:\r\n" + bill.cW() + "\r\n";
+                } else {
+                    message = message + StringUtil.mL(this) + " request sent\r\n";
+                }
+                Logger.I(logFile).e(3, "\r\n" + message);
+            }
+        }
+
+        protected internal void LogResponse(IDocumentModel request, BillRequest bill)
+        {
+            string logFile = request.Yh("logfile");
+
+            if (StringUtil.wG(logFile) == false)
+            {
+                Logger.I(logFile).e(3, "\r\nResponse:\r\n" + bill.cX());
+            }
+        }
+        public static readonly string OutputTransactionFields = "<output name=id           " +
+            "\t\t              desc='The refId of the record.'/>" +
+            "<output name=referencenumber               desc='Reference number for the transaction.'/>" +
+            "<output name=vendorname                    desc='Vendor for this transaction.'/>" +
+            "<output name=vendorid                      desc='Unique id for the vendor for this transaction.'/>" +
+            "<output name=date                          desc='Date of transaction.'/>" +
+            "<output name=duedate                       desc='Date when payment is due.'/>" +
+            "<output name=terms                         desc='Reference to terms of payment.'/>" +
+            "<output name=termsid                       desc='Reference to terms of payment.'/>" +
+            "<output name=accountspayable               desc='Reference to the Accounts Payable account.'/>" +
+            "<output name=accountspayableid             desc='Reference to the Accounts Payable account.'/>" +
+            "<output name=amount                        desc='Amount of the transaction.'/>" +
+            "<output name=includelinkedtxns             " +
+            "desc='Boolean indicating whether to include linked transactions in the response.'/>" +
+            "<output name=linktotxnid                   desc='The LinkToTxnId property allows you to " +
+            "link to an entire transaction, pulling in all of its line items.'/>" +
+            "<output name=memo                          desc='Memo for the transaction.'/>" +
+            "<output name=txnnumber                     desc='The transaction number.'/>" +
+            "<output name=timecreated                   desc='The time the transaction was created.'/>" +
+            "<output name=timemodified                  desc='The time the transaction was modified.'/>" +
+            "<output name=ispaid                        desc='Indicates whether this bill has been paid.'/>" +
+            "<output name=istaxincluded                 desc='Determines if tax is included in the transaction amount. " +
+            "Only available in international editions of QuickBooks.'/>" + QbRequestWriter.CustomFieldOutputSpec;
+
+        public static readonly string OutputItemFields = "<output name=itemcount                        desc='The count of line items.'/>" +
+            "<output name=itemname#                      desc='The item name.'/>" +
+            "<output name=itemid#                        desc='The item id.'/>" +
+            "<output name=itemgroup#                     " +
+            "desc='Item group name. Reference to a group of line items this item is part of.'/>" +
+            "<output name=itemgroupid#                   " +
+            "desc='Item group name. Reference to a group of line items this item is part of.'/>" +
+            "<output name=itemdescription#               desc='A description of the item.'/>" +
+            "<output name=itemquantity#                  desc='The quantity of items or item group.'/>" +
+            "<output name=itemtaxcode#                   desc='Sales tax information for this item.'/>" +
+            "<output name=itemtaxcodeid#                 desc='Sales tax information for this item.'/>" +
+            "<output name=itemamount#                    desc='Total amount for this item.'/>" +
+            "<output name=itemunitofmeasure#             desc='Unit of measure describing the Quantity.'/>" +
+            "<output name=itemoverrideaccount#     " +
+            "\t\t\t desc='An account which will override the default account for the line item.' />" +
+            "<output name=itemoverrideaccountid#     " +
+            "\t\t desc='An account which will override the default account for the line item.' />" +
+            "<output name=itemcost#                      desc='Unit cost for item.'/>" +
+            "<output name=itemcustomer#                  desc='The name of the customer who ordered the item.'/>" +
+            "<output name=itemcustomerid#                desc='The unique id of the customer who ordered the item..'/>" +
+            "<output name=itemclass#                     desc='The class name of the item.'/>" +
+            "<output name=itemclassid#                   desc='The class name of the item.'/>" +
+            "<output name=itemlineid#                    " +
+            "desc='The line id of the item. This lineId can be used to update this item.'/>" +
+            "<output name=itembillablestatus#            desc='Billing status of this item.'/>" + QbRequestWriter.ItemCustomFieldsOutputSpec;
+
+        public static readonly string OutputExpenseFields = "<output name=expenseitemcount     " +
+            "\t           desc='The count of expense lines.'/>" +
+            "<output name=expensememo#                   desc='A memo for this expense line.'/>" +
+            " <output name=expenseaccount#                desc='The account that this expense is being charged to.'/>" +
+            " <output name=expenseaccountid#              desc='The account that this expense is being charged to.'/>" +
+            " <output name=expenseamount#                 desc='The total amount of this expense line.'/>" +
+            " <output name=expensebillablestatus#         desc='The billing status of this expense line.'/>" +
+            " <output name=expensecustomer#               desc='The customer associated with this expense line.'/>" +
+            " <output name=expensecustomerid#             desc='The unique id of the customer associated with this expense line.'/>" +
+            " <output name=expenseclass#                  desc='The class name of this expense.'/>" +
+            " <output name=expenseclassid#                desc='The class name of this expense.'/>" +
+            " <output name=expensetaxcode#                desc='Sales tax information for this item.'/>" +
+            " <output name=expensetaxcodeid#              desc='Sales tax information for this item.'/>" +
+            " <output name=expenselineid#                 " +
+            "desc='The line id of this item. The lineId can be used to update this item.'/> " + QbRequestWriter.ExpenseCustomFieldOutputSpec;
+
+        public static readonly string OutputLinkedTxnFields = "<output name=transactionid#                   desc='ID of a linked transaction.'/>" +
+            "<output name=transactiontype#               desc='Type of a linked transaction.'/>" +
+            "<output name=transactionreferencenumber#    desc='Reference number of a linked transaction.'/>" +
+            "<output name=transactionlinktype#           desc='Indicates the nature of a link between the " +
+            "transactions (based on amount value or quantity).'/>" +
+            "<output name=transactionamount#             desc='Amount of a linked transaction.'/>" +
+            "<output name=transactiondate#               desc='Date of a linked transaction.'/>";
+    }
+}

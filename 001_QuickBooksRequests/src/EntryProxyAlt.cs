@@ -1,0 +1,823 @@
+using System;
+using System.Windows.Forms;
+using System.Security;
+using System.Security.Cryptography;
+using System.Security.Permissions;
+using System.Security.Principal;
+
+using System.Data.CData.QuickBooks;
+using System.Transactions;
+
+namespace QuickBooksRequests{
+	internal class EntryProxyAlt:BaseEntryProxyAlt,IWarningSink,IBlobWriter,IDisposable
+	{
+
+		public EntryProxyAlt(): this((IPacketReader)null){
+		}
+	
+		private CreditCardCredit credit = null;
+
+		private IPacketReader eventSink = null;
+
+		public EntryProxyAlt(IPacketReader eventsObject){
+
+			eventSink = eventsObject;
+
+			try{
+				credit = new CreditCardCredit(this, this);
+
+				credit.SetAccountName("");
+				credit.GetCustomField("");
+				((ItemAndExpenseTransaction)credit).IsCurrentVersionNewer("");
+				credit.IsCurrentVersionNewer("");
+				credit.LoadCertificateFile("");
+				credit.SetConnectionString("");
+				credit.SetRequestMode(0);
+				credit.SetRefNumber("");
+				credit.SetStatusText("");
+			}
+			catch(SdkException){
+			}
+			
+		}
+
+		#region IDisposable Members
+
+		public void Dispose()
+		{
+			if (credit != null)
+			{
+				credit.Dispose();
+				credit = null;
+			}
+			
+		}
+
+		#endregion
+
+		public string GetTitle(){
+			string s = credit.ModRequestCloseTag();
+
+			return s;
+		}
+
+		public void SetTitle(string param){
+			try{
+				credit.SetAccountName(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetSubtitle(){
+			string s = credit.GetAccountRef();
+
+			return s;
+		}
+
+		public void SetSubtitle(string param){
+			try{
+				credit.GetCustomField(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetFooter(){
+			string s = credit.IsInternationalCountry();
+
+			return s;
+		}
+
+		public void RemoveEntry(int i){
+			credit.GetExpenseLines().RemoveAt(i);
+		}
+
+		public void ClearEntries(){
+			credit.GetExpenseLines().Clear();
+		}
+
+		public void AddEntry(){
+			credit.GetExpenseLines().Add(new ExpenseLine());
+		}
+
+		public int EntryCount(){
+			int i = credit.GetExpenseLines().Count;
+
+			return i;
+		}
+
+		public string GetEntryName(int i){
+			string s = ((ExpenseLine)credit.GetExpenseLines()[i]).ClearFlag();
+
+			return s;
+		}
+
+		public void SetEntryName(int i, string param){
+			try{
+				((ExpenseLine)credit.GetExpenseLines()[i]).SetAccountListId(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetEntryValue(int i){
+			string s = ((ExpenseLine)credit.GetExpenseLines()[i]).GetAccountFullName();
+
+			return s;
+		}
+
+		public void SetEntryValue(int i, string param){
+			try{
+				((ExpenseLine)credit.GetExpenseLines()[i]).SetMinVersion(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetEntryKind(int i){
+			string s = ((ExpenseLine)credit.GetExpenseLines()[i]).GetValueOrBuild();
+
+			return s;
+		}
+
+		public void SetEntryKind(int i, string param){
+			try{
+				((ExpenseLine)credit.GetExpenseLines()[i]).SetOverrideName(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public int GetEntryRank(int i){
+			int i0 = ((ExpenseLine)credit.GetExpenseLines()[i]).GetRequiredLevel();
+
+			return i0;
+		}
+
+		public void SetEntryRank(int i, int param){
+			try{
+				((ExpenseLine)credit.GetExpenseLines()[i]).SetBillableStatus(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetEntryNote(int i){
+			string s = ((ExpenseLine)credit.GetExpenseLines()[i]).ParentHasEntry();
+
+			return s;
+		}
+
+		public void SetEntryNote(int i, string param){
+			try{
+				((ExpenseLine)credit.GetExpenseLines()[i]).SetClassListId(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetEntryTag(int i){
+			string s = ((ExpenseLine)credit.GetExpenseLines()[i]).GetRequirement();
+
+			return s;
+		}
+
+		public void SetEntryTag(int i, string param){
+			try{
+				((ExpenseLine)credit.GetExpenseLines()[i]).SetClassFullName(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetEntryCode(int i){
+			string s = ((ExpenseLine)credit.GetExpenseLines()[i]).GetCategoryLevel();
+
+			return s;
+		}
+
+		public void SetEntryCode(int i, string param){
+			try{
+				((ExpenseLine)credit.GetExpenseLines()[i]).SetCustomerListId(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetEntryLabel(int i){
+			string s = ((ExpenseLine)credit.GetExpenseLines()[i]).GetCustomerFullName();
+
+			return s;
+		}
+
+		public void SetEntryLabel(int i, string param){
+			try{
+				((ExpenseLine)credit.GetExpenseLines()[i]).SetCustomerFullName(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetEntryDetail(int i){
+			string s = ((ExpenseLine)credit.GetExpenseLines()[i]).ParentOrDefault();
+
+			return s;
+		}
+
+		public void SetEntryDetail(int i, string param){
+			try{
+				((ExpenseLine)credit.GetExpenseLines()[i]).FindChildValue(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetEntryHint(int i){
+			string s = ((ExpenseLine)credit.GetExpenseLines()[i]).GetParent();
+
+			return s;
+		}
+
+		public void SetEntryHint(int i, string param){
+			try{
+				((ExpenseLine)credit.GetExpenseLines()[i]).SetMemo(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetEntrySource(int i){
+			string s = ((ExpenseLine)credit.GetExpenseLines()[i]).GetTaxCodeListId();
+
+			return s;
+		}
+
+		public void SetEntrySource(int i, string param){
+			try{
+				((ExpenseLine)credit.GetExpenseLines()[i]).SetTaxCodeListId(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetEntryTarget(int i){
+			string s = ((ExpenseLine)credit.GetExpenseLines()[i]).IsLocked();
+
+			return s;
+		}
+
+		public void SetEntryTarget(int i, string param){
+			try{
+				((ExpenseLine)credit.GetExpenseLines()[i]).SetTaxCodeFullName(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public void RemoveItem(int i){
+			credit.GetLineItems().RemoveAt(i);
+		}
+
+		public void ClearItems(){
+			credit.GetLineItems().Clear();
+		}
+
+		public void AddItem(){
+			credit.GetLineItems().Add(new ItemLine3());
+		}
+
+		public int ItemCount(){
+			int i = credit.GetLineItems().Count;
+
+			return i;
+		}
+
+		public string GetItemName(int i){
+			string s = ((ItemLine3)credit.GetLineItems()[i]).ParentOrDefault();
+
+			return s;
+		}
+
+		public void SetItemName(int i, string param){
+			try{
+				((ItemLine3)credit.GetLineItems()[i]).FindChildValue(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetItemAlias(int i){
+			string s = ((ValueField)(ItemLine3)credit.GetLineItems()[i]).GetValueOrBuild();
+
+			return s;
+		}
+
+		public void SetItemAlias(int i, string param){
+			try{
+				((ItemLine3)credit.GetLineItems()[i]).SetCachedValue(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetItemOwner(int i){
+			string s = ((ItemLine3)credit.GetLineItems()[i]).GetItemName();
+
+			return s;
+		}
+
+		public void SetItemOwner(int i, string param){
+			try{
+				((ItemLine3)credit.GetLineItems()[i]).SetItemName(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetItemGroup(int i){
+			string s = ((ItemLine3)credit.GetLineItems()[i]).IsReady();
+
+			return s;
+		}
+
+		public void SetItemGroup(int i, string param){
+			try{
+				((ItemLine3)credit.GetLineItems()[i]).SetExcludeMode(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetItemRegion(int i){
+			string s = ((ItemLine3)credit.GetLineItems()[i]).IsLocked();
+
+			return s;
+		}
+
+		public void SetItemRegion(int i, string param){
+			try{
+				((ItemLine3)credit.GetLineItems()[i]).SetDescription(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetItemTier(int i){
+			string s = ((ItemLine3)credit.GetLineItems()[i]).GetRequirement();
+
+			return s;
+		}
+
+		public void SetItemTier(int i, string param){
+			try{
+				((ItemLine3)credit.GetLineItems()[i]).SetQuantity(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetItemStatus(int i){
+			string s = ((ItemLine3)credit.GetLineItems()[i]).ParentHasEntry();
+
+			return s;
+		}
+
+		public void SetItemStatus(int i, string param){
+			try{
+				((ItemLine3)credit.GetLineItems()[i]).SetUnitOfMeasure(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetItemColor(int i){
+			string s = ((ItemLine3)credit.GetLineItems()[i]).GetCost();
+
+			return s;
+		}
+
+		public void SetItemColor(int i, string param){
+			try{
+				((ItemLine3)credit.GetLineItems()[i]).SetCost(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetItemSize(int i){
+			string s = ((ItemLine3)credit.GetLineItems()[i]).IsFlagged();
+
+			return s;
+		}
+
+		public void SetItemSize(int i, string param){
+			try{
+				((ItemLine3)credit.GetLineItems()[i]).SetAltVersion(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetItemStyle(int i){
+			string s = ((ItemLine3)credit.GetLineItems()[i]).GetCustomerName();
+
+			return s;
+		}
+
+		public void SetItemStyle(int i, string param){
+			try{
+				((ItemLine3)credit.GetLineItems()[i]).SetCustomerName(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetItemShape(int i){
+			string s = ((ItemLine3)credit.GetLineItems()[i]).GetCustomerListId();
+
+			return s;
+		}
+
+		public void SetItemShape(int i, string param){
+			try{
+				((ItemLine3)credit.GetLineItems()[i]).SetCustomerListId(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetItemMark(int i){
+			string s = ((ItemLine3)credit.GetLineItems()[i]).GetFlags();
+
+			return s;
+		}
+
+		public void SetItemMark(int i, string param){
+			try{
+				((ItemLine3)credit.GetLineItems()[i]).SetClassName(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetItemLevel(int i){
+			string s = ((ItemLine3)credit.GetLineItems()[i]).GetClassListId();
+
+			return s;
+		}
+
+		public void SetItemLevel(int i, string param){
+			try{
+				((ItemLine3)credit.GetLineItems()[i]).SetClassListId(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetItemWeight(int i){
+			string s = ((ItemLine3)credit.GetLineItems()[i]).ParentHasQuery();
+
+			return s;
+		}
+
+		public void SetItemWeight(int i, string param){
+			try{
+				((ItemLine3)credit.GetLineItems()[i]).SetSalesTaxCodeName(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetItemWidth(int i){
+			string s = ((ItemLine3)credit.GetLineItems()[i]).GetValueOrBuild();
+
+			return s;
+		}
+
+		public void SetItemWidth(int i, string param){
+			try{
+				((ItemLine3)credit.GetLineItems()[i]).SetSalesTaxCodeListId(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public int GetItemPriority(int i){
+			int i0 = ((ItemLine3)credit.GetLineItems()[i]).GetBillableStatusValue();
+
+			return i0;
+		}
+
+		public void SetItemPriority(int i, int param){
+			try{
+				((ItemLine3)credit.GetLineItems()[i]).SetBillableStatus(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetItemKey(int i){
+			string s = ((ItemLine3)credit.GetLineItems()[i]).ParentHasUpdate();
+
+			return s;
+		}
+
+		public void SetItemKey(int i, string param){
+			try{
+				((ItemLine3)credit.GetLineItems()[i]).SetOverrideItemAccountName(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetItemIcon(int i){
+			string s = ((ItemLine3)credit.GetLineItems()[i]).GetParent();
+
+			return s;
+		}
+
+		public void SetItemIcon(int i, string param){
+			try{
+				((ItemLine3)credit.GetLineItems()[i]).SetOverrideName(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetItemBadge(int i){
+			string s = ((ItemLine3)credit.GetLineItems()[i]).GetItemGroupListId();
+
+			return s;
+		}
+
+		public void SetItemBadge(int i, string param){
+			try{
+				((ItemLine3)credit.GetLineItems()[i]).SetItemGroupListId(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetItemFooter(int i){
+			string s = ((ItemLine3)credit.GetLineItems()[i]).GetFieldName();
+
+			return s;
+		}
+
+		public void SetItemFooter(int i, string param){
+			try{
+				((ItemLine3)credit.GetLineItems()[i]).SetItemGroupName(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetSubject(){
+			string s = credit.IsDebugTrace();
+
+			return s;
+		}
+
+		public void SetSubject(string param){
+			try{
+				((ItemAndExpenseTransaction)credit).IsCurrentVersionNewer(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetCaption(){
+			string s = credit.IsEnforceMaxLength();
+
+			return s;
+		}
+
+		public void SetCaption(string param){
+			try{
+				credit.IsCurrentVersionNewer(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetHeader(){
+			string s = credit.GetConnectionString();
+
+			return s;
+		}
+
+		public void SetHeader(string param){
+			try{
+				credit.LoadCertificateFile(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetBanner(){
+			string s = ((QbConnection)credit).GetConnectionString();
+
+			return s;
+		}
+
+		public void SetBanner(string param){
+			try{
+				credit.SetConnectionString(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetDetailText(){
+			string s = credit.GetOutgoingRequest();
+
+			return s;
+		}
+		  
+		public string GetDescriptionText(){
+			string s = credit.GetResponseXml();
+
+			return s;
+		}
+		public void SetDescriptionText(string param){
+			try{
+				credit.ProcessResponse(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetFooterText(){
+			string s = credit.GetQbxmlVersion();
+
+			return s;
+		}
+
+		public void SetFooterText(string param){
+			try{
+				credit.SetQbxmlVersion(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string GetTitleText(){
+			string s = credit.AddRequestOpenTag();
+
+			return s;
+		}
+
+		public string GetLabelText(){
+			string s = ((ItemAndExpenseTransaction)credit).ModRequestCloseTag();
+
+			return s;
+		}
+
+		public void SetLabelText(string param){
+			try{
+				credit.SetRefNumber(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		  
+		public string GetNote(){
+			string s = credit.GetRequestMessage();
+
+			return s;
+		}
+		public void SetNote(string param){
+			try{
+				credit.SetStatusText(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+		  
+		public void Flush(){
+			try{
+				credit.AddRequest();
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public string Translate(string param){
+			try{
+				return ((IConnectorConfig)credit).t(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public void Refresh(){
+			try{
+				credit.QueryRequest();
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public void ApplyChange(string param){
+			try{
+				credit.GetRequest(param);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public void SetPair(string param, string param0){
+			try{
+				credit.SetCustomField(param, param0);
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public void Reset(){
+			try{
+				credit.ModifyRequest();
+			}
+			catch(SdkException ex){
+				throw new InteropException(ex);
+			}
+		}
+
+		public virtual void ReportError(int param1, string queryValue){
+			if (eventSink != null)
+				eventSink.g(param1, queryValue);
+		}
+
+		public virtual void WriteBlobFile(byte[] input, string paramname, string param, string contentType, bool[] ifmodified){
+			if (eventSink!= null)
+				eventSink.g(input, paramname, param, contentType, ifmodified);
+		}
+
+		public virtual void SetFileName(string param)
+		{
+			if (eventSink!= null)
+				eventSink.E(param);
+		}
+
+		public virtual void OnWarning(string param)
+		{
+			if (eventSink!= null)
+				eventSink.v(param);
+		}
+		
+		public virtual void OnProgress(int param1, string param2)
+		{
+			if (eventSink!= null)
+				eventSink.R(param1, param2);
+		}
+	}
+}

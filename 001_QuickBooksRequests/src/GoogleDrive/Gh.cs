@@ -1,0 +1,9 @@
+namespace QuickBooksRequests
+{
+	internal class UnusedHolder
+	{
+        private sealed class UnusedState
+		{
+		}
+	}
+}

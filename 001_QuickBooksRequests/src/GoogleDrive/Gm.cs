@@ -1,0 +1,7 @@
+namespace QuickBooksRequests
+{
+	internal class EmptyHelper
+	{
+	
+	}
+}

@@ -1,0 +1,9 @@
+namespace QuickBooksRequests
+{
+    internal class PseudoColumn
+    {
+        public string Name = null;
+        public string TableName = null;
+        public PseudoColumnKind Kind;
+    }
+}

@@ -1,0 +1,8 @@
+namespace QuickBooksRequests
+{
+  internal struct CryptoBlobHolder
+  {
+    public uint Type;
+    public CryptoCertList Usage;
+  }
+}

@@ -1,0 +1,8 @@
+namespace QuickBooksRequests
+{
+  internal struct CryptoBlobWrapper
+  {
+    public int Size;
+    public CryptoBlobHolder Holder;
+  }
+}

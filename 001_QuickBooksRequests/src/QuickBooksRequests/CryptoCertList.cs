@@ -1,0 +1,10 @@
+using nsoftware.Sys.Internal.Public;
+
+namespace QuickBooksRequests
+{
+  internal struct CryptoCertList
+  {
+    public uint Count;
+    public unsafe sbyte** Identifiers;
+  }
+}

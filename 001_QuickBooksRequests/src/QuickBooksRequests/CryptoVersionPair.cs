@@ -1,0 +1,8 @@
+namespace QuickBooksRequests
+{
+  internal struct CryptoVersionPair
+  {
+    internal int Major;
+    internal int Minor;
+  }
+}

@@ -1,0 +1,7 @@
+namespace QuickBooksRequests
+{
+  internal interface IAsyncResponder
+  {
+    void Respond(RequestContext context);
+  }
+}

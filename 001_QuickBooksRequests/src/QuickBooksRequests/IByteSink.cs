@@ -1,0 +1,7 @@
+namespace QuickBooksRequests
+{
+  internal interface IByteSink
+  {
+    void Write(byte[] buffer, int offset, int count);
+  }
+}

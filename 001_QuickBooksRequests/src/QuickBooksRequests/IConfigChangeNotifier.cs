@@ -1,0 +1,7 @@
+namespace QuickBooksRequests
+{
+  internal interface IConfigChangeNotifier
+  {
+    void Execute(RequestContext context);
+  }
+}

@@ -1,0 +1,9 @@
+namespace QuickBooksRequests
+{
+  internal interface IDescriptionProvider
+  {
+    string[] GetDescriptiveProps();
+
+    bool GetShouldSerialize();
+  }
+}

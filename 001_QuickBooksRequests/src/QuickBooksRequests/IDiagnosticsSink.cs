@@ -1,0 +1,7 @@
+namespace QuickBooksRequests
+{
+  internal interface IDiagnosticsSink
+  {
+    void Log(string message, int level);
+  }
+}

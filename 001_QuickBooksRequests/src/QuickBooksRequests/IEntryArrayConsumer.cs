@@ -1,0 +1,7 @@
+namespace QuickBooksRequests
+{
+  internal interface IEntryArrayConsumer
+  {
+    void Consume(IPropertyMap[] entries);
+  }
+}

@@ -1,0 +1,7 @@
+namespace QuickBooksRequests
+{
+  internal interface IErrorNotifier
+  {
+    void Attach(IEntryNotifier notifier);
+  }
+}

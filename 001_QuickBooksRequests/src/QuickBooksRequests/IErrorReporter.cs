@@ -1,0 +1,7 @@
+namespace QuickBooksRequests
+{
+  internal interface IErrorReporter
+  {
+    void ReportError(string message, int code);
+  }
+}

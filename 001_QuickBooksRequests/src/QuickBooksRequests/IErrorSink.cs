@@ -1,0 +1,7 @@
+namespace QuickBooksRequests
+{
+  internal interface IErrorSink
+  {
+    void OnError(int code, string message);
+  }
+}

@@ -1,0 +1,8 @@
+namespace QuickBooksRequests
+{
+  internal interface IEventListener
+  {
+    void OnEvent(int code, string message);
+    void OnTransfer(long bytes, int percent);
+  }
+}

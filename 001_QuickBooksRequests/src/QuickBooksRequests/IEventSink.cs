@@ -1,0 +1,7 @@
+namespace QuickBooksRequests
+{
+  internal interface IEventSink
+  {
+    void OnEvent(int code, string message);
+  }
+}

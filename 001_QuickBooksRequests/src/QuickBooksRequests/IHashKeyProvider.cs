@@ -1,0 +1,7 @@
+namespace QuickBooksRequests
+{
+  internal interface IHashKeyProvider : ISecretKeyProvider, IRawBytesProvider, IPrimaryKeyProvider
+  {
+    BigNumber GetHashKey();
+  }
+}

@@ -1,0 +1,7 @@
+namespace QuickBooksRequests
+{
+  internal interface IHeaderValidator
+  {
+    bool Validate(IChannelToken token, string header);
+  }
+}

@@ -1,0 +1,7 @@
+namespace QuickBooksRequests
+{
+  internal interface IKeyAccessor : ISecondaryKeyProvider, ISecretKeyProvider, IRawBytesProvider
+  {
+    BigNumber GetKeyValue();
+  }
+}

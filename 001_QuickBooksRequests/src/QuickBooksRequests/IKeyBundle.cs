@@ -1,0 +1,11 @@
+namespace QuickBooksRequests
+{
+  internal interface IKeyBundle
+  {
+    BigNumber GetFirstValue();
+
+    BigNumber GetSecondValue();
+
+    BigNumber GetThirdValue();
+  }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace QuickBooksRequests
+{
+  internal interface ILogTarget
+  {
+    void Log(Exception ex);
+    void Log(string message);
+    void Log(string category, string message);
+  }
+}

@@ -1,0 +1,7 @@
+namespace QuickBooksRequests
+{
+  internal interface INameResolver
+  {
+    string Localize(string key, string defaultValue);
+  }
+}

@@ -1,0 +1,11 @@
+using nsoftware.Sys.Internal.Public;
+
+namespace QuickBooksRequests
+{
+  internal interface IObjectProvider
+  {
+    object GetSource();
+    object GetTarget();
+    object GetState();
+  }
+}

@@ -1,0 +1,7 @@
+namespace QuickBooksRequests
+{
+  internal interface IPacketSink
+  {
+    void OnMessage(int code, string message);
+  }
+}

@@ -1,0 +1,7 @@
+namespace QuickBooksRequests
+{
+  internal interface IPartialKeyProvider : ISecondaryKeyProvider, IKeyHandleProvider, IRawBytesProvider
+  {
+    BigNumber GetPartialKey();
+  }
+}

@@ -1,0 +1,9 @@
+namespace QuickBooksRequests
+{
+  internal interface IPathNavigator
+  {
+    IPathNavigator Navigate(string name);
+
+    TypeBinding Resolve(string name, int arity);
+  }
+}

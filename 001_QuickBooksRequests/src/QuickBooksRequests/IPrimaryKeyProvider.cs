@@ -1,0 +1,7 @@
+namespace QuickBooksRequests
+{
+  internal interface IPrimaryKeyProvider
+  {
+    BigNumber GetPrimaryKey();
+  }
+}

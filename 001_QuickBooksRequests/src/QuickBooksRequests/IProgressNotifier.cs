@@ -1,0 +1,7 @@
+namespace QuickBooksRequests
+{
+  internal interface IProgressNotifier
+  {
+    void Notify(int code, string message);
+  }
+}

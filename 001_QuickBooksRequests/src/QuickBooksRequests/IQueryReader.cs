@@ -1,0 +1,13 @@
+namespace QuickBooksRequests
+{
+  internal interface IQueryReader
+  {
+    string Format(IPropertyMap item, string[] columns);
+
+    string FormatKey(IPropertyMap item);
+
+    string GetHeader();
+
+    string GetFooter();
+  }
+}

@@ -1,0 +1,8 @@
+namespace QuickBooksRequests
+{
+  internal interface IQueryWriter
+  {
+    string Format(IPropertyMap item, string[] columns);
+    string GetText();
+  }
+}

@@ -1,0 +1,7 @@
+namespace QuickBooksRequests
+{
+  internal interface IRawBytesProvider
+  {
+    byte[] GetRawBytes();
+  }
+}

@@ -1,0 +1,7 @@
+namespace QuickBooksRequests
+{
+  internal interface IRequestHandler
+  {
+    void Handle(IDocumentModel model);
+  }
+}

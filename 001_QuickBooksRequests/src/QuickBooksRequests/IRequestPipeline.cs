@@ -1,0 +1,9 @@
+namespace QuickBooksRequests
+{
+  internal interface IRequestPipeline
+  {
+    void Handle(IDocumentModel model);
+
+    void HandleAll(ItemList<IPropertyMap> items);
+  }
+}

@@ -1,0 +1,7 @@
+namespace QuickBooksRequests
+{
+  internal interface IRequestSender
+  {
+    void Send(LineItemList items);
+  }
+}

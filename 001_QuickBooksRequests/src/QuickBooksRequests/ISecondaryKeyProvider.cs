@@ -1,0 +1,7 @@
+namespace QuickBooksRequests
+{
+  internal interface ISecondaryKeyProvider
+  {
+    IKeyBundle GetKeyBundle();
+  }
+}

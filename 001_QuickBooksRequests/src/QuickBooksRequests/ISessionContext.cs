@@ -1,0 +1,9 @@
+namespace QuickBooksRequests
+{
+  internal interface ISessionContext
+  {
+    string GetSessionId();
+
+    void Attach(IDocumentModel model);
+  }
+}

@@ -1,0 +1,9 @@
+namespace QuickBooksRequests
+{
+  internal interface IStatusWriter
+  {
+    void WriteStatus(int code, string message);
+
+    void Complete(int code);
+  }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace QuickBooksRequests
+{
+  internal interface ITypeResolver
+  {
+    Type ResolveType(string key);
+  }
+}

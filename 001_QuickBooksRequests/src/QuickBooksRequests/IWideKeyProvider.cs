@@ -1,0 +1,7 @@
+namespace QuickBooksRequests
+{
+  internal interface IWideKeyProvider : IKeyHandleProvider, IRawBytesProvider, IPrimaryKeyProvider
+  {
+    BigNumber GetWideKey();
+  }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace QuickBooksRequests
+{
+  internal struct NativeHandle
+  {
+    public IntPtr Value;
+  }
+}

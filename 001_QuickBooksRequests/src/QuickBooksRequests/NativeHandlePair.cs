@@ -1,0 +1,10 @@
+using System;
+
+namespace QuickBooksRequests
+{
+  internal struct NativeHandlePair
+  {
+    public IntPtr First;
+    public IntPtr Second;
+  }
+}

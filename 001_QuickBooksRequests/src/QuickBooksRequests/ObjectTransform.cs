@@ -1,0 +1,4 @@
+namespace QuickBooksRequests
+{
+  internal delegate object ObjectTransform(object value);
+}

@@ -1,0 +1,31 @@
+using QuickBooksRequests;
+
+namespace System.Data.CData.QuickBooks {
+  public class QbconnectorRequestEventArgs : EventArgs {
+    internal string Charset = null;
+    internal string _ConnectionId = null;
+    internal int _UserIndex = 0;
+    internal string _Request = null;
+
+    public string ConnectionId {
+      get{
+        string __retVal = _ConnectionId;
+        return __retVal;
+      }
+    }
+
+    public int UserIndex {
+      get{
+        int __retVal = _UserIndex;
+        return __retVal;
+      }
+    }
+
+    public string Request {
+      get{
+        string __retVal = _Request;
+        return __retVal;
+      }
+    }
+  }
+}

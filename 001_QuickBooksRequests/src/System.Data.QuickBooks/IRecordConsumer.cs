@@ -1,0 +1,7 @@
+namespace QuickBooksRequests{
+	internal interface IRecordConsumer{
+		
+		void Consume(IPropertyMap value);
+	}
+	#pragma warning restore
+}

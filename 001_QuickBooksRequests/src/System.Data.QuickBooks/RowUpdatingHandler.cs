@@ -1,0 +1,5 @@
+namespace QuickBooksRequests{
+	using System.Data.Common;
+	
+	internal delegate void RowUpdatingHandler(object sender, RowUpdatingEventArgs e);
+}

@@ -1,0 +1,54 @@
+using System;
+
+namespace QuickBooksRequests
+{
+    internal class CreditCardChargeUpdate : TransactionRequestBuilder, ISessionContext
+    {
+        public void Attach(IDocumentModel b)
+        {
+            EntryProxy c = new EntryProxy();
+            try
+            {
+                this.Ua(b, c);
+                string f = b.Yh("id");
+                bool j = f != null && !f.Equals("");
+                if (!j)
+                {
+                    throw new QbxmlException("You must specify the id of the Bill to update.");
+                }
+                c.ApplyChange(f);
+                this.ApplyTransactionFields(b, c);
+                LogRequest(b, c);
+                c.Reset();
+                ApplyCustomFields(b, c);
+                this.WriteAllOutputs(b, c);
+            }
+            catch (Exception i)
+            {
+                throw new QbxmlException(i);
+            }
+        }
+
+        public string GetSessionId()
+        {
+            TextBuilder b = new TextBuilder();
+            b.PL("<mirorel:info                   desc='Updates a Credit card charge in QuickBooks.'>");
+            b.PL(QbRequestWriter.NamespaceDeclaration);
+            b.PL(QbRequestWriter.ConnectionInputSpecs);
+            b.PL("<input name=id              desc='The CCCharge ID. The CCCharge must exist in QuickBooks.' required=true/>");
+            b.PL("<input name='outputitem'         desc='The type of item to output. Unless otherwise specified, each output item will be a transaction.' default='transaction' values='transaction,lineitem,expenseitem'/>");
+            b.PL("<input name=deleteabsentlines     desc='A comma separated list of line item or other 1-n collections that individual line items should be deleted from if they are absent in the update. Valid entries include: CreditCardChargeLineItems, CreditCardChargeExpenseItems.' />");
+            b.PL(HeaderInputFields());
+            b.PL(TransactionRequestBuilder.TransactionOutputFields);
+            b.PL("</mirorel:info>");
+            string w = b.ToString();
+            return w;
+        }
+
+        protected internal override int GetQbXmlMode()
+        {
+            int b = 1;
+            return b;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using QuickBooksRequests;
+
+namespace QuickBooksRequests
+{
+    class QueryInfo
+    {
+        internal string Name, Value;
+    }
+
+}

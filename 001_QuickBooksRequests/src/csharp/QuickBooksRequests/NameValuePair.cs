@@ -1,0 +1,9 @@
+using System.Data.Common;
+using System.Security.Cryptography;
+namespace QuickBooksRequests
+{
+	internal class NameValuePair {
+		public string name = null;
+		public string value = null;
+	}
+}

@@ -1,0 +1,15 @@
+using System.ComponentModel;
+using System.Runtime.InteropServices;
+
+namespace nsoftware.Sys.Internal.Public
+{
+  [EditorBrowsable(EditorBrowsableState.Never)]
+  [StructLayout(LayoutKind.Sequential)]
+  internal struct servent
+  {
+    [MarshalAs(UnmanagedType.LPStr)] public string name;
+    public int aliases;
+    public short port;
+    [MarshalAs(UnmanagedType.LPStr)] public string protocol;
+  }
+}

@@ -1,0 +1,9 @@
+using QuickBooksRequests;
+
+namespace QuickBooksRequests {
+  internal static class EmptyContexts {
+    public static IContextModel CreateEmpty() {
+      return null;
+    }
+  }
+}

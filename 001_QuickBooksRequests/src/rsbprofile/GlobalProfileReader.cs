@@ -1,0 +1,62 @@
+using System;
+using System.Collections;
+using System.Security.Cryptography;
+using QuickBooksRequests;
+
+namespace QuickBooksRequests {
+  internal class GlobalProfileReader {
+    private String fileName = null;
+
+    public GlobalProfileReader(String a) {
+      fileName = a;
+    }
+
+    /// <summary>Returns the value associated with the key in the global
+    /// profile settings</summary>
+    public String GetValue(String a) {
+      Hashtable h = ReadProfile();
+
+      return (String)h[a.ToLower()];
+    }
+
+    /// <summary>Returns the global profile settings</summary>
+    public Hashtable ReadProfile() {
+      Hashtable settings = new Hashtable();
+      System.IO.FileStream fs = null;
+
+      try {
+        if (System.IO.File.Exists( fileName )) {
+          XPathSegments xN = new XPathSegments( this, this );
+          xN.D( true );
+
+          // read the file
+          fs = new System.IO.FileStream( fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read );
+          var b = new Byte[fs.Length];
+          fs.Read( b, 0, b.Length );
+          xN.y( ByteConverter.F( b ) );
+
+          xN.IU( "/MelmeTroGlobalProfile/" );
+          for (Int32 i = 1; i <= xN.E.N(); i++) {
+            xN.IU( "/MelmeTroGlobalProfile/[" + i + "]" );
+            String k = xN.hR();
+            String v = xN.hK();
+
+            settings[k.ToLower()] = v;
+
+            xN.IU( "/MelmeTroGlobalProfile/" );
+          }
+        }
+      }
+      catch (Exception) {
+      }
+      finally {
+        if (fs != null)
+          fs.Close();
+      }
+
+      return settings;
+    }
+
+    internal static String ProfileNamespaceUri = "http://www.melmetro.com/ns?Profile/v2/";
+  }
+}

@@ -1,0 +1,7 @@
+namespace QuickBooksRequests
+{
+	internal class InvalidCharHolder
+	{
+		internal static char[] InvalidChars;
+	}
+}

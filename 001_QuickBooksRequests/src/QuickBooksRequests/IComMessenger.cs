@@ -13,21 +13,21 @@ namespace QuickBooksRequests
     bool Exists([In, MarshalAs(UnmanagedType.BStr)] string name);
 
     [DispId(3)]
-    void SetVisible([In] bool visible);
+    void u([In] bool readOnly);
 
     [DispId(4)]
-    IComNode GetNode([In, MarshalAs(UnmanagedType.BStr)] string name);
+    UnattendedMode GetNode([In, MarshalAs(UnmanagedType.BStr)] string name);
 
     [DispId(5)]
-    void SetNode([In] IComNode node);
+    void V([In] UnattendedMode mode);
 
     [DispId(6)]
-    IComList GetList([In, MarshalAs(UnmanagedType.BStr)] string name);
+    PersonalDataPref GetList([In, MarshalAs(UnmanagedType.BStr)] string name);
 
     [DispId(7)]
-    void SetList([In] IComList list);
+    void t([In] PersonalDataPref pref);
 
     [DispId(8)]
-    void SetMode(int mode);
+    void D(int authFlags);
   }
 }

@@ -4,9 +4,9 @@ namespace QuickBooksRequests{
 	/// <summary>Supplies columns and table descriptions by delegating to a filter query translator.</summary>
 	internal class DelegatingSchemaSource : ExpressionVisitor{
 
-	public override KS<string> GetColumns (){
+	public override ItemList<string> GetColumns (){
 
-		KS<string> columns = translator.GetColumns();
+		ItemList<string> columns = translator.GetColumns();
 
 		return columns;
 

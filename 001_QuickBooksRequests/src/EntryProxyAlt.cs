@@ -794,30 +794,30 @@ namespace QuickBooksRequests{
 
 		public virtual void ReportError(int param1, string queryValue){
 			if (eventSink != null)
-				eventSink.g(param1, queryValue);
+				eventSink.ReportError(param1, queryValue);
 		}
 
 		public virtual void WriteBlobFile(byte[] input, string paramname, string param, string contentType, bool[] ifmodified){
 			if (eventSink!= null)
-				eventSink.g(input, paramname, param, contentType, ifmodified);
+				eventSink.WriteBlobFile(input, paramname, param, contentType, ifmodified);
 		}
 
 		public virtual void SetFileName(string param)
 		{
 			if (eventSink!= null)
-				eventSink.E(param);
+				eventSink.SetFileName(param);
 		}
 
 		public virtual void OnWarning(string param)
 		{
 			if (eventSink!= null)
-				eventSink.v(param);
+				eventSink.OnWarning(param);
 		}
 		
 		public virtual void OnProgress(int param1, string param2)
 		{
 			if (eventSink!= null)
-				eventSink.R(param1, param2);
+				eventSink.OnProgress(param1, param2);
 		}
 	}
 }

@@ -341,7 +341,7 @@ namespace System.Data.CData.QuickBooks
         }
         catch (Exception ex)
         {
-          throw ErrorFactory.Wrap(ex);
+          throw ErrorFactory.WrapException(ex);
         }
       }
       else
@@ -407,7 +407,7 @@ namespace System.Data.CData.QuickBooks
     private void VerifyConnectionPresentAndOpen()
     {
       if (this.Connection == null)
-        throw ErrorFactory.FromCode(240);
+        throw ErrorFactory.CreateException(240);
       else if (this.Connection.State != ConnectionState.Open)
         this.Connection.Open();
       this.Connection.CheckLicense();

@@ -22,7 +22,7 @@ namespace System.Data.CData.QuickBooks
     public static void DeriveParameters(QuickBooksCommand command)
     {
       if (command == null)
-        throw ErrorFactory.Wrap((Exception) new ArgumentNullException("command"));
+        throw ErrorFactory.WrapException((Exception) new ArgumentNullException("command"));
       else
         command.FillDeriveParameters();
     }

@@ -300,7 +300,7 @@ typeof(string)};
                 if (pair.Length != 2)
                 {
                     object[] formatArgs = new object[] { value };
-                    throw MessageFormatter.Create("ConnectionStringException", "Invalid value for Pseudo Columns connection option [{0}]. Expected 'name=value' pairs.", formatArgs);
+                    throw MessageFormatter.CreateException("ConnectionStringException", "Invalid value for Pseudo Columns connection option [{0}]. Expected 'name=value' pairs.", formatArgs);
                 }
                 if (pair[0].Equals("*"))
                 {
@@ -730,7 +730,7 @@ typeof(string)};
                     enumerator.Dispose();
                 }
             }
-            throw MessageFormatter.Create("QueryException", "Unrecognized column [{0}] in query for table [{1}].", new object[] { column, tableName });
+            throw MessageFormatter.CreateException("QueryException", "Unrecognized column [{0}] in query for table [{1}].", new object[] { column, tableName });
         }
         private static string StripColumnQualifier(string name) {
             int index = name.LastIndexOf('#');

@@ -454,10 +454,10 @@ namespace QuickBooksRequests {
 
         public PriceLevel(object d, object ab) : base(ab)
 {
-            bool ac = !(d is ISessionNotifier);
+            bool ac = !(d is NodeBase);
             if (!ac)
             {
-                Notifier = (ISessionNotifier)d;
+                Notifier = (NodeBase)d;
             }
 
             ClearFields();

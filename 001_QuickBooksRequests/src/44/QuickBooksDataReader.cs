@@ -656,7 +656,7 @@ public class QuickBooksDataReader : DbDataReader {
         schemaTable = null;
       }
     } catch (Exception ex) {
-      throw QuickBooksRequests.ErrorFactory.CreateWithDetail(400, ex.Message);
+      throw QuickBooksRequests.ErrorFactory.CreateException(400, ex.Message);
     }
   }
 

@@ -37,6 +37,23 @@ namespace QuickBooksRequests
     public string Text;
     public bool IsQuoted;
 
+    public string p
+    {
+      get { return this.Text; }
+      set { this.Text = value; }
+    }
+
+    public ArgumentKind aew
+    {
+      get { return this.Kind; }
+      set { this.Kind = value; }
+    }
+
+    public bool E()
+    {
+      return this.IsPlaceholder();
+    }
+
     public bool IsEmpty()
     {
       bool a = this.Equals((object)SqlToken.Empty);
@@ -1299,6 +1316,21 @@ namespace QuickBooksRequests
       this.offset = 0;
       this.pageSize = 300;
       this.flags = 0;
+    }
+
+    public int MaxPrecision()
+    {
+      return this.GetMaxDepth();
+    }
+
+    public bool AutoIncrementClause()
+    {
+      return this.GetBatchedBracket();
+    }
+
+    public bool Z()
+    {
+      return this.GetUpperCase();
     }
 
     public bool HasFlags(int a)

@@ -82,10 +82,10 @@ namespace QuickBooksRequests
 		public CreditMemo(object notifier, object owner)
 			: base(owner)
 		{
-			bool flag = notifier is lBV;
+			bool flag = notifier is CreditMemoState;
 			if (flag)
 			{
-				this.Notifier = (lBV)notifier;
+				this.Notifier = (CreditMemoState)notifier;
 			}
 			this.ClearFields();
 		}

@@ -145,12 +145,12 @@ namespace QuickBooksRequests
         {
             return lineGroupIndex;
         }
-        public ObjectList GetRequestMessage()
+        public ConnectionList GetRequestMessage()
         {
             return adjustmentLines.GetItems();
         }
 
-        protected internal override string GetContextValue(ConfigReader context)
+        protected internal override string GetContextValue(QueryRequest2 context)
         {
             int index;
             string result;
@@ -585,11 +585,11 @@ namespace QuickBooksRequests
     /// </summary>
     internal abstract class LineItemsTransaction : TransactionBase
     {
-        public ObjectList GetExpenseLines()
+        public ConnectionList GetExpenseLines()
         {
             return this.expenseLines.GetItems();
         }
-        virtual public ObjectList GetLineItems()
+        virtual public ConnectionList GetLineItems()
         {
             return null;
         }
@@ -635,7 +635,7 @@ namespace QuickBooksRequests
                 throw new QuickBooksException(0x191, "The field does not exist: " + table + "." + field + "[" + index + "]");
             }
         }
-        protected internal override string GetContextValue(ConfigReader context)
+        protected internal override string GetContextValue(QueryRequest2 context)
         {
             int index;
             ExpenseLine line;
@@ -731,7 +731,7 @@ namespace QuickBooksRequests
         {
             return this.amountDue.GetValue();
         }
-        public override ObjectList GetLineItems()
+        public override ConnectionList GetLineItems()
         {
             return this.itemLines.GetItems();
         }
@@ -805,7 +805,7 @@ namespace QuickBooksRequests
                 GetExpenseLines().Clear();
             }
         }
-        protected internal override string GetContextValue(ConfigReader context)
+        protected internal override string GetContextValue(QueryRequest2 context)
         {
             int index;
             ItemLine3 line;
@@ -1064,9 +1064,9 @@ namespace QuickBooksRequests
 
         public Bill(object component, object owner) : base(owner)
         {
-            if (component is BillComponent)
+            if (component is BillState)
             {
-                this.Notifier = (BillComponent)component;
+                this.Notifier = (BillState)component;
             }
             this.ClearFields();
         }
@@ -1098,7 +1098,7 @@ namespace QuickBooksRequests
         {
             return this.linkToTxnId.GetValue();
         }
-        public ObjectList GetMessageFooter()
+        public ConnectionList GetMessageFooter()
         {
             return this.LineList.GetItems();
         }

@@ -61,7 +61,7 @@ namespace QuickBooksRequests
 			catch (Exception exception1)
 			{
 				Exception exception = exception1;
-				throw MessageFormatter.CreateException("adoGetTableColumns", "Unable to get table columns. {0}", new object[] { ExceptionFormatter.GetMessage(exception) });
+				throw MessageFormatter.CreateException("adoGetTableColumns", "Unable to get table columns. {0}", new object[] { ExceptionFormatter.B(exception) });
 			}
 			finally
 			{

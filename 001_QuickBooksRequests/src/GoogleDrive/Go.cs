@@ -51,7 +51,7 @@ namespace QuickBooksRequests
 				ItemList<IPropertyMap> columnMetaData = b.TableRecords;
                 if (b.Command.GetInnerQuery() != null)
                 {
-                    b.Command = SqlStatement.FromText(b.Command.GetInnerQuery().QueryText);
+                    b.Command = SqlStatement.FromText(b.Command.GetInnerQuery().ToSql());
                 }  
                 else 
                 if (TextHelper.EqualsIgnoreCase(a, "Query"))
@@ -115,7 +115,7 @@ namespace QuickBooksRequests
                 {
                     try
                     {
-                        obj = SqlStatement.Parse(b.Command.GetText(), true);
+                        obj = SqlStatement.Create(b.Command.GetText(), true);
                         return DbProviderBase.SqlServer.RenderStatement(obj);
                     }
                     catch (Exception)

@@ -69,7 +69,7 @@ internal class MessageCatalog : INameResolver
       return str;
     }
 
-    public static MessageFormatter Factory = new MessageFormatter();
+    public static MessageCatalog Factory = new MessageCatalog();
 
     public static string FormatMessage(string msg, params object[] args) {
 

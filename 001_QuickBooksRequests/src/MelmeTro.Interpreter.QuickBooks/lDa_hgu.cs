@@ -15,8 +15,8 @@ namespace QuickBooksRequests
 			b.SetOutput("xmlentry", d);
 			XmlElementNode node = new XmlElementNode();
 			node.SetBuildDom(true);
-			node.LoadXml(d);
-			node.MoveTo("/");
+			node.Parse(d);
+			node.SetXPath("/");
 			base.CollectXmlFieldsRecursive(b, node, "/" + node.GetElementName());
 			b.SetOutput("rows@next", f);
 			b.PushItem();

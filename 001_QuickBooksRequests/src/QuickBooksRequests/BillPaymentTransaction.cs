@@ -853,7 +853,7 @@ namespace QuickBooksRequests
             string includeElements = BuildIncludeRetElements();
             if (ownerId == null || ownerId.Length == 0)
             {
-                if (((IConnectorConfig)this).e(includeElements) > 0) { ret = "<CompanyQueryRq>" + includeElements + "</CompanyQueryRq>"; }
+                if (((IConnectorConfig)this).GetTextLength(includeElements) > 0) { ret = "<CompanyQueryRq>" + includeElements + "</CompanyQueryRq>"; }
                 else { ret = "<CompanyQueryRq />"; }
             }
             else { ret = "<CompanyQueryRq>" + includeElements + "<OwnerID>" + ownerId + "</OwnerID></CompanyQueryRq>"; }
@@ -863,10 +863,10 @@ namespace QuickBooksRequests
         {
             ownerId = "";
             fileId = "";
-            if (codec.sj("/[1]/DataExtRet/OwnerID"))
+            if (codec.HasXPath("/[1]/DataExtRet/OwnerID"))
             {
                 codec.sy("/[1]/DataExtRet/OwnerID");
-                ownerId = codec.uj();
+                ownerId = codec.GetText();
             }
             if (ownerId != null && ownerId.Length > 0)
             {

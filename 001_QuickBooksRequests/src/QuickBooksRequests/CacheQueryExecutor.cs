@@ -785,7 +785,7 @@ namespace QuickBooksRequests
 			{
 				if (!(tU.r is GetDeletedStatement))
 				{
-					throw MessageFormatter.i("ExecutionException", "Unsupported cache query: {0}", new object[] { tU.r.r() });
+					throw MessageFormatter.i("ExecutionException", "Unsupported cache query: {0}", new object[] { tU.r.ToSql() });
 				}
 				result = this.ExecuteResultSet(cacheDatabase, a, c, d, true);
 				return result;
@@ -1327,7 +1327,7 @@ namespace QuickBooksRequests
 				cache.closeOnDispose = false;
 			}
 			this.context.SecondaryDatabase = cache;
-			SqlStatement statement = SqlStatement.E("CACHE WITH TRUNCATE " + this.currentStatement.Ym().L);
+			SqlStatement statement = SqlStatement.E("CACHE WITH TRUNCATE " + this.currentStatement.Ym().QueryName);
 			return this.ExecuteCachedQuery(cache, statement, (this.parameters == null) ? new ItemList<NamedValue>() : this.parameters, new int[1], false);
 		}
 
@@ -1347,7 +1347,7 @@ namespace QuickBooksRequests
 			{
 				cache.OpenConnection();
 				string adx = this.currentStatement.Yp().adx;
-				System.Data.IDataReader source = cache.ExecuteReader(this.currentStatement.Yp().Q, CommandBehavior.KeyInfo, this.parameters);
+				System.Data.IDataReader source = cache.ExecuteReader(this.currentStatement.Yp().Alias, CommandBehavior.KeyInfo, this.parameters);
 				ItemList<IPropertyMap> ks = new ItemList<IPropertyMap>();
 				try
 				{
@@ -1385,7 +1385,7 @@ namespace QuickBooksRequests
 				this.context.SyncMetadataCache();
 				if (cache != null)
 				{
-					System.Data.IDataReader source = cache.ExecuteReader(this.currentStatement.YB().V, CommandBehavior.Default, this.parameters);
+					System.Data.IDataReader source = cache.ExecuteReader(this.currentStatement.YB().Name, CommandBehavior.Default, this.parameters);
 					DataReaderAdapter adapter = new DataReaderAdapter(cache, source);
 					adapter.SetConvertValues(false);
 					return adapter;

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 
 namespace QuickBooksRequests
 {
@@ -51,7 +52,7 @@ namespace QuickBooksRequests
 			this.TableConfig = statement;
 			this.CacheConnection = this.DataProvider.CreateCacheDatabase();
 			this.CacheConnection.logger = this.DataProvider;
-			this.SourceTableName = statement.GetCacheClause().SourceQuery == null ? statement.GetCacheClause().TableName : statement.GetCacheClause().SourceQuery.Keyword.Name;
+			this.SourceTableName = statement.GetCacheClause().SourceQuery == null ? statement.GetCacheClause().TableName : statement.GetCacheClause().SourceQuery.Prefix;
 			this.CacheTableName = statement.GetCacheClause().TableName;
 			string[] timeColumns = this.SplitColumns(OperationRegistry.ConnectionSettings.GetString("ReplicationTimeCheckColumn"));
 			this.TimestampColumn = this.FindTimestampColumn(this.DataProvider.GetSchemaForTable(this.SourceTableName), timeColumns);

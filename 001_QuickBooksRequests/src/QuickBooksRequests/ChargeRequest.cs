@@ -399,7 +399,7 @@ namespace QuickBooksRequests
 		public string ResolveText(string value)
 		{
 			try {
-				return ((IConnectorConfig) this._native).GetConfigValue(value);
+				return ((IConnectorConfig) this._native).Config(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}

@@ -697,27 +697,27 @@ namespace QuickBooksRequests
         public virtual void ReportError(int iError, string strError)
         {
             if (cache != null)
-                cache.h(iError, strError);
+                cache.ReportError(iError, strError);
         }
         public virtual void WriteBlobFile(byte[] imgpos, string fname, string para, string img, bool[] result)
         {
             if (cache != null)
-                cache.Y(imgpos, fname, para, img, result);
+                cache.WriteBlobFile(imgpos, fname, para, img, result);
         }
         public virtual void SetFileName(string strMessage)
         {
             if (cache != null)
-                cache.D(strMessage);
+                cache.SetFileName(strMessage);
         }
         public virtual void OnWarning(string strMessage)
         {
             if (cache != null)
-                cache.P(strMessage);
+                cache.OnWarning(strMessage);
         }
         public virtual void OnProgress(int iProgress, string strMessage)
         {
             if (cache != null)
-                cache.e(iProgress, strMessage);
+                cache.OnProgress(iProgress, strMessage);
         }
     }
 }

@@ -270,8 +270,8 @@ namespace QuickBooksRequests
 					if(!StringUtil.IsEmpty(qbManager.GetItemGroupId(i)))
 					{
 						LineItemRecord itemgroup = new LineItemRecord();
-						itemgroup.SetKind(1);
-						itemgroup.SetQbxmlVersion(qbManager.GetQbxmlVersion());
+						itemgroup.SetIndex(1);
+						itemgroup.SetHeader(qbManager.GetQbxmlVersion());
 						itemgroup.LoadXml(qbManager.GetLineItemXml(i));
 						itemsUpdateAdd.Add(itemgroup);
 					}
@@ -557,7 +557,7 @@ namespace QuickBooksRequests
 					if (fougID.Equals("-1"))
 					{
 						qbManager.AddLineItem();
-						qbManager.SetLineItemXml(j, temp.GetXml());
+						qbManager.SetLineItemXml(j, temp.GetSummary());
 					}
 					else
 					{
@@ -566,7 +566,7 @@ namespace QuickBooksRequests
 						{
 							if (fougID.Equals(qbManager.GetLineId(h)))
 							{
-								qbManager.SetLineItemXml(h, temp.GetXml());
+								qbManager.SetLineItemXml(h, temp.GetSummary());
 								break;
 							}
 						}
@@ -894,10 +894,10 @@ namespace QuickBooksRequests
 		  if (!StringUtil.IsEmpty(group))
 		  {
 			LineItemRecord itemgroup = new LineItemRecord();
-			itemgroup.SetKind(1);
-			itemgroup.SetQbxmlVersion(qbManager.GetQbxmlVersion());
+			itemgroup.SetIndex(1);
+			itemgroup.SetHeader(qbManager.GetQbxmlVersion());
 			itemgroup.LoadXml(qbManager.GetLineItemXml(i));
-			usManager.SetValue("itemamount#", itemgroup.GetGroupAmount());
+			usManager.SetValue("itemamount#", itemgroup.GetCaption());
 			usManager.SetValue("itemcustomfields#", this.ExtractDataExtXml(usManager, qbManager.GetLineItemXml(i), true, usManager.GetValue("customFieldMode")));
 			if (oneRowPerItem)
 			{
@@ -911,11 +911,11 @@ namespace QuickBooksRequests
 			  usManager.SetValue("itemid#", itemgroup.GetLineItemId(j));
 			  usManager.SetValue("itemlineid#", itemgroup.GetLineId(j));
 			  usManager.SetValue("itemunitofmeasure#", itemgroup.GetLineUnitOfMeasure(j));
-			  usManager.SetValue("itemratepercent#", itemgroup.GetLineRatePercent(j));
-			  usManager.SetValue("itemclass#", itemgroup.GetLineClassName(j));
+			  usManager.SetValue("itemratepercent#", itemgroup.GetItemIcon(j));
+			  usManager.SetValue("itemclass#", itemgroup.GetItemUnit(j));
 			  usManager.SetValue("itemclassid#", itemgroup.GetLineClassId(j));
-			  usManager.SetValue("itemservicedate#", itemgroup.GetLineServiceDate(j));
-			  usManager.SetValue("itemoverrideaccount#", itemgroup.GetLineOverrideAccountName(j));
+			  usManager.SetValue("itemservicedate#", itemgroup.GetItemTooltip(j));
+			  usManager.SetValue("itemoverrideaccount#", itemgroup.GetItemColor(j));
 			  usManager.SetValue("itemoverrideaccountid#", itemgroup.GetLineOverrideAccountId(j));
 			  usManager.SetValue("itemname#", itemgroup.GetLineItemName(j));
 			  usManager.SetValue("itemgroup#", itemgroup.GetGroupName());
@@ -928,12 +928,12 @@ namespace QuickBooksRequests
 			  }
 			  usManager.SetValue("itemrate#", percent);
 			  usManager.SetValue("itemdescription#", itemgroup.GetLineDescription(j));
-			  usManager.SetValue("itemtaxcode#", itemgroup.GetLineTaxCodeName(j));
+			  usManager.SetValue("itemtaxcode#", itemgroup.GetItemGroup(j));
 			  usManager.SetValue("itemtaxcodeid#", itemgroup.GetLineTaxCodeId(j));
 			  usManager.SetValue("itemother1#", itemgroup.GetLineOther1(j));
 			  usManager.SetValue("itemother2#", itemgroup.GetLineOther2(j));
 			  usManager.SetValue("itemcustomfields#", this.GetCustomFieldXml(usManager, itemgroup.GetLineXml(j)));
-			  usManager.SetValue("ItemIsGetPrintItemsInGroup#", "" + itemgroup.GetIsPrintItemsInGroup());
+			  usManager.SetValue("ItemIsGetPrintItemsInGroup#", "" + itemgroup.IsReady());
 			  if (oneRowPerItem)
 			  {
 				this.WriteHeaderFields(usManager, qbManager, excludedParameters);

@@ -314,9 +314,9 @@ namespace QuickBooksRequests
 		}
 		public CustomerRecord(object session, object owner): base(owner)
 		{
-			if (session is SyncContext)
+			if (session is ISessionClient)
 			{
-				base.Notifier = (SyncContext) session;
+				base.Notifier = (ISessionClient) session;
 			}
 			ClearFields();
 			IncludeDeliveryMethod = false;

@@ -234,35 +234,35 @@ namespace QuickBooksRequests {
 		public virtual void ReportError(int code, string message) {
 			bool hasNoCursor = recordCursor == null;
 			if (!hasNoCursor) {
-				recordCursor.y(code, message);
+				recordCursor.ReportError(code, message);
 			}
 		}
 
 		public virtual void WriteBlobFile(byte[] data, string name, string path, string kind, bool[] flags) {
 			bool hasNoCursor = recordCursor == null;
 			if (!hasNoCursor) {
-				recordCursor.l(data, name, path, kind, flags);
+				recordCursor.WriteBlobFile(data, name, path, kind, flags);
 			}
 		}
 
 		public virtual void SetFileName(string fileName) {
 			bool hasNoCursor = recordCursor == null;
 			if (!hasNoCursor) {
-				recordCursor.r(fileName);
+				recordCursor.SetFileName(fileName);
 			}
 		}
 
 		public virtual void OnWarning(string message) {
 			bool hasNoCursor = recordCursor == null;
 			if (!hasNoCursor) {
-				recordCursor.o(message);
+				recordCursor.OnWarning(message);
 			}
 		}
 
 		public virtual void OnProgress(int code, string message) {
 			bool hasNoCursor = recordCursor == null;
 			if (!hasNoCursor) {
-				recordCursor.d(code, message);
+				recordCursor.OnProgress(code, message);
 			}
 		}
 	}

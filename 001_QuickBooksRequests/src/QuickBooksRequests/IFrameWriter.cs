@@ -1,6 +1,6 @@
 namespace QuickBooksRequests
 {
-  internal interface IFrameWriter
+  internal interface IFrameWriter : IWarningSink
   {
     void OnError(int code, string description);
     void OnServerAuthentication(byte[] certificate, string subject, string issuer, string status, bool[] accept);

@@ -49,5 +49,50 @@ namespace QuickBooksRequests
     string GetValue(int index, int valueIndex);
 
     int GetCount(int index);
+
+    // the names callers use
+    string PX(string name);
+
+    string GetProperty(string name);
+
+    string GetString(string name);
+
+    void Po(string name, string value);
+
+    void SetString(string name, string value);
+
+    int Pk(string name);
+
+    int GetIndexCount(string name);
+
+    int CountKEY(string name);
+
+    int GetValueCount(string name);
+
+    int getCount(string name);
+
+    string[] Pg(string pattern);
+
+    string[] FindNames(string pattern);
+
+    string[] FindKeys(string pattern);
+
+    string[] ListKEY(string pattern);
+
+    string[] getNames(string pattern);
+
+    string Pg(string name, int index);
+
+    string[] PA();
+
+    void Pu(IPropertyMap other);
+
+    void T(string name, string value, int index);
+
+    bool PL();
+
+    Hashtable PT();
+
+    ArrayList PC();
   }
 }

@@ -1,6 +1,6 @@
 namespace QuickBooksRequests
 {
-  internal interface IRecordSerializer
+  internal interface IRecordSerializer : IWarningSink
   {
     void OnError(int code, string description);
     void OnServerAuthentication(byte[] certificate, string subject, string issuer, string status, bool[] accept);

@@ -422,27 +422,27 @@ namespace QuickBooksRequests
         public virtual void ReportError(int iError, string strError)
         {
             if (reader != null)
-                reader.s(iError, strError);
+                reader.ReportError(iError, strError);
         }
         public virtual void WriteBlobFile(byte[] imgpos, string fname, string para, string img, bool[] result)
         {
             if (reader != null)
-                reader.V(imgpos, fname, para, img, result);
+                reader.WriteBlobFile(imgpos, fname, para, img, result);
         }
         public virtual void SetFileName(string strMessage)
         {
             if (reader != null)
-                reader.L(strMessage);
+                reader.SetFileName(strMessage);
         }
         public virtual void OnWarning(string strMessage)
         {
             if (reader != null)
-                reader.Y(strMessage);
+                reader.OnWarning(strMessage);
         }
         public virtual void OnProgress(int iProgress, string strMessage)
         {
             if (reader != null)
-                reader.b(iProgress, strMessage);
+                reader.OnProgress(iProgress, strMessage);
         }
     }
 }

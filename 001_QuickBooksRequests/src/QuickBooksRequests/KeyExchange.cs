@@ -128,7 +128,7 @@ namespace QuickBooksRequests
 
         public void GenerateRandomExponent(int a)
         {
-            this.SetExponent(new BigNumber(RandomBytes.e(a / 8)));
+            this.SetExponent(new BigNumber(1, RandomBytes.e(a / 8)));
         }
 
         public void SetExponent(BigNumber a)

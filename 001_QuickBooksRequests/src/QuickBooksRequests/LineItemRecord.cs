@@ -227,13 +227,13 @@ namespace QuickBooksRequests {
 		}
 
 		public string GetItemValue(int index) {
-			string result = ((ItemLine2)itemGroupLine.GetItemLines()[index]).F();
+			string result = ((ItemLine2)itemGroupLine.GetItemLines()[index]).ParentOrDefault();
 			return result;
 		}
 
 		public void SetItemValue(int index, string value) {
 			try {
-				((ItemLine2)itemGroupLine.GetItemLines()[index]).a(value);
+				((ItemLine2)itemGroupLine.GetItemLines()[index]).FindChildValue(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -253,26 +253,26 @@ namespace QuickBooksRequests {
 		}
 
 		public string GetItemHeight(int index) {
-			string result = ((ItemLine2)itemGroupLine.GetItemLines()[index]).J();
+			string result = ((ItemLine2)itemGroupLine.GetItemLines()[index]).GetRequirement();
 			return result;
 		}
 
 		public void SetItemHeight(int index, string value) {
 			try {
-				((ItemLine2)itemGroupLine.GetItemLines()[index]).B(value);
+				((ItemLine2)itemGroupLine.GetItemLines()[index]).SetMinVersion(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
 		}
 
 		public string GetItemOwner(int index) {
-			string result = ((ItemLine2)itemGroupLine.GetItemLines()[index]).t();
+			string result = ((ItemLine2)itemGroupLine.GetItemLines()[index]).ParentHasEntry();
 			return result;
 		}
 
 		public void SetItemOwner(int index, string value) {
 			try {
-				((ItemLine2)itemGroupLine.GetItemLines()[index]).Q(value);
+				((ItemLine2)itemGroupLine.GetItemLines()[index]).SetOverrideName(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -306,7 +306,7 @@ namespace QuickBooksRequests {
 		
 		public void SetItemBorder(int index, string value) {
 			try {
-				((ItemLine2)itemGroupLine.GetItemLines()[index]).oP(value);
+				((ItemLine2)itemGroupLine.GetItemLines()[index]).SetPriceLevelName(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -314,7 +314,7 @@ namespace QuickBooksRequests {
 		
 		public void SetItemShadow(int index, string value) {
 			try {
-				((ItemLine2)itemGroupLine.GetItemLines()[index]).oY(value);
+				((ItemLine2)itemGroupLine.GetItemLines()[index]).SetPriceLevelListId(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -334,33 +334,33 @@ namespace QuickBooksRequests {
 		}
 		
 		public string GetItemLabelText(int index) {
-			string result = ((ItemLine2)itemGroupLine.GetItemLines()[index]).a();
+			string result = ((ItemLine2)itemGroupLine.GetItemLines()[index]).GetItemName();
 			return result;
 		}
 		
 		public void SetItemLabelText(int index, string value) {
 			try {
-				((ItemLine2)itemGroupLine.GetItemLines()[index]).gZ(value);
+				((ItemLine2)itemGroupLine.GetItemLines()[index]).SetRate(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
 		}
 		
 		public string GetItemIcon(int index) {
-			string result = ((ItemLine2)itemGroupLine.GetItemLines()[index]).v();
+			string result = ((ItemLine2)itemGroupLine.GetItemLines()[index]).IsReady();
 			return result;
 		}
 		
 		public void SetItemIcon(int index, string value) {
 			try {
-				((ItemLine2)itemGroupLine.GetItemLines()[index]).oV(value);
+				((ItemLine2)itemGroupLine.GetItemLines()[index]).SetRatePercent(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
 		}
 		
 		public string GetItemTooltip(int index) {
-			string result = ((ItemLine2)itemGroupLine.GetItemLines()[index]).U();
+			string result = ((ItemLine2)itemGroupLine.GetItemLines()[index]).IsLocked();
 			return result;
 		}
 		
@@ -373,7 +373,7 @@ namespace QuickBooksRequests {
 		}
 		
 		public string GetItemAlias(int index) {
-			string result = ((ItemLine2)itemGroupLine.GetItemLines()[index]).W();
+			string result = ((ItemLine2)itemGroupLine.GetItemLines()[index]).GetValueOrBuild();
 			return result;
 		}
 		
@@ -418,7 +418,7 @@ namespace QuickBooksRequests {
 
 		public void SetHeader(string value) {
 			try {
-				itemGroupLine.gf(value);
+				itemGroupLine.SetQbxmlVersion(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -461,11 +461,64 @@ namespace QuickBooksRequests {
 			}
 		}
 
-		public virtual void NotifyItemChanged(int code, string message) {
+		public virtual void OnError(int code, string message) {
 			bool hasNoNotifier = progressNotifier == null;
 			if (!hasNoNotifier) {
-				progressNotifier.y(code, message);
+				progressNotifier.Notify(code, message);
 			}
 		}
+		public void S(int i) { SetIndex(i); }
+		public void wh(string v) { SetHeader(v); }
+		public string Q() { return GetSummary(); }
+		public void wV(string v) { SetSummary(v); }
+		public int l() { return GetItemCount(); }
+		public string GetGroupId() { return GetTitle(); }
+		public string GetGroupName() { return GetPath(); }
+		public string wb(int i) { return GetItemValue(i); }
+		public string F() { return GetNote(); }
+		public void LoadXml(string v) { SetSummary(v); }
+		public string N() { return GetTitle(); }
+		public void SetMode(int i) { SetIndex(i); }
+		public string wT(int i) { return GetItemMarker(i); }
+		public string y() { return GetPath(); }
+		public string G(int i) { return GetItemKind(i); }
+		public int GetLineCount() { return GetItemCount(); }
+		public string GetLineId(int i) { return GetItemValue(i); }
+		public string GetTotalAmount() { return GetCaption(); }
+		public string Q(int i) { return GetItemUnit(i); }
+		public string R() { return GetCaption(); }
+		public string e(int i) { return GetItemLabel(i); }
+		public string wG(int i) { return GetItemRank(i); }
+		public string wI(int i) { return GetItemStatus(i); }
+		public string wJ(int i) { return GetItemColor(i); }
+		public string wa(int i) { return GetItemGroup(i); }
+		public string wf(int i) { return GetItemHint(i); }
+		public string wm(int i) { return GetItemNote(i); }
+		public string ww(int i) { return GetItemDetail(i); }
+		public string GetGroupLineId() { return GetNote(); }
+		public string GetGroupXml() { return GetSummary(); }
+		public string GetLineAmount(int i) { return GetItemLabel(i); }
+		public string GetLineClassId(int i) { return GetItemKind(i); }
+		public string GetLineDescription(int i) { return GetItemHint(i); }
+		public string GetLineItemId(int i) { return GetItemDetail(i); }
+		public string GetLineItemName(int i) { return GetItemNote(i); }
+		public string GetLineQuantity(int i) { return GetItemMarker(i); }
+		public string GetLineUnitOfMeasure(int i) { return GetItemRank(i); }
+		public string ToXml() { return GetSummary(); }
+		public string c(int i) { return GetItemName(i); }
+		public string wr(int i) { return GetItemAlias(i); }
+		public string y(int i) { return GetItemCaption(i); }
+		public string GetItemId(int i) { return GetItemDetail(i); }
+		public string GetLineClass(int i) { return GetItemUnit(i); }
+		public string GetLineOther1(int i) { return GetItemHeight(i); }
+		public string GetLineOther2(int i) { return GetItemOwner(i); }
+		public string GetLineOverrideAccountId(int i) { return GetItemStatus(i); }
+		public string GetLineRate(int i) { return GetItemLabelText(i); }
+		public string GetLineTaxCodeId(int i) { return GetItemAlias(i); }
+		public string GetLineXml(int i) { return GetItemName(i); }
+		public string K(int i) { return GetItemTag(i); }
+		public string O(int i) { return GetItemFormat(i); }
+		public int a(int i) { return GetItemSize(i); }
+		public string wc(int i) { return GetItemLabelText(i); }
 	}
 }

@@ -366,35 +366,35 @@ namespace QuickBooksRequests {
 		public virtual void ReportError(int code, string message) {
 			bool hasNoFilter = recordFilter == null;
 			if (!hasNoFilter) {
-				recordFilter.p(code, message);
+				recordFilter.ReportError(code, message);
 			}
 		}
 
 		public virtual void WriteBlobFile(byte[] data, string name, string path, string kind, bool[] flags) {
 			bool hasNoFilter = recordFilter == null;
 			if (!hasNoFilter) {
-				recordFilter.m(data, name, path, kind, flags);
+				recordFilter.WriteBlobFile(data, name, path, kind, flags);
 			}
 		}
 
 		public virtual void SetFileName(string fileName) {
 			bool hasNoFilter = recordFilter == null;
 			if (!hasNoFilter) {
-				recordFilter.K(fileName);
+				recordFilter.SetFileName(fileName);
 			}
 		}
 
 		public virtual void OnWarning(string message) {
 			bool hasNoFilter = recordFilter == null;
 			if (!hasNoFilter) {
-				recordFilter.l(message);
+				recordFilter.OnWarning(message);
 			}
 		}
 
 		public virtual void OnProgress(int code, string message) {
 			bool hasNoFilter = recordFilter == null;
 			if (!hasNoFilter) {
-				recordFilter.o(code, message);
+				recordFilter.OnProgress(code, message);
 			}
 		}
 	}

@@ -1,5 +1,6 @@
 using System;
 using System.Data.SqlTypes;
+using System.Linq;
 
 namespace QuickBooksRequests
 {
@@ -27,6 +28,20 @@ namespace QuickBooksRequests
         public int Top = -1;
         protected internal int NextParameterIndex = 1;
         public ItemList<string> ColumnNames = new ItemList<string>();
+
+        /// <summary>The table of the statement (Prefix).</summary>
+        public string adx
+        {
+            get { return this.Prefix; }
+            set { this.Prefix = value; }
+        }
+
+        /// <summary>The columns of the statement (Columns).</summary>
+        public ItemList<ColumnRef> adv
+        {
+            get { return this.Columns; }
+            set { this.Columns = value; }
+        }
 
         protected internal  SelectQuery()
         {

@@ -891,27 +891,27 @@ namespace QuickBooksRequests
         public virtual void ReportError(int iError, string strError)
         {
             if (transformer != null)
-                transformer.X(iError, strError);
+                transformer.ReportError(iError, strError);
         }
         public virtual void WriteBlobFile(byte[] imgpos, string fname, string para, string img, bool[] result)
         {
             if (transformer != null)
-                transformer.Y(imgpos, fname, para, img, result);
+                transformer.WriteBlobFile(imgpos, fname, para, img, result);
         }
         public virtual void SetFileName(string strMessage)
         {
             if (transformer != null)
-                transformer.u(strMessage);
+                transformer.SetFileName(strMessage);
         }
         public virtual void OnWarning(string strMessage)
         {
             if (transformer != null)
-                transformer.s(strMessage);
+                transformer.OnWarning(strMessage);
         }
         public virtual void OnProgress(int iProgress, string strMessage)
         {
             if (transformer != null)
-                transformer.t(iProgress, strMessage);
+                transformer.OnProgress(iProgress, strMessage);
         }
     }
 }

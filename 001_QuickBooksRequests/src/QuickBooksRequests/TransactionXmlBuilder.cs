@@ -174,8 +174,8 @@ namespace QuickBooksRequests {
                     if (!StringUtil.IsEmpty(b.GetItemBadge(i))) {
                         LineItemRecord groupLine = new LineItemRecord();
                         groupLine.SetIndex(0);
-                        groupLine.SetSourceXml(b.GetFooterText());
-                        groupLine.SetGroupXml(b.GetItemAlias(i));
+                        groupLine.SetHeader(b.GetFooterText());
+                        groupLine.SetSummary(b.GetItemAlias(i));
                         groupLines.Add(groupLine);
                     }
                 }
@@ -528,8 +528,8 @@ namespace QuickBooksRequests {
                 if (!StringUtil.IsEmpty(group)) {
                     LineItemRecord groupLine = new LineItemRecord();
                     groupLine.SetIndex(0);
-                    groupLine.SetSourceXml(b.GetFooterText());
-                    groupLine.SetGroupXml(b.GetItemAlias(i));
+                    groupLine.SetHeader(b.GetFooterText());
+                    groupLine.SetSummary(b.GetItemAlias(i));
                     iX.SetOutput("itemamount#", groupLine.GetTotalAmount());
                     if (rowPerLine) {
                         this.WriteHeaderFields(iX, b, fields);
@@ -545,17 +545,17 @@ namespace QuickBooksRequests {
                         iX.SetOutput("itemgroupid#", groupLine.GetGroupId());
                         iX.SetOutput("itemdescription#", groupLine.GetLineDescription(j));
                         iX.SetOutput("itemquantity#", groupLine.GetLineQuantity(j));
-                        iX.SetOutput("itemtaxcode#", groupLine.GetLineTaxCode(j));
+                        iX.SetOutput("itemtaxcode#", groupLine.GetItemGroup(j));
                         iX.SetOutput("itemtaxcodeid#", groupLine.GetLineTaxCodeId(j));
                         iX.SetOutput("itemunitofmeasure#", groupLine.GetLineUnitOfMeasure(j));
-                        iX.SetOutput("itemoverrideaccount#", groupLine.GetLineOverrideAccount(j));
+                        iX.SetOutput("itemoverrideaccount#", groupLine.GetItemColor(j));
                         iX.SetOutput("itemoverrideaccountid#", groupLine.GetLineOverrideAccountId(j));
-                        iX.SetOutput("itemcost#", groupLine.GetLineCost(j));
-                        iX.SetOutput("itemcustomer#", groupLine.GetLineCustomer(j));
-                        iX.SetOutput("itemcustomerid#", groupLine.GetLineCustomerId(j));
+                        iX.SetOutput("itemcost#", groupLine.GetItemCaption(j));
+                        iX.SetOutput("itemcustomer#", groupLine.GetItemFormat(j));
+                        iX.SetOutput("itemcustomerid#", groupLine.GetItemTag(j));
                         iX.SetOutput("itemclass#", groupLine.GetLineClass(j));
                         iX.SetOutput("itemclassid#", groupLine.GetLineClassId(j));
-                        iX.SetOutput("itembillablestatus#", BillableStatusConverter.FormatBillableStatus(groupLine.GetLineBillableStatus(j)));
+                        iX.SetOutput("itembillablestatus#", BillableStatusConverter.FormatBillableStatus(groupLine.GetItemSize(j)));
                         if (rowPerLine) {
                             this.WriteHeaderFields(iX, b, fields);
                             iX.SetOutput("rows@next", nextRow);

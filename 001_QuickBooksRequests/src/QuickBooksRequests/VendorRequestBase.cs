@@ -311,7 +311,7 @@ namespace QuickBooksRequests
         protected internal void LogRequest(IDocumentModel elemIn, JournalRequest rtVendor)
         {
             string str1 = elemIn.Yh("logfile");
-            bool flag = StringUtil.wG((object)str1);
+            bool flag = StringUtil.wG(str1);
             if (!flag)
             {
                 string str2 = "";
@@ -334,7 +334,7 @@ namespace QuickBooksRequests
         protected internal void LogResponse(IDocumentModel elemIn, JournalRequest rtVendor)
         {
             string str = elemIn.Yh("logfile");
-            bool flag = StringUtil.wG((object)str);
+            bool flag = StringUtil.wG(str);
             if (!flag)
                 Logger.I(str).e(3, "\r\nResponse:\r\n" + rtVendor.kx());
         }

@@ -88,7 +88,7 @@ namespace System.Data.CData.QuickBooks {
    else throw new NotSupportedException("Operation prohibited: list is read-only.");
   }
   IEnumerator IEnumerable.GetEnumerator() {
-   IEnumerator __retVal = new WrappingEnumerator(m_List.GetEnumerator(), new ObjectTransform(Wrap));
+   IEnumerator __retVal = new AuthorizedUserEnumerator(m_List.GetEnumerator(), new ObjectTransform(Wrap));
    return __retVal;
   }
   public int Add(object value) {

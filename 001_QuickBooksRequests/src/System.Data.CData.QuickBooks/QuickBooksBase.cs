@@ -113,7 +113,7 @@ namespace QuickBooksRequests
                     {
                         LineItemRecord record = new LineItemRecord();
                         record.SetMode(0);
-                        record.SetContext(transaction.GetFooterText());
+                        record.SetHeader(transaction.GetFooterText());
                         record.LoadXml(transaction.GetItemAlias(k));
                         groupRecords.Add(record);
                     }
@@ -802,7 +802,7 @@ namespace QuickBooksRequests
                 {
                     LineItemRecord record = new LineItemRecord();
                     record.SetMode(0);
-                    record.SetContext(transaction.GetFooterText());
+                    record.SetHeader(transaction.GetFooterText());
                     record.LoadXml(transaction.GetItemAlias(u));
                     request.SetOutput("itemamount#", record.GetTotalAmount());
                     if (rowPerLine)
@@ -812,27 +812,27 @@ namespace QuickBooksRequests
                         request.NextRow();
                     }
 
-                    for (int q = 0; q < record.LineCount(); q++)
+                    for (int q = 0; q < record.GetItemCount(); q++)
                     {
-                        request.SetOutput("itemamount#", record.GetAmount(q));
+                        request.SetOutput("itemamount#", record.GetItemLabel(q));
                         request.SetOutput("itemname#", record.GetItemName(q));
                         request.SetOutput("itemid#", record.GetItemId(q));
                         request.SetOutput("itemlineid#", record.GetLineId(q));
                         request.SetOutput("itemgroup#", record.GetGroupName());
                         request.SetOutput("itemgroupid#", record.GetGroupId());
-                        request.SetOutput("itemdescription#", record.GetDescription(q));
-                        request.SetOutput("itemquantity#", record.GetQuantity(q));
-                        request.SetOutput("itemtaxcode#", record.GetTaxCode(q));
-                        request.SetOutput("itemtaxcodeid#", record.GetTaxCodeId(q));
-                        request.SetOutput("itemunitofmeasure#", record.GetUnitOfMeasure(q));
-                        request.SetOutput("itemoverrideaccount#", record.GetOverrideAccount(q));
-                        request.SetOutput("itemoverrideaccountid#", record.GetOverrideAccountId(q));
-                        request.SetOutput("itemcost#", record.GetCost(q));
-                        request.SetOutput("itemcustomer#", record.GetCustomer(q));
-                        request.SetOutput("itemcustomerid#", record.GetCustomerId(q));
-                        request.SetOutput("itemclass#", record.GetClass(q));
-                        request.SetOutput("itemclassid#", record.GetClassId(q));
-                        request.SetOutput("itembillablestatus#", BillableStatusConverter.FormatBillableStatus(record.GetBillableStatus(q)));
+                        request.SetOutput("itemdescription#", record.GetItemHint(q));
+                        request.SetOutput("itemquantity#", record.GetItemMarker(q));
+                        request.SetOutput("itemtaxcode#", record.GetItemGroup(q));
+                        request.SetOutput("itemtaxcodeid#", record.GetItemAlias(q));
+                        request.SetOutput("itemunitofmeasure#", record.GetItemRank(q));
+                        request.SetOutput("itemoverrideaccount#", record.GetItemColor(q));
+                        request.SetOutput("itemoverrideaccountid#", record.GetItemStatus(q));
+                        request.SetOutput("itemcost#", record.GetItemCaption(q));
+                        request.SetOutput("itemcustomer#", record.GetItemFormat(q));
+                        request.SetOutput("itemcustomerid#", record.GetItemTag(q));
+                        request.SetOutput("itemclass#", record.GetItemUnit(q));
+                        request.SetOutput("itemclassid#", record.GetItemKind(q));
+                        request.SetOutput("itembillablestatus#", BillableStatusConverter.FormatBillableStatus(record.GetItemSize(q)));
                         if (rowPerLine)
                         {
                             WriteHeaderOutputs(request, transaction, fields);

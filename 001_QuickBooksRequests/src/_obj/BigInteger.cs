@@ -530,11 +530,11 @@ namespace QuickBooksRequests
             {
                 throw new QuickBooksRequests.QuickBooksException(901, "Internal error in XML Parser (ParseForReturnedObject)");
             }
-            int count = this.Document.uo();
+            int count = this.Document.GetAttributeCount();
             int index;
             for (index = 0; index < count; index = index + 1)
             {
-                if (this.Document.F(index).Equals("messageSetStatusCode"))
+                if (this.Document.GetAttributeName(index).Equals("messageSetStatusCode"))
                 {
                     throw new QuickBooksRequests.QuickBooksException(511, "The QBRequestId has been used previously for another request. Please use a different Id.");
                 }
@@ -596,9 +596,9 @@ namespace QuickBooksRequests
             if (!this.Document.sX(path))
             {
                 this.Document.sy("/");
-                if (this.Document.uC().EndsWith("Ret"))
+                if (this.Document.GetElementName().EndsWith("Ret"))
                 {
-                    this.responseParts.x(new QuickBooksRequests.ResultPart(this.MapResultName(this.Document.uC()), this.Document.uL()));
+                    this.responseParts.x(new QuickBooksRequests.ResultPart(this.MapResultName(this.Document.GetElementName()), this.Document.uL()));
                 }
             }
             else

@@ -251,8 +251,8 @@ namespace QuickBooksRequests
 					submitted.Config(("ResolveXPathOnSet=false"));
 					XmlElementNode expected = (new XmlElementNode());
 					expected.Config(("ResolveXPathOnSet=false"));
-					submitted.Load(TargetUrl);
-					expected.Load(requestText);
+					submitted.Parse(TargetUrl);
+					expected.Parse(requestText);
 					submitted.SetXPath(("/[1]"));
 					expected.SetXPath(("/[1]"));
 					CompareXml(submitted, expected, caseSensitive);
@@ -808,7 +808,7 @@ namespace QuickBooksRequests
 
 					if (!StringUtil.IsNullOrEmpty(this.Etag))
 					{
-						Logger.Get(this.Etag).LogFormat(2, ("[Request] {0} {1}"), new string[]{Verb.ToUpper(), request.GetUrl()});
+						Logger.Get(this.Etag).D(2, ("[Request] {0} {1}"), new string[]{Verb.ToUpper(), request.GetUrl()});
 					}
 
 					/* Start processing the request. */
@@ -877,7 +877,7 @@ namespace QuickBooksRequests
 				{
 					if (!StringUtil.IsNullOrEmpty(this.Etag))
 					{
-						Logger.Get(this.Etag).LogFormat(2, ("[Response] {0}"), new string[]{request.GetStatusLine()});
+						Logger.Get(this.Etag).D(2, ("[Response] {0}"), new string[]{request.GetStatusLine()});
 
 						TextBuilder log = new TextBuilder();
 

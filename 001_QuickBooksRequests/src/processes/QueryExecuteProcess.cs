@@ -1263,7 +1263,7 @@ namespace QuickBooksRequests
 			}
 			else if (statement.YY() != null)
 			{
-				return statement.YY().R();
+				return statement.YY().Prefix;
 			}
 			else
 			{

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text;
 
 namespace QuickBooksRequests {
@@ -794,14 +795,14 @@ namespace QuickBooksRequests {
                requestLogInfo.Append(StringUtil.getClassName(this) + " request sent\r\n");
             }
             
-            Logger.getLogWriter(logFileName).log(3, "\r\n" + requestLogInfo);
+            Logger.I(logFileName).e(3, "\r\n" + requestLogInfo);
          }
       }
 
       protected internal void LogResponse(IDocumentModel bdata, ProfileProxy request) {
          String logFileName = bdata.GetParamValueString("logfile");
          if (!StringUtil.isNullOrEmpty(logFileName)) {
-            Logger.getLogWriter(logFileName).log(3, "\r\nResponse:\r\n" + request.GetFormat());
+            Logger.I(logFileName).e(3, "\r\nResponse:\r\n" + request.GetFormat());
          }
       }
 

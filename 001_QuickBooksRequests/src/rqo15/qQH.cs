@@ -60,9 +60,9 @@ namespace QuickBooksRequests
 
 		public VendorCredit(object acct, object parent) : base(parent)
 		{
-			if (acct is ParentRequest)
+			if (acct is IEntryListBase)
 			{
-				Notifier = (ParentRequest)acct;
+				Notifier = (IEntryListBase)acct;
 			}
 			ClearFields();
 		}

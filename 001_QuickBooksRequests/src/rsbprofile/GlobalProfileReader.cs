@@ -27,23 +27,23 @@ namespace QuickBooksRequests {
       try {
         if (System.IO.File.Exists( fileName )) {
           XPathSegments xN = new XPathSegments( this, this );
-          xN.D( true );
+          xN.SetBuildDom( true );
 
           // read the file
           fs = new System.IO.FileStream( fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read );
           var b = new Byte[fs.Length];
           fs.Read( b, 0, b.Length );
-          xN.y( ByteConverter.F( b ) );
+          xN.Parse( ByteConverter.F( b ) );
 
-          xN.IU( "/MelmeTroGlobalProfile/" );
-          for (Int32 i = 1; i <= xN.E.N(); i++) {
-            xN.IU( "/MelmeTroGlobalProfile/[" + i + "]" );
-            String k = xN.hR();
-            String v = xN.hK();
+          xN.SetXPath( "/MelmeTroGlobalProfile/" );
+          for (Int32 i = 1; i <= xN.GetChildCount(); i++) {
+            xN.SetXPath( "/MelmeTroGlobalProfile/[" + i + "]" );
+            String k = xN.GetElementName();
+            String v = xN.GetText();
 
             settings[k.ToLower()] = v;
 
-            xN.IU( "/MelmeTroGlobalProfile/" );
+            xN.SetXPath( "/MelmeTroGlobalProfile/" );
           }
         }
       }

@@ -1269,7 +1269,7 @@ namespace QuickBooksRequests
 		{
 			try
 			{
-				return ((IConnectorConfig)invoice).Execute(sql);
+				return ((IConnectorConfig)invoice).Config(sql);
 			}
 			catch (SdkException ex)
 			{

@@ -986,7 +986,7 @@ namespace QuickBooksRequests
 		{
 			try
 			{
-				return ((IConnectorConfig)estimate).Execute(sql);
+				return ((IConnectorConfig)estimate).Config(sql);
 			}
 			catch (SdkException ex)
 			{

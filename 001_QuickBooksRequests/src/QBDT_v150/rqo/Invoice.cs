@@ -1068,18 +1068,18 @@ namespace QuickBooksRequests
                         c.Yw("itemdescription#", expandedItemGroup.wf(j));
                         c.Yw("itemtaxcode#", expandedItemGroup.wa(j));
                         c.Yw("itemunitofmeasure#", expandedItemGroup.wG(j));
-                        c.Yw("itemratepercent#", expandedItemGroup.we(j));
+                        c.Yw("itemratepercent#", expandedItemGroup.GetItemIcon(j));
                         c.Yw("itemclass#", expandedItemGroup.Q(j));
                         c.Yw("itemclassid#", expandedItemGroup.G(j));
-                        c.Yw("itemservicedate#", expandedItemGroup.wX(j));
+                        c.Yw("itemservicedate#", expandedItemGroup.GetItemTooltip(j));
                         c.Yw("itemoverrideaccount#", expandedItemGroup.wJ(j));
                         c.Yw("itemoverrideaccountid#", expandedItemGroup.wI(j));
                         c.Yw("itemlinktotxnid#", r.wu(i));
                         c.Yw("itemlinktotxnlineid#", r.wK(i));
-                        c.Yw("itemother1#", expandedItemGroup.wD(j));
-                        c.Yw("itemother2#", expandedItemGroup.wS(j));
+                        c.Yw("itemother1#", expandedItemGroup.GetItemHeight(j));
+                        c.Yw("itemother2#", expandedItemGroup.GetItemOwner(j));
                         c.Yw("itemcustomfields#", this.GetCustomFieldXml(c, expandedItemGroup.c(j)));
-                        c.Yw("itemIsGetPrintItemsInGroup#", "" + expandedItemGroup.U());
+                        c.Yw("itemIsGetPrintItemsInGroup#", "" + expandedItemGroup.IsReady());
 
                         if (withdatasrcs)
                         {

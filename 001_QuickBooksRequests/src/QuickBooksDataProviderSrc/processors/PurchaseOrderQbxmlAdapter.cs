@@ -305,8 +305,8 @@ namespace QuickBooksRequests {
 					existingLineIds[index]=order.GetItemTitle(index);
 					if(!StringUtil.IsEmpty(order.GetItemLocale(index))) {
 						LineItemRecord groupLine=new LineItemRecord();
-						groupLine.SetMode(4);groupLine.SetSource(order.GetBody());
-						groupLine.Load(order.GetItemLabel(index));
+						groupLine.SetMode(4);groupLine.SetSummary(order.GetBody());
+						groupLine.SetSummary(order.GetItemLabel(index));
 						groupLines.Add(groupLine);
 					}
 				}rowCount=model.GetValueCount("item_behavior");
@@ -459,15 +459,15 @@ namespace QuickBooksRequests {
 				for(int index=0; index<groupLines.GetCount(); index++) {
 					int itemCount=order.GetItemCount();
 					LineItemRecord groupLine=(LineItemRecord)groupLines.GetAt(index);
-					string groupLineId=groupLine.GetTxnLineId();
+					string groupLineId=groupLine.GetNote();
 					if(groupLineId.Equals("-1")) {
 						order.AddItem();
-						order.SetItemLabel(itemCount,groupLine.GetContent());
+						order.SetItemLabel(itemCount,groupLine.GetSummary());
 					} else {
 						handledLineIds=handledLineIds+groupLineId+",";
 						for(int position=0; position<itemCount; position++) {
 							if(groupLineId.Equals(order.GetItemTitle(position))) {
-								order.SetItemLabel(position,groupLine.GetContent());
+								order.SetItemLabel(position,groupLine.GetSummary());
 								break;
 							}
 						}
@@ -706,8 +706,8 @@ namespace QuickBooksRequests {
 				string group=order.GetItemGroup(index);
 				if(!StringUtil.IsEmpty(group)) {
 					LineItemRecord groupLine=new LineItemRecord();
-					groupLine.SetMode(4);groupLine.SetSource(order.GetBody());
-					groupLine.Load(order.GetItemLabel(index));
+					groupLine.SetMode(4);groupLine.SetSummary(order.GetBody());
+					groupLine.SetSummary(order.GetItemLabel(index));
 					model.SetOutput("itemamount#",groupLine.GetTotalAmount());
 					model.SetOutput("itemcustomfields#",ExtractDataExtXml(model,order.GetItemLabel(index),true,model.GetValue("customFieldMode")));
 					if(rowPerEntry) {
@@ -718,7 +718,7 @@ namespace QuickBooksRequests {
 					for(int lineIndex=0; lineIndex<groupLine.GetLineCount(); lineIndex++) {
 						model.SetOutput("itemamount#",groupLine.GetLineAmount(lineIndex));
 						model.SetOutput("itemid#",groupLine.GetLineItemId(lineIndex));
-						model.SetOutput("itemlineid#",groupLine.GetLineTxnLineId(lineIndex));
+						model.SetOutput("itemlineid#",groupLine.GetItemValue(lineIndex));
 						model.SetOutput("itemname#",groupLine.GetLineItemName(lineIndex));
 						model.SetOutput("itemgroup#",groupLine.GetGroupName());
 						model.SetOutput("itemgroupid#",groupLine.GetGroupId());
@@ -730,17 +730,17 @@ namespace QuickBooksRequests {
 						model.SetOutput("itemunitofmeasure#",groupLine.GetLineUnitOfMeasure(lineIndex));
 						model.SetOutput("itemclass#",groupLine.GetLineClass(lineIndex));
 						model.SetOutput("itemclassid#",groupLine.GetLineClassId(lineIndex));
-						model.SetOutput("itemoverrideaccount#",groupLine.GetLineOverrideAccount(lineIndex));
+						model.SetOutput("itemoverrideaccount#",groupLine.GetItemColor(lineIndex));
 						model.SetOutput("itemoverrideaccountid#",groupLine.GetLineOverrideAccountId(lineIndex));
 						model.SetOutput("itempartnumber#","");
 						model.SetOutput("itemreceivedquantity#","");
 						model.SetOutput("itemdescription#",groupLine.GetLineDescription(lineIndex));
-						model.SetOutput("itemservicedate#",groupLine.GetLineServiceDate(lineIndex));
-						model.SetOutput("itemcustomer#",groupLine.GetLineCustomer(lineIndex));
-						model.SetOutput("itemcustomerid#",groupLine.GetLineCustomerId(lineIndex));
+						model.SetOutput("itemservicedate#",groupLine.GetItemTooltip(lineIndex));
+						model.SetOutput("itemcustomer#",groupLine.GetItemFormat(lineIndex));
+						model.SetOutput("itemcustomerid#",groupLine.GetItemTag(lineIndex));
 						model.SetOutput("itemother1#",groupLine.GetLineOther1(lineIndex));
 						model.SetOutput("itemother2#",groupLine.GetLineOther2(lineIndex));
-						manuallyClosed=groupLine.GetLineManuallyClosed(lineIndex);
+						manuallyClosed=groupLine.GetItemWidth(lineIndex);
 						if(manuallyClosed==0) {
 							model.SetOutput("itemmanuallyclosed#","NotSet");
 						} else if(manuallyClosed==1) {
@@ -750,7 +750,7 @@ namespace QuickBooksRequests {
 						} else {
 							model.SetOutput("itemmanuallyclosed#",""+manuallyClosed);
 						}
-						model.SetOutput("itemcustomfields#",this.GetCustomFieldXml(model,groupLine.GetLineDataExt(lineIndex)));
+						model.SetOutput("itemcustomfields#",this.GetCustomFieldXml(model,groupLine.GetItemName(lineIndex)));
 						if(rowPerEntry) {
 							WriteHeaderFields(model,order,fields);
 							model.SetOutput("rows@next",nextRow);

@@ -206,7 +206,7 @@ namespace QuickBooksRequests
 		                IPropertyMap m;
 		                while (it.MoveNext())
 		                {
-		                    m = it.get_Current();
+		                    m = it.Current;
 		                    if (ByteConverter.Q(columnName, SchemaInfo.GetColumnName(m)))
 		                    {
 		                        cName = m.PX("InternalColumnName");

@@ -386,6 +386,11 @@ namespace QuickBooksRequests
             return null;
         }
 
+        public bool IsRegistered(FunctionCall2 f)
+        {
+            return FindFunction(f) != null;
+        }
+
         /// <summary>	Determine whether the function is an aggregate function.
         ///
         ///
@@ -624,7 +629,7 @@ namespace QuickBooksRequests
                 {
                     while (it.MoveNext())
                     {
-                        IPropertyMap m = it.get_Current();
+                        IPropertyMap m = it.Current;
                         bool isKey = BoolParser.I(m.PX("IsKey"));
                         if (isKey == true)
                         {
@@ -706,7 +711,7 @@ namespace QuickBooksRequests
                 {
                     while (it.MoveNext())
                     {
-                        IPropertyMap row = it.get_Current();
+                        IPropertyMap row = it.Current;
                         if (row.PX("ColumnName") != null 
                             && StringUtil.kh(row.PX("ColumnName"), colName))
                         {

@@ -156,7 +156,7 @@ using System;
             LogMessage(connection, "Report Response: " + s2);
             try {
                 response = new XmlElementNode();
-                response.l(true);
+                response.SetBuildDom(true);
                 response.v("CacheContent=true");
                 response.Q(s2);
             }
@@ -506,9 +506,9 @@ using System;
             try {
                 response.S(pathToParent);
 
-                for (int i = 0; i < response.J(); i++) {
-                    string aname = response.G(i);
-                    string avalue = response.F(i);
+                for (int i = 0; i < response.GetAttributeCount(); i++) {
+                    string aname = response.GetAttributeName(i);
+                    string avalue = response.GetAttributeValue(i);
 
                     if (avalue.Equals(qualifyingField)) {
                         valFields[0] = Unescape(aname);

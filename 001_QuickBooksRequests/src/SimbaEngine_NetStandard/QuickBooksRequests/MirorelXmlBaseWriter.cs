@@ -215,7 +215,7 @@ namespace QuickBooksRequests
 
             try
             {
-                ChildCount = currentAttributes.z().U();
+                ChildCount = currentAttributes.GetAttributeCount();
                 String sz = this.CurrentPath.ToString() + "/*";
                 PathDepths.Add(CurrentPath.K());
                 CurrentPath.PL("/").PL(localName);

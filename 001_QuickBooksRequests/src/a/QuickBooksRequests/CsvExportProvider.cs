@@ -540,6 +540,21 @@ namespace QuickBooksRequests {
 
     private IPropertyMap column;
     internal ColumnRef Reference;
+
+    // an input or output of an operation info (IEntryHandle): name, xs:type, required, alias
+    internal String k;
+    internal String C;
+    internal bool e;
+    internal String s;
+
+    public String GetDisplayName() { return GetAlias(); }
+    public String GetTypeName() { return GetDataType(); }
+    public String GetSize() { return GetColumnSize(); }
+    public int GetDbType() { return GetProviderType(); }
+    public String q() { return GetDataType(); }
+    public String p() { return GetColumnSize(); }
+    public String G() { return GetPrecision(); }
+    public String c() { return GetScale(); }
   }
 
   internal class RowFactory

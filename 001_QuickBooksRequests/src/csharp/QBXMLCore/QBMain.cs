@@ -647,7 +647,7 @@ namespace QuickBooksRequests {
 		/// </summary>
 		protected internal void SendRequest2(string d, int ab) {
 			if (DebugEnabled) {
-				this.SetStatusText("\n\n*** DEBUGGING INFO --- Outgoing To QB: \n" + d);
+				this.NotifyMessage("\n\n*** DEBUGGING INFO --- Outgoing To QB: \n" + d);
 			}
             this.OutgoingRequest = d;
 			if (!this.includeProlog) {
@@ -658,7 +658,7 @@ namespace QuickBooksRequests {
 			}
             string ac = SendMessage(d);
 			if (DebugEnabled) {
-				this.SetStatusText("\n\n*** DEBUGGING INFO --- Incoming From QB: \n" + ac);
+				this.NotifyMessage("\n\n*** DEBUGGING INFO --- Incoming From QB: \n" + ac);
 			}
 			string ag = this.ExtractReturnedObject(ac, ab);
             ResetState();

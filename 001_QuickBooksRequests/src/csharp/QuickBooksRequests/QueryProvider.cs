@@ -42,7 +42,7 @@ namespace QuickBooksRequests
 			{
 				try
 				{
-					query = SqlStatement.E(this.statement.Ym().L);
+					query = SqlStatement.E(this.statement.Ym().QueryName);
 				}
 				catch(System.Exception) {
 				}

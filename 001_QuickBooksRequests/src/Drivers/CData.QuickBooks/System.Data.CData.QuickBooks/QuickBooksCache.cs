@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Data.Common;
 
 namespace QuickBooksRequests {
@@ -356,7 +357,7 @@ namespace QuickBooksRequests {
       {
         OpenConnection();
         DbProviderBase provider = GetConnectionManager().GetProvider();
-        String qtd = provider.RenderStatement(SqlStatement.Parse("SELECT * FROM [" + tableName + "] WHERE 0=1", true));
+        String qtd = provider.RenderStatement(SqlStatement.Create("SELECT * FROM [" + tableName + "] WHERE 0=1", true));
         reader = ExecuteReaderCore(qtd, CommandBehavior.Default, null, 4);
         retVal = true;
       }

@@ -152,13 +152,13 @@ namespace QuickBooksRequests
                     req.Query("CurrencyId=" + p.Get("currencyid"));
                 ApplyAdditionalContacts(p, req);
                 if (!StringUtil.IsNullOrWhiteSpace(p.Get("isactive")))
-                    req.SetSecure(BoolParser.ParseBool(p.Get("isactive")));
+                    req.SetSecure(BoolParser.I(p.Get("isactive")));
                 if (p.Get("creditcardaddress") != null)
                     req.SetSessionName(p.Get("creditcardaddress"));
                 if (!StringUtil.IsNullOrWhiteSpace(p.Get("creditcardexpmonth")))
-                    req.SetBufferSize(BoolParser.ParseInt(p.Get("creditcardexpmonth")));
+                    req.SetBufferSize(BoolParser.R(p.Get("creditcardexpmonth")));
                 if (!StringUtil.IsNullOrWhiteSpace(p.Get("creditcardexpyear")))
-                    req.SetRetryCount(BoolParser.ParseInt(p.Get("creditcardexpyear")));
+                    req.SetRetryCount(BoolParser.R(p.Get("creditcardexpyear")));
                 if (p.Get("creditcardnameoncard") != null)
                     req.SetProxyHost(p.Get("creditcardnameoncard"));
                 if (p.Get("creditcardnumber") != null)
@@ -777,7 +777,7 @@ namespace QuickBooksRequests
             }
 
             string includeJobs = p.Get("includejobs");
-            if (!StringUtil.IsNullOrWhiteSpace(includeJobs) && BoolParser.ParseBool(includeJobs))
+            if (!StringUtil.IsNullOrWhiteSpace(includeJobs) && BoolParser.I(includeJobs))
             {
                 if (keySet.Size() == 0 || keySet.Contains("JobStatus"))
                     p.Set("jobstatus", req.Query("JobStatus"));

@@ -542,6 +542,11 @@ namespace QuickBooksRequests
 			QueryDescriptor expr = this.existsQuery;
 			return expr;
 		}
+
+		public QueryDescriptor GetSelectPart()
+		{
+			return this.GetExistsSubquery();
+		}
 	}
 
 
@@ -855,6 +860,11 @@ namespace QuickBooksRequests
 	  string sql = sqlBuilder.ToString();
       return sql;
 	}
+
+		public ItemList<ColumnRef> O()
+		{
+			return this.GetArgumentNodes();
+		}
 
 		public ItemList<ColumnRef> GetArgumentNodes()
 		{
@@ -1179,6 +1189,11 @@ namespace QuickBooksRequests
 			QueryDescriptor expr = this.selectQuery;
 			return expr;
 		}
+
+		public QueryDescriptor GetSelectPart()
+		{
+			return this.GetSelectQuery();
+		}
 	}
 
 
@@ -1315,9 +1330,9 @@ namespace QuickBooksRequests
   {
 		public SqlToken Token = null;
 		public string Text = null;
-		public SortOrder ValueType = null;
+		public System.Data.SqlClient.SortOrder ValueType = System.Data.SqlClient.SortOrder.Unspecified;
 
-		public ColumnBinding(SqlToken p, SortOrder con)
+		public ColumnBinding(SqlToken p, System.Data.SqlClient.SortOrder con)
 		{
 			this.Token = p;
 			this.Text = p.Text;

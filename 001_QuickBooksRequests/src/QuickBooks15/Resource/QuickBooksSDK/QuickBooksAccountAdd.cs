@@ -440,7 +440,7 @@ namespace QuickBooksRequests {
 				Request.Ps();
 			} else {
 				XmlElementNode node = new XmlElementNode();
-				node.l(true);
+				node.SetBuildDom(true);
 				node.v("CacheContent=true");
 				for(int index = 0; index < bridge.GetCount(); index++) {
 					node.Q(bridge.GetItemName(index));

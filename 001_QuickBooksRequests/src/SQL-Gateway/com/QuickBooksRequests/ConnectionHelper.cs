@@ -128,10 +128,10 @@ namespace QuickBooksRequests
             String str = "";
             String connectorPath = p.S("remoteconnectorlocation");
             connectorPath = LocateRemoteConnector(connectorPath);
-            if(connectorPath != null && new FileHandle(connectorPath).a()) {
+            if(connectorPath != null && new IChannelToken(connectorPath).a()) {
                 string data = connectorPath.Replace(".exe", ".ini");
                 IniFileReader ini = null;
-                if(data != null && data.Length > 0 && new FileHandle(data).a()) {
+                if(data != null && data.Length > 0 && new IChannelToken(data).a()) {
                     ini = new IniFileReader(data);
                 } else {
                     ini = new IniFileReader();
@@ -300,7 +300,7 @@ namespace QuickBooksRequests
         private static String LocateRemoteConnector(string location) {
             string fileName = "remoteconnectorservice.exe";
             location = location == null ? "" : location;
-            FileHandle file = new FileHandle(location);
+            IChannelToken file = new IChannelToken(location);
             if(file.a() && file.S()) {
                 return location;
             }

@@ -159,8 +159,8 @@ namespace QuickBooksRequests {
         }
         public TimeTrackingEntry(object objRef, object factoryRef) : base(factoryRef) {
             ClearFields();
-            if (objRef is lhC) {
-                Notifier = (lhC)objRef;
+            if (objRef is ICounterBase) {
+                Notifier = (ICounterBase)objRef;
             }
         }
         public void SetTransactionDate(string value) {
@@ -315,8 +315,8 @@ namespace QuickBooksRequests {
             return s;
         }
         public StatementCharge(object objRef, object factoryRef) : base(factoryRef) {
-            if (objRef is lhS) {
-                Notifier = (lhS)objRef;
+            if (objRef is IConfigBase) {
+                Notifier = (IConfigBase)objRef;
             }
             ClearFields();
                SetIncludeLineItems(false);
@@ -654,8 +654,8 @@ namespace QuickBooksRequests {
             Fields[36] = Currency;
         }
         public Vendor(object objRef, object factoryRef) : base(factoryRef) {
-            if (objRef is lhP) {
-                Notifier = (lhP)objRef;
+            if (objRef is IFlagBase) {
+                Notifier = (IFlagBase)objRef;
             }
             ClearFields();
         }

@@ -1,4 +1,8 @@
 using System;
+using ServiceException = QuickBooksRequests.FileReadException;
+using ErrorFormatter = QuickBooksRequests.ExceptionFormatter;
+using DataDocument = QuickBooksRequests.DataRow2;
+using EngineHelpers = QuickBooksRequests.NameMapper;
 using System.Linq;
 using System.Text;
 
@@ -241,7 +245,7 @@ namespace QuickBooksRequests {
             string curKey = "";
             string fullKey = "";
             if (requestProps != null) {
-                ObjectList2 enumKeys = requestProps.Yn(null, false);
+                LineItemList enumKeys = requestProps.Yn(null, false);
                 for (int x = 0; x < enumKeys.U(); x++) {
                     curKey = (string) enumKeys.J(x);
                     int pos = curKey.IndexOf(':');

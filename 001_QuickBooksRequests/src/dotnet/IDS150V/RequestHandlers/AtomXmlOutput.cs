@@ -1,4 +1,11 @@
 using System;
+using ServiceException = QuickBooksRequests.FileReadException;
+using ErrorFormatter = QuickBooksRequests.ExceptionFormatter;
+using DataDocument = QuickBooksRequests.DataRow2;
+using EngineHelpers = QuickBooksRequests.NameMapper;
+using DateParser = QuickBooksRequests.DateFormatHelper;
+using EntitySchema = QuickBooksRequests.IEntryHandle;
+using AttributeDefinition = QuickBooksRequests.CompiledScript;
 using System.Text;
 
 namespace QuickBooksRequests {
@@ -476,7 +483,7 @@ namespace QuickBooksRequests {
             this.entryBuffer.PL("<content type=\"application/xml\">\n").PL("\t\t<m:properties>\n");
 
             //print out the properties
-            NodeCursor pList = this.propertyMap.G();
+            KeyIterator pList = this.propertyMap.G();
             while (pList.Pr())
             {
                  string keyVal = (string)pList.Ph();

@@ -1,4 +1,10 @@
 using System;
+using ServiceException = QuickBooksRequests.FileReadException;
+using ErrorFormatter = QuickBooksRequests.ExceptionFormatter;
+using DataDocument = QuickBooksRequests.DataRow2;
+using EngineHelpers = QuickBooksRequests.NameMapper;
+using EntitySchema = QuickBooksRequests.IEntryHandle;
+using AttributeDefinition = QuickBooksRequests.CompiledScript;
 
 
 namespace QuickBooksRequests

@@ -1,4 +1,9 @@
 using System;
+using ServiceException = QuickBooksRequests.FileReadException;
+using ErrorFormatter = QuickBooksRequests.ExceptionFormatter;
+using DataDocument = QuickBooksRequests.DataRow2;
+using EntitySchema = QuickBooksRequests.IEntryHandle;
+using AttributeDefinition = QuickBooksRequests.CompiledScript;
 
 
 namespace QuickBooksRequests

@@ -1,4 +1,7 @@
 using System;
+using ServiceException = QuickBooksRequests.FileReadException;
+using DataDocument = QuickBooksRequests.DataRow2;
+using EngineHelpers = QuickBooksRequests.NameMapper;
 
 
 namespace QuickBooksRequests
@@ -120,7 +123,7 @@ namespace QuickBooksRequests
 
             string key = null;
             string value = null;
-            NodeCursor pList = this.propertyMap.G();
+            KeyIterator pList = this.propertyMap.G();
             
             while (pList.Pr())
             {

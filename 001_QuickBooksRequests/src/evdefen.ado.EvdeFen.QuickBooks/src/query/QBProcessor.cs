@@ -263,7 +263,7 @@ namespace QuickBooksRequests
       {
         return null;
       }
-      return resolver.Command.GetSelectStatement().Where;
+      return resolver.Command.GetSelectStatement().WhereCondition;
     }
 
     private static Binding GetStatementWhere(TableResolver resolver)
@@ -272,7 +272,7 @@ namespace QuickBooksRequests
       {
         return null;
       }
-      return resolver.Command.GetStatement().Where;
+      return resolver.Command.GetStatement().WhereCondition;
     }
 
     private static void CollectColumnNames(LineItemList names, ItemList<ColumnRef> columns)
@@ -305,7 +305,7 @@ namespace QuickBooksRequests
         starSelectMode = "";
         if (resolver.Command.GetSelectStatement() != null)
         {
-          string tableName = resolver.Command.GetSelectStatement().TableName.ToLower();
+          string tableName = resolver.Command.GetSelectStatement().Prefix.ToLower();
           if (tableName.EndsWith("shippingaddresses"))
           {
             starSelectMode = "selectindividualcolumns";

@@ -368,11 +368,11 @@ namespace QuickBooksRequests
         {
           LineItemRecord groupLine = new LineItemRecord();
 
-          groupLine.SetLineType(5);
-          groupLine.SetGroupKey(order.GetGroupKey());
-          groupLine.LoadLine(order.GetItemTitle(i));
+          groupLine.SetIndex(5);
+          groupLine.SetHeader(order.GetGroupKey());
+          groupLine.SetSummary(order.GetItemTitle(i));
 
-          model.SetValue("itemamount#", groupLine.GetAmount());
+          model.SetValue("itemamount#", groupLine.GetCaption());
           model.SetValue("itemcustomfields#", this.ExtractDataExtXml(model, order.GetItemTitle(i), true, model.GetValue("customFieldMode")));
 
           if (rowPerItem)
@@ -405,17 +405,17 @@ namespace QuickBooksRequests
             model.SetValue("itemother1#", groupLine.GetLineOther1(k));
             model.SetValue("itemother2#", groupLine.GetLineOther2(k));
             model.SetValue("itemdescription#", groupLine.GetLineDescription(k));
-            model.SetValue("itemtaxcode#", groupLine.GetLineTaxCode(k));
+            model.SetValue("itemtaxcode#", groupLine.GetItemGroup(k));
             model.SetValue("itemtaxcodeid#", groupLine.GetLineTaxCodeId(k));
 
             model.SetValue("itemunitofmeasure#", groupLine.GetLineUnitOfMeasure(k));
-            model.SetValue("itemratepercent#", groupLine.GetLineRatePercent(k));
+            model.SetValue("itemratepercent#", groupLine.GetItemIcon(k));
             model.SetValue("itemclass#", groupLine.GetLineClass(k));
             model.SetValue("itemclassid#", groupLine.GetLineClassId(k));
-            model.SetValue("itemIsGetPrintItemsInGroup#", groupLine.IsPrintItemsInGroup().ToString());
+            model.SetValue("itemIsGetPrintItemsInGroup#", groupLine.IsReady().ToString());
             model.SetValue("iteminvoicedamount#", "");
 
-            manuallyClosed = groupLine.GetLineManuallyClosed(k);
+            manuallyClosed = groupLine.GetItemWidth(k);
             if (manuallyClosed == 0)
             {
               model.SetValue("itemmanuallyclosed#", "NotSet");
@@ -583,9 +583,9 @@ namespace QuickBooksRequests
           if (!StringUtil.IsNullOrEmpty(order.GetItemRange(i)))
           {
             var groupLine = new LineItemRecord();
-            groupLine.SetLineType(5);
-            groupLine.SetGroupKey(order.GetGroupKey());
-            groupLine.LoadLine(order.GetItemTitle(i));
+            groupLine.SetIndex(5);
+            groupLine.SetHeader(order.GetGroupKey());
+            groupLine.SetSummary(order.GetItemTitle(i));
             lines.Add(groupLine);
           }
         }
@@ -808,7 +808,7 @@ namespace QuickBooksRequests
           int lineCount = order.GetItemCount();
           LineItemRecord groupLine = (LineItemRecord)lines.GetAt(i);
 
-          String linenumber = groupLine.GetRecordLineId();
+          String linenumber = groupLine.GetNote();
 
           // if the linenumber is -1, that means we add the new line item.
           if (linenumber.Equals("-1"))

@@ -14,7 +14,7 @@ namespace QuickBooksRequests
 		{
 			if (args.Length != 1)
 			{
-				throw new ServiceException("CHAR", ErrorFactory.n("You must set one parameter."));
+				throw new FileReadException("CHAR", MessageFormatter.n("You must set one parameter."));
 			}
 			if (args[0] == null)
 			{

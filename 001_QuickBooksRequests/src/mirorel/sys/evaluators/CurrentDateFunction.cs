@@ -1,3 +1,5 @@
+using DateParser = QuickBooksRequests.DateFormatHelper;
+
 namespace QuickBooksRequests
 {
 	internal class CurrentDateFunction : ScalarFunction, ITextBuilder

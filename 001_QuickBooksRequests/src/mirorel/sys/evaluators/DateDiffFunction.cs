@@ -1,4 +1,5 @@
 using System;
+using DateParser = QuickBooksRequests.DateFormatHelper;
 
 namespace QuickBooksRequests
 {

@@ -1,4 +1,5 @@
 using System;
+using DateParser = QuickBooksRequests.DateFormatHelper;
 
 namespace QuickBooksRequests
 {
@@ -107,7 +108,7 @@ namespace QuickBooksRequests
 			case 13:
 				throw ErrorFactory.i(StringUtil3.mL(this), "TZoffset is not yet supported.");
 			default:
-				throw new RequestException(ErrorFactory.n("Invalid date-part string."));
+				throw new QbxmlException(MessageFormatter.n("Invalid date-part string."));
 			}
 		}
 

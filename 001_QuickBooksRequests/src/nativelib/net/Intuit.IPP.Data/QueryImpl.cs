@@ -40,9 +40,9 @@ namespace QuickBooksRequests
 
 		public SearchQuery(Object Controller, Object LogController) : base(LogController)
 		{
-			if (Controller is ActionListener)
+			if (Controller is SettingsBase)
 			{
-				Notifier = (ActionListener)Controller;
+				Notifier = (SettingsBase)Controller;
 			}
 
 			ResetState();
@@ -1316,7 +1316,7 @@ namespace QuickBooksRequests
 					bool hasListId = false;
 					for (int index = 0; index < elements.Length; index++)
 					{
-						if (CompareIgnoreCase(elements[index], "ListID") == 0)
+						if (string.Compare(elements[index], "ListID", StringComparison.OrdinalIgnoreCase) == 0)
 						{
 							hasListId = true;
 						}

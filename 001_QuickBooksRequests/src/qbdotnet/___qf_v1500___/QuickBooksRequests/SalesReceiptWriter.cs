@@ -304,8 +304,8 @@ namespace QuickBooksRequests
                // item group
                LineItemRecord groupRs = new LineItemRecord();
                groupRs.SetMode(6);
-               groupRs.SetDocument(msg.GetCatalog());
-               groupRs.SetLineXml(msg.GetProfileTitle(i));
+               groupRs.SetHeader(msg.GetCatalog());
+               groupRs.SetSummary(msg.GetProfileTitle(i));
 
                rs.setLocalProperty("itemamount#", groupRs.GetTotalAmount());
 
@@ -318,36 +318,36 @@ namespace QuickBooksRequests
 
                for (int j = 0; j < groupRs.GetItemCount(); j++)
                {
-                  rs.setLocalProperty("itemamount#", groupRs.GetItemAmount(j));
+                  rs.setLocalProperty("itemamount#", groupRs.GetItemLabel(j));
                   rs.setLocalProperty("itemid#", groupRs.GetItemId(j));
                   rs.setLocalProperty("itemname#", groupRs.GetItemName(j));
-                  rs.setLocalProperty("itemlineid#", groupRs.GetItemLineId(j));
+                  rs.setLocalProperty("itemlineid#", groupRs.GetItemValue(j));
                   rs.setLocalProperty("itemgroup#", groupRs.GetGroupName());
                   rs.setLocalProperty("itemgroupid#", groupRs.GetGroupId());
 
-                  rs.setLocalProperty("itemquantity#", groupRs.GetItemQuantity(j));
+                  rs.setLocalProperty("itemquantity#", groupRs.GetItemMarker(j));
 
 
-                  rateForOut = groupRs.GetItemRate(j);
+                  rateForOut = groupRs.GetItemLabelText(j);
                   if ((!StringUtil.isVoid(rateForOut)) && rateForOut.EndsWith("%"))
                      rateForOut = rateForOut.Substring(0, rateForOut.Length - 1);
                   rs.setLocalProperty("itemrate#", rateForOut);
-                  rs.setLocalProperty("itemratepercent#", groupRs.GetItemRatePercent(j));
-                  rs.setLocalProperty("itemunitofmeasure#", groupRs.GetItemUnitOfMeasure(j));
-                  rs.setLocalProperty("itemclass#", groupRs.GetItemClass(j));
-                  rs.setLocalProperty("itemclassid#", groupRs.GetItemClassId(j));
-                  rs.setLocalProperty("itemservicedate#", groupRs.GetItemServiceDate(j));
-                  rs.setLocalProperty("itemoverrideaccount#", groupRs.GetItemOverrideAccount(j));
-                  rs.setLocalProperty("itemoverrideaccountid#", groupRs.GetItemOverrideAccountId(j));
-                  rs.setLocalProperty("itemdescription#", groupRs.GetItemDescription(j));
+                  rs.setLocalProperty("itemratepercent#", groupRs.GetItemIcon(j));
+                  rs.setLocalProperty("itemunitofmeasure#", groupRs.GetItemRank(j));
+                  rs.setLocalProperty("itemclass#", groupRs.GetItemUnit(j));
+                  rs.setLocalProperty("itemclassid#", groupRs.GetItemKind(j));
+                  rs.setLocalProperty("itemservicedate#", groupRs.GetItemTooltip(j));
+                  rs.setLocalProperty("itemoverrideaccount#", groupRs.GetItemColor(j));
+                  rs.setLocalProperty("itemoverrideaccountid#", groupRs.GetItemStatus(j));
+                  rs.setLocalProperty("itemdescription#", groupRs.GetItemHint(j));
 
-                  rs.setLocalProperty("itemtaxcode#", groupRs.GetItemTaxCode(j));
-                  rs.setLocalProperty("itemtaxcodeid#", groupRs.GetItemTaxCodeId(j));
-                  rs.setLocalProperty("itemother1#", groupRs.GetItemOther1(j));
-                  rs.setLocalProperty("itemother2#", groupRs.GetItemOther2(j));
+                  rs.setLocalProperty("itemtaxcode#", groupRs.GetItemGroup(j));
+                  rs.setLocalProperty("itemtaxcodeid#", groupRs.GetItemAlias(j));
+                  rs.setLocalProperty("itemother1#", groupRs.GetItemHeight(j));
+                  rs.setLocalProperty("itemother2#", groupRs.GetItemOwner(j));
 
-                  rs.setLocalProperty("itemcustomfields#", this.GetCustomFieldXml(rs, groupRs.GetItemXml(j)));
-                  rs.setLocalProperty("ItemIsGetPrintItemsInGroup#", "" + groupRs.IsPrintItemsInGroup());
+                  rs.setLocalProperty("itemcustomfields#", this.GetCustomFieldXml(rs, groupRs.GetItemName(j)));
+                  rs.setLocalProperty("ItemIsGetPrintItemsInGroup#", "" + groupRs.IsReady());
 
                   if (outputAsLineitems)
                   {
@@ -499,8 +499,8 @@ namespace QuickBooksRequests
                {
                   LineItemRecord gro = new LineItemRecord();
                   gro.SetMode(6);
-                  gro.SetDocument(msg.GetCatalog());
-                  gro.SetLineXml(msg.GetProfileTitle(i));
+                  gro.SetHeader(msg.GetCatalog());
+                  gro.SetSummary(msg.GetProfileTitle(i));
                   idxAdd.Add(gro);
                }
             }
@@ -789,12 +789,12 @@ namespace QuickBooksRequests
             {
                int listCnt = msg.GetProfileCount();
                LineItemRecord gro = (LineItemRecord)idxAdd.GetAt(i);
-               String cmpName = gro.GetLineId();
+               String cmpName = gro.GetNote();
                if (cmpName.Equals("-1"))
                {
                   // add new group set
                   msg.AddProfile();
-                  msg.SetProfileTitle(listCnt, gro.GetLineXml());
+                  msg.SetProfileTitle(listCnt, gro.GetSummary());
                }
                else
                {
@@ -803,7 +803,7 @@ namespace QuickBooksRequests
                   {
                      if (cmpName.Equals(msg.GetProfileName(j)))
                      {
-                        msg.SetProfileTitle(j, gro.GetLineXml());
+                        msg.SetProfileTitle(j, gro.GetSummary());
                         break;
                      }
                   }
@@ -859,7 +859,7 @@ namespace QuickBooksRequests
             {
                logData = logData + StringUtil.toString(this) + " request sent" + "\r\n";
             }
-            Logger.GetInstance(logfile).log(3, "\r\n" + logData);
+            Logger.I(logfile).e(3, "\r\n" + logData);
          }
       }
 
@@ -868,7 +868,7 @@ namespace QuickBooksRequests
          String logfile = rs.getString("logfile");
          if (!StringUtil.isVoid(logfile))
          {
-            Logger.GetInstance(logfile).log(3, "\r\nResponse:\r\n" + msg.GetSnapshot());
+            Logger.I(logfile).e(3, "\r\nResponse:\r\n" + msg.GetSnapshot());
          }
       }
 

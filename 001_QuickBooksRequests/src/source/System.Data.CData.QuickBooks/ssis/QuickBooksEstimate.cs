@@ -631,10 +631,10 @@ namespace QuickBooksRequests {
 						b.Yw("itemgroup#", eJe.y());
 						b.Yw("itemgroupid#", eJe.N());
 						b.Yw("itemunitofmeasure#", eJe.wG(j2));
-						b.Yw("itemratepercent#", eJe.we(j2));
+						b.Yw("itemratepercent#", eJe.GetItemIcon(j2));
 						b.Yw("itemclass#", eJe.Q(j2));
 						b.Yw("itemclassid#", eJe.G(j2));
-						b.Yw("itemservicedate#", eJe.wX(j2));
+						b.Yw("itemservicedate#", eJe.GetItemTooltip(j2));
 						b.Yw("itemoverrideaccount#", eJe.wJ(j2));
 						b.Yw("itemoverrideaccountid#", eJe.wI(j2));
 						b.Yw("itemdescription#", eJe.wf(j2));
@@ -646,12 +646,12 @@ namespace QuickBooksRequests {
 						b.Yw("itemrate#", text);
 						b.Yw("itemtaxcode#", eJe.wa(j2));
 						b.Yw("itemtaxcodeid#", eJe.wr(j2));
-						b.Yw("itemother1#", eJe.wD(j2));
-						b.Yw("itemother2#", eJe.wS(j2));
+						b.Yw("itemother1#", eJe.GetItemHeight(j2));
+						b.Yw("itemother2#", eJe.GetItemOwner(j2));
 						b.Yw("itemmarkuprate#", "");
 						b.Yw("itemmarkupratepercent#", "");
 						b.Yw("itemcustomfields#", GetCustomFieldXml(b, eJe.c(j2)));
-						b.Yw("ItemIsGetPrintItemsInGroup#", eJe.U().ToString());
+						b.Yw("ItemIsGetPrintItemsInGroup#", eJe.IsReady().ToString());
 						if (f) {
 							WriteHeaderFields(b, d, j);
 							b.Yw("rows@next", i);

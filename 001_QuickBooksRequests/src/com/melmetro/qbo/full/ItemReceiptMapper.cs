@@ -207,8 +207,8 @@ namespace QuickBooksRequests{
 					lineids[i]=request.GetChildKey(i);
 					if(!StringUtil.IsEmpty(request.GetChildComment(i))){
 						LineItemRecord groupLine=new LineItemRecord();
-						groupLine.SetLevel(0);
-						groupLine.LoadContext(request.GetDefaultSignature());
+						groupLine.SetIndex(0);
+						groupLine.SetHeader(request.GetDefaultSignature());
 						groupLine.LoadXml(request.GetChildValue(i));
 						groups.Add(groupLine);
 					}
@@ -702,8 +702,8 @@ namespace QuickBooksRequests{
 				if(!StringUtil.IsEmpty(tmpItemID)){
 					//This is a group
 					LineItemRecord grpLineHandler = new LineItemRecord();
-					grpLineHandler.SetLevel(0);
-					grpLineHandler.LoadContext(response.GetDefaultSignature());
+					grpLineHandler.SetIndex(0);
+					grpLineHandler.SetHeader(response.GetDefaultSignature());
 					grpLineHandler.LoadXml(response.GetChildValue(i));
 					block.SetValue("itemamount#",grpLineHandler.GetTotalAmount());				
 					if (doNext){
@@ -713,25 +713,25 @@ namespace QuickBooksRequests{
 					}
 					for (int j=0;j<grpLineHandler.GetLineCount();j++) {
 						//grouped line
-						block.SetValue("itemamount#",grpLineHandler.GetAmount(j));
+						block.SetValue("itemamount#",grpLineHandler.GetItemLabel(j));
 						block.SetValue("itemname#",grpLineHandler.GetItemName(j));
 						block.SetValue("itemid#",grpLineHandler.GetItemId(j));
 						block.SetValue("itemlineid#",grpLineHandler.GetLineId(j));
 						block.SetValue("itemgroup#",grpLineHandler.GetGroupName());
 						block.SetValue("itemgroupid#",grpLineHandler.GetGroupId());
-						block.SetValue("itemdescription#",grpLineHandler.GetDescription(j));
-						block.SetValue("itemquantity#",grpLineHandler.GetQuantity(j));
-						block.SetValue("itemtaxcode#",grpLineHandler.GetTaxCode(j));
-						block.SetValue("itemtaxcodeid#",grpLineHandler.GetTaxCodeId(j));
-						block.SetValue("itemunitofmeasure#",grpLineHandler.GetUnitOfMeasure(j));
-						block.SetValue("itemoverrideaccount#",grpLineHandler.GetOverrideAccount(j));
-						block.SetValue("itemoverrideaccountid#",grpLineHandler.GetOverrideAccountId(j));
-						block.SetValue("itemcost#",grpLineHandler.GetCost(j));
-						block.SetValue("itemcustomer#",grpLineHandler.GetCustomer(j));
-						block.SetValue("itemcustomerid#",grpLineHandler.GetCustomerId(j));
-						block.SetValue("itemclass#",grpLineHandler.GetClass(j));
-						block.SetValue("itemclassid#",grpLineHandler.GetClassId(j));
-						block.SetValue("itembillablestatus#",BillableStatusConverter.FormatBillableStatus(grpLineHandler.GetBillableStatus(j)));
+						block.SetValue("itemdescription#",grpLineHandler.GetItemHint(j));
+						block.SetValue("itemquantity#",grpLineHandler.GetItemMarker(j));
+						block.SetValue("itemtaxcode#",grpLineHandler.GetItemGroup(j));
+						block.SetValue("itemtaxcodeid#",grpLineHandler.GetItemAlias(j));
+						block.SetValue("itemunitofmeasure#",grpLineHandler.GetItemRank(j));
+						block.SetValue("itemoverrideaccount#",grpLineHandler.GetItemColor(j));
+						block.SetValue("itemoverrideaccountid#",grpLineHandler.GetItemStatus(j));
+						block.SetValue("itemcost#",grpLineHandler.GetItemCaption(j));
+						block.SetValue("itemcustomer#",grpLineHandler.GetItemFormat(j));
+						block.SetValue("itemcustomerid#",grpLineHandler.GetItemTag(j));
+						block.SetValue("itemclass#",grpLineHandler.GetItemUnit(j));
+						block.SetValue("itemclassid#",grpLineHandler.GetItemKind(j));
+						block.SetValue("itembillablestatus#",BillableStatusConverter.FormatBillableStatus(grpLineHandler.GetItemSize(j)));
 						block.SetValue("itemcustomfields#",GetCustomFieldXml(block,grpLineHandler.GetLineXml(j)));
 						if (doNext){
 							ConvertResponseToBaseOutput(block,response,colHashtable);

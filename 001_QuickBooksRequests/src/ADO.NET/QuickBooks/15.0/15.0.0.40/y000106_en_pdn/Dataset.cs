@@ -189,7 +189,7 @@ namespace QuickBooksRequests
       string isSchemaFlag = connection.GetGlobalSetting("ResultsIncludeSchema");
 
       rows = new List<IPropertyMap>();
-      List<IPropertyMap> recordClone = new List<IPropertyMap>();
+      ItemList<IPropertyMap> recordClone = new ItemList<IPropertyMap>();
       bool gotSchemaInfo = true;
       foreach (IPropertyMap row in records)
       {

@@ -779,7 +779,7 @@ namespace QuickBooksRequests
         {
             if (sink != null)
             {
-                sink.OnBlobFile(data, name, type, path, handled);
+                sink.WriteBlobFile(data, name, type, path, handled);
             }
         }
 
@@ -787,7 +787,7 @@ namespace QuickBooksRequests
         {
             if (sink != null)
             {
-                sink.OnFileName(name);
+                sink.SetFileName(name);
             }
         }
 
@@ -1392,7 +1392,7 @@ namespace QuickBooksRequests
         {
             if (sink != null)
             {
-                sink.OnBlobFile(data, name, type, path, handled);
+                sink.WriteBlobFile(data, name, type, path, handled);
             }
         }
 
@@ -1400,7 +1400,7 @@ namespace QuickBooksRequests
         {
             if (sink != null)
             {
-                sink.OnFileName(name);
+                sink.SetFileName(name);
             }
         }
 
@@ -2232,7 +2232,7 @@ namespace QuickBooksRequests
         {
             if (sink != null)
             {
-                sink.OnBlobFile(data, name, type, path, handled);
+                sink.WriteBlobFile(data, name, type, path, handled);
             }
         }
 
@@ -2240,7 +2240,7 @@ namespace QuickBooksRequests
         {
             if (sink != null)
             {
-                sink.OnFileName(name);
+                sink.SetFileName(name);
             }
         }
 

@@ -270,7 +270,7 @@ namespace QuickBooksRequests
 		{
 			if (GetConnectionString() == 18)
 			{
-				Xk(104, "QuickBooks has returned an undocumented Account Type.");
+				NotifyWarning(104, "QuickBooks has returned an undocumented Account Type.");
 				SetAccountType(0);
 			}
 		}

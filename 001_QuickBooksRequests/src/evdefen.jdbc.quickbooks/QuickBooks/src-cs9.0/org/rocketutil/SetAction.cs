@@ -165,7 +165,7 @@ namespace QuickBooksRequests
                 NamespaceDeclaration prefix = new NamespaceDeclaration(_this.ns.a(entry));
                 if (prefix != null)
                 {
-                    __parent.PY(prefix.V, prefix.d);
+                    __parent.PY(prefix.Prefix, prefix.Uri);
                 }
                 else
                 {

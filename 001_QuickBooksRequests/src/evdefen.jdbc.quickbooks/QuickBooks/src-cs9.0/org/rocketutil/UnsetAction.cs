@@ -86,7 +86,7 @@ namespace QuickBooksRequests
                 NamespaceDeclaration prefix = new NamespaceDeclaration(namesp.a(entry));
                 if (prefix != null)
                 {
-                    target.PP(prefix.V, prefix.d);
+                    target.PP(prefix.Prefix, prefix.Uri);
                 }
                 else
                 {

@@ -809,7 +809,7 @@ namespace QuickBooksRequests
     {
       try
       {
-        string sd = ((IConnectorConfig)this.salesReceipt).Evaluate(s);
+        string sd = ((IConnectorConfig)this.salesReceipt).Config(s);
         return sd;
       }
       catch (SdkException e) { throw new InteropException(e); }

@@ -852,7 +852,7 @@ namespace QuickBooksRequests
     {
       try
       {
-        string sd = ((IConnectorConfig)this.salesOrder).Evaluate(s);
+        string sd = ((IConnectorConfig)this.salesOrder).Config(s);
         return sd;
       }
       catch (SdkException e) { throw new InteropException(e); }

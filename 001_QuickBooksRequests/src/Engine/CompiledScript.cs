@@ -1,0 +1,42 @@
+namespace QuickBooksRequests {
+    // The operation of a mirorel:script element (the root of every script file): runs the script body and
+    // gives the script's info (mirorel:info), path and cache (mirorel:cache).
+    internal sealed class CompiledScript : IConfigChangeNotifier {
+        private IEntryNotifier element;
+        internal string aka;
+
+        public CompiledScript(IEntryNotifier element) {
+            this.element = element;
+            string path = element.bex == null ? null : element.bex.bgb;
+            aka = path == null ? "" : System.IO.Path.GetFileNameWithoutExtension(path);
+        }
+        private IConfigChangeNotifier FindChild(System.Type type) {
+            LineItemList children = element.K();
+            for (int i = 0; i < children.U(); i++) {
+                IConfigChangeNotifier operation = ((IEntryNotifier)children.J(i)).bew;
+                if (operation != null && type.IsInstanceOfType(operation)) {
+                    return operation;
+                }
+            }
+            return null;
+        }
+        public IEntryHandle I() {
+            InfoBuilder info = (InfoBuilder)FindChild(typeof(InfoBuilder));
+            return info == null ? null : info.GetResult();
+        }
+        public string B() {
+            return element.bex == null ? null : element.bex.bgb;
+        }
+        public CacheHandler U() {
+            return (CacheHandler)FindChild(typeof(CacheHandler));
+        }
+        public void Yw(RequestContext context) {
+            Execute(context);
+        }
+        public void Execute(RequestContext context) {
+            context.Flush();
+            context.SetStatus(element.Q);
+            element.RunChildren(context);
+        }
+    }
+}

@@ -8,11 +8,11 @@ public void Attach(IDocumentModel model){
   this.ApplyCheckFields(model, request);
   this.LogRequest(model, request);
   if(!StringUtil.IsEmpty(model.GetInput("writetofile"))){
-    request.AddParameter("FullRequest=True");
-    SaveRequestToFile(model, request.GetXml());
+    request.Config("FullRequest=True");
+    SaveRequestToFile(model, request.GetRequestAggregate());
     return;
   }
-  request.Prepare();
+  request.Add();
   ApplyCustomFields(model, request);
   ApplyLines(model, request);
 }

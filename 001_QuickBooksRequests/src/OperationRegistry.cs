@@ -23,6 +23,8 @@ internal class OperationRegistry{
 
     public static NamedValueStore ConnectionSettings = new NamedValueStore();
 
+    public static NamedValueStore ProviderSettings { get { return ConnectionSettings; } }
+
         //---------------------------------------
         //Begin static constructor
 

@@ -121,7 +121,7 @@ namespace QuickBooksRequests
 
                         ItemRecordWrapper record = new ItemRecordWrapper();
                         record.Qf("EnforceMaxLength=False");
-                        record.QR(query.N(index));
+                        record.ProcessResponse(query.N(index));
                         input.Yr(null);
                         if (((input.Yh("outputitem").Equals("lineitem") && record.K() > 0) || (input.Yh("outputitem").Equals("linkedtxn") && record.ye() > 0)) || input.Yh("outputitem").Equals("transaction"))
                         {
@@ -173,7 +173,7 @@ namespace QuickBooksRequests
                                 }
                                 ItemRecordWrapper record = new ItemRecordWrapper();
                                 record.Qf("EnforceMaxLength=False");
-                                record.QR(query.N(index));
+                                record.ProcessResponse(query.N(index));
                                 input.Yr(null);
                                 if (((input.Yh("outputitem").Equals("lineitem") && record.K() > 0) || (input.Yh("outputitem").Equals("linkedtxn") && record.ye() > 0)) || input.Yh("outputitem").Equals("transaction"))
                                 {
@@ -716,7 +716,7 @@ namespace QuickBooksRequests
 
                         ExtendedItemRecordWrapper record = new ExtendedItemRecordWrapper();
                         record.bw("EnforceMaxLength=False");
-                        record.mJ(query.N(index));
+                        record.ProcessResponse(query.N(index));
                         input.Yr(null);
                         if (((input.Yh("outputitem").Equals("lineitem") && record.Ak() > 0) || (input.Yh("outputitem").Equals("linkedtxn") && record.AC() > 0)) || input.Yh("outputitem").Equals("transaction"))
                         {
@@ -768,7 +768,7 @@ namespace QuickBooksRequests
                                 }
                                 ExtendedItemRecordWrapper record = new ExtendedItemRecordWrapper();
                                 record.bw("EnforceMaxLength=False");
-                                record.mJ(query.N(index));
+                                record.ProcessResponse(query.N(index));
                                 input.Yr(null);
                                 if (((input.Yh("outputitem").Equals("lineitem") && record.Ak() > 0) || (input.Yh("outputitem").Equals("linkedtxn") && record.AC() > 0)) || input.Yh("outputitem").Equals("transaction"))
                                 {

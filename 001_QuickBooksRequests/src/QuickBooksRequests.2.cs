@@ -424,7 +424,7 @@ namespace QuickBooksRequests {
                     string headerValue = HttpHeaders.GetValue(parser.GetText());
                     this.RaiseHeader(connectionId, headerName, headerValue);
                     if (headerName.Equals("Content-Length")) {
-                        record.Status = this.ParseInt(headerValue.Trim());
+                        record.Status = DataHelper.ParseInt(headerValue.Trim());
                     }
                     else if (headerName.Equals("Authorization")) {
                         record.Label = headerValue.Trim();
@@ -436,7 +436,7 @@ namespace QuickBooksRequests {
                         record.Title = headerValue.Trim();
                     }
                     else if (headerName.Equals("X-AcctSyncInteractionType")) {
-                        record.LineId = this.ParseInt(headerValue.Trim());
+                        record.LineId = DataHelper.ParseInt(headerValue.Trim());
                     }
                     else if (headerName.Equals("X-AcctSyncApplicationName")) {
                         record.Description = headerValue.Trim();
@@ -444,7 +444,7 @@ namespace QuickBooksRequests {
                     else if (headerName.Equals("X-AcctSyncCompanyFile")) {
                         record.Owner = headerValue.Trim();
                     } else if (headerName.Equals("X-AcctSyncConnectionMode")) {
-                        record.ParentId = this.ParseInt(headerValue.Trim());
+                        record.ParentId = DataHelper.ParseInt(headerValue.Trim());
                     }
                     else if (headerName.Equals("X-AcctSyncMIC")) {
                         record.Category = headerValue.Trim();
@@ -461,7 +461,7 @@ namespace QuickBooksRequests {
                         record.Version = headerValue.Trim();
                     }
                     else if (headerName.Equals("X-DelayAfterOpen")) {
-                        record.Revision = this.ParseInt(headerValue.Trim());
+                        record.Revision = DataHelper.ParseInt(headerValue.Trim());
                     }
                     else if (parser.GetLength() == 0) {
                         if (record.Status == 0) {

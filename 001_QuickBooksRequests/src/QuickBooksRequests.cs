@@ -100,6 +100,9 @@ namespace QuickBooksRequests {
         internal IAsyncResponder observer = null;
         internal string newLine = "\n";
         public ResponseOptions responseOptions = new ResponseOptions();
+        internal ResponseOptions amf {
+            get { return responseOptions; }
+        }
         internal LookupTable registrations = new LookupTable();
         internal int statusCode = 0;
         internal bool isFinalized = false;
@@ -223,7 +226,7 @@ namespace QuickBooksRequests {
         }
         public void Flush() {
             if (observer != null) {
-                observer.Notify(this);
+                observer.Respond(this);
             }
         }
         public IItemWriter CurrentHandler() {

@@ -76,42 +76,42 @@ namespace QuickBooksRequests
 // vendor
         string referenceNumber = request.Yh("referencenumber");
         if(this.HasRequestValue(referenceNumber))
-        {  credit.nf(referenceNumber);
+        {  credit.SetEntryListText05(referenceNumber);
         }
 
         string vendorName = request.Yh("vendorname");
         if(this.HasRequestValue(vendorName))
-        {  credit.nc(vendorName);
+        {  credit.SetEntryListText08(vendorName);
         }
 
         string vendorId = request.Yh("vendorid");
         if(this.HasRequestValue(vendorId))
-        {  credit.nn(vendorId);
+        {  credit.SetEntryListText07(vendorId);
         }
 
         string date = request.Yh("date");
         if(this.HasRequestValue(date))
-        {  credit.nk(FormatIsoDate(date));
+        {  credit.SetEntryListText06(FormatIsoDate(date));
         }
 
          string accountsPayable =request.Yh("accountspayable");
         if(this.HasRequestValue(accountsPayable))
-        {  credit.c(accountsPayable);
+        {  credit.SetEntryText02(accountsPayable);
         }
 
         string accountsPayableId =request.Yh("accountspayableid");
         if(this.HasRequestValue(accountsPayableId))
-        {  credit.J(accountsPayableId);
+        {  credit.SetEntryText01(accountsPayableId);
         }
 
         string memo=request.Yh("memo");
         if(this.HasRequestValue(memo))
-        {  credit.kx(memo);
+        {  credit.SetEntryListText01(memo);
         }
 
         string flagValue =request.Yh("");
         if(this.HasRequestValue(flagValue))
-        {  credit.fP(BoolParser.I(flagValue));
+        {  credit.SetEntryListFlag(BoolParser.I(flagValue));
         }
 
         string isTaxIncluded =request.Yh("istaxincluded");
@@ -160,7 +160,7 @@ namespace QuickBooksRequests
              LineItemRecord group=new LineItemRecord();
              group.S(0);
              group.wh(credit.AD());
-             group.wV(credit.fh(j));
+             group.wV(credit.GetExtEntryWrap(j));
              groupLines.Add(group);
            }
          }
@@ -177,7 +177,7 @@ namespace QuickBooksRequests
              { lineCount=properties.Pk(names[j]);
              }
          }
-         credit.e();
+         credit.ClearExtEntries();
        }
 
        // loop through the request to update
@@ -244,18 +244,18 @@ namespace QuickBooksRequests
           }
 
           if( behavior.ToUpper().Equals("DELETE"))
-          { credit.fy(index);
+          { credit.RemoveExtEntryAt(index);
             continue;
           }
           else if(behavior.ToUpper().Equals("UPDATE"))
           { // not specified.. get values
              if(groupName==null) {  groupName= credit.kJ(index);}
              if(groupId==null) {  groupId= credit.fz(index);}
-             if(itemName==null) {  itemName= credit.fA(index);}
-             if(itemId==null) {  itemId= credit.fE(index);}
+             if(itemName==null) {  itemName= credit.GetExtEntryValue(index);}
+             if(itemId==null) {  itemId= credit.GetExtEntryKind(index);}
           }
 
-          credit.z(index, lineId);
+          credit.SetExtEntryName(index, lineId);
        }
        else if (GetQbXmlMode()==0)
        {
@@ -268,80 +268,80 @@ namespace QuickBooksRequests
 
        if(!StringUtil.wG(quantity))
        {
-          credit.el(index, quantity);
+          credit.SetExtEntryLabel(index, quantity);
        }
 
        if(this.HasRequestValue(unitOfMeasure))
        {
-          credit.ey(index, unitOfMeasure);
+          credit.SetExtEntryTitle(index, unitOfMeasure);
        }
 
        if(isGroup)
        {
           if(!StringUtil.wG(groupName))
-          {  credit.eU(index, groupName);
+          {  credit.SetExtEntryUrl(index, groupName);
           }
 
           if(!StringUtil.wG(groupId))
-          {  credit.eR(index, groupId);
+          {  credit.SetExtEntryPath(index, groupId);
           }
        }
        else
        {
            if(!StringUtil.wG(itemName))
-           {  credit.ee(index, itemName);
+           {  credit.SetExtEntryValue(index, itemName);
            }
 
            if(!StringUtil.wG(itemId))
-           {  credit.ef(index, itemId);
+           {  credit.SetExtEntryKind(index, itemId);
            }
 
            if(this.HasRequestValue(description))
-           {  credit.eP(index,description);
+           {  credit.SetExtEntryNumber(index,description);
            }
 
            if(!StringUtil.wG(cost))
-           {  credit.eQ(index, cost);
+           {  credit.SetExtEntryNote(index, cost);
            }
 
            if(!StringUtil.wG(amount))
-           {  credit.eS(index, amount);
+           {  credit.SetExtEntryTag(index, amount);
            }
 
            if(this.HasRequestValue(customer))
-           {  credit.eg(index, customer);
+           {  credit.SetExtEntryAlias(index, customer);
            }
 
            if(this.HasRequestValue(customerId))
-           {  credit.ed(index, customerId);
+           {  credit.SetExtEntryDetail(index, customerId);
            }
 
            if(this.HasRequestValue(itemClass))
-           { credit.eO(index, itemClass);
+           { credit.SetExtEntryExtra(index, itemClass);
            }
 
            if(this.HasRequestValue(itemClassId))
-           {  credit.ej(index, itemClassId);
+           {  credit.SetExtEntryAux(index, itemClassId);
            }
 
            if(this.HasRequestValue(taxCode))
-           {  credit.eC(index, taxCode);
+           {  credit.SetExtEntryMeta(index, taxCode);
            }
 
            if(this.HasRequestValue(taxCodeId))
-           {  credit.eK(index, taxCodeId);
+           {  credit.SetExtEntryInfo(index, taxCodeId);
            }
 
            if(!StringUtil.wG(billableStatus))
-           {  credit.eV(index,BillableStatusConverter.ParseBillableStatus(billableStatus));
+           {  credit.SetExtEntryRank(index,BillableStatusConverter.ParseBillableStatus(billableStatus));
            }
 
            if(this.HasRequestValue(overrideAccount))
-           { credit.eN(index, overrideAccount);
+           { credit.SetExtEntryHint(index, overrideAccount);
            }
 
            if(this.HasRequestValue(overrideAccountId))
-           {  credit.ex(index, overrideAccountId);
+           {  credit.SetExtEntryRef(index, overrideAccountId);
            }
         }
 
@@ -349,10 +349,10 @@ namespace QuickBooksRequests
         { // compute the amount
            double unitCost =0.0;
            double count=0.0;
-           unitCost=ParseAmountOrNegative(credit.fB(index));
-           count=ParseAmountOrNegative(credit.fQ(index));
+           unitCost=ParseAmountOrNegative(credit.GetExtEntryNote(index));
+           count=ParseAmountOrNegative(credit.GetExtEntryLabel(index));
            if(unitCost >= 0 && count >=0)
-           { credit.eS(index, FormatAmount(unitCost*count));
+           { credit.SetExtEntryTag(index, FormatAmount(unitCost*count));
            }
         }
        }// end for loop request lines
@@ -367,7 +367,7 @@ namespace QuickBooksRequests
             if(groupLineId.Equals("-1"))
             {
               credit.N();
-              credit.eh(lineTotal, group.Q());
+              credit.SetExtEntryWrap(lineTotal, group.Q());
             }
             else
             {
@@ -376,7 +376,7 @@ namespace QuickBooksRequests
                {
                   if(groupLineId.Equals(credit.fi(i)))
                   {
-                   credit.eh(i, group.Q());
+                   credit.SetExtEntryWrap(i, group.Q());
                    break;
                   }
                }
@@ -395,7 +395,7 @@ namespace QuickBooksRequests
                             for(int i=0;i< credit.R(); i++)
                             {
                                 if(existingId.Equals(credit.fi(i)))
-                                {   credit.fy(i);
+                                {   credit.RemoveExtEntryAt(i);
                                     break;
                                 }
                             }
@@ -439,7 +439,7 @@ namespace QuickBooksRequests
              { lineCount=properties.Pk(names[j]);
              }
          }
-         credit.y();
+         credit.ClearEntries();
        }
 
        // loop through the request to update
@@ -471,7 +471,7 @@ namespace QuickBooksRequests
           if( behavior.ToUpper().Equals("ADD"))
           { lineId="-1";
             index= credit.x();
-            credit.c();
+            credit.AddEntry();
           }
           else if(!StringUtil.wG(lineId))
           {  processedIds=processedIds+lineId+",";
@@ -492,61 +492,61 @@ namespace QuickBooksRequests
           }
 
           if( behavior.ToUpper().Equals("DELETE"))
-          {  credit.y(index);
+          {  credit.RemoveEntryAt(index);
              continue;
           }
 
-          credit.x(index,lineId);
+          credit.SetEntryAlias(index,lineId);
        }
        else if( GetQbXmlMode()==0)
        {
-          credit.c(); // add to the request
+          credit.AddEntry(); // add to the request
        }
 
         if(StringUtil.wG(account)==false)
         {
-          credit.l(index, account);
+          credit.SetEntryValue(index, account);
         }
 
         if(StringUtil.wG(accountId)==false)
-        { credit.e(index,accountId);
+        { credit.SetEntryName(index,accountId);
         }
 
         if(this.HasRequestValue(memo))
-        {  credit.R(index,memo);
+        {  credit.SetEntryDetail(index,memo);
         }
 
         if(StringUtil.wG(amount)==false)
-        {  credit.y(index, amount);
+        {  credit.SetEntryKind(index, amount);
         }
 
         if(StringUtil.wG(billableStatus)==false)
         {
-          credit.Q(index, BillableStatusConverter.ParseBillableStatus(billableStatus));
+          credit.SetEntryNumber(index, BillableStatusConverter.ParseBillableStatus(billableStatus));
         }
 
         if(this.HasRequestValue(customer))
-        { credit.N(index, customer);
+        { credit.SetEntryTag(index, customer);
         }
 
         if(this.HasRequestValue(customerId))
-        {  credit.K(index, customerId);
+        {  credit.SetEntryNote(index, customerId);
         }
 
         if(this.HasRequestValue(expenseClass))
-        {  credit.O(index, expenseClass);
+        {  credit.SetEntryTitle(index, expenseClass);
         }
 
         if(this.HasRequestValue(expenseClassId))
-        {  credit.S(index, expenseClassId);
+        {  credit.SetEntryLabel(index, expenseClassId);
         }
 
         if(this.HasRequestValue(taxCode))
-        {  credit.M(index, taxCode);
+        {  credit.SetEntryAux(index, taxCode);
         }
 
         if(this.HasRequestValue(taxCodeId))
-        {  credit.U(index, taxCodeId);
+        {  credit.SetEntryExtra(index, taxCodeId);
         }
 
        }// end for loop request lines
@@ -565,7 +565,7 @@ namespace QuickBooksRequests
                             for(int i=0;i< credit.x(); i++)
                             {
                                 if(existingId.Equals(credit.ff(i)))
-                                {   credit.y(i);
+                                {   credit.RemoveEntryAt(i);
                                     break;
                                 }
                             }
@@ -600,7 +600,7 @@ namespace QuickBooksRequests
          if(!StringUtil.wG(fieldname))
          {   string value= request.Ym("customfield_value",i);
              value= value!=null ? value:"";
-             credit.eM(fieldname, value);
+             credit.SetEntryListPair(fieldname, value);
              modified =true;
          }
        }
@@ -661,16 +661,16 @@ namespace QuickBooksRequests
        }
 
        if(count==0 || fields.Contains("RefNumber"))
-       {request.Yw("referencenumber", credit.Am());
+       {request.Yw("referencenumber", credit.GetEntryListText07());
        }
 
        if(count==0 || fields.Contains("CreditAmount"))
-       { request.Yw("amount",credit.D());
+       { request.Yw("amount",credit.GetEntryText01());
        }
 
        if(count==0 || fields.Contains("Memo"))
        {
-          request.Yw("memo", credit.AL());
+          request.Yw("memo", credit.GetEntryListText01());
        }
 
        if(count==0 || fields.Contains("IsTaxIncluded"))
@@ -681,7 +681,7 @@ namespace QuickBooksRequests
        { request.Yw("exchangerate", credit.nP("ExchangeRate"));
         }
 
-       request.Yw("includelinkedtxns",credit.I()+"");
+       request.Yw("includelinkedtxns",credit.IsEntryListFlagged()+"");
        request.Yw("editsequence",credit.nP("EditSequence"));
 
        if(count==0 || fields.Contains("TxnNumber"))
@@ -689,13 +689,13 @@ namespace QuickBooksRequests
        }
 
        if(count==0 || fields.Contains("VendorRef"))
-       { request.Yw("vendorid", credit.AB());
-         request.Yw("vendorname", credit.Ah());
+       { request.Yw("vendorid", credit.GetEntryListText09());
+         request.Yw("vendorname", credit.GetEntryListText10());
        }
 
        if(count==0 || fields.Contains("APAccountRef"))
-       {  request.Yw("accountspayableid", credit.F());
-          request.Yw("accountspayable", credit.B());
+       {  request.Yw("accountspayableid", credit.GetEntryText02());
+          request.Yw("accountspayable", credit.GetEntryText03());
        }
 
        if(count==0 || fields.Contains("SalesTaxCodeRef"))
@@ -703,8 +703,8 @@ namespace QuickBooksRequests
          request.Yw("taxcode",credit.nP("SalesTaxCodeName"));
        }
 
-       if((count==0 || fields.Contains("TxnDate")) && StringUtil.wG(credit.AV())==false)
-       { request.Yw("date", credit.AV());
+       if((count==0 || fields.Contains("TxnDate")) && StringUtil.wG(credit.GetEntryListText08())==false)
+       { request.Yw("date", credit.GetEntryListText08());
        }
 
        if((count==0 || fields.Contains("TimeCreated")) && StringUtil.wG(credit.nP("TimeCreated"))==false)
@@ -721,21 +721,21 @@ namespace QuickBooksRequests
        }
 
        // retelements (custom fields)
-       AddCustomFieldsFromXml(request, credit.Ak());
+       AddCustomFieldsFromXml(request, credit.GetEntryListText04());
     }
 
     private void WriteLinkedTxnOutputs(IDocumentModel request, VendorCreditRequest credit, bool rowPerItem, string nextRow, FieldSet<string> fields)
     {
        for(int j=0; j< credit.z(); j++)
        {
-         request.Yw("transactionid#",credit.kU(j));
-         if(StringUtil.wG(credit.ky(j))==false)
-         {  request.Yw("transactiondate#", credit.ky(j));
+         request.Yw("transactionid#",credit.GetItemLabel(j));
+         if(StringUtil.wG(credit.GetItemValue(j))==false)
+         {  request.Yw("transactiondate#", credit.GetItemValue(j));
          }
-         request.Yw("transactionlinktype#", credit.kQ(j));
-         request.Yw("transactionreferencenumber#", credit.kB(j));
-         request.Yw("transactiontype#", credit.kO(j));
-         request.Yw("transactionamount#", credit.kc(j));
+         request.Yw("transactionlinktype#", credit.GetItemKind(j));
+         request.Yw("transactionreferencenumber#", credit.GetItemNumber(j));
+         request.Yw("transactiontype#", credit.GetItemTitle(j));
+         request.Yw("transactionamount#", credit.GetItemName(j));
 
          if(rowPerItem)
          { WriteHeaderOutputs(request, credit, fields);
@@ -753,17 +753,17 @@ namespace QuickBooksRequests
 
        for(int j=0; j < count; j++)
        {
-          request.Yw("expensememo#",credit.fk(j));
-          request.Yw("expenseaccount#",credit.B(j));
-          request.Yw("expenseaccountid#",credit.Q(j));
-          request.Yw("expenseamount#",credit.U(j));
-          request.Yw("expensebillablestatus#",BillableStatusConverter.FormatBillableStatus(credit.O(j)));
-          request.Yw("expensecustomer#",credit.fJ(j));
-          request.Yw("expensecustomerid#",credit.z(j));
-          request.Yw("expenseclass#",credit.t(j));
-          request.Yw("expenseclassid#",credit.x(j));
-          request.Yw("expensetaxcode#",credit.fc(j));
-          request.Yw("expensetaxcodeid#",credit.fn(j));
+          request.Yw("expensememo#",credit.GetEntryDetail(j));
+          request.Yw("expenseaccount#",credit.GetEntryValue(j));
+          request.Yw("expenseaccountid#",credit.GetEntryName(j));
+          request.Yw("expenseamount#",credit.GetEntryKind(j));
+          request.Yw("expensebillablestatus#",BillableStatusConverter.FormatBillableStatus(credit.GetEntryNumber(j)));
+          request.Yw("expensecustomer#",credit.GetEntryTag(j));
+          request.Yw("expensecustomerid#",credit.GetEntryNote(j));
+          request.Yw("expenseclass#",credit.GetEntryTitle(j));
+          request.Yw("expenseclassid#",credit.GetEntryLabel(j));
+          request.Yw("expensetaxcode#",credit.GetEntryAux(j));
+          request.Yw("expensetaxcodeid#",credit.GetEntryExtra(j));
           request.Yw("expenselineid#", credit.ff(j));
 
          if(rowPerItem)
@@ -782,24 +782,24 @@ namespace QuickBooksRequests
 
        for(int j=0; j < count; j++)
        {
-         request.Yw("itemname#",credit.fA(j));
-         request.Yw("itemid#",credit.fE(j));
+         request.Yw("itemname#",credit.GetExtEntryValue(j));
+         request.Yw("itemid#",credit.GetExtEntryKind(j));
          request.Yw("itemlineid#", credit.fi(j));
          request.Yw("itemgroup#",credit.kJ(j));
          request.Yw("itemgroupid#",credit.fz(j));
-         request.Yw("itemdescription#",credit.fs(j));
-         request.Yw("itemquantity#", credit.fQ(j));
-         request.Yw("itemtaxcode#", credit.fL(j));
-         request.Yw("itemtaxcodeid#", credit.fO(j));
-         request.Yw("itemunitofmeasure#", credit.fm(j));
-         request.Yw("itemoverrideaccount#", credit.fV(j));
-         request.Yw("itemoverrideaccountid#", credit.ft(j));
-         request.Yw("itemcost#",credit.fB(j));
-         request.Yw("itemcustomer#", credit.fd(j));
-         request.Yw("itemcustomerid#", credit.fg(j));
-         request.Yw("itemclass#", credit.fr(j));
-         request.Yw("itemclassid#", credit.fU(j));
-         request.Yw("itembillablestatus#",BillableStatusConverter.FormatBillableStatus(credit.fx(j)));
+         request.Yw("itemdescription#",credit.GetExtEntryNumber(j));
+         request.Yw("itemquantity#", credit.GetExtEntryLabel(j));
+         request.Yw("itemtaxcode#", credit.GetExtEntryMeta(j));
+         request.Yw("itemtaxcodeid#", credit.GetExtEntryInfo(j));
+         request.Yw("itemunitofmeasure#", credit.GetExtEntryTitle(j));
+         request.Yw("itemoverrideaccount#", credit.GetExtEntryHint(j));
+         request.Yw("itemoverrideaccountid#", credit.GetExtEntryRef(j));
+         request.Yw("itemcost#",credit.GetExtEntryNote(j));
+         request.Yw("itemcustomer#", credit.GetExtEntryAlias(j));
+         request.Yw("itemcustomerid#", credit.GetExtEntryDetail(j));
+         request.Yw("itemclass#", credit.GetExtEntryExtra(j));
+         request.Yw("itemclassid#", credit.GetExtEntryAux(j));
+         request.Yw("itembillablestatus#",BillableStatusConverter.FormatBillableStatus(credit.GetExtEntryRank(j)));
 
          string groupName= credit.kJ(j);
 
@@ -809,7 +809,7 @@ namespace QuickBooksRequests
           LineItemRecord groupItem=new LineItemRecord();
           groupItem.S(0);
           groupItem.wh(credit.AD());
-          groupItem.wV(credit.fh(j));
+          groupItem.wV(credit.GetExtEntryWrap(j));
 
           request.Yw("itemamount#",groupItem.R());
 
@@ -852,7 +852,7 @@ namespace QuickBooksRequests
         }
         else
         {
-           request.Yw("itemamount#",credit.fw(j));
+           request.Yw("itemamount#",credit.GetExtEntryTag(j));
            if(rowPerItem)
            { WriteHeaderOutputs(request, credit, fields);
              request.Yw("rows@next", nextRow);
@@ -876,11 +876,11 @@ namespace QuickBooksRequests
           string message="";
           if(GetQbXmlMode()==1)
           {
-            message=message+"Update request:\r\n"+credit.AT()+"\r\n";
+            message=message+"Update request:\r\n"+credit.GetEntryListText03()+"\r\n";
           }
           else if(GetQbXmlMode()==0)
           {
-            message=message+"Add request:\r\n"+credit.AT()+"\r\n";
+            message=message+"Add request:\r\n"+credit.GetEntryListText03()+"\r\n";
           }
           else
           {
@@ -898,7 +898,7 @@ namespace QuickBooksRequests
 
        if(!StringUtil.wG(logFile))
        {
-         Logger.I(logFile).e(3,"\r\nResponse:\r\n"+credit.Ak());
+         Logger.I(logFile).e(3,"\r\nResponse:\r\n"+credit.GetEntryListText04());
      }
 
     }

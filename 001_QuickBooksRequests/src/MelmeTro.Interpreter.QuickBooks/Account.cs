@@ -185,7 +185,7 @@ namespace QuickBooksRequests
 					}
 					account = new AccountData();
 					account.SetConfig("EnforceMaxLength=False");
-					account.Parse(queryRequest.GetResult(i));
+					account.Parse(queryRequest.GetEntryText(i));
 					b.SetItem(null);
 					num2++;
 					base.WriteAllAccountFields(b, account);

@@ -41,26 +41,26 @@ namespace QuickBooksRequests
 							bool flag5 = StringUtil.IsNullOrEmpty(text2) || !text2.Equals("RANGESTART");
 							if (flag5)
 							{
-								d.SetNameContains(text);
+								d.AddEntryCaption(text);
 							}
 							else
 							{
-								d.SetNameRangeStart(text);
+								d.AddEntryValue(text);
 							}
 						}
 						else
 						{
-							d.SetNameStartsWith(text);
+							d.AddEntryIcon(text);
 						}
 					}
 					else
 					{
-						d.SetNameRangeEnd(text);
+						d.AddEntryTitle(text);
 					}
 				}
 				else
 				{
-					d.SetNameEndsWith(text);
+					d.AddEntryTag(text);
 				}
 			}
 		}

@@ -44,6 +44,7 @@ namespace QuickBooksRequests {
 		internal int f;
 
 		private string connectionString = "";
+		private Dictionary<string, string> settings;
 		private bool connectionStringLoaded = true;
 		private string url = "", user = "", password = "", applicationName = "", companyFile = "";
 		private int delayAfterClose;
@@ -97,38 +98,40 @@ namespace QuickBooksRequests {
 			if (this.connectionStringLoaded && !reload) {
 				return;
 			}
-			Dictionary<string, string> settings = ParseConnectionString(this.connectionString);
-			string get(string name) {
-				string value;
-				return settings.TryGetValue(name, out value) ? value : "";
-			}
-			int number(string name) {
-				int value;
-				return int.TryParse(get(name), out value) ? value : 0;
-			}
-			this.url = get("URL");
-			this.user = get("User");
-			this.password = get("Password");
-			this.applicationName = get("ApplicationName");
-			this.companyFile = get("CompanyFile");
-			this.f = number("Timeout");
-			this.delayAfterClose = number("DelayAfterClose");
-			this.FirewallHost = get("FirewallHost");
-			this.FirewallPassword = get("FirewallPassword");
-			this.FirewallUser = get("FirewallUser");
-			this.FirewallPort = number("FirewallPort");
-			this.FirewallType = number("FirewallType");
-			this.ProxyServer = get("ProxyServer");
-			this.ProxyUser = get("ProxyUser");
-			this.ProxyPassword = get("ProxyPassword");
-			this.ProxyPort = number("ProxyPort");
-			this.ProxyAuthorization = number("ProxyAuthorization");
-			this.ProxySsl = number("ProxySSL");
-			this.LocalHost = get("LocalHost");
-			this.LocalPort = number("LocalPort");
-			this.QboeFinalSessionTicket = get("QBOESessionTicket");
-			this.qboe = (get("QBOELogin") + get("QBOEConnectionTicket") + this.QboeFinalSessionTicket).Length > 0;
+			this.settings = ParseConnectionString(this.connectionString);
+			this.url = this.Setting("URL");
+			this.user = this.Setting("User");
+			this.password = this.Setting("Password");
+			this.applicationName = this.Setting("ApplicationName");
+			this.companyFile = this.Setting("CompanyFile");
+			this.f = this.Number("Timeout");
+			this.delayAfterClose = this.Number("DelayAfterClose");
+			this.FirewallHost = this.Setting("FirewallHost");
+			this.FirewallPassword = this.Setting("FirewallPassword");
+			this.FirewallUser = this.Setting("FirewallUser");
+			this.FirewallPort = this.Number("FirewallPort");
+			this.FirewallType = this.Number("FirewallType");
+			this.ProxyServer = this.Setting("ProxyServer");
+			this.ProxyUser = this.Setting("ProxyUser");
+			this.ProxyPassword = this.Setting("ProxyPassword");
+			this.ProxyPort = this.Number("ProxyPort");
+			this.ProxyAuthorization = this.Number("ProxyAuthorization");
+			this.ProxySsl = this.Number("ProxySSL");
+			this.LocalHost = this.Setting("LocalHost");
+			this.LocalPort = this.Number("LocalPort");
+			this.QboeFinalSessionTicket = this.Setting("QBOESessionTicket");
+			this.qboe = (this.Setting("QBOELogin") + this.Setting("QBOEConnectionTicket") + this.QboeFinalSessionTicket).Length > 0;
 			this.connectionStringLoaded = true;
+		}
+
+		private string Setting(string name) {
+			string value;
+			return this.settings.TryGetValue(name, out value) ? value : "";
+		}
+
+		private int Number(string name) {
+			int value;
+			return int.TryParse(this.Setting(name), out value) ? value : 0;
 		}
 
 		/// <summary>
@@ -252,6 +255,20 @@ namespace QuickBooksRequests {
 			return this.debugTrace;
 		}
 
+		/// <summary>
+		/// Writes a field of the component by name, as a configuration setting.
+		/// </summary>
+		public virtual void SetSpecialField(string name, string value) {
+			this.Config(name + "=" + value);
+		}
+
+		/// <summary>
+		/// Reads a field of the component by name, as a configuration setting.
+		/// </summary>
+		public virtual string GetSpecialField(string name) {
+			return this.Config(name);
+		}
+
 		internal void ResetMessageSetId() {
 			this.messageSetId = "";
 		}
@@ -362,7 +379,7 @@ namespace QuickBooksRequests {
 				throw new QuickBooksException(601, this.RequestProcessor.LastErrorDetail);
 			}
 			int error = ProcessorError(code);
-			throw new QuickBooksException(error, QuickBooksException.DescribeError(error) + (parts.Length > 1 ? " " + parts[1] : "") + " (0x" + code.ToString("X8") + ")");
+			throw new QuickBooksException(error, QuickBooksException.DescribeError(error) + (parts.Length > 1 ? " " + parts[1] : "") + " (" + (code < 0 ? "0x" + code.ToString("X8") : "" + code) + ")");
 		}
 
 		private string Post(string request, int type) {

@@ -14,7 +14,7 @@ namespace QuickBooksRequests
 				throw new QbxmlException("Please enter the ID of the Bill you want to retrieve.");
 			}
 			this.LogRequest(document, bill);
-			bill.GetById(id);
+			bill.ApplyFilter(id);
 			this.WriteDefaultOutput(document, bill);
 		}
 

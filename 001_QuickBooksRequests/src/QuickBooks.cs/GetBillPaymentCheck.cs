@@ -26,7 +26,7 @@ namespace QuickBooksRequests
 				if (!flag)
 				{
 					LogRequest(document, payment);
-					payment.GetById(document.GetValue("id"));
+					payment.ApplyFilter(document.GetValue("id"));
 					ProcessAndRespond(document, payment, "Get BillPayment Success.");
 				}
 				else

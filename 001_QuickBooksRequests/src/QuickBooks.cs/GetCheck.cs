@@ -13,7 +13,7 @@ namespace QuickBooksRequests
 				throw new QbxmlException("Please enter the ID of the Check you want to retrieve.");
 			}
 			this.LogRequest(document, check);
-			check.GetById(id);
+			check.Get(id);
 			this.ApplyLines(document, check);
 		}
 

@@ -13,7 +13,7 @@ namespace QuickBooksRequests
 				if (!flag)
 				{
 					this.WriteRequestLog(document, estimate);
-					estimate.GetById(document.GetValue("id"));
+					estimate.GetRequest(document.GetValue("id"));
 					this.WriteEstimateResponse(document, estimate);
 				}
 				else

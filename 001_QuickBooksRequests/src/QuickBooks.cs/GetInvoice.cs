@@ -14,7 +14,7 @@ namespace QuickBooksRequests
 				if (!flag)
 				{
 					LogRequest(document, invoice);
-					invoice.GetById(document.GetValue("id"));
+					invoice.GetRequest(document.GetValue("id"));
 					this.TranslateResponse(document, invoice);
 				}
 				else

@@ -95,8 +95,8 @@ namespace QuickBooksRequests
     protected static readonly string UserSupported = "UserSupported";
     protected static readonly string SchemaSupported = "SchemaSupported";
     protected static readonly string CatalogSupported = "CatalogSupported";
-    protected static readonly string SupportedJoinOperators = DbMetaDataColumnNames.SupportedJoinOperators;
-    protected static readonly string GroupByBehavior = DbMetaDataColumnNames.GroupByBehavior;
+    protected static readonly string SupportedJoinOperatorsColumn = DbMetaDataColumnNames.SupportedJoinOperators;
+    protected static readonly string GroupByBehaviorColumn = DbMetaDataColumnNames.GroupByBehavior;
     protected static readonly string ParameterNamePattern = DbMetaDataColumnNames.ParameterNamePattern;
     protected static readonly string ParameterMarkerFormat = DbMetaDataColumnNames.ParameterMarkerFormat;
     protected static readonly string ParameterNameMaxLength = DbMetaDataColumnNames.ParameterNameMaxLength;

@@ -789,6 +789,20 @@ namespace QuickBooksRequests
 				throw new InteropException(ex);
 			}
 		}
+		public void SetIncludeLineItems(bool value) { _native.SetIncludeLineItems(value); }
+		public string hA(string value) { return ResolveText(value); }
+		public void hB(string value) { ApplyFilter(value); }
+		public int t() { return GetSecondaryCount(); }
+		public int v() { return GetItemCount(); }
+		public void G() { AddSecondary(); }
+		public string co() { return GetDestination(); }
+		public string cs() { return GetSource(); }
+		public string cW() { return GetPath(); }
+		public string yV(int index) { return GetSecondaryName(index); }
+		public string yJ(int index) { return GetSecondaryTitle(index); }
+		public string he(int index) { return GetSecondaryQualifier(index); }
+		public string yZ(int index) { return GetSecondaryCategory(index); }
+		public string yy(int index) { return GetItemGroup(index); }
 		public virtual void ReportError(int code, string message)
 		{
 			if ((_p != null)) {

@@ -436,6 +436,17 @@ namespace QuickBooksRequests
 				throw new InteropException(ex);
 			}
 		}
+		public string mE(string value) { return ResolveText(value); }
+		public string Config(string value) { return ResolveText(value); }
+		public void ma(string value) { ApplyFilter(value); }
+		public void ParseResponse(string value) { SetFilter(value); }
+		public string vE() { return GetPattern(); }
+		public string vk() { return GetPrefix(); }
+		public int z() { return GetLimit(); }
+		public void mN(int value) { SetLimit(value); }
+		public int S() { return GetEntryCount(); }
+		public int AppliedToCount() { return GetEntryCount(); }
+		public string a(int index) { return GetEntryPath(index); }
 		public virtual void ReportError(int code, string message)
 		{
 			if ((_p != null)) {

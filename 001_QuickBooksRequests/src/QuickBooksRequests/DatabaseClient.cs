@@ -323,6 +323,10 @@ namespace QuickBooksRequests {
             return this.provider;
         }
         
+        internal DbProviderBase GetDbProvider() {
+            return this.GetProvider();
+        }
+        
         public bool ReadRow() {
             this.EnsureReaderOpen();
             return this.reader.Read();

@@ -17,5 +17,14 @@ namespace QuickBooksRequests
     bool HasItem(string name);
 
     string GetItem(string name);
+
+    // the response (= GetTransport)
+    ITransportState w();
+
+    // the physical path of a virtual ("~/...") path
+    string e(string path);
+
+    // makes this the context of the running request
+    void Activate();
   }
 }

@@ -17,5 +17,9 @@ namespace QuickBooksRequests
     string GetDirectory(string path);
 
     void Append(string path, string name, string content);
+
+    string E(string path, string name);
+
+    IPathMetadata[] g(string path, string pattern, string options);
   }
 }

@@ -5,5 +5,9 @@ namespace QuickBooksRequests
     IPathNavigator Navigate(string name);
 
     TypeBinding Resolve(string name, int arity);
+
+    IPathNavigator Pf(string name);
+
+    TypeBinding Ps(string name, int arity);
   }
 }

@@ -15,5 +15,7 @@ namespace QuickBooksRequests
     IPropertyMap Fetch(string key);
 
     void Store(string key, IPropertyMap item);
+
+    IPropertyMap Yg(string name);
   }
 }

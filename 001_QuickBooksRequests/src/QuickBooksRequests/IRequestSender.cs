@@ -3,5 +3,7 @@ namespace QuickBooksRequests
   internal interface IRequestSender
   {
     void Send(LineItemList items);
+
+    void n(LineItemList items);
   }
 }

@@ -25,5 +25,14 @@ namespace QuickBooksRequests
     void SetBuffered(bool buffered);
 
     string GetContentType();
+
+    // = GetStatusCode, SetStatusCode, SetStatus, Clear
+    int y();
+
+    void X(int code);
+
+    void N(int code, string description);
+
+    void D();
   }
 }

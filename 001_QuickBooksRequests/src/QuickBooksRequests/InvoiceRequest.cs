@@ -46,25 +46,25 @@ namespace QuickBooksRequests
 			}
 			if (HasRequestValue(request.Yh("customername")))
 			{
-				session.Execute(request.Yh("customername"));record.e(request.Yh
+				session.Execute(request.Yh("customername"));record.SetCustomerListId(request.Yh
 				("customername"));
 			}
 			else
 			{
-				session.Open(request.Yh("customerid"));record.I
+				session.Open(request.Yh("customerid"));record.SetCustomerFullName
 				(request.Yh("customerid"));
 			}
-			record.S(ComposeAddress(request, "billing", session.GetPath()));record.mQ(ComposeAddress(request, "shipping", session.GetRoot()));
+			record.FindFieldIndex(ComposeAddress(request, "billing", session.GetPath()));record.SetShipAddress(ComposeAddress(request, "shipping", session.GetRoot()));
 			if (StringUtil.wG(request.Yh("template")) == false)
 			{
-				record.mO(request.Yh("template"));
+				record.BuildInvoiceGetRequest(request.Yh("template"));
 			}
 			this.ApplyHeaderFields(request, record);
 			this.ApplyLineItems(request, record);
 			this.LogRequest(request, record);
 			if (StringUtil.wG(request.Yh("writetofile")))
 			{
-				record.Jk();this.ApplyCustomFields(request, record);
+				record.AddRequest();this.ApplyCustomFields(request, record);
 				this.TranslateResponse(request, record);
 			}
 			else

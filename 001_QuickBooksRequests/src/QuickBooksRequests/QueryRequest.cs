@@ -17,7 +17,7 @@ namespace QuickBooksRequests {
 				searchQuery.SetSuppressLinkedTxns(false);
 				searchQuery.SetIterateResultsFlag(true);
 				searchQuery.BuildRequestMessage(0);
-				searchQuery.sV("");
+				searchQuery.SetConnectionString("");
 				searchQuery.SetRequestMode(0);
 				searchQuery.SetQueryType(0);
 				searchQuery.SetRetrieveNamesOnly(false);
@@ -73,20 +73,20 @@ namespace QuickBooksRequests {
 
 		public void SetLabel(string value) {
 			try {
-				searchQuery.sV(value);
+				searchQuery.SetConnectionString(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
 		}
 
 		public string GetLabel() {
-			string result = searchQuery.O();
+			string result = searchQuery.GetQbxmlVersion();
 			return result;
 		}
 
 		public void SetCaption(string value) {
 			try {
-				searchQuery.gf(value);
+				searchQuery.SetQbxmlVersion(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -117,7 +117,7 @@ namespace QuickBooksRequests {
 
 		public void AddEntryName(string value) {
 			try {
-				searchQuery.ParseConnectionString().Dg(value);
+				searchQuery.ParseConnectionString().SetCreditAmount(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -125,7 +125,7 @@ namespace QuickBooksRequests {
 
 		public void AddEntryDetail(string value) {
 			try {
-				searchQuery.ParseConnectionString().DD(value);
+				searchQuery.ParseConnectionString().SetDebitAmount(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -133,7 +133,7 @@ namespace QuickBooksRequests {
 
 		public void AddEntryOrder(int value) {
 			try {
-				searchQuery.ParseConnectionString().DS(value);
+				searchQuery.ParseConnectionString().SetAccountType(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -141,7 +141,7 @@ namespace QuickBooksRequests {
 
 		public void RemoveEntry(int value) {
 			try {
-				searchQuery.ParseConnectionString().B(value);
+				searchQuery.ParseConnectionString().SetActiveStatus(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -149,7 +149,7 @@ namespace QuickBooksRequests {
 
 		public void AddEntryNote(string value) {
 			try {
-				searchQuery.ParseConnectionString().Dk(value);
+				searchQuery.ParseConnectionString().SetBalanceRef(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -157,7 +157,7 @@ namespace QuickBooksRequests {
 
 		public void AddEntryHint(string value) {
 			try {
-				searchQuery.ParseConnectionString().DO(value);
+				searchQuery.ParseConnectionString().SetBalanceAmount(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -165,7 +165,7 @@ namespace QuickBooksRequests {
 
 		public void AddEntrySize(int value) {
 			try {
-				searchQuery.ParseConnectionString().Df(value);
+				searchQuery.ParseConnectionString().SetItemType(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -173,7 +173,7 @@ namespace QuickBooksRequests {
 
 		public void AddEntryOwner(string value) {
 			try {
-				searchQuery.ParseConnectionString().S(value);
+				searchQuery.ParseConnectionString().SetModifyTime(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -181,7 +181,7 @@ namespace QuickBooksRequests {
 
 		public void AddEntryUnit(string value) {
 			try {
-				searchQuery.ParseConnectionString().l(value);
+				searchQuery.ParseConnectionString().SetCreateTime(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -189,7 +189,7 @@ namespace QuickBooksRequests {
 
 		public void AddEntryCaption(string value) {
 			try {
-				searchQuery.ParseConnectionString().kO(value);
+				searchQuery.ParseConnectionString().SetAccountNumber(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -197,7 +197,7 @@ namespace QuickBooksRequests {
 
 		public void AddEntryTag(string value) {
 			try {
-				searchQuery.ParseConnectionString().kl(value);
+				searchQuery.ParseConnectionString().SetParentFullName(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -205,7 +205,7 @@ namespace QuickBooksRequests {
 
 		public void AddEntryTitle(string value) {
 			try {
-				searchQuery.ParseConnectionString().U(value);
+				searchQuery.ParseConnectionString().SetDescription(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -213,7 +213,7 @@ namespace QuickBooksRequests {
 
 		public void AddEntryValue(string value) {
 			try {
-				searchQuery.ParseConnectionString().t(value);
+				searchQuery.ParseConnectionString().SetFullName(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -221,7 +221,7 @@ namespace QuickBooksRequests {
 
 		public void AddEntryIcon(string value) {
 			try {
-				searchQuery.ParseConnectionString().kD(value);
+				searchQuery.ParseConnectionString().SetParentRef(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -229,7 +229,7 @@ namespace QuickBooksRequests {
 
 		public void AddEntryWeight(int value) {
 			try {
-				searchQuery.ParseConnectionString().Dh(value);
+				searchQuery.ParseConnectionString().SetPaidStatus(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -237,7 +237,7 @@ namespace QuickBooksRequests {
 
 		public void AddEntryColor(string value) {
 			try {
-				searchQuery.ParseConnectionString().Dm(value);
+				searchQuery.ParseConnectionString().SetCurrencyName(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -245,7 +245,7 @@ namespace QuickBooksRequests {
 
 		public void AddEntryStyle(string value) {
 			try {
-				searchQuery.ParseConnectionString().kB(value);
+				searchQuery.ParseConnectionString().SetStateName(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -253,7 +253,7 @@ namespace QuickBooksRequests {
 
 		public void AddEntryFormat(string value) {
 			try {
-				searchQuery.ParseConnectionString().kU(value);
+				searchQuery.ParseConnectionString().SetCountryName(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -261,7 +261,7 @@ namespace QuickBooksRequests {
 
 		public void AddEntryTooltip(string value) {
 			try {
-				searchQuery.ParseConnectionString().kp(value);
+				searchQuery.ParseConnectionString().SetCityName(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -269,7 +269,7 @@ namespace QuickBooksRequests {
 
 		public void AddEntryAlias(string value) {
 			try {
-				searchQuery.ParseConnectionString().kW(value);
+				searchQuery.ParseConnectionString().SetStreetAddress(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -277,7 +277,7 @@ namespace QuickBooksRequests {
 
 		public void AddEntryGroup(string value) {
 			try {
-				searchQuery.ParseConnectionString().kt(value);
+				searchQuery.ParseConnectionString().SetPostalCode(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -285,7 +285,7 @@ namespace QuickBooksRequests {
 
 		public void AddEntryRank(string value) {
 			try {
-				searchQuery.ParseConnectionString().ky(value);
+				searchQuery.ParseConnectionString().SetRoutingNumber(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -293,7 +293,7 @@ namespace QuickBooksRequests {
 
 		public void AddEntryLink(string value) {
 			try {
-				searchQuery.ParseConnectionString().kS(value);
+				searchQuery.ParseConnectionString().SetBankNumber(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -301,7 +301,7 @@ namespace QuickBooksRequests {
 
 		public void AddEntryBadge(string value) {
 			try {
-				searchQuery.ParseConnectionString().y(value);
+				searchQuery.ParseConnectionString().SetOriginDate(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -309,7 +309,7 @@ namespace QuickBooksRequests {
 
 		public void AddEntryFlag(string value) {
 			try {
-				searchQuery.ParseConnectionString().x(value);
+				searchQuery.ParseConnectionString().SetBalanceDate(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -397,5 +397,50 @@ namespace QuickBooksRequests {
 				recordFilter.OnProgress(code, message);
 			}
 		}
+		public int S() { return GetOffset(); }
+		public int RemainingCount() { return GetOffset(); }
+		public int GetRemainingCount() { return GetOffset(); }
+		public string dF(string v) { return ResolveEntry(v); }
+		public void F(int i) { SetCounter(i); }
+		public int I() { return GetEntryCount(); }
+		public string N(int i) { return GetEntryText(i); }
+		public void SetPaidStatus(int i) { AddEntryWeight(i); }
+		public string GetResultXml(int i) { return GetEntryText(i); }
+		public void SetAccountType(int i) { AddEntryOrder(i); }
+		public void dd(int i) { AddEntryWeight(i); }
+		public void a() { RefreshEntries(); }
+		public void c() { CommitEntries(); }
+		public void e(int i) { SetOffset(i); }
+		public void sW(int i) { RemoveEntry(i); }
+		public int ResultCount() { return GetEntryCount(); }
+		public void SetItemType(int i) { AddEntrySize(i); }
+		public void SetMaxReturned(int i) { SetCounter(i); }
+		public void SetPageSize(int i) { SetCounter(i); }
+		public void Execute() { RefreshEntries(); }
+		public int GetResultCount() { return GetEntryCount(); }
+		public void SetQueryType(int i) { SetOffset(i); }
+		public void y(bool v) { SetFlagA(v); }
+		public string AddOption(string v) { return ResolveEntry(v); }
+		public void SetRequestType(int i) { SetOffset(i); }
+		public string GetRequest(int i) { return GetEntryText(i); }
+		public int GetRequestCount() { return GetEntryCount(); }
+		public void BuildRequests() { RefreshEntries(); }
+		public string GetResultId(int i) { return GetEntryText(i); }
+		public void Q(string v) { SetCaption(v); }
+		public void W(bool v) { SetFlagB(v); }
+		public string AddConfig(string v) { return ResolveEntry(v); }
+		public void Continue() { CommitEntries(); }
+		public void FetchNextPage() { CommitEntries(); }
+		public void ResetIterator() { CommitEntries(); }
+		public void Search() { RefreshEntries(); }
+		public void SearchNext() { CommitEntries(); }
+		public void SetAutoIterate(bool v) { SetFlagB(v); }
+		public string SetConfig(string v) { return ResolveEntry(v); }
+		public void SetSessionKey(string v) { SetCaption(v); }
+		public void dC(string v) { AddEntryRank(v); }
+		public bool p() { return GetFlagB(); }
+		public void sQ(string v) { AddEntryOwner(v); }
+		public void se(string v) { AddEntryUnit(v); }
+		public void @do(string v) { AddEntryLink(v); }
 	}
 }

@@ -1050,6 +1050,18 @@ namespace QuickBooksRequests
 			throw new InteropException(ex) ; 
 		}		 
 	}
+	public string nP(string to) { return ReadEntryListText(to); }
+	public void ny(string to) { SetEntryListText09(to); }
+	public string AF() { return GetEntryListText06(); }
+	public string AD() { return GetEntryListText05(); }
+	public int R() { return GetExtEntryCount(); }
+	public int x() { return GetEntryCount(); }
+	public int z() { return GetItemCount(); }
+	public void N() { AddExtEntry(); }
+	public string fi(int to) { return GetExtEntryName(to); }
+	public string fz(int to) { return GetExtEntryPath(to); }
+	public string kJ(int to) { return GetExtEntryUrl(to); }
+	public string ff(int to) { return GetEntryAlias(to); }
 	#region EventHandling
 		public virtual void ReportError(int Status,string StatusDesc)
 		{

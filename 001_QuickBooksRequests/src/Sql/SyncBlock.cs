@@ -5,8 +5,8 @@ namespace QuickBooksRequests
 {
 	/// <summary>
 	/// One &lt;sync&gt; block of an updategram: the row changes run together. In bulk mode
-	/// (more than one change) every change is inserted into the table [U#Temp] and W() is the
-	/// statement that applies the temp table to U.
+	/// (more than one change) every change is inserted into the table [U#Temp] and W() of the
+	/// first change is the statement that applies the temp table to U.
 	/// </summary>
 	internal class SyncBlock
 	{
@@ -41,28 +41,6 @@ namespace QuickBooksRequests
 				}
 			}
 			return true;
-		}
-
-		/// <summary>The statement that applies the bulk temp table to the table.</summary>
-		public string W()
-		{
-			Change first = this.changes[0];
-			ReplicationMode mode = ReplicationMode.Default;
-			string columns = "";
-			foreach (string column in first.BulkColumns().Keys)
-			{
-				columns += (columns.Length > 0 ? ", " : "") + mode.E(column);
-			}
-			string select = "SELECT " + columns + " FROM " + mode.E(first.U + "#Temp");
-			switch (first.Kind)
-			{
-				case SqlStatement.StatementKind.DELETE:
-					return "DELETE FROM " + mode.E(first.U) + " WHERE EXISTS " + select;
-				case SqlStatement.StatementKind.UPDATE:
-					return "UPDATE " + mode.E(first.U) + " (" + columns + ") " + select;
-				default:
-					return "INSERT INTO " + mode.E(first.U) + " (" + columns + ") " + select;
-			}
 		}
 
 		/// <summary>
@@ -122,8 +100,29 @@ namespace QuickBooksRequests
 				return "UPDATE " + mode.E(this.U) + " SET " + set + " WHERE " + where;
 			}
 
+			/// <summary>The statement that applies the bulk temp table to the table.</summary>
+			public string W()
+			{
+				ReplicationMode mode = ReplicationMode.Default;
+				string columns = "";
+				foreach (string column in this.BulkColumns().Keys)
+				{
+					columns += (columns.Length > 0 ? ", " : "") + mode.E(column);
+				}
+				string select = "SELECT " + columns + " FROM " + mode.E(this.U + "#Temp");
+				switch (this.Kind)
+				{
+					case SqlStatement.StatementKind.DELETE:
+						return "DELETE FROM " + mode.E(this.U) + " WHERE EXISTS " + select;
+					case SqlStatement.StatementKind.UPDATE:
+						return "UPDATE " + mode.E(this.U) + " (" + columns + ") " + select;
+					default:
+						return "INSERT INTO " + mode.E(this.U) + " (" + columns + ") " + select;
+				}
+			}
+
 			/// <summary>The columns of the temp table row: the new values, then the old ones not changed.</summary>
-			internal OrderedDictionary BulkColumns()
+			private OrderedDictionary BulkColumns()
 			{
 				OrderedDictionary columns = new OrderedDictionary();
 				foreach (OrderedDictionary values in new OrderedDictionary[] { this.after, this.before })

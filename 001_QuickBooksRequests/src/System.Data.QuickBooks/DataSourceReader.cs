@@ -3,6 +3,11 @@ namespace QuickBooksRequests{
 	
 	internal abstract class DataSourceReader : QueryCache{
 		
+		protected internal MetadataCacheConnection g;
+		
+		protected DataSourceReader(string driver, string connectionString) : base(driver, connectionString){
+		}
+		
 		protected internal void SetSession(MetadataCacheConnection service){
 			g = service;
 		}
@@ -13,7 +18,7 @@ namespace QuickBooksRequests{
 		}
 		
 		public virtual DataTable ExecuteQuery(string table, string[] columns){
-			DataTable schema = GetConnectionManager().N(table, columns);
+			DataTable schema = GetConnectionManager().GetSchemaTable(table, columns);
 			return schema;
 		}
 	}

@@ -1,5 +1,5 @@
-namespace QuickBooksRequests{
+namespace System.Data.CData.QuickBooks{
 	using System.Data.Common;
 	
-	internal delegate void RowUpdatedHandler(object sender, RowUpdatedEventArgs e);
+	public delegate void RowUpdatedEventHandler(object sender, RowUpdatedEventArgs e);
 }

@@ -1,5 +1,5 @@
-namespace QuickBooksRequests{
+namespace System.Data.CData.QuickBooks{
 	using System.Data.Common;
 	
-	internal delegate void RowUpdatingHandler(object sender, RowUpdatingEventArgs e);
+	public delegate void RowUpdatingEventHandler(object sender, RowUpdatingEventArgs e);
 }

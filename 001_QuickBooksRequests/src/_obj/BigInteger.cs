@@ -1105,7 +1105,7 @@ namespace QuickBooksRequests
 
         protected internal override void RejectUpdate()
         {
-            bool supported = this.IsCurrentVersionNewer("6.0");
+            bool supported = ((QbConnection)this).IsCurrentVersionNewer("6.0");
             if (!supported)
             {
                 throw new QuickBooksRequests.QuickBooksException(752, "QBXMLVersion must be 6.0 or higher to modify Received Payments.");

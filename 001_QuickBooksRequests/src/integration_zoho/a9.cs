@@ -13,12 +13,12 @@ namespace QuickBooksRequests
 
             if (StringUtil.IsNullOrEmpty(context.GetInput("writetofile")))
             {
-                request.SetConfig("FullRequest=True");
-                this.SaveRequestToFile(context, request.GetRequestXml());
+                request.ReadEntryListText("FullRequest=True");
+                this.SaveRequestToFile(context, request.GetEntryListText03());
                 return;
             }
 
-            request.Add();
+            request.ApplyEntryList();
 
             this.SetCustomFields(context, request);
             this.WriteOutputs(context, request);
@@ -191,10 +191,10 @@ namespace QuickBooksRequests
                 throw new QbxmlException("Please enter the ID of the Bill you want to delete.");
             }
 
-            bill.SetTxnId(text);
+            bill.ApplyFilter(text);
 
             this.LogRequest(context, bill);
-            bill.Delete();
+            bill.Reset();
 
             context.SetOutput("id", context.GetInput("id"));
             context.SetOutput("success", "true");
@@ -239,17 +239,17 @@ namespace QuickBooksRequests
             try
             {
                 this.InitializeRequest(context, payment);
-                payment.SetPaymentType(0);
+                payment.SetLimit(0);
 
                 if (StringUtil.IsNullOrEmpty(context.GetInput("id")))
                 {
                     throw new QbxmlException("Please enter the ID of the BillPayment you want to delete.");
                 }
 
-                payment.SetTxnId(context.GetInput("id"));
+                payment.ApplyFilter(context.GetInput("id"));
 
                 this.LogRequest(context, payment);
-                payment.Delete();
+                payment.Reset();
 
                 context.SetOutput("id", context.GetInput("id"));
                 context.SetOutput("success", "true");
@@ -286,17 +286,17 @@ namespace QuickBooksRequests
             try
             {
                 this.InitializeRequest(context, payment);
-                payment.SetPaymentType(1);
+                payment.SetLimit(1);
 
                 if (StringUtil.IsNullOrEmpty(context.GetInput("id")))
                 {
                     throw new QbxmlException("Please enter the ID of the BillPayment you want to delete.");
                 }
 
-                payment.SetTxnId(context.GetInput("id"));
+                payment.ApplyFilter(context.GetInput("id"));
 
                 this.LogRequest(context, payment);
-                payment.Delete();
+                payment.Reset();
 
                 context.SetOutput("id", context.GetInput("id"));
                 context.SetOutput("success", "true");
@@ -324,7 +324,7 @@ namespace QuickBooksRequests
                 throw new QbxmlException("Please enter the ID of the Bill you want to delete.");
             }
 
-            check.SetTxnId(text);
+            check.Get(text);
 
             this.LogRequest(context, check);
             check.Delete();
@@ -624,10 +624,10 @@ namespace QuickBooksRequests
                     throw new QbxmlException("Please enter the ID of the Estimate you want to delete.");
                 }
 
-                estimate.SetTxnId(context.GetInput("id"));
+                estimate.GetRequest(context.GetInput("id"));
 
                 this.WriteRequestLog(context, estimate);
-                estimate.Delete();
+                estimate.QueryRequest();
 
                 context.SetOutput("id", context.GetInput("id"));
                 context.SetOutput("success", "true");
@@ -717,10 +717,10 @@ namespace QuickBooksRequests
                     throw new QbxmlException("Please enter the ID of the Invoice you want to delete.");
                 }
 
-                invoice.SetTxnId(context.GetInput("id"));
+                invoice.GetRequest(context.GetInput("id"));
 
                 this.LogRequest(context, invoice);
-                invoice.Delete();
+                invoice.QueryRequest();
 
                 context.SetOutput("id", context.GetInput("id"));
                 context.SetOutput("success", "true");

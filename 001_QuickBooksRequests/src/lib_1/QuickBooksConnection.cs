@@ -43,14 +43,14 @@ namespace System.Data.CData.QuickBooks {
 		dt.Columns.Add(MetaDataConnection.SchemaSupported, typeof(bool));
 		dt.Columns.Add(MetaDataConnection.CatalogSupported, typeof(bool));
 
-    dt.Columns.Add(MetaDataConnection.SupportedJoinOperators, typeof(int));
+    dt.Columns.Add(MetaDataConnection.SupportedJoinOperatorsColumn, typeof(int));
     dt.Columns.Add(MetaDataConnection.ParameterNamePattern, typeof(System.String));
     dt.Columns.Add(MetaDataConnection.ParameterMarkerFormat, typeof(System.String));
     dt.Columns.Add(MetaDataConnection.ParameterNameMaxLength, typeof(int));
     dt.Columns.Add(MetaDataConnection.DataSourceProductName, typeof(System.String));
     dt.Columns.Add(MetaDataConnection.DataSourceProductVersion, typeof(System.String));
     dt.Columns.Add(DbMetaDataColumnNames.NumberOfIdentifierParts, typeof(int));
-    dt.Columns.Add(MetaDataConnection.GroupByBehavior, typeof(int));
+    dt.Columns.Add(MetaDataConnection.GroupByBehaviorColumn, typeof(int));
 
 		DataRow row = dt.NewRow();
     row[MetaDataConnection.Ansi92SqlSupported] = false;
@@ -80,7 +80,7 @@ namespace System.Data.CData.QuickBooks {
     if (MetadataSchemaProvider.IsValueInList("OJ_CAPABILITIES", "INNER", true)) {
       supportedJoinOperators |= SupportedJoinOperators.Inner;
     }
-    row[MetaDataConnection.SupportedJoinOperators] = supportedJoinOperators;
+    row[MetaDataConnection.SupportedJoinOperatorsColumn] = supportedJoinOperators;
     row[MetaDataConnection.ParameterNamePattern] = @"^[\p{Lo}\p{Lu}\p{Ll}\p{Lm}_@#][\p{Lo}\p{Lu}\p{Ll}\p{Lm}\p{Nd}\uff3f_@#\$]*(?=\s+|$)";
 
     string dsiParameterNamePattern = null;
@@ -99,7 +99,7 @@ namespace System.Data.CData.QuickBooks {
     if (MetadataSchemaProvider.IsValueInList("GROUP_BY", "EQUALS_SELECT", true)) {
       groupByBehavior |= GroupByBehavior.ExactMatch;
     }
-    row[MetaDataConnection.GroupByBehavior] = groupByBehavior;
+    row[MetaDataConnection.GroupByBehaviorColumn] = groupByBehavior;
 
     dt.Rows.Add(row);
 

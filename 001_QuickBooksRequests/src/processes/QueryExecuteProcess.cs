@@ -1087,7 +1087,7 @@ namespace QuickBooksRequests
 
                     if (this.connection.QueryCache != null)
                     {
-                        this.connection.QueryCache.A(tableName);
+                        this.connection.QueryCache.RemoveTable(tableName);
                     }
 
                     this.connection.SetLastResults(tableName, rows);

@@ -24,13 +24,13 @@ namespace QuickBooksRequests
             {
                 throw new QbxmlException("You must specify the id of the VendorCredit to update.");
             }
-            request.setTxnID(id);
+            request.SetEntryListText09(id);
 
             SetHeaderFields(context, request);
 
             LogRequest(context, request);
 
-            request.buildCompleted();
+            request.ResetEntryList();
 
             SetCustomFields(context, request);
 

@@ -1370,6 +1370,23 @@ namespace QuickBooksRequests
 			}
 		}
 
+		public string bw(string v) { return Execute(v); }
+		public int Ak() { return GetLineItemCount(); }
+		public string wf(int i) { return GetLineItemChildValue(i); }
+		public int AC() { return GetLinkedTxnCount(); }
+		public string Al() { return BuildAcctSyncExport(); }
+		public string ww(int i) { return GetLineItemCachedValue(i); }
+		public string AH() { return GetQbxmlVersion(); }
+		public string AM() { return GetOutgoingRequest(); }
+		public string Ad() { return GetInvoiceOutgoingRequest(); }
+		public string Ap() { return BuildIncludeRetElements(); }
+		public void Aq() { AddLineItem(); }
+		public void G(int i) { SetFinanceCharge(i); }
+		public int W() { return GetInvoiceQbxmlVersion(); }
+		public string wV(int i) { return GetLineItemItemGroupName(i); }
+		public void wf(int i, string v) { SetLineItemAltVersion(i, v); }
+		public string wn(int i) { return GetLineItemItemGroupListId(i); }
+		public void SetIncludeLineItems(bool value) { ((TransactionBase)invoice).SetIncludeLineItems(value); }
 	}
 
 }

@@ -1087,6 +1087,18 @@ namespace QuickBooksRequests
 			}
 		}
 
+		public string Qf(string v) { return Execute(v); }
+		public int K() { return GetLineItemCount(); }
+		public string e(int i) { return GetLineItemChildValue(i); }
+		public string c(int i) { return GetLineItemCachedValue(i); }
+		public string yV() { return GetEstimateConnectionString(); }
+		public int ye() { return GetLinkedTxnCount(); }
+		public void M() { AddLineItem(); }
+		public string RD(int i) { return GetLineItemItemGroupName(i); }
+		public string Re(int i) { return GetLineItemItemGroupListId(i); }
+		public string yG() { return GetOutgoingRequest(); }
+		public string yT() { return GetQbxmlVersion(); }
+		public string yw() { return GetResponseXml(); }
 	}
 
 }

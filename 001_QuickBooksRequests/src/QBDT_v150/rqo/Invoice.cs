@@ -89,58 +89,58 @@ namespace QuickBooksRequests
 
             if (c.Yh("referencenumber") != null)
             {
-                r.mc(c.Yh("referencenumber"));
+                r.BuildGetRequest(c.Yh("referencenumber"));
             }
 
             if (!StringUtil.wG(c.Yh("ispending")))
             {
-                r.y(BoolParser.I(c.Yh("ispending")));
+                r.EnsureConnectionStringLoaded(BoolParser.I(c.Yh("ispending")));
             }
 
             if (c.Yh("date") != null)
             {
-                r.bf(FormatIsoDate(c.Yh("date")));
+                r.SetXPath(FormatIsoDate(c.Yh("date")));
             }
 
 
             if (c.Yh("shipdate") != null)
             {
-                r.ma(FormatIsoDate(c.Yh("shipdate")));
+                r.GetCustomField(FormatIsoDate(c.Yh("shipdate")));
             }
 
             if (c.Yh("duedate") != null)
             {
-                r.a(FormatIsoDate(c.Yh("duedate")));
+                r.SetDueDate(FormatIsoDate(c.Yh("duedate")));
             }
 
             if (c.Yh("shipmethod") != null)
             {
-                r.mh(c.Yh("shipmethod"));
+                r.SetShipMethodListId(c.Yh("shipmethod"));
             }
 
             if (c.Yh("shipmethodid") != null)
             {
-                r.mG(c.Yh("shipmethodid"));
+                r.SetShipMethodFullName(c.Yh("shipmethodid"));
             }
 
             if (c.Yh("terms") != null)
             {
-                r.mZ(c.Yh("terms"));
+                r.FindInvoiceFieldIndex(c.Yh("terms"));
             }
 
             if (c.Yh("termsid") != null)
             {
-                r.mL(c.Yh("termsid"));
+                r.GetInvoiceRequest(c.Yh("termsid"));
             }
 
             if (c.Yh("memo") != null)
             {
-                r.mD(c.Yh("memo"));
+                r.LoadCertificateFile(c.Yh("memo"));
             }
 
             if (c.Yh("ponumber") != null)
             {
-                r.mS(c.Yh("ponumber"));
+                r.SetPoNumber(c.Yh("ponumber"));
             }
 
             if (c.Yh("fob") != null)
@@ -150,22 +150,22 @@ namespace QuickBooksRequests
 
             if (c.Yh("message") != null)
             {
-                r.c(c.Yh("message"));
+                r.IsCurrentVersionNewer(c.Yh("message"));
             }
 
             if (c.Yh("messageid") != null)
             {
-                r.J(c.Yh("messageid"));
+                r.HasXPathResult(c.Yh("messageid"));
             }
 
             if (c.Yh("salesrep") != null)
             {
-                r.mr(c.Yh("salesrep"));
+                r.SetSalesRepListId(c.Yh("salesrep"));
             }
 
             if (c.Yh("salesrepid") != null)
             {
-                r.me(c.Yh("salesrepid"));
+                r.SetSalesRepFullName(c.Yh("salesrepid"));
             }
 
             if (c.Yh("class") != null)
@@ -180,12 +180,12 @@ namespace QuickBooksRequests
 
             if (c.Yh("taxitem") != null)
             {
-                r.mn(c.Yh("taxitem"));
+                r.SetItemSalesTaxListId(c.Yh("taxitem"));
             }
 
             if (c.Yh("taxitemid") != null)
             {
-                r.my(c.Yh("taxitemid"));
+                r.SetItemSalesTaxFullName(c.Yh("taxitemid"));
             }
 
             if (c.Yh("customertaxcode") != null)
@@ -205,23 +205,23 @@ namespace QuickBooksRequests
                 for (ii = 0; ii < transactionCount; ii++)
                 {
                     r.bw("LinkToTxnIdIndex=" + ii);
-                    r.mp(c.Ym("linktotxnid", ii));
+                    r.SetInvoiceXPath(c.Ym("linktotxnid", ii));
                 }
             }
 
             if (c.Yh("account") != null)
             {
-                r.D(c.Yh("account"));
+                r.SetInvoiceItemSalesTaxListId(c.Yh("account"));
             }
 
             if (c.Yh("accountid") != null)
             {
-                r.p(c.Yh("accountid"));
+                r.SetArAccountFullName(c.Yh("accountid"));
             }
 
             if (!StringUtil.wG(c.Yh("")))
             {
-                r.Q(BoolParser.I(c.Yh("")));
+                r.SetIncludeLinkedTxns(BoolParser.I(c.Yh("")));
             }
 
             if (!StringUtil.wG(c.Yh("istobeemailed")))
@@ -231,17 +231,17 @@ namespace QuickBooksRequests
 
             if (!StringUtil.wG(c.Yh("istobeprinted")))
             {
-                r.K(BoolParser.I(c.Yh("istobeprinted")));
+                r.SetIsToBePrinted(BoolParser.I(c.Yh("istobeprinted")));
             }
 
             if (this.HasRequestValue(c.Yh("template")))
             {
-                r.mO(c.Yh("template"));
+                r.BuildInvoiceGetRequest(c.Yh("template"));
             }
 
             if (this.HasRequestValue(c.Yh("templateid")))
             {
-                r.mK(c.Yh("templateid"));
+                r.SetInvoiceCustomerFullName(c.Yh("templateid"));
             }
 
             if (!StringUtil.wG(c.Yh("istaxincluded")))
@@ -329,7 +329,7 @@ namespace QuickBooksRequests
                     }
                 }
                 iterationCount = maxQty;
-                r.AJ();
+                r.ClearLineItems();
             }
 
             FieldSet<String> seenIds = new FieldSet<String>();
@@ -425,7 +425,7 @@ namespace QuickBooksRequests
 
                     if (lineItemBehavior.ToUpper().Equals("DELETE"))
                     {
-                        r.O(newLineIndex);
+                        r.RemoveLineItem(newLineIndex);
                         continue;
                     }
                     else if (lineItemBehavior.ToUpper().Equals("UPDATE"))
@@ -441,15 +441,15 @@ namespace QuickBooksRequests
                         }
                         if (name == null)
                         {
-                            name = r.wm(newLineIndex);
+                            name = r.GetLineItemName(newLineIndex);
                         }
                         if (id == null)
                         {
-                            id = r.wb(newLineIndex);
+                            id = r.GetLineItemExcludeMode(newLineIndex);
                         }
 
                     }
-                    r.p(newLineIndex, lineid);
+                    r.SetLineItemChildValue(newLineIndex, lineid);
 
                 }
                 else if (this.GetQbXmlMode() == 0)
@@ -474,23 +474,23 @@ namespace QuickBooksRequests
 
                 if (!StringUtil.wG(qty))
                 {
-                    r.c(newLineIndex, qty);
+                    r.SetLineItemQuantity(newLineIndex, qty);
                 }
 
                 if (this.HasRequestValue(uom))
                 {
-                    r.e(newLineIndex, uom);
+                    r.SetLineItemUnitOfMeasure(newLineIndex, uom);
                 }
 
                 if (isLinkOnlyLine && this.GetQbXmlMode() == 0)
                 {
                     if (this.HasRequestValue(linkToTxn))
                     {
-                        r.wc(newLineIndex, linkToTxn);
+                        r.SetLineItemInvoiceSalesTaxCodeListId(newLineIndex, linkToTxn);
                     }
                     if (this.HasRequestValue(linkToTxnLine))
                     {
-                        r.we(newLineIndex, linkToTxnLine);
+                        r.SetLineItemInvoiceQuantity(newLineIndex, linkToTxnLine);
                     }
                     if (!StringUtil.wG(amount))
                     {
@@ -503,11 +503,11 @@ namespace QuickBooksRequests
                 {
                     if (!StringUtil.wG(group))
                     {
-                        r.wJ(newLineIndex, group);
+                        r.SetLineItemItemGroupName(newLineIndex, group);
                     }
                     if (!StringUtil.wG(groupid))
                     {
-                        r.wT(newLineIndex, groupid);
+                        r.SetLineItemItemGroupListId(newLineIndex, groupid);
                     }
 
                     continue;
@@ -515,35 +515,35 @@ namespace QuickBooksRequests
 
                 if (!StringUtil.wG(name))
                 {
-                    r.S(newLineIndex, name);
+                    r.SetLineItemName(newLineIndex, name);
                 }
                 if (!StringUtil.wG(id))
                 {
-                    r.I(newLineIndex, id);
+                    r.SetLineItemExcludeMode(newLineIndex, id);
                 }
                 if (this.HasRequestValue(description))
                 {
-                    r.J(newLineIndex, description);
+                    r.SetLineItemDescription(newLineIndex, description);
                 }
                 if (this.HasRequestValue(classname))
                 {
-                    r.K(newLineIndex, classname);
+                    r.SetLineItemClassName(newLineIndex, classname);
                 }
                 if (this.HasRequestValue(classid))
                 {
-                    r.O(newLineIndex, classid);
+                    r.SetLineItemClassListId(newLineIndex, classid);
                 }
                 if (this.HasRequestValue(serviceDate))
                 {
-                    r.ww(newLineIndex, this.FormatIsoDate(serviceDate));
+                    r.SetLineItemServiceItemGroupName(newLineIndex, this.FormatIsoDate(serviceDate));
                 }
                 if (this.HasRequestValue(overrideaccount))
                 {
-                    r.wp(newLineIndex, overrideaccount);
+                    r.SetLineItemOverrideItemAccountName(newLineIndex, overrideaccount);
                 }
                 if (this.HasRequestValue(overrideaccountid))
                 {
-                    r.wD(newLineIndex, overrideaccountid);
+                    r.SetLineItemItemOverrideName(newLineIndex, overrideaccountid);
                 }
                 if (!StringUtil.wG(amount) && StringUtil.wG(ratepercent))
                 {
@@ -551,19 +551,19 @@ namespace QuickBooksRequests
                 }
                 if (this.HasRequestValue(tax))
                 {
-                    r.wm(newLineIndex, tax);
+                    r.SetLineItemSalesTaxCodeName(newLineIndex, tax);
                 }
                 if (this.HasRequestValue(taxid))
                 {
-                    r.wb(newLineIndex, taxid);
+                    r.SetLineItemSalesTaxCodeListId(newLineIndex, taxid);
                 }
                 if (this.HasRequestValue(other1))
                 {
-                    r.wS(newLineIndex, other1);
+                    r.SetLineItemServiceMinVersion(newLineIndex, other1);
                 }
                 if (this.HasRequestValue(other2))
                 {
-                    r.wI(newLineIndex, other2);
+                    r.SetLineItemOverrideName(newLineIndex, other2);
                 }
                 if (this.HasRequestValue(invSiteId))
                 {
@@ -583,27 +583,27 @@ namespace QuickBooksRequests
                 }
                 if (!StringUtil.wG(rate))
                 {
-                    r.a(newLineIndex, rate);
+                    r.SetLineItemRate(newLineIndex, rate);
                 }
                 else if (!StringUtil.wG(ratepercent))
                 {
-                    r.G(newLineIndex, ratepercent);
+                    r.SetLineItemRatePercent(newLineIndex, ratepercent);
                 }
                 else if (!StringUtil.wG(pricelevel))
                 {
-                    r.Q(newLineIndex, pricelevel);
+                    r.SetLineItemPriceLevelListId(newLineIndex, pricelevel);
                 }
                 else if (!StringUtil.wG(pricelevelid))
                 {
-                    r.y(newLineIndex, pricelevelid);
+                    r.SetLineItemPriceLevelName(newLineIndex, pricelevelid);
                 }
 
                 if (this.GetQbXmlMode() == 1 && lineItemBehavior.ToUpper().Equals("UPDATE") && StringUtil.wG(amount) && StringUtil.wG(ratepercent))
                 {
                     double qty1 = 0;
                     double rate1 = 0;
-                    qty1 = this.ParseAmountOrNegative(r.wI(newLineIndex));
-                    rate1 = this.ParseAmountOrNegative(r.wD(newLineIndex));
+                    qty1 = this.ParseAmountOrNegative(r.GetLineItemRate(newLineIndex));
+                    rate1 = this.ParseAmountOrNegative(r.GetLineItemQuantity(newLineIndex));
                     if (qty1 >= 0 && rate1 >= 0)
                     {
                         r.wf(newLineIndex, FormatAmount(qty1 * rate1));
@@ -622,7 +622,7 @@ namespace QuickBooksRequests
                     if (id.Equals("-1"))
                     {
                         r.Aq();
-                        r.D(newPos, newLine.Q());
+                        r.SetLineItemCachedValue(newPos, newLine.Q());
                         continue;
                     }
 
@@ -633,7 +633,7 @@ namespace QuickBooksRequests
                     {
                         if (id.Equals(r.wf(pos)))
                         {
-                            r.D(pos, newLine.Q());
+                            r.SetLineItemCachedValue(pos, newLine.Q());
                             break;
                         }
                     }
@@ -653,7 +653,7 @@ namespace QuickBooksRequests
                                 {
                                     if (id.Equals(r.wf(pos)))
                                     {
-                                        r.O(pos);
+                                        r.RemoveLineItem(pos);
                                         break;
                                     }
                                 }
@@ -679,7 +679,7 @@ namespace QuickBooksRequests
 
             if (noOfCustomFields > 0)
             {
-                r.bm(r.Al());
+                r.GetRequest(r.Al());
             }
             for (int i = 0; i < noOfCustomFields; i++)
             {
@@ -688,14 +688,14 @@ namespace QuickBooksRequests
                 {
                     String customFieldValue = c.Ym("customfield_value", i);
                     customFieldValue = customFieldValue != null ? customFieldValue : "";
-                    r.wX(cusomFieldName, customFieldValue);
+                    r.SetCustomField(cusomFieldName, customFieldValue);
                     hasCustomField = true;
                 }
             }
 
             if (hasCustomField)
             {
-                r.bm(r.Al());
+                r.GetRequest(r.Al());
             }
 
             this.AddInvoiceCustomFields(c, r);
@@ -745,24 +745,24 @@ namespace QuickBooksRequests
             }
             if (requestElementsCount == 0 || requestElementList.Contains("RefNumber"))
             {
-                c.Yw("referencenumber", r.AN());
+                c.Yw("referencenumber", r.GetInvoiceIncludeLinkedTxns());
             }
             if (requestElementsCount == 0 || requestElementList.Contains("Memo"))
             {
-                c.Yw("memo", r.AX());
+                c.Yw("memo", r.GetMemo());
             }
             if (requestElementsCount == 0 || requestElementList.Contains("PONumber"))
             {
-                c.Yw("ponumber", r.AT());
+                c.Yw("ponumber", r.GetIncludeLineItems());
             }
             if (requestElementsCount == 0 || requestElementList.Contains("IsPending"))
             {
-                c.Yw("ispending", "" + r.AB());
+                c.Yw("ispending", "" + r.GetIsPending());
 
             }
             if (requestElementsCount == 0 || requestElementList.Contains("IsPaid"))
             {
-                c.Yw("ispaid", "" + r.z());
+                c.Yw("ispaid", "" + r.IsQbpos());
             }
             if (requestElementsCount == 0 || requestElementList.Contains("IsTaxIncluded"))
             {
@@ -782,7 +782,7 @@ namespace QuickBooksRequests
             }
             if (requestElementsCount == 0 || requestElementList.Contains("BalanceRemaining"))
             {
-                c.Yw("balance", r.M());
+                c.Yw("balance", r.GetInvoiceShipMethodFullName());
             }
             if (requestElementsCount == 0 || requestElementList.Contains("SalesTaxPercentage"))
             {
@@ -790,11 +790,11 @@ namespace QuickBooksRequests
             }
             if (requestElementsCount == 0 || requestElementList.Contains("IsToBePrinted"))
             {
-                c.Yw("istobeprinted", "" + r.AA());
+                c.Yw("istobeprinted", "" + r.GetIsToBePrinted());
             }
             if (requestElementsCount == 0 || requestElementList.Contains("AppliedAmount"))
             {
-                c.Yw("appliedamount", r.B());
+                c.Yw("appliedamount", r.GetInvoiceShipMethodListId());
             }
             if (requestElementsCount == 0 || requestElementList.Contains("IsToBeEmailed"))
             {
@@ -810,39 +810,39 @@ namespace QuickBooksRequests
             }
             if (requestElementsCount == 0 || requestElementList.Contains("BillAddress"))
             {
-                this.ExtractAddressFields(c, "billing", r.H());
+                this.ExtractAddressFields(c, "billing", r.GetBillAddress());
             }
             if (requestElementsCount == 0 || requestElementList.Contains("ShipAddress"))
             {
-                this.ExtractAddressFields(c, "shipping", r.Ay());
+                this.ExtractAddressFields(c, "shipping", r.RejectWebExport());
             }
             if (requestElementsCount == 0 || requestElementList.Contains("FOB"))
             {
                 c.Yw("fob", r.bw("FOB"));
             }
 
-            c.Yw("linktotxnid", r.Ag());
-            c.Yw("includelinkedtxns", "" + r.y());
+            c.Yw("linktotxnid", r.ModRequestCloseTag());
+            c.Yw("includelinkedtxns", "" + r.GetIncludeLinkedTxns());
 
             if (requestElementsCount == 0 || requestElementList.Contains("CustomerRef"))
             {
-                c.Yw("customername", r.p());
-                c.Yw("customerid", r.l());
+                c.Yw("customername", r.HasQboeCredentials());
+                c.Yw("customerid", r.ParseConnectionString());
             }
             if (requestElementsCount == 0 || requestElementList.Contains("ShipMethodRef"))
             {
-                c.Yw("shipmethod", r.Au());
-                c.Yw("shipmethodid", r.AW());
+                c.Yw("shipmethod", r.GetShipMethodListId());
+                c.Yw("shipmethodid", r.GetShipMethodFullName());
             }
             if (requestElementsCount == 0 || requestElementList.Contains("TermsRef"))
             {
-                c.Yw("terms", r.JJ());
-                c.Yw("termsid", r.JA());
+                c.Yw("terms", r.GetTermsListId());
+                c.Yw("termsid", r.GetMessageFooter());
             }
             if (requestElementsCount == 0 || requestElementList.Contains("SalesRepRef"))
             {
-                c.Yw("salesrep", r.AI());
-                c.Yw("salesrepid", r.Ar());
+                c.Yw("salesrep", r.GetSalesRepListId());
+                c.Yw("salesrepid", r.GetElementName());
             }
             if (requestElementsCount == 0 || requestElementList.Contains("ClassRef"))
             {
@@ -851,8 +851,8 @@ namespace QuickBooksRequests
             }
             if (requestElementsCount == 0 || requestElementList.Contains("ARAccountRef"))
             {
-                c.Yw("account", r.v());
-                c.Yw("accountid", r.J());
+                c.Yw("account", r.IsEnforceMaxLength());
+                c.Yw("accountid", r.AddRequestOpenTag());
             }
 
             if (requestElementsCount == 0 || requestElementList.Contains("CurrencyRef"))
@@ -862,18 +862,18 @@ namespace QuickBooksRequests
             }
             if (requestElementsCount == 0 || requestElementList.Contains("CustomerMsgRef"))
             {
-                c.Yw("message", r.I());
-                c.Yw("messageid", r.N());
+                c.Yw("message", r.GetCustomerMessageListId());
+                c.Yw("messageid", r.GetCustomerMessageFullName());
             }
             if (requestElementsCount == 0 || requestElementList.Contains("ItemSalesTaxRef"))
             {
-                c.Yw("taxitem", r.Af());
-                c.Yw("taxitemid", r.AE());
+                c.Yw("taxitem", r.GetItemSalesTaxListId());
+                c.Yw("taxitemid", r.GetItemSalesTaxFullName());
             }
             if (requestElementsCount == 0 || requestElementList.Contains("TemplateRef"))
             {
-                c.Yw("template", r.JB());
-                c.Yw("templateid", r.Az());
+                c.Yw("template", r.IsDebugTrace());
+                c.Yw("templateid", r.AddInvoiceRequestOpenTag());
             }
             if (requestElementsCount == 0 || requestElementList.Contains("CustomerSalesTaxCodeRef"))
             {
@@ -932,19 +932,19 @@ namespace QuickBooksRequests
                 c.Yw("suggesteddiscountdate", r.bw("SuggestedDiscountDate"));
             }
 
-            if ((requestElementsCount == 0 || requestElementList.Contains("TxnDate")) && !StringUtil.wG(r.Jq()))
+            if ((requestElementsCount == 0 || requestElementList.Contains("TxnDate")) && !StringUtil.wG(r.GetRequestMessage()))
             {
-                c.Yw("date", r.Jq());
+                c.Yw("date", r.GetRequestMessage());
             }
 
-            if ((requestElementsCount == 0 || requestElementList.Contains("ShipDate")) && !StringUtil.wG(r.AO()))
+            if ((requestElementsCount == 0 || requestElementList.Contains("ShipDate")) && !StringUtil.wG(r.GetShipDate()))
             {
-                c.Yw("shipdate", r.AO());
+                c.Yw("shipdate", r.GetShipDate());
             }
 
-            if ((requestElementsCount == 0 || requestElementList.Contains("DueDate")) && !StringUtil.wG(r.O()))
+            if ((requestElementsCount == 0 || requestElementList.Contains("DueDate")) && !StringUtil.wG(r.GetMessageSetId()))
             {
-                c.Yw("duedate", r.O());
+                c.Yw("duedate", r.GetMessageSetId());
             }
 
             if ((requestElementsCount == 0 || requestElementList.Contains("Other")) && !StringUtil.wG(r.bw("other")))
@@ -962,7 +962,7 @@ namespace QuickBooksRequests
                 c.Yw("timemodified", r.bw("TimeModified"));
             }
 
-            AddCustomFieldsFromXml(c, r.As());
+            AddCustomFieldsFromXml(c, r.GetResponseXml());
         }
 
 
@@ -970,12 +970,12 @@ namespace QuickBooksRequests
         {
             for (int i = 0; i < r.AC(); i++)
             {
-                c.Yw("transactionid#", r.mw(i));
-                c.Yw("transactiondate#", r.wL(i));
-                c.Yw("transactionlinktype#", r.wZ(i));
-                c.Yw("transactionreferencenumber#", r.mf(i) == null ? "" : r.mf(i));
-                c.Yw("transactiontype#", r.mb(i) == null ? "" : r.mb(i));
-                c.Yw("transactionamount#", r.wO(i));
+                c.Yw("transactionid#", r.GetLinkedTxnRequirement(i));
+                c.Yw("transactiondate#", r.GetLinkedTxnReady(i));
+                c.Yw("transactionlinktype#", r.GetLinkedTxnFlagged(i));
+                c.Yw("transactionreferencenumber#", r.GetLinkedTxnParent(i) == null ? "" : r.GetLinkedTxnParent(i));
+                c.Yw("transactiontype#", r.GetLinkedTxnFlags(i) == null ? "" : r.GetLinkedTxnFlags(i));
+                c.Yw("transactionamount#", r.GetLinkedTxnAmount(i));
                 if (withdatasrcs)
                 {
                     WriteHeaderColumns(c, r, requestElementList);
@@ -990,39 +990,39 @@ namespace QuickBooksRequests
         {
             for (int i = 0; i < r.Ak(); i++)
             {
-                c.Yw("itemid#", r.wb(i));
+                c.Yw("itemid#", r.GetLineItemExcludeMode(i));
                 c.Yw("itemlineid#", r.wf(i));
-                c.Yw("itemname#", r.wm(i));
+                c.Yw("itemname#", r.GetLineItemName(i));
                 c.Yw("itemgroup#", r.wV(i));
                 c.Yw("itemgroupid#", r.wn(i));
-                c.Yw("itemquantity#", r.wD(i));
+                c.Yw("itemquantity#", r.GetLineItemQuantity(i));
 
-                String rate = r.wI(i);
+                String rate = r.GetLineItemRate(i);
                 if (!StringUtil.wG(rate) && rate.EndsWith("%"))
                 {
                     rate = rate.Substring(0, rate.Length - 1);
                 }
 
                 c.Yw("itemrate#", rate);
-                c.Yw("itemdescription#", r.wp(i));
-                c.Yw("itemtaxcode#", r.wr(i));
-                c.Yw("itemtaxcodeid#", r.wa(i));
-                c.Yw("itemunitofmeasure#", r.wS(i));
-                c.Yw("itemratepercent#", r.wJ(i));
-                c.Yw("itemclass#", r.wT(i));
-                c.Yw("itemclassid#", r.wc(i));
+                c.Yw("itemdescription#", r.GetLineItemDescription(i));
+                c.Yw("itemtaxcode#", r.GetLineItemSalesTaxCodeName(i));
+                c.Yw("itemtaxcodeid#", r.GetLineItemSalesTaxCodeListId(i));
+                c.Yw("itemunitofmeasure#", r.GetLineItemUnitOfMeasure(i));
+                c.Yw("itemratepercent#", r.GetLineItemRatePercent(i));
+                c.Yw("itemclass#", r.GetLineItemClassName(i));
+                c.Yw("itemclassid#", r.GetLineItemClassListId(i));
 
-                if (!StringUtil.wG(r.wX(i)))
+                if (!StringUtil.wG(r.GetLineItemServiceItemGroupName(i)))
                 {
-                    c.Yw("itemservicedate#", r.wX(i));
+                    c.Yw("itemservicedate#", r.GetLineItemServiceItemGroupName(i));
                 }
 
-                c.Yw("itemoverrideaccount#", r.wG(i));
-                c.Yw("itemoverrideaccountid#", r.wh(i));
-                c.Yw("itemlinktotxnid#", r.wu(i));
-                c.Yw("itemlinktotxnlineid#", r.wK(i));
-                c.Yw("itemother1#", r.wQ(i));
-                c.Yw("itemother2#", r.wy(i));
+                c.Yw("itemoverrideaccount#", r.GetLineItemOverrideItemAccountName(i));
+                c.Yw("itemoverrideaccountid#", r.GetLineItemItemOverrideName(i));
+                c.Yw("itemlinktotxnid#", r.GetLineItemInvoiceSalesTaxCodeListId(i));
+                c.Yw("itemlinktotxnlineid#", r.GetLineItemInvoiceQuantity(i));
+                c.Yw("itemother1#", r.GetLineItemServiceMinVersion(i));
+                c.Yw("itemother2#", r.GetLineItemOverrideName(i));
 
                 c.Yw("iteminventorysiteid#", r.bw("LineItems[" + i + "].InventorySiteId"));
                 c.Yw("iteminventorysitename#", r.bw("LineItems[" + i + "].InventorySiteName"));
@@ -1074,8 +1074,8 @@ namespace QuickBooksRequests
                         c.Yw("itemservicedate#", expandedItemGroup.GetItemTooltip(j));
                         c.Yw("itemoverrideaccount#", expandedItemGroup.wJ(j));
                         c.Yw("itemoverrideaccountid#", expandedItemGroup.wI(j));
-                        c.Yw("itemlinktotxnid#", r.wu(i));
-                        c.Yw("itemlinktotxnlineid#", r.wK(i));
+                        c.Yw("itemlinktotxnid#", r.GetLineItemInvoiceSalesTaxCodeListId(i));
+                        c.Yw("itemlinktotxnlineid#", r.GetLineItemInvoiceQuantity(i));
                         c.Yw("itemother1#", expandedItemGroup.GetItemHeight(j));
                         c.Yw("itemother2#", expandedItemGroup.GetItemOwner(j));
                         c.Yw("itemcustomfields#", this.GetCustomFieldXml(c, expandedItemGroup.c(j)));
@@ -1093,7 +1093,7 @@ namespace QuickBooksRequests
                 else
                 {
                     c.Yw("itemcustomfields#", this.GetCustomFieldXml( c, r.ww(i)));
-                    c.Yw("itemamount#", r.we(i));
+                    c.Yw("itemamount#", r.GetLineItemAltVersion(i));
                     if (withdatasrcs)
                     {
                         WriteHeaderColumns(c, r, requestElementList);
@@ -1132,7 +1132,7 @@ namespace QuickBooksRequests
             String log = c.Yh("logfile");
             if (!StringUtil.wG(log))
             {
-                Logger.I(log).e(3, "\r\nResponse:\r\n" + r.As());
+                Logger.I(log).e(3, "\r\nResponse:\r\n" + r.GetResponseXml());
             }
         }
 

@@ -144,7 +144,7 @@ namespace QuickBooksRequests {
 		}
 		protected internal void ApplyShipToAddress(IDocumentModel model,SessionBridge order,string action) {
 			QueryRequest query=new QueryRequest();
-			query.Config("EnforceMaxLength=False");
+			query.ResolveEntry("EnforceMaxLength=False");
 			string sessionKey=model.GetValue("");
 			query.SetSessionKey(sessionKey);
 			try {
@@ -165,12 +165,12 @@ namespace QuickBooksRequests {
 						order.SetStyle("");
 				} else if(!model.GetValue("shiptoname").Equals("")) {
 					if(!StringUtil.IsEmpty(model.GetValue("conn"))) {
-						query.SetConnection(model.GetValue("conn"));
+						query.SetLabel(model.GetValue("conn"));
 					}
 					query.SetSessionKey(sessionKey);
 					ConfigureQueryContext(model,query);
-					query.SetNameFilter(model.GetValue("shiptoname"));
-					query.SetFullNameFilter(model.GetValue("shiptoname"));
+					query.AddEntryValue(model.GetValue("shiptoname"));
+					query.AddEntryTitle(model.GetValue("shiptoname"));
 					SessionProxy customer=new SessionProxy();
 					customer.Query("EnforceMaxLength=False");
 					query.SetQueryType(12);
@@ -184,14 +184,14 @@ namespace QuickBooksRequests {
 							ProfileProxy employee=new ProfileProxy();
 							employee.Query("EnforceMaxLength=False");
 							if(!StringUtil.IsEmpty(model.GetValue("conn"))) {
-								query.SetConnection(model.GetValue("conn"));
+								query.SetLabel(model.GetValue("conn"));
 							}
 							query.SetSessionKey(sessionKey);
-							query.Config("IgnoreQBOEWarnings=True");
+							query.ResolveEntry("IgnoreQBOEWarnings=True");
 							query.SetQueryType(2);query.Execute();
 							if(query.GetResultCount()==0) {
 								query.SetQueryType(101);
-								query.SetEntityType("OtherName");
+								query.SetDefaultKey("OtherName");
 								query.Execute();
 								if(query.GetResultCount()==0) {
 									throw new QbxmlException("Ship to name must already exist in QuickBooks (under either Customer list, Vendor list, Employee list or Other list).");

@@ -80,16 +80,16 @@ namespace QuickBooksRequests
             {
                 buildEstimate.Execute(customerName);
 
-                request.U(customerName);
+                request.ImportAcctSync(customerName);
             }
             else
             {
                 buildEstimate.Open(customerId);
 
-                request.Q(customerId);
+                request.SetCustomerListId(customerId);
             }
 
-            request.R(ComposeAddress(cmdProps, "billing", buildEstimate.GetPath()));
+            request.FindFieldIndex(ComposeAddress(cmdProps, "billing", buildEstimate.GetPath()));
 
             error = !(buildEstimate.GetFormat().Equals("CA2.0") || buildEstimate.GetFormat().Equals("CA3.0")
                 || buildEstimate.GetFormat().Equals("UK2.0") || buildEstimate.GetFormat().Equals("UK3.0")
@@ -110,7 +110,7 @@ namespace QuickBooksRequests
 
             if (!error)
             {
-                request.yA();
+                request.AddRequest();
                 ApplyCustomFields(cmdProps, request);
                 WriteEstimateResponse(cmdProps, request);
             }

@@ -70,7 +70,7 @@ namespace QuickBooksRequests {
             query.AddOption("IncludeRetElements=" + includeRetElements);
           }
           this.ApplyQueryFilters(document, query, referenceNumber, customerName, customerId, depositAccount, depositAccountId, startDate, endDate, startModifiedDate, endModifiedDate, maxResultsText);
-          query.SetIncludeLinkedTxns(false);
+          query.SetFlagB(false);
           LogSearchRequest(document, query);
           if (pageSize > 0) {
             if (maxResults <= 0 || maxResults > pageSize) {

@@ -19,7 +19,7 @@ using System;
             // PHASE2: QBXML DEPENDENT ACTIONS PREPARATION
             // **********************************************************
             // Construct QBXML
-            cmd.fP(true);
+            cmd.SetEntryListFlag(true);
             string str_Id = connection.Yh(("id"));
 
             if (str_Id == null || str_Id.Equals("")) {

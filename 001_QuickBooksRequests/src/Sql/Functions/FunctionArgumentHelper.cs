@@ -9,16 +9,16 @@ namespace QuickBooksRequests
 	/// </summary>
 	internal class FunctionArgumentHelper
 	{
-		/// <summary>Parses a number into values[0]; false if it is not one.</summary>
+		/// <summary>Parses a number (invariant, else current culture) into values[0]; false if it is not one.</summary>
 		public static bool R(string text, double[] values)
 		{
-			return text != null && double.TryParse(text.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out values[0]);
+			return text != null && (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out values[0]) || double.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out values[0]));
 		}
 
-		/// <summary>Parses a number into values[0]; false if it is not one.</summary>
+		/// <summary>Parses a number (invariant, else current culture) into values[0]; false if it is not one.</summary>
 		public static bool I(string text, float[] values)
 		{
-			return text != null && float.TryParse(text.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out values[0]);
+			return text != null && (float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out values[0]) || float.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out values[0]));
 		}
 
 		/// <summary>Reports an argument that is not a number.</summary>

@@ -19,7 +19,7 @@ namespace QuickBooksRequests
             c.lP(i);
             this.ApplyCheckFields(b, c);
             this.LogRequest(b, c);
-            c.MS();
+            c.Update();
             ApplyCustomFields(b, c);
             ApplyLines(b, c);
         }

@@ -69,7 +69,7 @@ namespace QuickBooksRequests
             isNull = StringUtil.isNullOrEmpty(context.property("id"));
             if (!isNull)
             {
-                request.setID(context.property("id"));
+                request.GetRequest(context.property("id"));
             }
             else
             {
@@ -85,32 +85,32 @@ namespace QuickBooksRequests
                 if (!isNull)
                 {
                     billAddr.Execute(customername);
-                    request.setCustomerName(customername);
+                    request.ImportAcctSync(customername);
                 }
                 else
                 {
                     billAddr.Open(customerid);
-                    request.setCustomerID(customerid);
+                    request.SetCustomerListId(customerid);
                 }
                 billingAddress = billAddr.GetPath();
                 shippingAddress = billAddr.GetRoot();
             }
             else
             {
-                billingAddress = request.getBillingAddress();
-                shippingAddress = request.config("ShippingAddress");
+                billingAddress = request.GetIncludeLineItems();
+                shippingAddress = request.Execute("ShippingAddress");
             }
 
-            request.setBillingAddress(ComposeAddress(context, "billing", billingAddress));
+            request.FindFieldIndex(ComposeAddress(context, "billing", billingAddress));
 
-            isNull = !request.getQBXMLVersion().Equals("CA2.0") && !request.getQBXMLVersion().Equals("CA3.0") && !request.getQBXMLVersion().Equals("UK2.0") && !request.getQBXMLVersion().Equals("UK3.0") && !request.getQBXMLVersion().Equals("OZ2.0") && !request.getQBXMLVersion().Equals("AU3.0") && !(StringUtil.parseDouble(request.getQBXMLVersion(), 8) < 7.0);
+            isNull = !request.GetQbxmlVersion().Equals("CA2.0") && !request.GetQbxmlVersion().Equals("CA3.0") && !request.GetQbxmlVersion().Equals("UK2.0") && !request.GetQbxmlVersion().Equals("UK3.0") && !request.GetQbxmlVersion().Equals("OZ2.0") && !request.GetQbxmlVersion().Equals("AU3.0") && !(StringUtil.parseDouble(request.GetQbxmlVersion(), 8) < 7.0);
             if (!isNull)
             {
 
             }
             else
             {
-                request.config("ShippingAddress=" + ComposeAddress(context, "shipping", shippingAddress));
+                request.Execute("ShippingAddress=" + ComposeAddress(context, "shipping", shippingAddress));
             }
 
             BuildRequestHeader(context, request);
@@ -119,7 +119,7 @@ namespace QuickBooksRequests
 
             WriteRequestLog(context, request);
 
-            request.buildCompleted();
+            request.ModifyRequest();
 
             ApplyCustomFields(context, request);
 

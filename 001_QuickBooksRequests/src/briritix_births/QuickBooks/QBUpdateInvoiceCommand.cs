@@ -75,7 +75,7 @@ namespace QuickBooksRequests
             isNull = StringUtil.isNullOrEmpty(context.property("id"));
             if (!isNull)
             {
-                request.setID(context.property("id"));
+                request.GetRequest(context.property("id"));
 
             }
             else
@@ -91,12 +91,12 @@ namespace QuickBooksRequests
                 if (!StringUtil.isNullOrEmpty(context.property("customername")))
                 {
                     address.Execute(context.property("customername"));
-                    request.setCustomerName(context.property("customername"));
+                    request.SetCustomerListId(context.property("customername"));
                 }
                 else
                 {
                     address.Open(context.property("customerid"));
-                    request.setCustomerID(context.property("customerid"));
+                    request.SetCustomerFullName(context.property("customerid"));
                 }
 
                 billingAddress = address.GetPath();
@@ -106,8 +106,8 @@ namespace QuickBooksRequests
             }
             else
             {
-                billingAddress = request.getBillingAddress();
-                shippingAddress = request.getShippingAddress();
+                billingAddress = request.GetBillAddress();
+                shippingAddress = request.RejectWebExport();
             }
 
 
@@ -115,11 +115,11 @@ namespace QuickBooksRequests
 
             if (!isNull)
             {
-                request.setTemplate(context.property("template"));
+                request.BuildInvoiceGetRequest(context.property("template"));
             }
 
-            request.setBillingAddress(ComposeAddress(context, "billing", billingAddress));
-            request.setShippingAddress(ComposeAddress(context, "shipping", shippingAddress));
+            request.FindFieldIndex(ComposeAddress(context, "billing", billingAddress));
+            request.SetShipAddress(ComposeAddress(context, "shipping", shippingAddress));
 
             ApplyHeaderFields(context, request);
 
@@ -127,7 +127,7 @@ namespace QuickBooksRequests
 
             LogRequest(context, request);
 
-            request.buildCompleted();
+            request.ModifyRequest();
 
 
             ApplyCustomFields(context, request);

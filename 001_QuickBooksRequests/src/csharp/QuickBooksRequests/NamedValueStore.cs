@@ -40,5 +40,15 @@ namespace QuickBooksRequests
 			}
 			return defaultValue;
 		}
+		public void O(String text) { this.Add(text); }
+		public bool k(String name) { return this.IsTrue(name); }
+		public bool IsEnabled(String name) { return this.IsTrue(name); }
+		public bool GetBoolean(String name) { return this.IsTrue(name); }
+		public bool R(String name, bool defaultValue) { return this.GetBool(name, defaultValue); }
+		public string g(String name) { return this.GetString(name); }
+		public string GetValue(String name) { return this.GetString(name); }
+		public string I(String name, String defaultValue) { return this.GetStringOrDefault(name, defaultValue); }
+		public string GetString(String name, String defaultValue) { return this.GetStringOrDefault(name, defaultValue); }
+		public string GetDefaultValue(String name) { return this.GetString(name); }
 	}
 }

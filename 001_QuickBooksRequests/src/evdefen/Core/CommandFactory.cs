@@ -10,6 +10,11 @@ namespace QuickBooksRequests
         protected CacheItem()
         {
         }
+
+        /// <summary>
+        /// Creates the query processor (the connection's external data source) for the given connection properties
+        /// </summary>
+        internal abstract DataSourceReader D(KeyedCollection<string, string> properties);
     }
 
     /// <summary>

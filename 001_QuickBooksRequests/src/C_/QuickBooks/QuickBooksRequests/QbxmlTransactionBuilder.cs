@@ -138,73 +138,73 @@ namespace QuickBooksRequests
             string referenceNumber = request.Yh("referencenumber");
             if (HasRequestValue(referenceNumber))
             {
-                bill.hx(referenceNumber);
+                bill.SetBase(referenceNumber);
             }
 
             string vendorName = request.Yh("vendorname");
             if (HasRequestValue(vendorName))
             {
-                bill.hr(vendorName);
+                bill.SetVersion(vendorName);
             }
             
             string vendorId = request.Yh("vendorid");
             if (HasRequestValue(vendorId))
             {
-                bill.hc(vendorId);
+                bill.SetFormat(vendorId);
             }
             
             string date = request.Yh("date");
             if (HasRequestValue(date))
             {
-                bill.hu(FormatIsoDate(date));
+                bill.SetLocale(FormatIsoDate(date));
             }
             
             string dueDate = request.Yh("duedate");
             if (HasRequestValue(dueDate))
             {
-                bill.G(FormatIsoDate(dueDate));
+                bill.SetSummary(FormatIsoDate(dueDate));
             }
             
             string terms = request.Yh("terms");
             if (HasRequestValue(terms))
             {
-                bill.hL(terms);
+                bill.SetOwnerName(terms);
             }
             
             string termsId = request.Yh("termsid");
             if (HasRequestValue(termsId))
             {
-                bill.hq(termsId);
+                bill.SetPrefixText(termsId);
             }
             
             string accountsPayable = request.Yh("accountspayable");
             if (HasRequestValue(accountsPayable))
             {
-                bill.y(accountsPayable);
+                bill.SetHint(accountsPayable);
             }
             
             string accountsPayableId = request.Yh("accountspayableid");
             if (HasRequestValue(accountsPayableId))
             {
-                bill.e(accountsPayableId);
+                bill.SetCaption(accountsPayableId);
             }
             
             string memo = request.Yh("memo");
             if (HasRequestValue(memo))
             {
-                bill.hJ(memo);
+                bill.SetRemark(memo);
             }
 
             string boolValue = request.Yh("");
             if (HasRequestValue(boolValue))
             {
-                bill.yw(BoolParser.I(boolValue));
+                bill.SetReady(BoolParser.I(boolValue));
             }
 
             string linkToTxnId = request.Yh("linktotxnid");
             if (HasRequestValue(linkToTxnId))
             {
-                bill.hV(linkToTxnId);
+                bill.SetDescription(linkToTxnId);
             }
 
             string tax1Total = request.Yh("tax1total");
@@ -275,7 +275,7 @@ namespace QuickBooksRequests
                     if (properties.Pk(itemKeys[k]) > lineCount)
                         lineCount = properties.Pk(itemKeys[k]);
                 }
-                bill.D();
+                bill.ClearSecondary();
             }
 
             string processedIds = "";
@@ -344,7 +344,7 @@ namespace QuickBooksRequests
 
                     if (behavior.ToUpper().Equals("DELETE"))
                     {
-                        bill.yT(index);
+                        bill.RemoveSecondaryAt(index);
                         continue;
                     }
                     else if (behavior.ToUpper().Equals("UPDATE"))
@@ -356,14 +356,14 @@ namespace QuickBooksRequests
                             groupId = bill.yZ(index);
                         }
                         if (itemName == null) {
-                            itemName = bill.yn(index);
+                            itemName = bill.GetSecondaryNote(index);
                         }
                         if (itemId == null) {
-                            itemId = bill.yp(index);
+                            itemId = bill.GetSecondaryRank(index);
                         }
                     }
                     
-                    bill.tt(index, lineId);
+                    bill.SetSecondaryName(index, lineId);
                 } else if (GetQbXmlMode() == 0) {
                     bill.G();
                 }
@@ -380,83 +380,83 @@ namespace QuickBooksRequests
 
                 if (!StringUtil.wG(quantity))
                 {
-                    bill.tG(index, quantity);
+                    bill.SetSecondaryKey(index, quantity);
                 }
 
                 if (HasRequestValue(unitOfMeasure))
                 {
-                    bill.tb(index, unitOfMeasure);
+                    bill.SetSecondaryType(index, unitOfMeasure);
                 }
 
                 if (isGroup)
                 {
                     if (!StringUtil.wG(group))
                     {
-                        bill.tH(index, group);
+                        bill.SetSecondaryQualifier(index, group);
                     }
                     if (!StringUtil.wG(groupId))
                     {
-                        bill.ty(index, groupId);
+                        bill.SetSecondaryCategory(index, groupId);
                     }
                 }
                 else
                 {
                     if (!StringUtil.wG(itemName))
                     {
-                        bill.tn(index, itemName);
+                        bill.SetSecondaryNote(index, itemName);
                     }
                     if (!StringUtil.wG(itemId))
                     {
-                        bill.tj(index, itemId);
+                        bill.SetSecondaryRank(index, itemId);
                     }
 
                     if (HasRequestValue(description))
                     {
-                        bill.tM(index, description);
+                        bill.SetSecondaryCode(index, description);
                     }
                     if (!StringUtil.wG(cost))
                     {
-                        bill.tO(index, cost);
+                        bill.SetSecondaryAlias(index, cost);
                     }
                     if (!StringUtil.wG(amount))
                     {
-                        bill.ts(index, amount);
+                        bill.SetSecondaryPrefix(index, amount);
                     }
                     if (HasRequestValue(customer))
                     {
-                        bill.tC(index, customer);
+                        bill.SetSecondarySuffix(index, customer);
                     }
                     if (HasRequestValue(customerId))
                     {
-                        bill.tU(index, customerId);
+                        bill.SetSecondaryRegion(index, customerId);
                     }
                     if (HasRequestValue(itemClass))
                     {
-                        bill.tv(index, itemClass);
+                        bill.SetSecondaryUnit(index, itemClass);
                     }
                     if (HasRequestValue(classId))
                     {
-                        bill.tk(index, classId);
+                        bill.SetSecondaryOwner(index, classId);
                     }
                     if (HasRequestValue(taxCode))
                     {
-                        bill.tw(index, taxCode);
+                        bill.SetSecondaryMemo(index, taxCode);
                     }
                     if (HasRequestValue(taxCodeId))
                     {
-                        bill.tP(index, taxCodeId);
+                        bill.SetSecondaryStamp(index, taxCodeId);
                     }
                     if (!StringUtil.wG(billableStatus))
                     {
-                        bill.tD(index, BillableStatusConverter.ParseBillableStatus(billableStatus));
+                        bill.SetSecondaryWeight(index, BillableStatusConverter.ParseBillableStatus(billableStatus));
                     }
                     if (HasRequestValue(overrideAccount))
                     {
-                        bill.tl(index, overrideAccount);
+                        bill.SetSecondaryNotes(index, overrideAccount);
                     }
                     if (HasRequestValue(overrideAccountId))
                     {
-                        bill.tq(index, overrideAccountId);
+                        bill.SetSecondaryGroup(index, overrideAccountId);
                     }
                 }
 
@@ -465,12 +465,12 @@ namespace QuickBooksRequests
                     double unitCost = 0;
                     double itemQuantity = 0;
                     
-                    unitCost = ParseAmountOrNegative(bill.yL(index));
-                    itemQuantity = ParseAmountOrNegative(bill.yx(index));
+                    unitCost = ParseAmountOrNegative(bill.GetSecondaryAlias(index));
+                    itemQuantity = ParseAmountOrNegative(bill.GetSecondaryKey(index));
 
                     if (unitCost >= 0 && itemQuantity >= 0)
                     {
-                        bill.ts(index, FormatAmount(unitCost * itemQuantity));
+                        bill.SetSecondaryPrefix(index, FormatAmount(unitCost * itemQuantity));
                     }
                 }
             }
@@ -488,7 +488,7 @@ namespace QuickBooksRequests
                     if (groupLineId.Equals("-1"))
                     {
                         bill.G();
-                        bill.tE(lineTotal, groupLine.Q());
+                        bill.SetSecondaryTitle(lineTotal, groupLine.Q());
                         continue;
                     }
 
@@ -498,7 +498,7 @@ namespace QuickBooksRequests
                     {
                         if (groupLineId.Equals(bill.yV(found)))
                         {
-                            bill.tE(found, groupLine.Q());
+                            bill.SetSecondaryTitle(found, groupLine.Q());
                             break;
                         }
                     }
@@ -520,7 +520,7 @@ namespace QuickBooksRequests
                                 {
                                     if (existingId.Equals(bill.yV(j)))
                                     {
-                                        bill.yT(j);
+                                        bill.RemoveSecondaryAt(j);
                                         break;
                                     }
                                 }
@@ -563,7 +563,7 @@ namespace QuickBooksRequests
                     if (properties.Pk(expenseKeys[k]) > lineCount)
                         lineCount = properties.Pk(expenseKeys[k]);
                 }
-                bill.M();
+                bill.ClearItems();
             }
 
             string processedIds = "";
@@ -596,7 +596,7 @@ namespace QuickBooksRequests
                     {
                         lineId = "-1";
                         index = bill.v();
-                        bill.l();
+                        bill.AddItem();
                     }
                     else if (!StringUtil.wG(lineId))
                     {
@@ -621,68 +621,68 @@ namespace QuickBooksRequests
 
                     if (behavior.ToUpper().Equals("DELETE"))
                     {
-                        bill.J(index);
+                        bill.RemoveItemAt(index);
                         continue;
                     }
 
-                    bill.y(index, lineId);
+                    bill.SetItemGroup(index, lineId);
                 } else if (GetQbXmlMode() == 0) {
-                    bill.l();
+                    bill.AddItem();
                 }
 
                 if (!StringUtil.wG(account))
                 {
-                    bill.M(index, account);
+                    bill.SetItemValue(index, account);
                 }
 
                 if (!StringUtil.wG(accountId))
                 {
-                    bill.t(index, accountId);
+                    bill.SetItemName(index, accountId);
                 }
 
                 if (HasRequestValue(memo))
                 {
-                    bill.H(index, memo);
+                    bill.SetItemIcon(index, memo);
                 }
 
                 if (!StringUtil.wG(amount))
                 {
-                    bill.G(index, amount);
+                    bill.SetItemTag(index, amount);
                 }
 
                 if (!StringUtil.wG(billableStatus))
                 {
-                    bill.O(index, BillableStatusConverter.ParseBillableStatus(billableStatus));
+                    bill.SetItemWidth(index, BillableStatusConverter.ParseBillableStatus(billableStatus));
                 }
 
                 if (HasRequestValue(customer))
                 {
-                    bill.l(index, customer);
+                    bill.SetItemKind(index, customer);
                 }
 
                 if (HasRequestValue(customerId))
                 {
-                    bill.D(index, customerId);
+                    bill.SetItemOwner(index, customerId);
                 }
 
                 if (HasRequestValue(expenseClass))
                 {
-                    bill.v(index, expenseClass);
+                    bill.SetItemSize(index, expenseClass);
                 }
 
                 if (HasRequestValue(classId))
                 {
-                    bill.U(index, classId);
+                    bill.SetItemColor(index, classId);
                 }
 
                 if (HasRequestValue(taxCode))
                 {
-                    bill.tX(index, taxCode);
+                    bill.SetItemLink(index, taxCode);
                 }
 
                 if (HasRequestValue(taxCodeId))
                 {
-                    bill.F(index, taxCodeId);
+                    bill.SetItemPath(index, taxCodeId);
                 }
             }
 
@@ -704,7 +704,7 @@ namespace QuickBooksRequests
                                 {
                                     if (existingId.Equals(bill.yy(j)))
                                     {
-                                        bill.J(j);
+                                        bill.RemoveItemAt(j);
                                         break;
                                     }
                                 }
@@ -737,7 +737,7 @@ namespace QuickBooksRequests
                     if (value == null) {
                         value = "";
                     }
-                    bill.tr(name, value);
+                    bill.AssignPair(name, value);
                     fieldsSet = true;
                 }
             }
@@ -811,16 +811,16 @@ namespace QuickBooksRequests
                 request.Yw("id", bill.co());
             }
             if (count == 0 || retElements.Contains("RefNumber")) {
-                request.Yw("referencenumber", bill.cY());
+                request.Yw("referencenumber", bill.GetBase());
             }
             if (count == 0 || retElements.Contains("AmountDue")) {
-                request.Yw("amount", bill.c());
+                request.Yw("amount", bill.GetLabel());
             }
             if (count == 0 || retElements.Contains("Memo")) {
-                request.Yw("memo", bill.cn());
+                request.Yw("memo", bill.GetRemark());
             }
-            request.Yw("includelinkedtxns", "" + bill.U());
-            request.Yw("linktotxnid", bill.z());
+            request.Yw("includelinkedtxns", "" + bill.GetReady());
+            request.Yw("linktotxnid", bill.GetDescription());
             if (count == 0 || retElements.Contains("ExchangeRate")) {
                 request.Yw("exchangerate", bill.hA("ExchangeRate"));
             }
@@ -831,25 +831,25 @@ namespace QuickBooksRequests
                 request.Yw("txnnumber", bill.hA("TransactionNumber"));
             }
             if (count == 0 || retElements.Contains("IsPaid")) {
-                request.Yw("ispaid", "" + bill.B());
+                request.Yw("ispaid", "" + bill.GetActive());
             }
             if (count == 0 || retElements.Contains("VendorRef")) {
-                request.Yw("vendorname", bill.ck());
-                request.Yw("vendorid", bill.ci());
+                request.Yw("vendorname", bill.GetVersion());
+                request.Yw("vendorid", bill.GetFormat());
             }
             if (count == 0 || retElements.Contains("APAccountRef")) {
-                request.Yw("accountspayable", bill.p());
-                request.Yw("accountspayableid", bill.W());
+                request.Yw("accountspayable", bill.GetHint());
+                request.Yw("accountspayableid", bill.GetCaption());
             }
             if (count == 0 || retElements.Contains("TermsRef")) {
-                request.Yw("terms", bill.cj());
-                request.Yw("termsid", bill.cp());
+                request.Yw("terms", bill.GetOwnerName());
+                request.Yw("termsid", bill.GetPrefixText());
             }
-            if ((count == 0 || retElements.Contains("TxnDate")) && StringUtil.wG(bill.ce()) == false) {
-                request.Yw("date", bill.ce());
+            if ((count == 0 || retElements.Contains("TxnDate")) && StringUtil.wG(bill.GetLocale()) == false) {
+                request.Yw("date", bill.GetLocale());
             }
-            if ((count == 0 || retElements.Contains("DueDate")) && StringUtil.wG(bill.e()) == false) {
-                request.Yw("duedate", bill.e());
+            if ((count == 0 || retElements.Contains("DueDate")) && StringUtil.wG(bill.GetSummary()) == false) {
+                request.Yw("duedate", bill.GetSummary());
             }
 
             if ((count == 0 || retElements.Contains("TimeCreated")) && StringUtil.wG(bill.hA("TimeCreated")) == false) {
@@ -860,24 +860,24 @@ namespace QuickBooksRequests
                 request.Yw("timemodified", bill.hA("TimeModified"));
             }
 
-            AddCustomFieldsFromXml(request, bill.cX());
+            AddCustomFieldsFromXml(request, bill.GetDirectory());
         }
 
         private void WriteLinkedTxns(IDocumentModel request, BillRequest bill, bool asRows, string rowTag, FieldSet<string> retElements)
         {
-            int txnCount = bill.Q();
+            int txnCount = bill.GetTertiaryCount();
 
             request.Yw("transactioncount", ""+txnCount);
 
-            for (int k = 0; k < bill.Q(); k++) {
-                request.Yw("transactionid#", bill.hw(k));
-                if (StringUtil.wG(bill.hh(k)) == false) {
-                    request.Yw("transactiondate#", bill.hh(k));
+            for (int k = 0; k < bill.GetTertiaryCount(); k++) {
+                request.Yw("transactionid#", bill.GetTertiaryCode(k));
+                if (StringUtil.wG(bill.GetTertiaryTitle(k)) == false) {
+                    request.Yw("transactiondate#", bill.GetTertiaryTitle(k));
                 }
-                request.Yw("transactionlinktype#", bill.hi(k));
-                request.Yw("transactionreferencenumber#", bill.hG(k));
-                request.Yw("transactiontype#", bill.hT(k));
-                request.Yw("transactionamount#", bill.hy(k));
+                request.Yw("transactionlinktype#", bill.GetTertiaryNote(k));
+                request.Yw("transactionreferencenumber#", bill.GetTertiaryRank(k));
+                request.Yw("transactiontype#", bill.GetTertiaryKey(k));
+                request.Yw("transactionamount#", bill.GetTertiaryName(k));
 
                 if (asRows) {
                     request.Yw("rows@next", rowTag);
@@ -894,17 +894,17 @@ namespace QuickBooksRequests
             request.Yw("expenseitemcount", ""+expenseCount);
 
             for (int k = 0; k < expenseCount; k++) {
-                request.Yw("expensememo#", bill.yh(k));
-                request.Yw("expenseaccount#", bill.S(k));
-                request.Yw("expenseaccountid#", bill.p(k));
-                request.Yw("expenseamount#", bill.x(k));
-                request.Yw("expensebillablestatus#", BillableStatusConverter.FormatBillableStatus(bill.c(k)));
-                request.Yw("expensecustomer#", bill.ye(k));
-                request.Yw("expensecustomerid#", bill.K(k));
-                request.Yw("expenseclass#", bill.M(k));
-                request.Yw("expenseclassid#", bill.B(k));
-                request.Yw("expensetaxcode#", bill.yG(k));
-                request.Yw("expensetaxcodeid#", bill.yi(k));
+                request.Yw("expensememo#", bill.GetItemIcon(k));
+                request.Yw("expenseaccount#", bill.GetItemValue(k));
+                request.Yw("expenseaccountid#", bill.GetItemName(k));
+                request.Yw("expenseamount#", bill.GetItemTag(k));
+                request.Yw("expensebillablestatus#", BillableStatusConverter.FormatBillableStatus(bill.GetItemWidth(k)));
+                request.Yw("expensecustomer#", bill.GetItemKind(k));
+                request.Yw("expensecustomerid#", bill.GetItemOwner(k));
+                request.Yw("expenseclass#", bill.GetItemSize(k));
+                request.Yw("expenseclassid#", bill.GetItemColor(k));
+                request.Yw("expensetaxcode#", bill.GetItemLink(k));
+                request.Yw("expensetaxcodeid#", bill.GetItemPath(k));
                 request.Yw("expenselineid#", bill.yy(k));
                 request.Yw("expensecustomfield#", GetCustomFieldXml(request, bill.hA("ExpenseLineAggregate[" + k + "]")));
 
@@ -923,24 +923,24 @@ namespace QuickBooksRequests
             request.Yw("itemcount", "" + itemCount);
 
             for (int k = 0; k < itemCount; k++) {
-                request.Yw("itemname#", bill.yn(k));
-                request.Yw("itemid#", bill.yp(k));
+                request.Yw("itemname#", bill.GetSecondaryNote(k));
+                request.Yw("itemid#", bill.GetSecondaryRank(k));
                 request.Yw("itemlineid#", bill.yV(k));
                 request.Yw("itemgroup#", bill.he(k));
                 request.Yw("itemgroupid#", bill.yZ(k));
-                request.Yw("itemdescription#", bill.yS(k));
-                request.Yw("itemquantity#", bill.yx(k));
-                request.Yw("itemtaxcode#", bill.yM(k));
-                request.Yw("itemtaxcodeid#", bill.yo(k));
-                request.Yw("itemunitofmeasure#", bill.yq(k));
-                request.Yw("itemoverrideaccount#", bill.yd(k));
-                request.Yw("itemoverrideaccountid#", bill.yK(k));
-                request.Yw("itemcost#", bill.yL(k));
-                request.Yw("itemcustomer#", bill.yc(k));
-                request.Yw("itemcustomerid#", bill.yr(k));
-                request.Yw("itemclass#", bill.yA(k));
-                request.Yw("itemclassid#", bill.yB(k));
-                request.Yw("itembillablestatus#", BillableStatusConverter.FormatBillableStatus(bill.yf(k)));
+                request.Yw("itemdescription#", bill.GetSecondaryCode(k));
+                request.Yw("itemquantity#", bill.GetSecondaryKey(k));
+                request.Yw("itemtaxcode#", bill.GetSecondaryMemo(k));
+                request.Yw("itemtaxcodeid#", bill.GetSecondaryStamp(k));
+                request.Yw("itemunitofmeasure#", bill.GetSecondaryType(k));
+                request.Yw("itemoverrideaccount#", bill.GetSecondaryNotes(k));
+                request.Yw("itemoverrideaccountid#", bill.GetSecondaryGroup(k));
+                request.Yw("itemcost#", bill.GetSecondaryAlias(k));
+                request.Yw("itemcustomer#", bill.GetSecondarySuffix(k));
+                request.Yw("itemcustomerid#", bill.GetSecondaryRegion(k));
+                request.Yw("itemclass#", bill.GetSecondaryUnit(k));
+                request.Yw("itemclassid#", bill.GetSecondaryOwner(k));
+                request.Yw("itembillablestatus#", BillableStatusConverter.FormatBillableStatus(bill.GetSecondaryWeight(k)));
                 string groupName = bill.he(k);
                 if (StringUtil.wG(groupName) == false)
                 {
@@ -990,7 +990,7 @@ namespace QuickBooksRequests
                 else
                 {
                     request.Yw("itemcustomfields#", GetCustomFieldXml(request, bill.yJ(k)));
-                    request.Yw("itemamount#", bill.yu(k));
+                    request.Yw("itemamount#", bill.GetSecondaryPrefix(k));
                     if (asRows)
                     {
                         WriteGeneralFields(request, bill, retElements);
@@ -1027,7 +1027,7 @@ namespace QuickBooksRequests
 
             if (StringUtil.wG(logFile) == false)
             {
-                Logger.I(logFile).e(3, "\r\nResponse:\r\n" + bill.cX());
+                Logger.I(logFile).e(3, "\r\nResponse:\r\n" + bill.GetDirectory());
             }
         }
         public static readonly string OutputTransactionFields = "<output name=id           " +

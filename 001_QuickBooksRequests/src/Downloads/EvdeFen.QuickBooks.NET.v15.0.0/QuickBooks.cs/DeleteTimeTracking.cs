@@ -104,9 +104,9 @@ namespace QuickBooksRequests
 			{
 				throw new QbxmlException("Please enter the ID of the VendorCredit you want to delete.");
 			}
-			record.SetId(id);
+			record.SetEntryListText09(id);
 			LogRequest(document, record);
-			record.Delete();
+			record.CommitEntryList();
 			document.SetOutput("id", document.GetValue("id"));
 			document.SetOutput("success", "true");
 			document.PushOutput();

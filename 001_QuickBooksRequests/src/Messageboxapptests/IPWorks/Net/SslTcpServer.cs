@@ -218,7 +218,7 @@ internal class SslTcpServer : TcpServerBase {
 
   public virtual void SetLingerTime (int ag) {
     lingerTime = ag;
-    cks.iC((ag > 0));
+    cks.SetBlocking((ag > 0));
   }
 
   
@@ -374,7 +374,7 @@ internal class SslTcpServer : TcpServerBase {
 
   protected internal virtual void OnAccepting (String ag, int aj, bool[] ba) {
     if (metaWriter != null) {
-      metaWriter.R(ag,aj,ba);
+      metaWriter.OnConnectionRequest(ag,aj,ba);
     }
   }
 
@@ -390,7 +390,7 @@ internal class SslTcpServer : TcpServerBase {
 
   protected internal virtual void OnConnectionClosed (String ag, int aj, String ba) {
     if (metaWriter != null) {
-      metaWriter.g(ag,aj,ba);
+      metaWriter.OnConnected(ag,aj,ba);
     }
   }
 
@@ -400,7 +400,7 @@ internal class SslTcpServer : TcpServerBase {
 
   protected internal virtual void OnDataSent (String ag, byte[] aj, bool ba) {
     if (metaWriter != null) {
-      metaWriter.Q(ag,aj,ba);
+      metaWriter.OnDataIn(ag,aj,ba);
     }
   }
 
@@ -425,7 +425,7 @@ internal class SslTcpServer : TcpServerBase {
 
   protected internal virtual void OnConnectionDropped (String ag, int aj, String ba) {
     if (metaWriter != null) {
-      metaWriter.I(ag,aj,ba);
+      metaWriter.OnDisconnected(ag,aj,ba);
     }
   }
 
@@ -435,7 +435,7 @@ internal class SslTcpServer : TcpServerBase {
 
   public virtual void NotifyConnectionEnded (String ag) {
     if (metaWriter != null) {
-      metaWriter.p(ag);
+      metaWriter.OnReadyToSend(ag);
     }
   }
 
@@ -448,7 +448,7 @@ internal class SslTcpServer : TcpServerBase {
 
   protected internal virtual void OnConnectionError (String ag, int aj, String ba) {
     if (metaWriter != null) {
-      metaWriter.j(ag, aj, ag + ": " + ba);
+      metaWriter.OnError(ag, aj, ag + ": " + ba);
     }
   }
 

@@ -75,7 +75,7 @@ internal abstract class TcpServerBase : ConnectionBase {
     throw new SdkException(107, "Cannot change LocalHost when Listening is true.");
   }
   ckq = ag;
-  cks.@if(TextCodec.l(ag));
+  cks.SetLocalHost(ag);
   }
   finally {
   if (aj) { Monitor.Exit(u); }

@@ -14,7 +14,7 @@ namespace QuickBooksRequests
 			LogRequest(document,bill);
 			
 			if(StringUtil.wG(document.Yh("writetofile"))){
-				bill.cM();
+				bill.Flush();
 				ApplyCustomFields(document,bill);
 				this.WriteDefaultOutput(document,bill);
 			}else{

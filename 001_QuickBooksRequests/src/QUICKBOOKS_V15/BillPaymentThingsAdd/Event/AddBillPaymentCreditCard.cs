@@ -12,7 +12,7 @@ namespace QuickBooksRequests
 			LogRequest(document,payment);
 
 			if(StringUtil.wG(document.Yh("writetofile"))){
-				payment.vX();
+				payment.Flush();
 				this.WriteCustomFields(document,payment);
 				ProcessAndRespond(document,payment,"Add BillPayment Success.");
 			}else{

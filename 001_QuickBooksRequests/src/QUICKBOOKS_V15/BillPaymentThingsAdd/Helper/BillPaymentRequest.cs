@@ -20,7 +20,7 @@ namespace QuickBooksRequests
 					existingRefIds[o]=payment.a(o);
 				}
 			}else if (GetQbXmlMode() == 0) {
-				payment.y();
+				payment.ClearEntries();
 			}
 			String  keptRefIds="";
 			for (int j = 0; j < count; j++) {
@@ -36,7 +36,7 @@ namespace QuickBooksRequests
 				if (GetQbXmlMode() == 1) {
 					if(StringUtil.wG(behavior)){throw (new QbxmlException("The appliedto_behavior must be specified for Update items."));}
 					if(behavior.ToUpper().Equals("ADD")){
-						payment.J();
+						payment.AddEntry();
 					}else{
 						keptRefIds+=refId+",";
 						int q;
@@ -52,39 +52,39 @@ namespace QuickBooksRequests
 						}
 					}
 					if(behavior.ToUpper().Equals("DELETE")){
-						payment.y(index);
+						payment.RemoveEntryAt(index);
 						continue;
 					}
 				}else if (GetQbXmlMode() == 0) {
-					payment.J();
+					payment.AddEntry();
 				}
 
 				if(this.HasRequestValue(refId)){
-					payment.H(index,refId);
+					payment.SetEntryLabel(index,refId);
 				}
 
 				if(this.HasRequestValue(creditAmount)){
-					payment.N(index,creditAmount);
+					payment.SetEntryAlias(index,creditAmount);
 				}
 
 				if(this.HasRequestValue(creditMemoId)){
-					payment.S(index,creditMemoId);
+					payment.SetEntryRank(index,creditMemoId);
 				}
 
 				if(this.HasRequestValue(discountAccountId)){
-					payment.c(index,discountAccountId);
+					payment.SetEntryCode(index,discountAccountId);
 				}
 
 				if(this.HasRequestValue(discountAccountName)){
-					payment.y(index,discountAccountName);
+					payment.SetEntryNote(index,discountAccountName);
 				}
 
 				if(this.HasRequestValue(discountAmount)){
-					payment.U(index,discountAmount);
+					payment.SetEntryOwner(index,discountAmount);
 				}
 
 				if(this.HasRequestValue(amount)){
-					payment.J(index,amount);
+					payment.SetEntryTitle(index,amount);
 				}
 			}
 
@@ -96,7 +96,7 @@ namespace QuickBooksRequests
 						if(keptRefIds.IndexOf(id) == -1){
 							for(int j=0;j < payment.S();j++){
 								if(id.Equals(payment.a(j))){
-									payment.y(j);
+									payment.RemoveEntryAt(j);
 									break;
 								}
 							}
@@ -109,47 +109,47 @@ namespace QuickBooksRequests
 		protected internal void WritePaymentFields(IDocumentModel document, ChargeRequest payment, String out_paymentmethod){
 			String  accountspayableid=document.Yh("accountspayableid");
 			if(this.HasRequestValue(accountspayableid)){
-				payment.O(accountspayableid);
+				payment.SetBody(accountspayableid);
 			}
 
 			String  accountspayable=document.Yh("accountspayable");
 			if(this.HasRequestValue(accountspayable)){
-				payment.U(accountspayable);
+				payment.SetHeader(accountspayable);
 			}
 
 			String  bankaccountid=document.Yh("bankaccountid");
 			if(this.HasRequestValue(bankaccountid)){
-				payment.z(bankaccountid);
+				payment.SetFooter(bankaccountid);
 			}
 
 			String  bankaccountname=document.Yh("bankaccountname");
 			if(this.HasRequestValue(bankaccountname)){
-				payment.mO(bankaccountname);
+				payment.SetStatus(bankaccountname);
 			}
 
 			String  creditcardid=document.Yh("creditcardid");
 			if(this.HasRequestValue(creditcardid)){
-				payment.mU(creditcardid);
+				payment.SetSubtitle(creditcardid);
 			}
 
 			String  creditcardname=document.Yh("creditcardname");
 			if(this.HasRequestValue(creditcardname)){
-				payment.md(creditcardname);
+				payment.SetCaption(creditcardname);
 			}
 
 			String  memo=document.Yh("memo");
 			if(this.HasRequestValue(memo)){
-				payment.mJ(memo);
+				payment.SetNotes(memo);
 			}
 
 			String  payeeid=document.Yh("payeeid");
 			if(this.HasRequestValue(payeeid)){
-				payment.mW(payeeid);
+				payment.SetDetails(payeeid);
 			}
 
 			String  payeename=document.Yh("payeename");
 			if(this.HasRequestValue(payeename)){
-				payment.mv(payeename);
+				payment.SetPreview(payeename);
 			}
 
 			if(this.HasRequestValue(out_paymentmethod)){
@@ -168,14 +168,14 @@ namespace QuickBooksRequests
 			}
 
 			if(!StringUtil.wG(refnumber)){
-				payment.mr(refnumber);
+				payment.SetSuffix(refnumber);
 			}else{
-				payment.my(StringUtil.kO(istobeprinted, false));
+				payment.SetEnabled(StringUtil.kO(istobeprinted, false));
 			}
 
 			String  date=document.Yh("date");
 			if(this.HasRequestValue(date)){
-				payment.mL(FormatIsoDate(date));
+				payment.SetLocale(FormatIsoDate(date));
 			}
 
 			this.ApplyAppliedTo(document,payment);
@@ -208,42 +208,42 @@ namespace QuickBooksRequests
 			}
 
 			if(fieldCount == 0 || fields.Contains("RefNumber")){
-				document.Yw("referencenumber", payment.vB());
+				document.Yw("referencenumber", payment.GetSuffix());
 			}
 
 			if(fieldCount == 0 || fields.Contains("BillAddress")){
-				this.ExtractAddressFields(document, "", payment.v());
+				this.ExtractAddressFields(document, "", payment.GetTag());
 			}
 
 			if(fieldCount == 0 || fields.Contains("Amount")){
-				document.Yw("amount", payment.B());
+				document.Yw("amount", payment.GetSubject());
 			}
 
 			if(fieldCount == 0 || fields.Contains("Memo")){
-				document.Yw("memo", payment.p());
+				document.Yw("memo", payment.GetNotes());
 			}
 
 			if(fieldCount == 0 || fields.Contains("APAccountRef")){
-				document.Yw("accountspayableid", payment.Q());
-				document.Yw("accountspayable", payment.N());
+				document.Yw("accountspayableid", payment.GetBody());
+				document.Yw("accountspayable", payment.GetHeader());
 			}
 
 			if(fieldCount == 0 || fields.Contains("BankAccountRef")){
-				document.Yw("bankaccountid", payment.I());
-				document.Yw("bankaccountname", payment.l());
+				document.Yw("bankaccountid", payment.GetFooter());
+				document.Yw("bankaccountname", payment.GetStatus());
 			}
 
 			if(fieldCount == 0 || fields.Contains("CreditCardAccountRef")){
-				document.Yw("creditcardid", payment.F());
-				document.Yw("creditcardname", payment.R());
+				document.Yw("creditcardid", payment.GetSubtitle());
+				document.Yw("creditcardname", payment.GetCaption());
 			}
 
 			if(fieldCount == 0 || fields.Contains("PayeeEntityRef")){
-				document.Yw("payeeid", payment.H());
-				document.Yw("payeename", payment.O());
+				document.Yw("payeeid", payment.GetDetails());
+				document.Yw("payeename", payment.GetPreview());
 			}
 
-			document.Yw("istobeprinted", payment.t()?"true":"false");
+			document.Yw("istobeprinted", payment.GetEnabled()?"true":"false");
 
 			if(payment.z() == 0){
 				document.Yw("paymentmethod", "Check");
@@ -251,8 +251,8 @@ namespace QuickBooksRequests
 				document.Yw("paymentmethod", "CreditCard");
 			}
 
-			if((fieldCount == 0 || fields.Contains("TxnDate")) && !StringUtil.wG(payment.vA())){
-				document.Yw("date", payment.vA());
+			if((fieldCount == 0 || fields.Contains("TxnDate")) && !StringUtil.wG(payment.GetLocale())){
+				document.Yw("date", payment.GetLocale());
 			}
 
 			if((fieldCount == 0 || fields.Contains("TimeCreated")) && !StringUtil.wG(payment.mE("TimeCreated"))){
@@ -263,24 +263,24 @@ namespace QuickBooksRequests
 				document.Yw("timemodified", payment.mE("TimeModified"));
 			}
 
-			AddCustomFieldsFromXml(document, payment.vv());
+			AddCustomFieldsFromXml(document, payment.GetFilter());
 		}
 		private void WriteAppliedToRows(IDocumentModel document, ChargeRequest payment, bool needappliedtoskeleton, String rowXPath, FieldSet<String>  fields){
 			int  count=payment.S();
 			for(int j=0;j < count;j++){
-				document.Yw("appliedtoamount#", payment.J(j));
-				document.Yw("appliedtobalanceremaining#", payment.W(j));
-				document.Yw("appliedtocreditamount#", payment.v(j));
-				document.Yw("appliedtocreditmemoid#", payment.N(j));
-				document.Yw("appliedtodiscountaccountid#", payment.I(j));
-				document.Yw("appliedtodiscountaccountname#", payment.x(j));
-				document.Yw("appliedtodiscountamount#", payment.B(j));
+				document.Yw("appliedtoamount#", payment.GetEntryTitle(j));
+				document.Yw("appliedtobalanceremaining#", payment.GetEntryCode(j));
+				document.Yw("appliedtocreditamount#", payment.GetEntryKey(j));
+				document.Yw("appliedtocreditmemoid#", payment.GetEntryAlias(j));
+				document.Yw("appliedtodiscountaccountid#", payment.GetEntryRank(j));
+				document.Yw("appliedtodiscountaccountname#", payment.GetEntryNote(j));
+				document.Yw("appliedtodiscountamount#", payment.GetEntryOwner(j));
 				document.Yw("appliedtorefid#", payment.a(j));
-				document.Yw("appliedtoreferencenumber#", payment.F(j));
-				if(!StringUtil.wG(payment.H(j))){
-					document.Yw("appliedtotxndate#", payment.H(j));
+				document.Yw("appliedtoreferencenumber#", payment.GetEntryTag(j));
+				if(!StringUtil.wG(payment.GetEntryLabel(j))){
+					document.Yw("appliedtotxndate#", payment.GetEntryLabel(j));
 				}
-				document.Yw("appliedtotxntype#", payment.t(j));
+				document.Yw("appliedtotxntype#", payment.GetEntryValue(j));
 				if(needappliedtoskeleton){
 					this.WriteTransactionOutput(document, payment, fields);
 					document.Yw("rows@next", rowXPath);
@@ -306,7 +306,7 @@ namespace QuickBooksRequests
 					if(value == null){
 						value="";
 					}
-					payment.K(name,value);
+					payment.AssignPair(name,value);
 					hasCustomFields=true;
 				}
 			}
@@ -336,7 +336,7 @@ namespace QuickBooksRequests
 			String  logfile=document.Yh("logfile");
 
 			if(!StringUtil.wG(logfile)){
-				Logger.I(logfile).e(3,"\r\nResponse:\r\n"+payment.vv());
+				Logger.I(logfile).e(3,"\r\nResponse:\r\n"+payment.GetFilter());
 			}
 		}
 	}

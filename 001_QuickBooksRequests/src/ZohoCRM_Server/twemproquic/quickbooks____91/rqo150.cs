@@ -103,41 +103,41 @@ namespace QuickBooksRequests
          // bank account
          String account = model.Yh("account");
          if (HasRequestValue(account))
-            check.e(account);
+            check.SetAccountRef(account);
 
          String accountId = model.Yh("accountid");
          if (HasRequestValue(accountId))
-            check.l(accountId);
+            check.SetAccountName(accountId);
 
-         check.K(ComposeAddress(model, "", check.K()));
+         check.SetAddress(ComposeAddress(model, "", check.GetAddress()));
 
          // memo
          String memo = model.Yh("memo");
          if (HasRequestValue(memo))
-            check.Cb(memo);
+            check.SetMemo(memo);
 
          // name of payee
          String payee = model.Yh("payee");
          if (HasRequestValue(payee))
-            check.Ca(payee);
+            check.SetPayeeRef(payee);
 
          // reference number
          String referencenumber = model.Yh("referencenumber");
          if (HasRequestValue(referencenumber))
-            check.lC(referencenumber);
+            check.SetRefNumber(referencenumber);
 
         // ID of payee
       String payeeId = model.Yh("payeeid");
       if (HasRequestValue(payeeId))
       {
-        check.CQ(payeeId);
+        check.SetPayeeName(payeeId);
       }
 
       // IsToBePrinted = true/false
       string istobeprinted = model.Yh("istobeprinted");
       if (HasRequestValue(istobeprinted))
       {
-        check.N(BoolParser.I(istobeprinted));
+        check.SetIsToBePrinted(BoolParser.I(istobeprinted));
       }
 
       string istaxincluded = model.Yh("istaxincluded");
@@ -184,7 +184,7 @@ namespace QuickBooksRequests
       // Date
       String date = model.Yh("date");
       if (HasRequestValue(date))
-        check.ll(FormatIsoDate(date));
+        check.SetTransactionDate(FormatIsoDate(date));
 
       ApplyItemLines(model, check, fields);
       ApplyExpenseLines(model, check, fields);
@@ -212,7 +212,7 @@ namespace QuickBooksRequests
         {
           string sFieldValue = model.Ym("customfield_value", i);
           sFieldValue = sFieldValue != null ? sFieldValue : "";
-          check.Hu(sFieldName, sFieldValue);
+          check.SetCustomField(sFieldName, sFieldValue);
           updateCustomFieldElem = true;
         }
       }
@@ -260,13 +260,13 @@ namespace QuickBooksRequests
       int count = fields.B();
       if (count == 0 || fields.Contains("AccountRef"))
       {
-        model.Yw("accountid", check.Q());
-        model.Yw("account", check.M());
+        model.Yw("accountid", check.GetAccountName());
+        model.Yw("account", check.GetAccountRef());
       }
       if (count == 0 || fields.Contains("PayeeEntityRef"))
       {
-        model.Yw("payeeid", check.c());
-        model.Yw("payee", check.F());
+        model.Yw("payeeid", check.GetPayeeName());
+        model.Yw("payee", check.GetPayeeRef());
       }
       if (count == 0 || fields.Contains("CurrencyRef"))
       {
@@ -279,23 +279,23 @@ namespace QuickBooksRequests
       }
       if (count == 0 || fields.Contains("Address"))
       {
-        this.ExtractAddressFields(model, "", check.K());
+        this.ExtractAddressFields(model, "", check.GetAddress());
       }
       if (count == 0 || fields.Contains("Amount"))
       {
-        model.Yw("amount", check.G());
+        model.Yw("amount", check.GetAmount());
       }
       if (count == 0 || fields.Contains("Memo"))
       {
-        model.Yw("memo", check.v());
+        model.Yw("memo", check.GetMemo());
       }
       if (count == 0 || fields.Contains("RefNumber"))
       {
-        model.Yw("referencenumber", check.Mu());
+        model.Yw("referencenumber", check.GetRefNumber());
       }
       if (count == 0 || fields.Contains("IsToBePrinted"))
       {
-        model.Yw("istobeprinted", check.D() + "");
+        model.Yw("istobeprinted", check.GetIsToBePrinted() + "");
       }
       if (count == 0 || fields.Contains("IsTaxIncluded"))
       {
@@ -305,9 +305,9 @@ namespace QuickBooksRequests
       {
         model.Yw("exchangerate", check.lw("ExchangeRate") ?? "");
       }
-      if ((count == 0 || fields.Contains("TxnDate")) && !StringUtil.wG(check.MT()))
+      if ((count == 0 || fields.Contains("TxnDate")) && !StringUtil.wG(check.GetTransactionDate()))
       {
-        model.Yw("date", check.MT());
+        model.Yw("date", check.GetTransactionDate());
       }
       if (count == 0 || fields.Contains("TxnNumber"))
       {
@@ -336,24 +336,24 @@ namespace QuickBooksRequests
         model.Yw("expenseitemcount", "" + expenseLineSize);
       }
 
-      AddCustomFieldsFromXml(model, check.MQ());
+      AddCustomFieldsFromXml(model, check.GetResponseAggregate());
     }
 
     private void WriteExpenseLines(IDocumentModel model, CheckRequest check, bool writeRows, string nextRows, FieldSet<string> fields)
     {
       for (int k = 0; k < check.p(); k++)
       {
-        model.Yw("expensememo#", check.v(k));
-        model.Yw("expenseaccount#", check.H(k));
-        model.Yw("expenseaccountid#", check.t(k));
-        model.Yw("expenseamount#", check.G(k));
-        model.Yw("expensebillablestatus#", BillableStatusConverter.FormatBillableStatus(check.J(k)));
-        model.Yw("expensecustomer#", check.S(k));
-        model.Yw("expensecustomerid#", check.R(k));
-        model.Yw("expenseclass#", check.I(k));
-        model.Yw("expenseclassid#", check.x(k));
-        model.Yw("expensetaxcode#", check.a(k));
-        model.Yw("expensetaxcodeid#", check.Q(k));
+        model.Yw("expensememo#", check.GetExpenseMemo(k));
+        model.Yw("expenseaccount#", check.GetExpenseAccountName(k));
+        model.Yw("expenseaccountid#", check.GetExpenseAccountId(k));
+        model.Yw("expenseamount#", check.GetExpenseAmount(k));
+        model.Yw("expensebillablestatus#", BillableStatusConverter.FormatBillableStatus(check.GetExpenseBillableStatus(k)));
+        model.Yw("expensecustomer#", check.GetExpenseCustomerName(k));
+        model.Yw("expensecustomerid#", check.GetExpenseCustomerId(k));
+        model.Yw("expenseclass#", check.GetExpenseClassName(k));
+        model.Yw("expenseclassid#", check.GetExpenseClassId(k));
+        model.Yw("expensetaxcode#", check.GetExpenseTaxCodeName(k));
+        model.Yw("expensetaxcodeid#", check.GetExpenseTaxCodeId(k));
         model.Yw("expenselineid#", check.O(k));
         model.Yw("expensecustomfield#", this.GetCustomFieldXml(model, check.lw("ExpenseLineAggregate[" + k + "]")));
 
@@ -371,24 +371,24 @@ namespace QuickBooksRequests
     {
       for (int k = 0; k < check.B(); k++)
       {
-        model.Yw("itemname#", check.Cw(k));
-        model.Yw("itemid#", check.CP(k));
+        model.Yw("itemname#", check.GetItemName(k));
+        model.Yw("itemid#", check.GetItemSerialNumber(k));
         model.Yw("itemlineid#", check.CC(k));
         model.Yw("itemgroup#", check.Cv(k));
         model.Yw("itemgroupid#", check.Cm(k));
-        model.Yw("itemdescription#", check.Ce(k));
-        model.Yw("itemquantity#", check.CK(k));
-        model.Yw("itemtaxcode#", check.CY(k));
-        model.Yw("itemtaxcodeid#", check.CI(k));
-        model.Yw("itemunitofmeasure#", check.CF(k));
-        model.Yw("itemoverrideaccount#", check.CS(k));
-        model.Yw("itemoverrideaccountid#", check.CO(k));
-        model.Yw("itemcost#", check.Ct(k));
-        model.Yw("itemcustomer#", check.CG(k));
-        model.Yw("itemcustomerid#", check.CJ(k));
-        model.Yw("itemclass#", check.Cx(k));
-        model.Yw("itemclassid#", check.Cd(k));
-        model.Yw("itembillablestatus#", BillableStatusConverter.FormatBillableStatus(check.CR(k)));
+        model.Yw("itemdescription#", check.GetItemDescription(k));
+        model.Yw("itemquantity#", check.GetItemQuantity(k));
+        model.Yw("itemtaxcode#", check.GetItemTaxCodeName(k));
+        model.Yw("itemtaxcodeid#", check.GetItemTaxCodeId(k));
+        model.Yw("itemunitofmeasure#", check.GetItemUnitOfMeasure(k));
+        model.Yw("itemoverrideaccount#", check.GetItemOverrideAccountName(k));
+        model.Yw("itemoverrideaccountid#", check.GetItemOverrideAccountId(k));
+        model.Yw("itemcost#", check.GetItemCost(k));
+        model.Yw("itemcustomer#", check.GetItemCustomerName(k));
+        model.Yw("itemcustomerid#", check.GetItemCustomerId(k));
+        model.Yw("itemclass#", check.GetItemClassName(k));
+        model.Yw("itemclassid#", check.GetItemClassId(k));
+        model.Yw("itembillablestatus#", BillableStatusConverter.FormatBillableStatus(check.GetItemBillableStatus(k)));
         if (!StringUtil.wG(check.Cv(k)))
         {
           LineItemRecord groupItem = new LineItemRecord();
@@ -437,7 +437,7 @@ namespace QuickBooksRequests
         else
         {
           model.Yw("itemcustomfields#", this.GetCustomFieldXml(model, check.Cl(k)));
-          model.Yw("itemamount#", check.CH(k));
+          model.Yw("itemamount#", check.GetItemAmount(k));
           if (writeRows)
           {
             this.WriteCheckFields(model, check, fields);
@@ -489,7 +489,7 @@ namespace QuickBooksRequests
                if (props.Pk(arrayOfString[i]) > n)
                   n = props.Pk(arrayOfString[i]);
             }
-            check.H();
+            check.ClearItemLines();
          }
 
          // Check every line to see
@@ -568,7 +568,7 @@ namespace QuickBooksRequests
                }
                if (behavior.ToUpper().Equals("DELETE"))
                {
-                  check.Cu(lineIndex);
+                  check.RemoveItemLine(lineIndex);
                   continue;
                }
 
@@ -583,11 +583,11 @@ namespace QuickBooksRequests
                      groupId = check.Cm(lineIndex);
 
                   if (itemName == null)
-                     itemName = check.Cw(lineIndex);
+                     itemName = check.GetItemName(lineIndex);
                   if (itemId == null)
-                     itemId = check.CP(lineIndex);
+                     itemId = check.GetItemSerialNumber(lineIndex);
                }
-               check.Q(lineIndex, itemLineId);
+               check.SetItemLineId(lineIndex, itemLineId);
             }
             else if (GetQbXmlMode() == 0x0)
             {
@@ -607,93 +607,93 @@ namespace QuickBooksRequests
 
             if (!StringUtil.wG(itemQuantity))
             {
-               check.Hn(lineIndex, itemQuantity);
+               check.SetItemQuantity(lineIndex, itemQuantity);
             }
             if (this.HasRequestValue(itemUnitOfMeasure))
             {
-               check.Hc(lineIndex, itemUnitOfMeasure);
+               check.SetItemUnitOfMeasure(lineIndex, itemUnitOfMeasure);
             }
             if (lineIsGrouped)
             {
                if (!StringUtil.wG(groupName))
                {
-                  check.Hd(lineIndex, groupName);
+                  check.SetItemGroupName(lineIndex, groupName);
                }
 
                if (!StringUtil.wG(groupId))
                {
-                  check.Hr(lineIndex, groupId);
+                  check.SetItemGroupId(lineIndex, groupId);
                }
             }
             else
             {
                if (!StringUtil.wG(itemName))
                {
-                  check.Ha(lineIndex, itemName);
+                  check.SetItemName(lineIndex, itemName);
                }
 
                if (!StringUtil.wG(itemId))
                {
-                  check.HH(lineIndex, itemId);
+                  check.SetItemSerialNumber(lineIndex, itemId);
                }
                if (this.HasRequestValue(itemDescription))
                {
-                  check.HI(lineIndex, itemDescription);
+                  check.SetItemDescription(lineIndex, itemDescription);
                }
                if (!StringUtil.wG(itemCost))
                {
-                  check.HG(lineIndex, itemCost);
+                  check.SetItemCost(lineIndex, itemCost);
                }
                if (!StringUtil.wG(itemAmount))
                {
-                  check.Hp(lineIndex, itemAmount);
+                  check.SetItemAmount(lineIndex, itemAmount);
                }
                if (this.HasRequestValue(itemCustomer))
                {
-                  check.Hs(lineIndex, itemCustomer);
+                  check.SetItemCustomerName(lineIndex, itemCustomer);
                }
                if (this.HasRequestValue(itemCustomerId))
                {
-                  check.Hf(lineIndex, itemCustomerId);
+                  check.SetItemCustomerId(lineIndex, itemCustomerId);
                }
                if (this.HasRequestValue(itemClass))
                {
-                  check.HM(lineIndex, itemClass);
+                  check.SetItemClassName(lineIndex, itemClass);
                }
                if (this.HasRequestValue(itemClassId))
                {
-                  check.HK(lineIndex, itemClassId);
+                  check.SetItemClassId(lineIndex, itemClassId);
                }
                if (this.HasRequestValue(itemTaxCode))
                {
-                  check.HX(lineIndex, itemTaxCode);
+                  check.SetItemTaxCodeName(lineIndex, itemTaxCode);
                }
                if (this.HasRequestValue(itemTaxCodeId))
                {
-                  check.Hw(lineIndex, itemTaxCodeId);
+                  check.SetItemTaxCodeId(lineIndex, itemTaxCodeId);
                }
                if (!StringUtil.wG(itemBillableStatus))
                {
-                  check.Hl(lineIndex, BillableStatusConverter.ParseBillableStatus(itemBillableStatus));
+                  check.SetItemBillableStatus(lineIndex, BillableStatusConverter.ParseBillableStatus(itemBillableStatus));
                }
                if (this.HasRequestValue(itemOverrideAccount))
                {
-                  check.Hv(lineIndex, itemOverrideAccount);
+                  check.SetItemOverrideAccountName(lineIndex, itemOverrideAccount);
                }
                if (this.HasRequestValue(itemOverrideAccountId))
                {
-                  check.Hb(lineIndex, itemOverrideAccountId);
+                  check.SetItemOverrideAccountId(lineIndex, itemOverrideAccountId);
                }
             }
             if (GetQbXmlMode() == 1 && behavior.ToUpper().Equals("UPDATE") && StringUtil.wG(itemAmount))
             {
                double itemcost = 0.0;
                double itemquantity = 0.0;
-               itemcost = this.ParseAmountOrNegative(check.Ct(lineIndex));
-               itemquantity = this.ParseAmountOrNegative(check.CK(lineIndex));
+               itemcost = this.ParseAmountOrNegative(check.GetItemCost(lineIndex));
+               itemquantity = this.ParseAmountOrNegative(check.GetItemQuantity(lineIndex));
                if (itemcost >= 0.0 && itemquantity >= 0.0)
                {
-                  check.Hp(lineIndex, this.FormatAmount(itemcost * itemquantity));
+                  check.SetItemAmount(lineIndex, this.FormatAmount(itemcost * itemquantity));
                }
             }
          }
@@ -709,7 +709,7 @@ namespace QuickBooksRequests
                if (refLineId.Equals("-1"))
                {
                   check.l();
-                  check.y(count, mergedLine.Q());
+                  check.SetItemId(count, mergedLine.Q());
                }
                else
                {
@@ -719,7 +719,7 @@ namespace QuickBooksRequests
                   {
                      if (refLineId.Equals(check.CC(j)))
                      {
-                        check.y(j, mergedLine.Q());
+                        check.SetItemId(j, mergedLine.Q());
                         break;
                      }
                   }
@@ -741,7 +741,7 @@ namespace QuickBooksRequests
                         {
                            if (lineId.Equals(check.CC(j)))
                            {
-                              check.Cu(j);
+                              check.RemoveItemLine(j);
                               break;
                            }
                         }
@@ -787,7 +787,7 @@ namespace QuickBooksRequests
                if (props.Pk(arrayOfString[i]) > n)
                   n = props.Pk(arrayOfString[i]);
             }
-            check.N();
+            check.ClearExpenseLines();
          }
 
          // Check every line to see
@@ -823,7 +823,7 @@ namespace QuickBooksRequests
                {
                   expLineId = "-1";
                   lineIndex = check.p();
-                  check.S();
+                  check.AddExpenseLine();
                }
                else
                {
@@ -855,64 +855,64 @@ namespace QuickBooksRequests
                }
                if (expBehavior.ToUpper().Equals("DELETE"))
                {
-                  check.F(lineIndex);
+                  check.RemoveExpenseLine(lineIndex);
                   continue;
                }
                else
                {
-                  check.l(lineIndex, expLineId);
+                  check.SetExpenseLineId(lineIndex, expLineId);
                }
             }
             else if (GetQbXmlMode() == 0x0)
             {
-               check.S();
+               check.AddExpenseLine();
             }
 
             // populate the line item info from data
 
             if (!StringUtil.wG(expAccount))
             {
-               check.H(lineIndex, expAccount);
+               check.SetExpenseAccountName(lineIndex, expAccount);
             }
             if (!StringUtil.wG(expAccountId))
             {
-               check.a(lineIndex, expAccountId);
+               check.SetExpenseAccountId(lineIndex, expAccountId);
             }
             if (this.HasRequestValue(expMemo))
             {
-               check.v(lineIndex, expMemo);
+               check.SetExpenseMemo(lineIndex, expMemo);
             }
             if (!StringUtil.wG(expAmount))
             {
-               check.I(lineIndex, expAmount);
+               check.SetExpenseAmount(lineIndex, expAmount);
             }
             if (!StringUtil.wG(expBillableStatus))
             {
-               check.c(lineIndex, BillableStatusConverter.ParseBillableStatus(expBillableStatus));
+               check.SetExpenseBillableStatus(lineIndex, BillableStatusConverter.ParseBillableStatus(expBillableStatus));
             }
             if (this.HasRequestValue(expCustomer))
             {
-               check.K(lineIndex, expCustomer);
+               check.SetExpenseCustomerName(lineIndex, expCustomer);
             }
             if (this.HasRequestValue(expCustomerId))
             {
-               check.M(lineIndex, expCustomerId);
+               check.SetExpenseCustomerId(lineIndex, expCustomerId);
             }
             if (this.HasRequestValue(expClass))
             {
-               check.p(lineIndex, expClass);
+               check.SetExpenseClassName(lineIndex, expClass);
             }
             if (this.HasRequestValue(expClassId))
             {
-               check.G(lineIndex, expClassId);
+               check.SetExpenseClassId(lineIndex, expClassId);
             }
             if (this.HasRequestValue(expTaxCode))
             {
-               check.t(lineIndex, expTaxCode);
+               check.SetExpenseTaxCodeName(lineIndex, expTaxCode);
             }
             if (this.HasRequestValue(expTaxCodeId))
             {
-               check.e(lineIndex, expTaxCodeId);
+               check.SetExpenseTaxCodeId(lineIndex, expTaxCodeId);
             }
          }
 
@@ -931,7 +931,7 @@ namespace QuickBooksRequests
                      {
                         if (lineId.Equals(check.O(j)))
                         {
-                           check.F(j);
+                           check.RemoveExpenseLine(j);
                            break;
                         }
                      }
@@ -960,11 +960,11 @@ namespace QuickBooksRequests
             String addUpdate = "";
             if (GetQbXmlMode() == 1)
             {
-               addUpdate = addUpdate + "Update request:\r\n" + check.z() + "\r\n";
+               addUpdate = addUpdate + "Update request:\r\n" + check.GetRequestAggregate() + "\r\n";
             }
             else if (GetQbXmlMode() == 0)
             {
-               addUpdate = addUpdate + "Add request:\r\n" + check.z() + "\r\n";
+               addUpdate = addUpdate + "Add request:\r\n" + check.GetRequestAggregate() + "\r\n";
            }
             else
             {
@@ -985,7 +985,7 @@ namespace QuickBooksRequests
          String logfile = model.Yh("logfile");
          if (!StringUtil.wG(logfile))
          {
-            Logger.I(logfile).e(3, "\r\nResponse:\r\n" + check.MQ());
+            Logger.I(logfile).e(3, "\r\nResponse:\r\n" + check.GetResponseAggregate());
          }
       }
 

@@ -709,6 +709,19 @@ namespace QuickBooksRequests {
             }
         }
 
+        public string lw(string _id) { return this.Config(_id); }
+        public void lP(string value_0) { this.Get(value_0); }
+        public string MK() { return this.GetRefId(); }
+        public string MM() { return this.GetQbxmlVersion(); }
+        public int B() { return this.GetItemLineCount(); }
+        public int p() { return this.GetExpenseLineCount(); }
+        public void l() { this.AddItemLine(); }
+        public string CC(int index) { return this.GetItemLineId(index); }
+        public string Cl(int index) { return this.GetItemId(index); }
+        public string Cm(int index) { return this.GetItemGroupId(index); }
+        public string Cv(int index) { return this.GetItemGroupName(index); }
+        public string O(int index) { return this.GetExpenseLineId(index); }
+
         public virtual void ReportError(int _id, string _value) {
             if (this.events != null) {
                 this.events.ReportError(_id, _value);

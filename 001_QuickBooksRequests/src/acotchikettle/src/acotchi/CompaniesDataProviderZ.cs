@@ -149,7 +149,7 @@ namespace QuickBooksRequests
                         }
                         VendorCreditRequest bi = new VendorCreditRequest();
                         bi.nP("EnforceMaxLength=False");
-                        bi.kz(j.N(bg));
+                        bi.SetEntryListText03(j.N(bg));
                         b.Yr(null);
                         bm = (!b.Yh("outputitem").Equals("lineitem") || bi.R() <= 0) && (!b.Yh("outputitem").Equals("expenseitem") || bi.x() <= 0) && (!b.Yh("outputitem").Equals("linkedtxn") || bi.z() <= 0) && !b.Yh("outputitem").Equals("transaction");
                         if (!bm)
@@ -206,7 +206,7 @@ namespace QuickBooksRequests
                                 }
                                 VendorCreditRequest bi = new VendorCreditRequest();
                                 bi.nP("EnforceMaxLength=False");
-                                bi.kz(j.N(bk));
+                                bi.SetEntryListText03(j.N(bk));
                                 b.Yr(null);
                                 bm = (!b.Yh("outputitem").Equals("lineitem") || bi.R() <= 0) && (!b.Yh("outputitem").Equals("expenseitem") || bi.x() <= 0) && (!b.Yh("outputitem").Equals("linkedtxn") || bi.z() <= 0) && !b.Yh("outputitem").Equals("transaction");
                                 if (!bm)

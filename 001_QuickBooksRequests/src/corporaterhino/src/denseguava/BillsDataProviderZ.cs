@@ -19,7 +19,7 @@ namespace QuickBooksRequests
                 d.hB(f);
                 ApplyRequest(b, d);
                 LogRequest(b, d);
-                d.cv();
+                d.Refresh();
                 ApplyCustomFields(b, d);
                 this.WriteDefaultOutput(b, d);
             }

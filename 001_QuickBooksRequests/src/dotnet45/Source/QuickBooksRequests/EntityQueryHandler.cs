@@ -153,19 +153,19 @@
                                 refNumberMatchType = refNumberMatchType.ToUpper();
                                 if (refNumberMatchType.Equals("EXACT"))
                                 {
-                                    hnd.dj(refNumber);
+                                    hnd.AddEntryColor(refNumber);
                                 }
                                 else if (refNumberMatchType.Equals("STARTSWITH"))
                                 {
-                                    hnd.dH(refNumber);
+                                    hnd.AddEntryGroup(refNumber);
                                 }
                                 else if (refNumberMatchType.Equals("ENDSWITH"))
                                 {
-                                    hnd.dy(refNumber);
+                                    hnd.AddEntryFormat(refNumber);
                                 }
                                 else if (refNumberMatchType.Equals("CONTAINS"))
                                 {
-                                    hnd.di(refNumber);
+                                    hnd.AddEntryStyle(refNumber);
                                 }
                                 else if (refNumberMatchType.Equals("RANGE"))
                                 {
@@ -174,8 +174,8 @@
                                         string[] bounds = refNumber.Split(new char[] { ':' });
                                         if (bounds.Length == 2)
                                         {
-                                            hnd.dW(bounds[0]);
-                                            hnd.dX(bounds[1]);
+                                            hnd.AddEntryAlias(bounds[0]);
+                                            hnd.AddEntryTooltip(bounds[1]);
                                         }
                                     }
                                     catch (Exception)
@@ -224,12 +224,12 @@
 
                             if (!StringUtil.wG(startTxnDate))
                             {
-                                hnd.dP(startTxnDate);
+                                hnd.AddEntryFlag(startTxnDate);
                             }
 
                             if (!StringUtil.wG(endTxnDate))
                             {
-                                hnd.db(endTxnDate);
+                                hnd.AddEntryBadge(endTxnDate);
                             }
 
                             if (!StringUtil.wG(maxTotalBalance))
@@ -248,7 +248,7 @@
 
                         if (!StringUtil.wG(specialquerytype))
                         {
-                            hnd.dg(specialquerytype);
+                            hnd.SetDefaultKey(specialquerytype);
                         }
 
                         // Handle special query types.
@@ -296,7 +296,7 @@
                               || specialQueryTypeLower.Equals("vendortype")
                               || specialQueryTypeLower.Equals("workerscompcode"))
                             {
-                                hnd.H(false);
+                                hnd.SetFlagC(false);
                                 hnd.F(0);
                             }
 

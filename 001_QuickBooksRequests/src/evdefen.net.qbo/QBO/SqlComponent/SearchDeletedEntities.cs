@@ -94,7 +94,7 @@ namespace QuickBooksRequests
 						throw new QbxmlException("A non-integral value was specified for PageSize, which must be an integer.");
 					}
 				}
-				double version = this.ParseAmountOrNegative(query.D());
+				double version = this.ParseAmountOrNegative(query.GetLabel());
 				flag = version < 5.0;
 				if (flag)
 				{

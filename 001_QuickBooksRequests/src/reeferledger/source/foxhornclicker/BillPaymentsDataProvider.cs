@@ -42,7 +42,7 @@ namespace QuickBooksRequests
                 }
                 WritePaymentFields(b, d, "check");
                 LogRequest(b, d);
-                d.vQ();
+                d.Refresh();
                 this.WriteCustomFields(b, d);
                 ProcessAndRespond(b, d, "Update BillPayment Success.");
             }

@@ -13,7 +13,7 @@ namespace QuickBooksRequests {
 		protected internal void BuildRequestHeader(IDocumentModel b, ItemRecordWrapper d) {
 			try {
 				if (b.Yh("referencenumber") != null) {
-					d.QI(b.Yh("referencenumber"));
+					d.IsCurrentVersionNewer(b.Yh("referencenumber"));
 				}
 
 				if (!(StringUtil.wG(b.Yh("")))) {
@@ -21,39 +21,39 @@ namespace QuickBooksRequests {
 				}
 
 				if (b.Yh("date") != null) {
-					d.Qb(FormatIsoDate(b.Yh("date")));
+					d.SetTransactionDate(FormatIsoDate(b.Yh("date")));
 				}
 
 				if (b.Yh("duedate") != null) {
-					d.a(FormatIsoDate(b.Yh("duedate")));
+					d.SetDueDate(FormatIsoDate(b.Yh("duedate")));
 				}
 
 				if (b.Yh("terms") != null) {
-					d.Qa(b.Yh("terms"));
+					d.SetTermsFullName(b.Yh("terms"));
 				}
 
 				if (b.Yh("termsid") != null) {
-					d.QU(b.Yh("termsid"));
+					d.SetTermsListId(b.Yh("termsid"));
 				}
 
 				if (b.Yh("memo") != null) {
-					d.Rn(b.Yh("memo"));
+					d.HasXPathResult(b.Yh("memo"));
 				}
 
 				if (b.Yh("taxitem") != null) {
-					d.QP(b.Yh("taxitem"));
+					d.GetEstimateRequest(b.Yh("taxitem"));
 				}
 
 				if (b.Yh("taxitemid") != null) {
-					d.QL(b.Yh("taxitemid"));
+					d.SetXPath(b.Yh("taxitemid"));
 				}
 
 				if (!(StringUtil.wG(b.Yh("isactive")))) {
-					d.K(BoolParser.I(b.Yh("isactive")));
+					d.SetIsActive(BoolParser.I(b.Yh("isactive")));
 				}
 
 				if (b.Yh("ponumber") != null) {
-					d.RZ(b.Yh("ponumber"));
+					d.SetPONumber(b.Yh("ponumber"));
 				}
 
 				if (b.Yh("fob") != null) {
@@ -65,19 +65,19 @@ namespace QuickBooksRequests {
 				}
 
 				if (b.Yh("message") != null) {
-					d.x(b.Yh("message"));
+					d.SetCustomerMessageFullName(b.Yh("message"));
 				}
 
 				if (b.Yh("messageid") != null) {
-					d.I(b.Yh("messageid"));
+					d.SetCustomerMessageListId(b.Yh("messageid"));
 				}
 
 				if (b.Yh("salesrep") != null) {
-					d.Qx(b.Yh("salesrep"));
+					d.SetSalesRepFullName(b.Yh("salesrep"));
 				}
 
 				if (b.Yh("salesrepid") != null) {
-					d.Qj(b.Yh("salesrepid"));
+					d.SetSalesRepListId(b.Yh("salesrepid"));
 				}
 
 				if (b.Yh("class") != null) {
@@ -147,7 +147,7 @@ namespace QuickBooksRequests {
 						}
 						num++;
 					}
-					d.B();
+					d.ClearLineItems();
 				}
 			}
 			FieldSet<string> vB = new FieldSet<string>();
@@ -219,7 +219,7 @@ namespace QuickBooksRequests {
 						}
 					}
 					if (text26.ToUpper().Equals("DELETE")) {
-						d.D(num3);
+						d.RemoveLineItem(num3);
 						continue;
 					}
 					if (text26.ToUpper().Equals("UPDATE")) {
@@ -230,13 +230,13 @@ namespace QuickBooksRequests {
 							text13 = d.Re(num3);
 						}
 						if (text10 == null) {
-							text10 = d.H(num3);
+							text10 = d.GetLineItemName(num3);
 						}
 						if (text11 == null) {
-							text11 = d.S(num3);
+							text11 = d.GetLineItemExcludeMode(num3);
 						}
 					}
-					d.R(num3, text2);
+					d.SetLineItemChildValue(num3, text2);
 				}
 				else {
 					if (GetQbXmlMode() == 0) {
@@ -253,58 +253,58 @@ namespace QuickBooksRequests {
 					}
 				}
 				if (!(StringUtil.wG(text15))) {
-					d.a(num3, text15);
+					d.SetLineItemQuantity(num3, text15);
 				}
 				if (HasRequestValue(text3)) {
-					d.K(num3, text3);
+					d.SetLineItemUnitOfMeasure(num3, text3);
 				}
 				if (flag) {
 					if (!(StringUtil.wG(text12))) {
-						d.RL(num3, text12);
+						d.SetLineItemItemGroupName(num3, text12);
 					}
 					if (!(StringUtil.wG(text13))) {
-						d.RP(num3, text13);
+						d.SetLineItemItemGroupListId(num3, text13);
 					}
 				}
 				else {
 					if (!(StringUtil.wG(text10))) {
-						d.I(num3, text10);
+						d.SetLineItemName(num3, text10);
 					}
 					if (!(StringUtil.wG(text11))) {
-						d.x(num3, text11);
+						d.SetLineItemExcludeMode(num3, text11);
 					}
 					if (HasRequestValue(text14)) {
-						d.U(num3, text14);
+						d.SetLineItemDescription(num3, text14);
 					}
 					if (HasRequestValue(text4)) {
-						d.c(num3, text4);
+						d.SetLineItemClassName(num3, text4);
 					}
 					if (HasRequestValue(text5)) {
-						d.H(num3, text5);
+						d.SetLineItemClassListId(num3, text5);
 					}
 					if (HasRequestValue(text6)) {
-						d.v(num3, FormatIsoDate(text6));
+						d.SetLineItemServiceItemGroupName(num3, FormatIsoDate(text6));
 					}
 					if (HasRequestValue(text7)) {
-						d.RQ(num3, text7);
+						d.SetLineItemOverrideItemAccountName(num3, text7);
 					}
 					if (HasRequestValue(text8)) {
-						d.RI(num3, text8);
+						d.SetLineItemItemOverrideName(num3, text8);
 					}
 					if (!(StringUtil.wG(text19)) && StringUtil.wG(text9)) {
-						d.S(num3, text19);
+						d.SetLineItemAltVersion(num3, text19);
 					}
 					if (HasRequestValue(text17)) {
-						d.Rg(num3, text17);
+						d.SetLineItemSalesTaxCodeName(num3, text17);
 					}
 					if (HasRequestValue(text18)) {
-						d.RR(num3, text18);
+						d.SetLineItemSalesTaxCodeListId(num3, text18);
 					}
 					if (HasRequestValue(text22)) {
-						d.Rj(num3, text22);
+						d.SetLineItemServiceMinVersion(num3, text22);
 					}
 					if (HasRequestValue(text23)) {
-						d.Rx(num3, text23);
+						d.SetLineItemOverrideName(num3, text23);
 					}
 					if (HasRequestValue(text24)) {
 						d.Qf("LineItems[" + num3 + "].InventorySiteId=" + text24);
@@ -313,29 +313,29 @@ namespace QuickBooksRequests {
 						d.Qf("LineItems[" + num3 + "].InventorySiteName=" + text25);
 					}
 					if (!(StringUtil.wG(text16))) {
-						d.D(num3, text16);
+						d.SetLineItemRate(num3, text16);
 					}
 					else {
 						if (!(StringUtil.wG(text9))) {
-							d.e(num3, text9);
+							d.SetLineItemRatePercent(num3, text9);
 						}
 					}
 					if (!(StringUtil.wG(text20))) {
-						d.RU(num3, text20);
+						d.SetLineItemGroupName(num3, text20);
 					}
 					else {
 						if (!(StringUtil.wG(text21))) {
-							d.Ra(num3, text21);
+							d.SetLineItemMinVersion(num3, text21);
 						}
 					}
 				}
 				if (GetQbXmlMode() == 1 && text26.ToUpper().Equals("UPDATE") && StringUtil.wG(text19) && StringUtil.wG(text9)) {
 					double num5 = 0.0;
 					double num6 = 0.0;
-					num5 = ParseAmountOrNegative(d.RQ(num3));
-					num6 = ParseAmountOrNegative(d.Rg(num3));
+					num5 = ParseAmountOrNegative(d.GetLineItemRate(num3));
+					num6 = ParseAmountOrNegative(d.GetLineItemQuantity(num3));
 					if (num5 >= 0.0 && num6 >= 0.0) {
-						d.S(num3, FormatAmount(num5 * num6));
+						d.SetLineItemAltVersion(num3, FormatAmount(num5 * num6));
 					}
 				}
 			}
@@ -347,7 +347,7 @@ namespace QuickBooksRequests {
 					string text27 = eJe.F();
 					if (text27.Equals("-1")) {
 						d.M();
-						d.Q(num8, eJe.Q());
+						d.SetLineItemCachedValue(num8, eJe.Q());
 					}
 					else {
 						text += text27 + ",";
@@ -356,7 +356,7 @@ namespace QuickBooksRequests {
 						{
 							if (text27.Equals(d.e(num4)))
 							{
-								d.Q(num4, eJe.Q());
+								d.SetLineItemCachedValue(num4, eJe.Q());
 								break;
 							}
 							num4++;
@@ -376,7 +376,7 @@ namespace QuickBooksRequests {
 								{
 									if (text29.Equals(d.e(num4)))
 									{
-										d.D(num4);
+										d.RemoveLineItem(num4);
 										break;
 									}
 									num4++;
@@ -397,7 +397,7 @@ namespace QuickBooksRequests {
 			bool flag = false;
 			d.Qf("IncludeRetElements=TxnID,EditSequence,DataExtRet");
 			if (num > 0) {
-				d.QK(d.yV());
+				d.GetRequest(d.yV());
 			}
 			int num2 = 0;
 			while (num2 < num) {
@@ -405,13 +405,13 @@ namespace QuickBooksRequests {
 				if (!(StringUtil.wG(text))) {
 					string text2 = b.Ym("customfield_value", num2);
 					text2 = ((text2 == null) ? "" : text2);
-					d.Rb(text, text2);
+					d.SetCustomField(text, text2);
 					flag = true;
 				}
 				num2++;
 			}
 			if (flag) {
-				d.QK(d.yV());
+				d.GetRequest(d.yV());
 			}
 			AddEstimateCustomFields(b, d);
 		}
@@ -450,41 +450,41 @@ namespace QuickBooksRequests {
 				b.Yw("id", d.yV());
 			}
 			if (!(num != 0 && !(f.Contains("RefNumber")))) {
-				b.Yw("referencenumber", d.yJ());
+				b.Yw("referencenumber", d.ModRequestCloseTag());
 			}
 			if (!(num != 0 && !(f.Contains("CustomerRef")))) {
-				b.Yw("customerid", d.G());
-				b.Yw("customername", d.S());
+				b.Yw("customerid", d.GetCustomerListId());
+				b.Yw("customername", d.IsEnforceMaxLength());
 			}
-			if (!(num != 0 && !(f.Contains("TxnDate"))) && !(StringUtil.wG(d.yr()))) {
-				b.Yw("date", d.yr());
+			if (!(num != 0 && !(f.Contains("TxnDate"))) && !(StringUtil.wG(d.HasQboeCredentials()))) {
+				b.Yw("date", d.HasQboeCredentials());
 			}
-			if (!(num != 0 && !(f.Contains("DueDate"))) && !(StringUtil.wG(d.x()))) {
-				b.Yw("duedate", d.x());
+			if (!(num != 0 && !(f.Contains("DueDate"))) && !(StringUtil.wG(d.IsDebugTrace()))) {
+				b.Yw("duedate", d.IsDebugTrace());
 			}
 			if (!(num != 0 && !(f.Contains("PONumber")))) {
-				b.Yw("ponumber", d.yh());
+				b.Yw("ponumber", d.GetPONumber());
 			}
 			if (!(num != 0 && !(f.Contains("TermsRef")))) {
-				b.Yw("termsid", d.yu());
-				b.Yw("terms", d.yc());
+				b.Yw("termsid", d.GetTermsListId());
+				b.Yw("terms", d.GetTermsFullName());
 			}
 			if (!(num != 0 && !(f.Contains("Memo")))) {
-				b.Yw("memo", d.yy());
+				b.Yw("memo", d.GetEstimateQbxmlVersion());
 			}
 			if (!(num != 0 && !(f.Contains("IsActive")))) {
-				b.Yw("isactive", d.c().ToString());
+				b.Yw("isactive", d.IsActive().ToString());
 			}
 			if (!(num != 0 && !(f.Contains("IsTaxIncluded")))) {
 				b.Yw("istaxincluded", d.Qf("IsTaxIncluded"));
 			}
 			if (!(num != 0 && !(f.Contains("CustomerMsgRef")))) {
-				b.Yw("messageid", d.J());
-				b.Yw("message", d.p());
+				b.Yw("messageid", d.GetConnectionMode());
+				b.Yw("message", d.GetExpenseLines());
 			}
 			if (!(num != 0 && !(f.Contains("SalesRepRef")))) {
-				b.Yw("salesrepid", d.yn());
-				b.Yw("salesrep", d.yp());
+				b.Yw("salesrepid", d.GetSalesRepListId());
+				b.Yw("salesrep", d.BuildAcctSyncExport());
 			}
 			if (!(num != 0 && !(f.Contains("ClassRef")))) {
 				b.Yw("classid", d.Qf("ClassId"));
@@ -495,16 +495,16 @@ namespace QuickBooksRequests {
 				b.Yw("template", d.Qf("TemplateName"));
 			}
 			if (!(num != 0 && !(f.Contains("TotalAmount")))) {
-				b.Yw("totalamount", d.e());
+				b.Yw("totalamount", d.GetTotalAmount());
 			}
 			if (!(num != 0 && !(f.Contains("BillAddress")))) {
-				ExtractAddressFields(b, "billing", d.y());
+				ExtractAddressFields(b, "billing", d.GetIncludeLineItems());
 			}
 			if (!(num != 0 && !(f.Contains("ShipAddress")))) {
 				ExtractAddressFields(b, "shipping", d.Qf("ShippingAddress"));
 			}
 			if (!(num != 0 && !(f.Contains("Subtotal")))) {
-				b.Yw("subtotal", d.yx());
+				b.Yw("subtotal", d.GetMessageSetId());
 			}
 			if (!(num != 0 && !(f.Contains("FOB")))) {
 				b.Yw("fob", d.Qf("FOB"));
@@ -513,11 +513,11 @@ namespace QuickBooksRequests {
 				b.Yw("other", d.Qf("Other"));
 			}
 			if (!(num != 0 && !(f.Contains("SalesTaxTotal")))) {
-				b.Yw("tax", d.yS());
+				b.Yw("tax", d.GetSalesTaxTotal());
 			}
 			if (!(num != 0 && !(f.Contains("ItemSalesTaxRef")))) {
-				b.Yw("taxitemid", d.yq());
-				b.Yw("taxitem", d.yL());
+				b.Yw("taxitemid", d.GetTaxItemListId());
+				b.Yw("taxitem", d.IsQbpos());
 			}
 			if (!(num != 0 && !(f.Contains("SalesTaxPercentage")))) {
 				b.Yw("taxpercent", d.Qf("SalesTaxPercentage"));
@@ -561,14 +561,14 @@ namespace QuickBooksRequests {
 		private void WriteLinkedTransactions(IDocumentModel b, ItemRecordWrapper d, bool f, string i, FieldSet<string> j) {
 			int num = 0;
 			while (num < d.ye()) {
-				b.Yw("transactionid#", d.Rv(num));
-				if (!(StringUtil.wG(d.Ro(num)))) {
-					b.Yw("transactiondate#", d.Ro(num));
+				b.Yw("transactionid#", d.GetLinkedTxnRequirement(num));
+				if (!(StringUtil.wG(d.GetLinkedTxnReady(num)))) {
+					b.Yw("transactiondate#", d.GetLinkedTxnReady(num));
 				}
-				b.Yw("transactionlinktype#", d.RY(num));
-				b.Yw("transactionreferencenumber#", d.Rm(num) ?? "");
-				b.Yw("transactiontype#", d.Rw(num) ?? "");
-				b.Yw("transactionamount#", d.RS(num) ?? "");
+				b.Yw("transactionlinktype#", d.GetLinkedTxnFlagged(num));
+				b.Yw("transactionreferencenumber#", d.GetLinkedTxnParent(num) ?? "");
+				b.Yw("transactiontype#", d.GetLinkedTxnFlags(num) ?? "");
+				b.Yw("transactionamount#", d.GetLinkedTxnAmount(num) ?? "");
 				if (f) {
 					WriteHeaderFields(b, d, j);
 					b.Yw("rows@next", i);
@@ -581,31 +581,31 @@ namespace QuickBooksRequests {
 		private void WriteLineItems(IDocumentModel b, ItemRecordWrapper d, bool f, string i, FieldSet<string> j) {
 			int num = 0;
 			while (num < d.K()) {
-				b.Yw("itemid#", d.S(num));
+				b.Yw("itemid#", d.GetLineItemExcludeMode(num));
 				b.Yw("itemlineid#", d.e(num));
-				b.Yw("itemname#", d.H(num));
+				b.Yw("itemname#", d.GetLineItemName(num));
 				b.Yw("itemgroup#", d.RD(num));
 				b.Yw("itemgroupid#", d.Re(num));
-				b.Yw("itemunitofmeasure#", d.RR(num));
-				b.Yw("itemratepercent#", d.RI(num));
-				b.Yw("itemclass#", d.Rj(num));
-				b.Yw("itemclassid#", d.Rx(num));
-				b.Yw("itemservicedate#", d.RP(num));
-				b.Yw("itemoverrideaccount#", d.Rb(num));
-				b.Yw("itemoverrideaccountid#", d.Rf(num));
-				b.Yw("itemdescription#", d.v(num));
-				b.Yw("itemquantity#", d.Rg(num));
-				string text = d.RQ(num);
+				b.Yw("itemunitofmeasure#", d.GetLineItemUnitOfMeasure(num));
+				b.Yw("itemratepercent#", d.GetLineItemRatePercent(num));
+				b.Yw("itemclass#", d.GetLineItemClassName(num));
+				b.Yw("itemclassid#", d.GetLineItemClassListId(num));
+				b.Yw("itemservicedate#", d.GetLineItemServiceItemGroupName(num));
+				b.Yw("itemoverrideaccount#", d.GetLineItemOverrideItemAccountName(num));
+				b.Yw("itemoverrideaccountid#", d.GetLineItemItemOverrideName(num));
+				b.Yw("itemdescription#", d.GetLineItemDescription(num));
+				b.Yw("itemquantity#", d.GetLineItemQuantity(num));
+				string text = d.GetLineItemRate(num);
 				if (!(StringUtil.wG(text)) && text.EndsWith("%")) {
 					text = TextHelper.K(text, 0, text.Length - 1);
 				}
 				b.Yw("itemrate#", text);
-				b.Yw("itemtaxcode#", d.RU(num));
-				b.Yw("itemtaxcodeid#", d.Ra(num));
-				b.Yw("itemother1#", d.RK(num));
-				b.Yw("itemother2#", d.RT(num));
-				b.Yw("itemmarkuprate#", d.Rc(num));
-				b.Yw("itemmarkupratepercent#", d.RH(num));
+				b.Yw("itemtaxcode#", d.GetLineItemSalesTaxCodeName(num));
+				b.Yw("itemtaxcodeid#", d.GetLineItemSalesTaxCodeListId(num));
+				b.Yw("itemother1#", d.GetLineItemServiceMinVersion(num));
+				b.Yw("itemother2#", d.GetLineItemOverrideName(num));
+				b.Yw("itemmarkuprate#", d.GetLineItemGroupName(num));
+				b.Yw("itemmarkupratepercent#", d.GetLineItemMinVersion(num));
 				b.Yw("iteminventorysiteid#", d.Qf("LineItems[" + num + "].InventorySiteId"));
 				b.Yw("iteminventorysitename#", d.Qf("LineItems[" + num + "].InventorySiteName"));
 				b.Yw("ItemUOMSetListID#", d.Qf("LineItems.OverrideUOMSetId[" + num + "]"));
@@ -661,7 +661,7 @@ namespace QuickBooksRequests {
 				}
 				else {
 					b.Yw("itemcustomfields#", GetCustomFieldXml(b, d.c(num)));
-					b.Yw("itemamount#", d.RL(num));
+					b.Yw("itemamount#", d.GetLineItemAltVersion(num));
 					if (f) {
 						WriteHeaderFields(b, d, j);
 						b.Yw("rows@next", i);

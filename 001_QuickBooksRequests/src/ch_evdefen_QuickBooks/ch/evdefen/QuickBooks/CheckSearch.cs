@@ -87,10 +87,10 @@ namespace QuickBooksRequests {
                     query.Search();
                     for (int index = 0; index < query.ResultCount() && (maxResults <= 0 || rowCount < maxResults); index++) {
                         CheckRequest check = new CheckRequest();
-                        check.Translate("EnforceMaxLength=False");
-                        check.SetDescriptionText(query.GetResultXml(index));
+                        check.Config("EnforceMaxLength=False");
+                        check.SetResponseAggregate(query.GetResultXml(index));
                         document.BeginItem(null);
-                        if ((document.GetInput("outputitem").Equals("lineitem") && check.ItemCount() > 0) || (document.GetInput("outputitem").Equals("expenseitem") && check.EntryCount() > 0) || document.GetInput("outputitem").Equals("transaction")) {
+                        if ((document.GetInput("outputitem").Equals("lineitem") && check.GetItemLineCount() > 0) || (document.GetInput("outputitem").Equals("expenseitem") && check.GetExpenseLineCount() > 0) || document.GetInput("outputitem").Equals("transaction")) {
                             rowCount++;
                             if (maxResults != rowCount && query.RemainingCount() != 0) {
                                 ApplyOutputItems(document, check, "" + rowCount, retElements);
@@ -122,10 +122,10 @@ namespace QuickBooksRequests {
                             query.SearchNext();
                             for (int index = 0; index < query.ResultCount() && (maxResults <= 0 || rowCount < maxResults); index++) {
                                 CheckRequest check = new CheckRequest();
-                                check.Translate("EnforceMaxLength=False");
-                                check.SetDescriptionText(query.GetResultXml(index));
+                                check.Config("EnforceMaxLength=False");
+                                check.SetResponseAggregate(query.GetResultXml(index));
                                 document.BeginItem(null);
-                                if ((document.GetInput("outputitem").Equals("lineitem") && check.ItemCount() > 0) || (document.GetInput("outputitem").Equals("expenseitem") && check.EntryCount() > 0) || document.GetInput("outputitem").Equals("transaction")) {
+                                if ((document.GetInput("outputitem").Equals("lineitem") && check.GetItemLineCount() > 0) || (document.GetInput("outputitem").Equals("expenseitem") && check.GetExpenseLineCount() > 0) || document.GetInput("outputitem").Equals("transaction")) {
                                     rowCount++;
                                     if (maxResults != rowCount && query.RemainingCount() != 0) {
                                         ApplyOutputItems(document, check, "" + rowCount, retElements);

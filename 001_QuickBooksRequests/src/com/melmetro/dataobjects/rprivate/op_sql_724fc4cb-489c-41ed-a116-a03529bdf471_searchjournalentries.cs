@@ -121,7 +121,7 @@ namespace QuickBooksRequests
 
                     ApplyQueryFilters(invoke, sb, referenceNumber, lineEntityName, lineEntityID, lineAccount, lineAccountID,
                         startDate, endDate, startModifiedDate, endModifiedDate, sMaxResults);
-                    sb.SetFlag(false);
+                    sb.SetFlagB(false);
 
                     LogSearchRequest(invoke, sb);
 

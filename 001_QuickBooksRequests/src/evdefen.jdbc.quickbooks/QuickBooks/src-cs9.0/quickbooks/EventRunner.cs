@@ -58,6 +58,16 @@ namespace QuickBooksRequests
             return (File.Exists(path)) ? true : false;
         }
 
+        public bool p(string evt)
+        {
+            return EventExists(evt);
+        }
+
+        public LineItemList a(string evt, DataRow2 p)
+        {
+            return Invoke(evt, p);
+        }
+
         /// <summary> Request that a script file be run immediately and then
         /// return the result to the caller.
         /// Note: This function may cause the entire process to hang

@@ -131,13 +131,13 @@ namespace QuickBooksRequests{
                             break;
                         }
                         BillRequest qbx = new BillRequest();
-                        qbx.Config("EnforceMaxLength=False");
-                        qbx.ParseResponse(qbInputItem.GetResultXml(k));
+                        qbx.ResolveText("EnforceMaxLength=False");
+                        qbx.SetDirectory(qbInputItem.GetResultXml(k));
                         b.ClearOutput(null);
 
-                        if((b.GetInput("outputitem").Equals("lineitem") && qbx.ItemLineCount() > 0)
-                            || (b.GetInput("outputitem").Equals("expenseitem") && qbx.ExpenseLineCount() > 0)
-                            || (b.GetInput("outputitem").Equals("linkedtxn") && qbx.LinkedTxnCount() > 0)
+                        if((b.GetInput("outputitem").Equals("lineitem") && qbx.GetSecondaryCount() > 0)
+                            || (b.GetInput("outputitem").Equals("expenseitem") && qbx.GetItemCount() > 0)
+                            || (b.GetInput("outputitem").Equals("linkedtxn") && qbx.GetTertiaryCount() > 0)
                             || b.GetInput("outputitem").Equals("transaction")){
                             ++recordCount;
                             if(maximum == recordCount || qbInputItem.RemainingCount() == 0){
@@ -176,13 +176,13 @@ namespace QuickBooksRequests{
                                     break;
                                 }
                                 BillRequest qbx = new BillRequest();
-                                qbx.Config("EnforceMaxLength=False");
-                                qbx.ParseResponse(qbInputItem.GetResultXml(k));
+                                qbx.ResolveText("EnforceMaxLength=False");
+                                qbx.SetDirectory(qbInputItem.GetResultXml(k));
                                 b.ClearOutput(null);
 
-                                if((b.GetInput("outputitem").Equals("lineitem") && qbx.ItemLineCount() > 0)
-                                    || (b.GetInput("outputitem").Equals("expenseitem") && qbx.ExpenseLineCount() > 0)
-                                    || (b.GetInput("outputitem").Equals("linkedtxn") && qbx.LinkedTxnCount() > 0)
+                                if((b.GetInput("outputitem").Equals("lineitem") && qbx.GetSecondaryCount() > 0)
+                                    || (b.GetInput("outputitem").Equals("expenseitem") && qbx.GetItemCount() > 0)
+                                    || (b.GetInput("outputitem").Equals("linkedtxn") && qbx.GetTertiaryCount() > 0)
                                     || b.GetInput("outputitem").Equals("transaction")){
                                         ++recordCount;
                                         if(maximum == recordCount || qbInputItem.RemainingCount() == 0){

@@ -90,7 +90,7 @@ namespace QuickBooksRequests
 			}
 			string text = NormalizeName(fullName);
 			string text2;
-			if (bus)
+			if (includeProlog)
 			{
 				text2 = BuildRequestMessage(3) + BeginNameQuery() + text + EndNameQuery() + GetMessageFooter();
 			}

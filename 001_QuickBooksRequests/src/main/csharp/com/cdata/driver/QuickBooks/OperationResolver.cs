@@ -503,5 +503,8 @@ namespace QuickBooksRequests {
 			}
 			return operation;
 		}
+		public ISessionContext c(string operationName) {
+			return this.Resolve(operationName);
+		}
 	}
 }

@@ -411,6 +411,12 @@ namespace QuickBooksRequests {
         public void LogException(string message, System.Exception error) {
             this.LogError("", message, error);
         }
+        public void p(string message, System.Exception error) {
+            this.LogException(message, error);
+        }
+        public void R(string script, string message, System.Exception error) {
+            this.LogError(script, message, error);
+        }
         public void LogError(string script, string message, System.Exception error) {
             string text = "";
             if (message != null) {

@@ -4,7 +4,7 @@ namespace QuickBooksRequests {
 internal class AddCheckCommand:CheckRequestHandler, ISessionContext{
 public void Attach(IDocumentModel model){
   CheckRequest request = new CheckRequest();
-  ApplyCommonFields(model, request);
+  ConfigureCheckSession(model, request);
   this.ApplyCheckFields(model, request);
   this.LogRequest(model, request);
   if(!StringUtil.IsEmpty(model.GetInput("writetofile"))){

@@ -6,14 +6,14 @@ namespace QuickBooksRequests {
        public void Attach(IDocumentModel doc) {
             DepositRequest request = new DepositRequest();
             try {
-               dB(doc, request);
+               ConfigureDepositListSession(doc, request);
                if (StringUtil.wG(doc.Yh("name")))
                   throw new QbxmlException("PriceLevel name is missing.");
                ReadInputFields(doc, request);
                ApplyPerItemLines(doc, request);
                LogRequest(doc, request);
                if (StringUtil.wG(doc.Yh("writetofile"))) {
-                  request.y();
+                  request.ClearNodes();
                   WriteResponse(doc, request, "");
                } else {
 					request.t("FullRequest=True");

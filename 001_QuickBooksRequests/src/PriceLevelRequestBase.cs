@@ -7,20 +7,20 @@ namespace QuickBooksRequests {
 		     IDocumentModel doc, DepositRequest request) {
 			try{
 				if (doc.Yh("name") != null) 
-            		request.v(doc.Yh("name"));
+            		request.SetStatus(doc.Yh("name"));
 				if (doc.Yh("priceleveltype") != null) {
 					string priceLevelType = doc.Yh("priceleveltype").ToLower();
                     if (priceLevelType.Equals("fixedpercentage"))
-                        request.U(1);
+                        request.SetPriority(1);
                     else if (priceLevelType.Equals("peritem"))
-                        request.U(2);
+                        request.SetPriority(2);
                     else
                         throw new FileReadException("QuickBooks error", StringUtil.kt("Unrecognized PriceLevelType: {0}", priceLevelType));
 				}
             	if(!StringUtil.wG(doc.Yh("isactive")))
-               		request.W(BoolParser.I(doc.Yh("isactive")));
+               		request.SetEnabled(BoolParser.I(doc.Yh("isactive")));
             	if(doc.Yh("pricelevelfixedpercentage") != null)
-               		request.c(doc.Yh("pricelevelfixedpercentage"));
+               		request.SetName(doc.Yh("pricelevelfixedpercentage"));
             	if(doc.Yh("pricelevelperitemret_currencyref_fullname") != null)
                		request.t("CurrencyName=" + doc.Yh("currencyname"));
             	if(doc.Yh("pricelevelperitemret_currencyref_listid") != null)
@@ -58,7 +58,7 @@ namespace QuickBooksRequests {
 	               }
 				if (GetQbXmlMode() == 1) {
 					if (action.ToUpper().Equals("ADD"))
-						request.G();
+						request.AddNode();
 					else if (action.ToUpper().Equals("UPDATE")) {
 						if (fullName == null)
 		               	   fullName = request.l(index);
@@ -66,15 +66,15 @@ namespace QuickBooksRequests {
 		               	   listId = request.M(index);
 					}
 				} else if (GetQbXmlMode() == 0)
-					request.G();
+					request.AddNode();
 	            if (listId != null && listId != "-1")
-	               request.I(index, listId);
+	               request.SetNodeValue(index, listId);
 	            if (fullName != null)
-	               request.D(index, fullName);
+	               request.SetNodeIcon(index, fullName);
 	            if (!StringUtil.wG(customPrice))
-	               request.K(index, customPrice);
+	               request.SetNodeTitle(index, customPrice);
 	            if (!StringUtil.wG(customPricePercent))
-	               request.l(index, customPricePercent);
+	               request.SetNodeLabel(index, customPricePercent);
 			}
 		}
 		protected internal void WriteResponse(
@@ -101,15 +101,15 @@ namespace QuickBooksRequests {
 		     fields) {
             int fieldCount = fields.B();
             if (fieldCount == 0 || fields.Contains("ListID"))
-               doc.Yw("id", request.J());
+               doc.Yw("id", request.GetSubtitle());
             if (fieldCount == 0 || fields.Contains("Name"))
-               doc.Yw("name", request.x());
+               doc.Yw("name", request.GetStatus());
             if (fieldCount == 0 || fields.Contains("IsActive"))
-               doc.Yw("isactive", request.l() + "");
+               doc.Yw("isactive", request.HasValue() + "");
             if (fieldCount == 0 || fields.Contains("EditSequence"))
                doc.Yw("editsequence", request.t("EditSequence"));
             if (fieldCount == 0 || fields.Contains("PriceLevelFixedPercentage"))
-               doc.Yw("pricelevelfixedpercentage", request.R());
+               doc.Yw("pricelevelfixedpercentage", request.GetName());
             if (fieldCount == 0 || fields.Contains("CurrencyRef"))
                doc.Yw("pricelevelperitemret_currencyref_fullname", request.t("CurrencyName"));
             if (fieldCount == 0 || fields.Contains("Currency.ListId"))
@@ -118,7 +118,7 @@ namespace QuickBooksRequests {
                doc.Yw("timecreated", request.t("TimeCreated"));
             if (!StringUtil.wG(request.t("TimeModified")))
                doc.Yw("timemodified", request.t("TimeModified"));
-            int type = request.S();
+            int type = request.GetPriority();
             if (type == 1)
                doc.Yw("priceleveltype", "FixedPercentage");
             else if (type == 2)
@@ -131,8 +131,8 @@ namespace QuickBooksRequests {
 			 for (int index = 0; index < request.D(); index++) {
 			     doc.Yw("pricelevelperitemret_itemref_listId#", request.M(index));
 			     doc.Yw("pricelevelperitemret_itemref_fullname#", request.l(index));
-			     doc.Yw("pricelevelperitemret_customprice#", request.p(index));
-			     doc.Yw("pricelevelperitemret_custompricepercent#", request.e(index));
+			     doc.Yw("pricelevelperitemret_customprice#", request.GetNodeTitle(index));
+			     doc.Yw("pricelevelperitemret_custompricepercent#", request.GetNodeLabel(index));
 			     if (perLine) {
 			     	WriteHeaderFields(doc, request, fields);
 			     	doc.Ps();
@@ -159,7 +159,7 @@ namespace QuickBooksRequests {
 		     IDocumentModel doc, DepositRequest request) {
 		   string logFile = doc.Yh("logfile");
 		   if(!StringUtil.wG(logFile))
-				Logger.I(logFile).e(3, "\r\nResponse:\r\n" + request.e());
+				Logger.I(logFile).e(3, "\r\nResponse:\r\n" + request.GetNotes());
 		}
         #endregion
 		public static string InputSpec = "<input name=name           \t\t                          desc='The name of the PriceLevel.'/><input name=priceleveltype                              desc='The type of the PriceLevel.  Either FixedPercentage or PerItem.'/><input name=isactive                                    desc='This property indicates whether the object is currently enabled for use by QuickBooks.'/><input name=pricelevelfixedpercentage                   desc='A fixed discount percentage for the price level.'/><input name=pricelevelperitemret_itemref_listId#        desc='A fixed discount percentage for the price level.'/><input name=pricelevelperitemret_itemref_fullname#      desc='A reference to the Id of the item. Either the Id or FullName property of the item is required on insertion.'/><input name=pricelevelperitemret_customprice#           desc='A reference to the name of the item. Either the Id or FullName property of the item is required on insertion.'/><input name=pricelevelperitemret_custompricepercent#    desc='A fixed amount for the price.'/><input name=pricelevelperitemret_currencyref_listid     desc='A reference to the list id of the currency.'/><input name=pricelevelperitemret_currencyref_fullname   desc='A reference to the FullName of the currency.'/>";

@@ -441,7 +441,7 @@ namespace QuickBooksRequests {
 						if (!StringUtil.wG(childInput)) {
 							absentLines = absentLines + table.TableName + ",";
 							this.ParseChildRows(table.TableName, table.AggregateColumn, childInput, table.LineKey);
-							this.OutputParams.Po(table.AggregateColumn);
+							this.OutputParams.Remove(table.AggregateColumn);
 						}
 						ChildTables.Add((object)table);
 						tableIndex++;

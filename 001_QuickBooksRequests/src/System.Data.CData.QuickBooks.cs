@@ -598,6 +598,18 @@ namespace QuickBooksRequests
 			IDocumentModel b = this.Session;
 			return b;
 		}
+		public IDocumentModel Q()
+		{
+			return this.GetSession();
+		}
+		public void B()
+		{
+			this.Reset();
+		}
+		public void F(IStringResolver[] b)
+		{
+			this.RegisterBindings(b);
+		}
 		public bool IsEnabled(string b)
 		{
 			bool result;

@@ -10,7 +10,7 @@ namespace QuickBooksRequests
 			ProfileProxy profile = new ProfileProxy();
 			try
 			{
-				UC(document, profile);
+				ConfigureEstimateSession(document, profile);
 				BuildRequest(document, profile);
 			}
 			catch (Exception ex) { throw new QbxmlException(ex); }

@@ -166,7 +166,7 @@ namespace QuickBooksRequests
 				}
 				string value3 = b.GetInput("maxresults");
 				this.ConfigureQueryFilters(b, queryRequest, value, value2, value3);
-				this.ApplyActiveStatusFilter(b, queryRequest);
+				this.OpenQueryConnection(b, queryRequest);
 				int num = 0;
 				int num2 = 0;
 				bool flag22 = !StringUtil.IsNullOrEmpty(value3);

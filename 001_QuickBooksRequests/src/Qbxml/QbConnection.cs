@@ -385,8 +385,8 @@ namespace QuickBooksRequests {
 		private string Post(string request, int type) {
 			this.EnsureConnectionStringLoaded(false);
 			if (this.url.Length > 0) {
-				string login = this.user.Length > 0 ? this.user + ":" + this.password : "";
-				return this.RequestProcessor.SendRemoteRequest(request, type, login, this.url, this.ProxyServer, this.f, "", this.applicationName, this.companyFile, this.connectionMode, this.delayAfterClose, this.QbxmlVersion, null);
+				// The session's slots "httpuser", "httpurl", "httpproxy" carry the URL, the user and the password.
+				return this.RequestProcessor.SendRemoteRequest(request, type, this.url, this.user, this.password, this.f, "", this.applicationName, this.companyFile, this.connectionMode, this.delayAfterClose, this.QbxmlVersion, null);
 			}
 			return this.RequestProcessor.ExecuteRequest(request, type, "", this.applicationName, this.companyFile, this.connectionMode, false, this.delayAfterClose, this.QbxmlVersion);
 		}

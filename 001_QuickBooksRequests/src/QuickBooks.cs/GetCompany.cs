@@ -17,29 +17,29 @@ namespace QuickBooksRequests
 					company.Config("SSLAcceptServerCert=" + serverCert);
 				}
 				ConfigureConnection(document, company);
-				company.Retrieve();
+				company.Get();
 				this.ExtractAddressFields(document, "", company.GetAddress());
 				document.SetOutput("name", company.GetCompanyName());
 				document.SetOutput("type", company.GetCompanyType());
 				document.SetOutput("ein", company.GetEin());
-				document.SetOutput("email", company.GetEmail());
+				document.SetOutput("email", company.GetConnectionString());
 				document.SetOutput("fax", company.GetFax());
 				document.SetOutput("firstmonthfiscal", company.GetFirstMonthFiscalYear());
 				document.SetOutput("firsmonthtax", company.GetFirstMonthIncomeTaxYear());
 				this.ExtractAddressFields(document, "legal", company.GetLegalAddress());
-				document.SetOutput("legalname", company.GetLegalCompanyName());
+				document.SetOutput("legalname", company.GetLegalName());
 				document.SetOutput("phone", company.GetPhone());
 				document.SetOutput("openedcompanyfile", company.Config("QBOpenCompanyFile"));
-				for (index = 0; index < company.GetServiceCount(); index++)
+				for (index = 0; index < company.GetSubscribedServiceCount(); index++)
 				{
-					document.SetOutputAt("services_domain", company.GetServiceDomain(index), index);
-					document.SetOutputAt("services_status", company.GetServiceStatus(index), index);
-					document.SetOutputAt("services_name", company.GetServiceName(index), index);
+					document.SetOutputAt("services_domain", company.GetSubscribedServiceDomain(index), index);
+					document.SetOutputAt("services_status", company.GetSubscribedServiceStatus(index), index);
+					document.SetOutputAt("services_name", company.GetSubscribedServiceName(index), index);
 				}
-				this.ExtractAddressFields(document, "shipping", company.GetShipAddress());
-				document.SetOutput("ssn", company.GetSsn());
-				document.SetOutput("taxform", company.GetTaxForm());
-				document.SetOutput("website", company.GetWebsite());
+				this.ExtractAddressFields(document, "shipping", company.GetTaxForm());
+				document.SetOutput("ssn", company.GetQbxmlVersion());
+				document.SetOutput("taxform", company.GetWebsite());
+				document.SetOutput("website", company.GetShipAddress());
 				document.PushOutput();
 			}
 			catch (Exception ex)

@@ -14,7 +14,7 @@ namespace QuickBooksRequests
 				if (!flag)
 				{
 					LogRequest(document, creditMemo);
-					creditMemo.GetById(document.GetValue("id"));
+					creditMemo.Get(document.GetValue("id"));
 					this.WriteResponse(document, creditMemo);
 				}
 				else

@@ -23,7 +23,7 @@ namespace QuickBooksRequests
                 bool isNull = StringUtil.isNullOrEmpty(context.property("id"));
                 if (!isNull)
                 {
-                    vendorRequest.setListId(context.property("id"));
+                    vendorRequest.SetFlagText22(context.property("id"));
                 }
                 else
                 {
@@ -35,7 +35,7 @@ namespace QuickBooksRequests
 
                 LogRequest(context, vendorRequest);
 
-                vendorRequest.buildCompleted();
+                vendorRequest.ResetFlags();
 
                 ApplyCustomFields(context, vendorRequest);
 

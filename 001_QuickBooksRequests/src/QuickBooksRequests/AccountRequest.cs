@@ -34,7 +34,7 @@ namespace QuickBooksRequests
 			component.SetDueDate("");
 			component.SetItemName("");
 			component.ParseDataExt("");
-			component.SetIncludeRetElements("");
+			component.SetConnectionString("");
 			component.SetRequestMode(0);
 			component.SetQuantity("");
 			component.GetCustomField("");
@@ -308,7 +308,7 @@ namespace QuickBooksRequests
 	{
 		try
 		{
-			component.SetIncludeRetElements(to);
+			component.SetConnectionString(to);
 		}
 		catch (SdkException   ex)
 		{
@@ -543,5 +543,9 @@ namespace QuickBooksRequests
 
 	#endregion
 		
+		public string kB(string v) { return ReadSettingText(v); }
+		public string Cl() { return GetSetting34(); }
+		public string a() { return GetSetting26(); }
+		public void kt(string v) { SetSetting39(v); }
 	}
 }

@@ -19,7 +19,7 @@ namespace QuickBooksRequests
                 bBool = !StringUtil.wG(elemIn.Yh("writetofile"));
                 if (!bBool)
                 {
-                    rtVendor.DD();
+                    rtVendor.ApplyFlags();
                     this.ApplyCustomFields(elemIn, rtVendor);
                     this.WriteOutput(elemIn, rtVendor);
                 }

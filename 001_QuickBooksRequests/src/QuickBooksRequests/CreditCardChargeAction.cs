@@ -5,7 +5,7 @@ namespace QuickBooksRequests
 		public void Attach(IDocumentModel q)
 		{
 			EntryProxy gee = new EntryProxy();
-			this.ApplyRequestHeader(q, gee);
+			this.ConfigureCreditCardChargeSession(q, gee);
 			this.ApplyTransactionFields(q, gee);
 			LogRequest(q, gee);
 			bool flag = !StringUtil.IsNullOrEmpty(q.GetAttribute("writetofile"));

@@ -114,7 +114,7 @@ namespace QuickBooksRequests
 				{
 					customerManager.SetRegion(conn);
 				}
-				this.ApplyConnectionSettings(usManager, customerManager);
+				this.ApplySslCertForList(usManager, customerManager);
 				if(!StringUtil.IsEmpty(name))
 				{
 					customerManager.Execute(name);
@@ -130,11 +130,11 @@ namespace QuickBooksRequests
 			qbManager.SetShippingAddress(this.ComposeAddress(usManager, "shipping", qbManager.GetShippingAddress()));
 			if (usManager.GetValue("accountsreceivable") != null)
 			{
-				qbManager.SetARAccountName(usManager.GetValue("accountsreceivable"));
+				qbManager.SetArAccountId(usManager.GetValue("accountsreceivable"));
 			}
 			if (usManager.GetValue("accountsreceivableid") != null)
 			{
-				qbManager.SetARAccountId(usManager.GetValue("accountsreceivableid"));
+				qbManager.SetArAccountName(usManager.GetValue("accountsreceivableid"));
 			}
 			if (!StringUtil.IsEmpty(usManager.GetValue("istobeprinted")))
 			{
@@ -146,7 +146,7 @@ namespace QuickBooksRequests
 			}
 			if (!StringUtil.IsEmpty(usManager.GetValue("")))
 			{
-				qbManager.SetOptionalFlag(BoolParser.Parse(usManager.GetValue("")));
+				qbManager.SetIncludeLinkedTxns(BoolParser.Parse(usManager.GetValue("")));
 			}
 			if (usManager.GetValue("istaxincluded") != null)
 			{
@@ -162,7 +162,7 @@ namespace QuickBooksRequests
 			}
 			if (usManager.GetValue("referencenumber") != null)
 			{
-				qbManager.SetReferenceNumber(usManager.GetValue("referencenumber"));
+				qbManager.SetRefNumber(usManager.GetValue("referencenumber"));
 			}
 			if (!StringUtil.IsEmpty(usManager.GetValue("ispending")))
 			{
@@ -235,7 +235,7 @@ namespace QuickBooksRequests
 			}
 			if (usManager.GetValue("ponumber") != null)
 			{
-				qbManager.SetPONumber(usManager.GetValue("ponumber"));
+				qbManager.SetPoNumber(usManager.GetValue("ponumber"));
 			}
 			if (usManager.GetValue("message") != null)
 			{
@@ -291,7 +291,7 @@ namespace QuickBooksRequests
 						itemCount = checker.GetIndexCount(temp[i]);
 					}
 				}
-				qbManager.ClearLineItems();
+				qbManager.ClearItemLines();
 
 			}
 
@@ -377,7 +377,7 @@ namespace QuickBooksRequests
 					}
 					if (behavior.ToUpper().Equals("DELETE"))
 					{
-						qbManager.DeleteLineItem(j);
+						qbManager.RemoveItemLine(j);
 						continue;
 					}
 					if (behavior.ToUpper().Equals("UPDATE"))
@@ -399,7 +399,7 @@ namespace QuickBooksRequests
 							itemId = qbManager.GetItemId(j);
 						}
 					}
-					qbManager.SetLineId(j, lineId);
+					qbManager.SetItemLineId(j, lineId);
 				}
 				else if (this.GetQbXmlMode() == 0)
 				{
@@ -431,11 +431,11 @@ namespace QuickBooksRequests
 				{
 					if (!StringUtil.IsEmpty(group))
 					{
-						qbManager.SetItemGroup(j, group);
+						qbManager.SetItemGroupName(j, group);
 					}
 					if (!StringUtil.IsEmpty(groupId))
 					{
-						qbManager.SetItemGroup(j, groupId);
+						qbManager.SetItemGroupId(j, groupId);
 					}
 				}
 				else
@@ -557,7 +557,7 @@ namespace QuickBooksRequests
 					if (fougID.Equals("-1"))
 					{
 						qbManager.AddLineItem();
-						qbManager.SetLineItemXml(j, temp.GetSummary());
+						qbManager.SetItemId(j, temp.GetSummary());
 					}
 					else
 					{
@@ -566,7 +566,7 @@ namespace QuickBooksRequests
 						{
 							if (fougID.Equals(qbManager.GetLineId(h)))
 							{
-								qbManager.SetLineItemXml(h, temp.GetSummary());
+								qbManager.SetItemId(h, temp.GetSummary());
 								break;
 							}
 						}
@@ -586,7 +586,7 @@ namespace QuickBooksRequests
 								{
 									if (lineId.Equals(qbManager.GetLineId(j)))
 									{
-										qbManager.DeleteLineItem(j);
+										qbManager.RemoveItemLine(j);
 										break;
 									}
 								}
@@ -609,7 +609,7 @@ namespace QuickBooksRequests
 			qbManager.Config("IncludeRetElements=TxnID,EditSequence,DataExtRet");
 			if (count > 0)
 			{
-				qbManager.LoadTransaction(qbManager.GetTransactionId());
+				qbManager.Get(qbManager.GetTransactionId());
 			}
 			for (int i = 0; i < count; i++)
 			{
@@ -624,7 +624,7 @@ namespace QuickBooksRequests
 			}
 			if (custom)
 			{
-				qbManager.LoadTransaction(qbManager.GetTransactionId());
+				qbManager.Get(qbManager.GetTransactionId());
 			}
 			base.AddCreditMemoCustomFields(usManager, qbManager);
 		}
@@ -673,8 +673,8 @@ namespace QuickBooksRequests
 		int count = excludedParameters.GetCount();
 		if ((count == 0) || excludedParameters.Contains("ARAccountRef"))
 		{
-		  usManager.SetValue("accountsreceivableid", qbManager.GetARAccountId());
-		  usManager.SetValue("accountsreceivable", qbManager.GetARAccountName());
+		  usManager.SetValue("accountsreceivableid", qbManager.GetArAccountName());
+		  usManager.SetValue("accountsreceivable", qbManager.GetArAccountId());
 		}
 		if ((count == 0) || excludedParameters.Contains("CustomerRef"))
 		{
@@ -737,7 +737,7 @@ namespace QuickBooksRequests
 		}
 		if ((count == 0) || excludedParameters.Contains("RefNumber"))
 		{
-		  usManager.SetValue("referencenumber", qbManager.GetReferenceNumber());
+		  usManager.SetValue("referencenumber", qbManager.GetRefNumber());
 		}
 		usManager.SetValue("includelinkedtxns", "" + qbManager.GetIncludeLinkedTxns());
 		if ((count == 0) || excludedParameters.Contains("IsToBePrinted"))
@@ -758,7 +758,7 @@ namespace QuickBooksRequests
 		}
 		if ((count == 0) || excludedParameters.Contains("PONumber"))
 		{
-		  usManager.SetValue("ponumber", qbManager.GetPONumber());
+		  usManager.SetValue("ponumber", qbManager.GetPoNumber());
 		}
 		if ((count == 0) || excludedParameters.Contains("IsPending"))
 		{
@@ -770,7 +770,7 @@ namespace QuickBooksRequests
 		}
 		if ((count == 0) || excludedParameters.Contains("SalesTaxTotal"))
 		{
-		  usManager.SetValue("tax", qbManager.GetTax());
+		  usManager.SetValue("tax", qbManager.GetSalesTaxTotal());
 		}
 		if ((count == 0) || excludedParameters.Contains("SalesTaxPercentage"))
 		{
@@ -832,7 +832,7 @@ namespace QuickBooksRequests
 		{
 		  usManager.SetValue("timemodified", qbManager.Config("TimeModified"));
 		}
-		this.AddCustomFieldsFromXml(usManager, qbManager.GetResponseXml());
+		this.AddCustomFieldsFromXml(usManager, qbManager.GetResponseAggregate());
 	  }
 	  private void WriteLinkedTransactions(IDocumentModel usManager, CreditMemoRequest qbManager, bool oneRowPerItem, string nextRows, FieldSet<string> excludedParameters)
 	  {
@@ -964,11 +964,11 @@ namespace QuickBooksRequests
 		  log = "";
 		  if (this.GetQbXmlMode() == 1)
 		  {
-		log = log + "Update request:\r\n" + qbManager.GetRequestXml() + "\r\n";
+		log = log + "Update request:\r\n" + qbManager.GetRequestAggregate() + "\r\n";
 		  }
 		  else if (this.GetQbXmlMode() == 0)
 		  {
-			log = log + "Add request:\r\n" + qbManager.GetRequestXml() + "\r\n";
+			log = log + "Add request:\r\n" + qbManager.GetRequestAggregate() + "\r\n";
 		  }
 		  else
 		  {
@@ -982,7 +982,7 @@ namespace QuickBooksRequests
 		string logFile = usManager.GetValue("logfile");
 		if (!StringUtil.IsEmpty(logFile))
 		{
-		  Logger.ForFile(logFile).Write(3, "\r\nResponse:\r\n" + "" + qbManager.GetResponseXml());
+		  Logger.ForFile(logFile).Write(3, "\r\nResponse:\r\n" + "" + qbManager.GetResponseAggregate());
 		}
 	  }
 	  static CreditMemoQbxml()

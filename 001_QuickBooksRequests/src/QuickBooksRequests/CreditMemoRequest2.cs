@@ -10,7 +10,7 @@ namespace QuickBooksRequests
 			CreditMemoRequest transaction = new CreditMemoRequest();
 			try
 			{
-				InitialProcessInput(reqProps, transaction);
+				ConfigureCreditMemoSession(reqProps, transaction);
 				this.FillCreditMemo(reqProps, transaction);
 			}
 			catch (Exception ex)
@@ -59,8 +59,8 @@ namespace QuickBooksRequests
 				}
 
 
-				transaction.SetBillAddress(ComposeAddress(reqProps, "billing", queryCreator.GetPath()));
-				transaction.SetShipAddress(ComposeAddress(reqProps, "shipping", queryCreator.GetRoot()));
+				transaction.SetBillingAddress(ComposeAddress(reqProps, "billing", queryCreator.GetPath()));
+				transaction.SetShippingAddress(ComposeAddress(reqProps, "shipping", queryCreator.GetRoot()));
 
 
 				BuildRequestHeader(reqProps, transaction);
@@ -70,7 +70,7 @@ namespace QuickBooksRequests
 				customerExists = !StringUtil.IsNullOrEmpty(reqProps.GetInput("writetofile"));
 				if (!customerExists)
 				{
-					transaction.Finish();
+					transaction.Add();
 
 					BuildCustomFields(reqProps, transaction);
 
@@ -78,8 +78,8 @@ namespace QuickBooksRequests
 				}
 				else
 				{
-					transaction.OutputInRequestMode("FullRequest=True");
-					SaveRequestToFile(reqProps, transaction.GetOutputText());
+					transaction.Config("FullRequest=True");
+					SaveRequestToFile(reqProps, transaction.GetRequestAggregate());
 				}
 			}
 			catch (Exception ex)

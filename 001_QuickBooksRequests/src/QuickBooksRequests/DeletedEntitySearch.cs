@@ -136,7 +136,7 @@ namespace QuickBooksRequests
             IPropertyMap searchParams = request.Pi();
             StringUtil.fw(request.Pg(), searchParams, false);
             searchParams.Po("objecttype", listObjectType);
-            searchParams.Po("outputitem");
+            searchParams.Remove("outputitem");
             ResultRows.Clear();
             ((ProviderBridge)request).A(new SearchOperation(), searchParams, this);
 

@@ -265,5 +265,10 @@ namespace QuickBooksRequests {
 				recordCursor.OnProgress(code, message);
 			}
 		}
+		public string t(string v) { return FindNode(v); }
+		public int D() { return GetNodeCount(); }
+		public string M(int i) { return GetNodeValue(i); }
+		public string N() { return GetDetails(); }
+		public string l(int i) { return GetNodeIcon(i); }
 	}
 }

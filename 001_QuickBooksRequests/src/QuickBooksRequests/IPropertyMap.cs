@@ -20,6 +20,8 @@ namespace QuickBooksRequests
 
     void AddValue(string name, string value);
 
+    void SetValue(string name, string value);
+
     void SetValue(string name, string value, int index);
 
     void Remove(string name);

@@ -9,5 +9,12 @@ namespace QuickBooksRequests
     string GetHeader();
 
     string GetFooter();
+
+    // = Format, FormatKey, GetFooter
+    string Z(IPropertyMap item, string[] columns);
+
+    string YX(IPropertyMap item);
+
+    string Yr();
   }
 }

@@ -10,7 +10,7 @@ namespace QuickBooksRequests
 			ExtendedItemRecordWrapper record = new ExtendedItemRecordWrapper();
 			try
 			{
-				dm(request, record);
+				ConfigureInvoiceSession(request, record);
 				this.AddInvoice(request, record);
 			}
 			catch (Exception e)

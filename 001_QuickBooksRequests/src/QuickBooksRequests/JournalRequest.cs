@@ -587,6 +587,12 @@ namespace QuickBooksRequests
 			throw new InteropException(ex) ; 
 		}		 
 	}
+	public string Dk(string to) { return ReadFlagText(to); }
+	public void DD(string to) { SetFlagText22(to); }
+	public void Dg(string to) { SetFlagText23(to); }
+	public string D() { return GetFlagText02(); }
+	public string kW() { return GetFlagText16(); }
+	public string ky() { return GetFlagText14(); }
 	#region EventHandling
 		public virtual void ReportError(int status,string status_desc)
 		{

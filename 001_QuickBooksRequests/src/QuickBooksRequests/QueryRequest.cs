@@ -325,7 +325,7 @@ namespace QuickBooksRequests {
 
 		public void ApplyEntries() {
 			try {
-				searchQuery.YQ();
+				searchQuery.Disconnect();
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -349,7 +349,7 @@ namespace QuickBooksRequests {
 
 		public void ValidateEntries() {
 			try {
-				searchQuery.Yx();
+				searchQuery.PrepareConnection();
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}

@@ -13,7 +13,7 @@ namespace QuickBooksRequests
             ProfileFacade receipt = new ProfileFacade();
             try
             {
-                dW(request, receipt);
+                ConfigureSalesReceiptSession(request, receipt);
                 AddSalesReceipt(request, receipt);
             }
             catch (Exception e)

@@ -13,7 +13,7 @@ namespace QuickBooksRequests
             AccountRequest charge = new AccountRequest();
             try
             {
-                dv(request, charge);
+                ConfigureAccountSession(request, charge);
                 AddStatementCharge(request, charge);
             }
             catch (Exception e)
@@ -65,7 +65,7 @@ namespace QuickBooksRequests
                 LogRequest(request, charge);
                 if (StringUtil.wG(request.Yh("writetofile")))
                 {
-                    charge.Ce();
+                    charge.ApplySettings();
                     AddCustomFields(request, charge);
                     WriteAll(request, charge);
                 }

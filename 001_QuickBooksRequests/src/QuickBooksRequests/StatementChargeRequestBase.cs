@@ -22,35 +22,35 @@ namespace QuickBooksRequests
 
                 if (request.Yh("referencenumber") != null)
                 {
-                    charge.kW(request.Yh("referencenumber"));
+                    charge.SetSetting36(request.Yh("referencenumber"));
                 }
                 if (request.Yh("customername") != null)
                 {
-                    charge.p(request.Yh("customername"));
+                    charge.SetSetting16(request.Yh("customername"));
                 }
                 if (request.Yh("customerid") != null)
                 {
-                    charge.W(request.Yh("customerid"));
+                    charge.SetSetting14(request.Yh("customerid"));
                 }
                 if (request.Yh("date") != null)
                 {
-                    charge.kp(request.Yh("date"));
+                    charge.SetSetting38(request.Yh("date"));
                 }
                 if (request.Yh("itemname") != null)
                 {
-                    charge.kO(request.Yh("itemname"));
+                    charge.SetSetting24(request.Yh("itemname"));
                 }
                 if (request.Yh("itemid") != null)
                 {
-                    charge.U(request.Yh("itemid"));
+                    charge.SetSetting22(request.Yh("itemid"));
                 }
                 if (request.Yh("quantity") != null)
                 {
-                    charge.ky(request.Yh("quantity"));
+                    charge.SetSetting31(request.Yh("quantity"));
                 }
                 if (request.Yh("customerid") != null)
                 {
-                    charge.W(request.Yh("customerid"));
+                    charge.SetSetting14(request.Yh("customerid"));
                 }
                 if (request.Yh("unitofmeasure") != null)
                 {
@@ -58,7 +58,7 @@ namespace QuickBooksRequests
                 }
                 if (request.Yh("rate") != null)
                 {
-                    charge.kx(request.Yh("rate"));
+                    charge.SetSetting33(request.Yh("rate"));
                 }
                 if (request.Yh("amount") != null)
                 {
@@ -80,35 +80,35 @@ namespace QuickBooksRequests
                     {
                         amount += "0";
                     }
-                    charge.O(amount);
+                    charge.SetSetting02(amount);
                 }
                 if (request.Yh("description") != null)
                 {
-                    charge.B(request.Yh("description"));
+                    charge.SetSetting18(request.Yh("description"));
                 }
                 if (request.Yh("accountsreceivable") != null)
                 {
-                    charge.l(request.Yh("accountsreceivable"));
+                    charge.SetSetting01(request.Yh("accountsreceivable"));
                 }
                 if (request.Yh("accountsreceivableid") != null)
                 {
-                    charge.D(request.Yh("accountsreceivableid"));
+                    charge.SetSetting04(request.Yh("accountsreceivableid"));
                 }
                 if (request.Yh("class") != null)
                 {
-                    charge.x(request.Yh("class"));
+                    charge.SetSetting12(request.Yh("class"));
                 }
                 if (request.Yh("classid") != null)
                 {
-                    charge.y(request.Yh("classid"));
+                    charge.SetSetting10(request.Yh("classid"));
                 }
                 if (request.Yh("billeddate") != null)
                 {
-                    charge.S(request.Yh("billeddate"));
+                    charge.SetSetting08(request.Yh("billeddate"));
                 }
                 if (request.Yh("duedate") != null)
                 {
-                    charge.t(request.Yh("duedate"));
+                    charge.SetSetting20(request.Yh("duedate"));
                 }
             }
             catch (Exception e)
@@ -135,7 +135,7 @@ namespace QuickBooksRequests
                 {
                     string value = request.Ym("customfield_value", index);
                     value = value != null ? value : "";
-                    charge.B(name, value);
+                    charge.SetSettingPair(name, value);
                     added = true;
                 }
             }
@@ -185,54 +185,54 @@ namespace QuickBooksRequests
             if (count == 0 || fields.Contains("TxnNumber"))
                 request.Yw("txnnumber", charge.kB("TransactionNumber"));
             if (count == 0 || fields.Contains("RefNumber"))
-                request.Yw("referencenumber", charge.Cw());
+                request.Yw("referencenumber", charge.GetSetting35());
             if (count == 0 || fields.Contains("CustomerRef"))
             {
-                request.Yw("customerid", charge.J());
-                request.Yw("customername", charge.x());
+                request.Yw("customerid", charge.GetSetting13());
+                request.Yw("customername", charge.GetSetting15());
             }
             if (count == 0 || fields.Contains("TxnDate"))
-                request.Yw("date", charge.CP());
+                request.Yw("date", charge.GetSetting37());
             if (count == 0 || fields.Contains("ItemRef"))
             {
-                request.Yw("itemid", charge.O());
-                request.Yw("itemname", charge.v());
+                request.Yw("itemid", charge.GetSetting21());
+                request.Yw("itemname", charge.GetSetting23());
             }
             if (count == 0 || fields.Contains("Quantity"))
-                request.Yw("quantity", charge.Cu());
+                request.Yw("quantity", charge.GetSetting30());
             if (count == 0 || fields.Contains("UnitOfMeasure"))
                 request.Yw("unitofmeasure", charge.kB("UnitOfMeasure"));
             if (count == 0 || fields.Contains("Rate"))
-                request.Yw("rate", charge.CC());
+                request.Yw("rate", charge.GetSetting32());
             if (count == 0 || fields.Contains("Amount"))
-                request.Yw("amount", charge.l());
+                request.Yw("amount", charge.GetSetting01());
             if (count == 0 || fields.Contains("BalanceRemaining"))
-                request.Yw("balance", charge.F());
+                request.Yw("balance", charge.GetSetting06());
             if (count == 0 || fields.Contains("Desc"))
-                request.Yw("description", charge.I());
+                request.Yw("description", charge.GetSetting17());
             if (count == 0 || fields.Contains("ARAccountRef"))
             {
-                request.Yw("accountsreceivableid", charge.e());
-                request.Yw("accountsreceivable", charge.K());
+                request.Yw("accountsreceivableid", charge.GetSetting03());
+                request.Yw("accountsreceivable", charge.GetSetting05());
             }
             if (count == 0 || fields.Contains("ClassRef"))
             {
-                request.Yw("classid", charge.H());
-                request.Yw("class", charge.G());
+                request.Yw("classid", charge.GetSetting09());
+                request.Yw("class", charge.GetSetting11());
             }
             if (count == 0 || fields.Contains("BilledDate"))
-                request.Yw("billeddate", charge.t());
+                request.Yw("billeddate", charge.GetSetting07());
             if (count == 0 || fields.Contains("DueDate"))
-                request.Yw("duedate", charge.R());
+                request.Yw("duedate", charge.GetSetting19());
             if (count == 0 || fields.Contains("IsPaid"))
-                request.Yw("ispaid", "" + charge.S());
+                request.Yw("ispaid", "" + charge.IsSettingSet());
             if (count == 0 || fields.Contains("EditSequence"))
                 request.Yw("editsequence", charge.kB("EditSequence"));
             if (count == 0 || fields.Contains("TimeCreated"))
                 request.Yw("timecreated", charge.kB("TimeCreated"));
             if (count == 0 || fields.Contains("TimeModified"))
                 request.Yw("timemodified", charge.kB("TimeModified"));
-            AddCustomFieldsFromXml(request, charge.N());
+            AddCustomFieldsFromXml(request, charge.GetSetting27());
         }
 
 
@@ -264,7 +264,7 @@ namespace QuickBooksRequests
             string logFile = request.Yh("logfile");
             if (!StringUtil.wG(logFile))
             {
-                Logger.I(logFile).e(3, "\r\nResponse:\r\n" + charge.N());
+                Logger.I(logFile).e(3, "\r\nResponse:\r\n" + charge.GetSetting27());
             }
         }
 

@@ -13,7 +13,7 @@ namespace QuickBooksRequests
             VendorRequest entry = new VendorRequest();
             try
             {
-                dN(request, entry);
+                ConfigureVendorSession(request, entry);
                 AddTimeEntry(request, entry);
             }
             catch (Exception e)
@@ -57,7 +57,7 @@ namespace QuickBooksRequests
                 LogRequest(request, entry);
                 if (StringUtil.wG(request.Yh("writetofile")))
                 {
-                    entry.Hg();
+                    entry.ApplyCounters();
                     AddCustomFields(request, entry);
                     WriteTimeEntry(request, entry);
                 }

@@ -52,27 +52,27 @@ namespace QuickBooksRequests
             }
             if (this.HasRequestValue(request.Yh("customername")))
             {
-                entry.p(request.Yh("customername"));
+                entry.SetCounterText02(request.Yh("customername"));
             }
             if (this.HasRequestValue(request.Yh("customerId")))
             {
-                entry.I(request.Yh("customerId"));
+                entry.SetCounterText01(request.Yh("customerId"));
             }
             if (this.HasRequestValue(request.Yh("duration")))
             {
-                entry.G(request.Yh("duration"));
+                entry.SetCounterText03(request.Yh("duration"));
             }
             if (this.HasRequestValue(request.Yh("employeeid")))
             {
-                entry.c(request.Yh("employeeid"));
+                entry.SetCounterText04(request.Yh("employeeid"));
             }
             if (this.HasRequestValue(request.Yh("employeename")))
             {
-                entry.U(request.Yh("employeename"));
+                entry.SetCounterText05(request.Yh("employeename"));
             }
             if (this.HasRequestValue(request.Yh("notes")))
             {
-                entry.R(request.Yh("notes"));
+                entry.SetCounterText06(request.Yh("notes"));
             }
             if (this.HasRequestValue(request.Yh("class")))
             {
@@ -84,23 +84,23 @@ namespace QuickBooksRequests
             }
             if (this.HasRequestValue(request.Yh("payrollwageitemid")))
             {
-                entry.y(request.Yh("payrollwageitemid"));
+                entry.SetCounterText07(request.Yh("payrollwageitemid"));
             }
             if (this.HasRequestValue(request.Yh("payrollwageitemname")))
             {
-                entry.N(request.Yh("payrollwageitemname"));
+                entry.SetCounterText08(request.Yh("payrollwageitemname"));
             }
             if (this.HasRequestValue(request.Yh("serviceitemid")))
             {
-                entry.H(request.Yh("serviceitemid"));
+                entry.SetCounterText11(request.Yh("serviceitemid"));
             }
             if (this.HasRequestValue(request.Yh("serviceitemname")))
             {
-                entry.z(request.Yh("serviceitemname"));
+                entry.SetCounterText12(request.Yh("serviceitemname"));
             }
             if (this.HasRequestValue(request.Yh("date")))
             {
-                entry.bs(FormatIsoDate(request.Yh("date")));
+                entry.SetCounterText13(FormatIsoDate(request.Yh("date")));
             }
         }
 
@@ -122,7 +122,7 @@ namespace QuickBooksRequests
                 {
                     string value = request.Ym("customfield_value", index);
                     value = value != null ? value : "";
-                    entry.e(name, value);
+                    entry.SetCounterPair(name, value);
                     added = true;
                 }
             }
@@ -145,7 +145,7 @@ namespace QuickBooksRequests
             LogResponse(request, entry);
             if (count == 0 || fields.Contains("ListID"))
             {
-                switch (entry.p())
+                switch (entry.GetCounter01())
                 {
                     case 0:
                         request.Yw("billablestatus", "Empty");
@@ -163,13 +163,13 @@ namespace QuickBooksRequests
             }
             if (count == 0 || fields.Contains("CustomerRef"))
             {
-                request.Yw("customerId", entry.H());
-                request.Yw("customername", entry.c());
+                request.Yw("customerId", entry.GetCounterText01());
+                request.Yw("customername", entry.GetCounterText02());
             }
             if (count == 0 || fields.Contains("EntityRef"))
             {
-                request.Yw("employeename", entry.y());
-                request.Yw("employeeid", entry.x());
+                request.Yw("employeename", entry.GetCounterText05());
+                request.Yw("employeeid", entry.GetCounterText04());
             }
             if (count == 0 || fields.Contains("ClassRef"))
             {
@@ -178,27 +178,27 @@ namespace QuickBooksRequests
             }
             if (count == 0 || fields.Contains("PayrollItemWageRef"))
             {
-                request.Yw("payrollwageitemname", entry.t());
-                request.Yw("payrollwageitemid", entry.U());
+                request.Yw("payrollwageitemname", entry.GetCounterText08());
+                request.Yw("payrollwageitemid", entry.GetCounterText07());
             }
             if (count == 0 || fields.Contains("ItemServiceRef"))
             {
-                request.Yw("serviceitemname", entry.HH());
-                request.Yw("serviceitemid", entry.Hp());
+                request.Yw("serviceitemname", entry.GetCounterText13());
+                request.Yw("serviceitemid", entry.GetCounterText12());
             }
             if (count == 0 || fields.Contains("Duration"))
-                request.Yw("duration", entry.a());
+                request.Yw("duration", entry.GetCounterText03());
             if (count == 0 || fields.Contains("Notes"))
-                request.Yw("notes", entry.W());
+                request.Yw("notes", entry.GetCounterText06());
             if (count == 0 || fields.Contains("TxnID"))
                 request.Yw("id", entry.N());
-            if ((count == 0 || fields.Contains("TxnDate")) && !StringUtil.wG(entry.Hc()))
-                request.Yw("date", entry.Hc());
+            if ((count == 0 || fields.Contains("TxnDate")) && !StringUtil.wG(entry.GetCounterText14()))
+                request.Yw("date", entry.GetCounterText14());
             if ((count == 0 || fields.Contains("TimeCreated")) && !StringUtil.wG(entry.bb("TimeCreated")))
                 request.Yw("timecreated", entry.bb("TimeCreated"));
             if ((count == 0 || fields.Contains("TimeModified")) && !StringUtil.wG(entry.bb("TimeModified")))
                 request.Yw("timemodified", entry.bb("TimeModified"));
-            AddCustomFieldsFromXml(request, entry.Q());
+            AddCustomFieldsFromXml(request, entry.GetCounterText10());
             request.Ps();
         }
 
@@ -231,7 +231,7 @@ namespace QuickBooksRequests
             string logFile = request.Yh("logfile");
             if (!StringUtil.wG(logFile))
             {
-                Logger.I(logFile).e(3, "\r\nResponse:\r\n" + entry.Q());
+                Logger.I(logFile).e(3, "\r\nResponse:\r\n" + entry.GetCounterText10());
             }
         }
 

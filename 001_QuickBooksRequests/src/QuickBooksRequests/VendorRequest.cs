@@ -408,6 +408,11 @@ namespace QuickBooksRequests
 			throw new InteropException(ex) ; 
 		}		 
 	}
+	public string bb(string to) { return ReadCounterText(to); }
+	public void bJ(string to) { SetCounterText14(to); }
+	public void J(int to) { SetCounter01(to); }
+	public string N() { return GetCounterText11(); }
+	public string S() { return GetCounterText09(); }
 	#region EventHandling
 		public virtual void ReportError(int status,string status_desc)
 		{

@@ -15,42 +15,42 @@ namespace QuickBooksRequests
                 bool bBool = elemIn.Yh("name") == null;
                 if (!bBool)
                 {
-                    rtVendor.kt(elemIn.Yh("name"));
+                    rtVendor.SetFlagText19(elemIn.Yh("name"));
                 }
                 bBool = elemIn.Yh("accountnumber") == null;
                 if (!bBool)
                 {
-                    rtVendor.O(elemIn.Yh("accountnumber"));
+                    rtVendor.SetFlagText01(elemIn.Yh("accountnumber"));
                 }
                 bBool = elemIn.Yh("company") == null;
                 if (!bBool)
                 {
-                    rtVendor.y(elemIn.Yh("company"));
+                    rtVendor.SetFlagText05(elemIn.Yh("company"));
                 }
                 bBool = elemIn.Yh("contact") == null;
                 if (!bBool)
                 {
-                    rtVendor.x(elemIn.Yh("contact"));
+                    rtVendor.SetFlagText06(elemIn.Yh("contact"));
                 }
                 bBool = elemIn.Yh("creditlimit") == null;
                 if (!bBool)
                 {
-                    rtVendor.W(elemIn.Yh("creditlimit"));
+                    rtVendor.SetFlagText07(elemIn.Yh("creditlimit"));
                 }
                 bBool = elemIn.Yh("alternatecontact") == null;
                 if (!bBool)
                 {
-                    rtVendor.l(elemIn.Yh("alternatecontact"));
+                    rtVendor.SetFlagText03(elemIn.Yh("alternatecontact"));
                 }
                 bBool = elemIn.Yh("phone") == null;
                 if (!bBool)
                 {
-                    rtVendor.kl(elemIn.Yh("phone"));
+                    rtVendor.SetFlagText12(elemIn.Yh("phone"));
                 }
                 bBool = elemIn.Yh("alternatephone") == null;
                 if (!bBool)
                 {
-                    rtVendor.S(elemIn.Yh("alternatephone"));
+                    rtVendor.SetFlagText04(elemIn.Yh("alternatephone"));
                 }
                 bBool = elemIn.Yh("firstname") == null;
                 if (!bBool)
@@ -75,17 +75,17 @@ namespace QuickBooksRequests
                 bBool = elemIn.Yh("fax") == null;
                 if (!bBool)
                 {
-                    rtVendor.t(elemIn.Yh("fax"));
+                    rtVendor.SetFlagText09(elemIn.Yh("fax"));
                 }
                 bBool = StringUtil.wG(elemIn.Yh("isactive"));
                 if (!bBool)
                 {
-                    rtVendor.U(BoolParser.I(elemIn.Yh("isactive")));
+                    rtVendor.SetFlag02(BoolParser.I(elemIn.Yh("isactive")));
                 }
                 bBool = elemIn.Yh("email") == null;
                 if (!bBool)
                 {
-                    rtVendor.B(elemIn.Yh("email"));
+                    rtVendor.SetFlagText08(elemIn.Yh("email"));
                 }
                 bBool = elemIn.Yh("Cc") == null;
                 if (!bBool)
@@ -95,27 +95,27 @@ namespace QuickBooksRequests
                 bBool = elemIn.Yh("notes") == null;
                 if (!bBool)
                 {
-                    rtVendor.kD(elemIn.Yh("notes"));
+                    rtVendor.SetFlagText11(elemIn.Yh("notes"));
                 }
                 bBool = StringUtil.wG(elemIn.Yh("eligiblefor1099"));
                 if (!bBool)
                 {
-                    rtVendor.p(BoolParser.I(elemIn.Yh("eligiblefor1099")));
+                    rtVendor.SetFlag01(BoolParser.I(elemIn.Yh("eligiblefor1099")));
                 }
                 bBool = elemIn.Yh("type") == null;
                 if (!bBool)
                 {
-                    rtVendor.DO(elemIn.Yh("type"));
+                    rtVendor.SetFlagText21(elemIn.Yh("type"));
                 }
                 bBool = elemIn.Yh("typeid") == null;
                 if (!bBool)
                 {
-                    rtVendor.kU(elemIn.Yh("typeid"));
+                    rtVendor.SetFlagText20(elemIn.Yh("typeid"));
                 }
                 bBool = elemIn.Yh("taxidentity") == null;
                 if (!bBool)
                 {
-                    rtVendor.kW(elemIn.Yh("taxidentity"));
+                    rtVendor.SetFlagText16(elemIn.Yh("taxidentity"));
                 }
                 bBool = elemIn.Yh("salestaxcountry") == null;
                 if (!bBool)
@@ -125,17 +125,17 @@ namespace QuickBooksRequests
                 bBool = elemIn.Yh("terms") == null;
                 if (!bBool)
                 {
-                    rtVendor.kB(elemIn.Yh("terms"));
+                    rtVendor.SetFlagText18(elemIn.Yh("terms"));
                 }
                 bBool = elemIn.Yh("termsid") == null;
                 if (!bBool)
                 {
-                    rtVendor.kp(elemIn.Yh("termsid"));
+                    rtVendor.SetFlagText17(elemIn.Yh("termsid"));
                 }
                 bBool = elemIn.Yh("nameoncheck") == null;
                 if (!bBool)
                 {
-                    rtVendor.kO(elemIn.Yh("nameoncheck"));
+                    rtVendor.SetFlagText10(elemIn.Yh("nameoncheck"));
                 }
                 bBool = StringUtil.wG(elemIn.Yh("currencyname"));
                 if (!bBool)
@@ -147,7 +147,7 @@ namespace QuickBooksRequests
                 {
                     rtVendor.Dk("CurrencyId=" + elemIn.Yh("currencyid") + "");
                 }
-                rtVendor.D(this.ComposeAddress(elemIn, "", rtVendor.D()));
+                rtVendor.SetFlagText02(this.ComposeAddress(elemIn, "", rtVendor.D()));
                 rtVendor.Dk("ShipAddress=" + this.ComposeAddress(elemIn, "Shipping", rtVendor.Dk("ShipAddress")));
             }
             catch (Exception ex)
@@ -171,7 +171,7 @@ namespace QuickBooksRequests
                 {
                     string str2 = elemIn.Ym("customfield_value", index);
                     string str3 = str2 != null ? str2 : "";
-                    rtVendor.kj(str1, str3);
+                    rtVendor.SetFlagPair(str1, str3);
                     flag = true;
                 }
             }
@@ -195,31 +195,31 @@ namespace QuickBooksRequests
                 elemIn.Yw("id", rtVendor.kW());
             flag = num != 0 && !vKeepIfNo.Contains((object)"AccountNumber");
             if (!flag)
-                elemIn.Yw("accountnumber", rtVendor.O());
+                elemIn.Yw("accountnumber", rtVendor.GetFlagText01());
             flag = num != 0 && !vKeepIfNo.Contains((object)"CompanyName");
             if (!flag)
-                elemIn.Yw("company", rtVendor.x());
+                elemIn.Yw("company", rtVendor.GetFlagText06());
             flag = num != 0 && !vKeepIfNo.Contains((object)"Contact");
             if (!flag)
-                elemIn.Yw("contact", rtVendor.W());
+                elemIn.Yw("contact", rtVendor.GetFlagText07());
             flag = num != 0 && !vKeepIfNo.Contains((object)"CreditLimit");
             if (!flag)
-                elemIn.Yw("creditlimit", rtVendor.p());
+                elemIn.Yw("creditlimit", rtVendor.GetFlagText08());
             flag = num != 0 && !vKeepIfNo.Contains((object)"AltContact");
             if (!flag)
-                elemIn.Yw("alternatecontact", rtVendor.l());
+                elemIn.Yw("alternatecontact", rtVendor.GetFlagText03());
             flag = num != 0 && !vKeepIfNo.Contains((object)"Phone");
             if (!flag)
-                elemIn.Yw("phone", rtVendor.kS());
+                elemIn.Yw("phone", rtVendor.GetFlagText13());
             flag = num != 0 && !vKeepIfNo.Contains((object)"Fax");
             if (!flag)
-                elemIn.Yw("fax", rtVendor.U());
+                elemIn.Yw("fax", rtVendor.GetFlagText10());
             flag = num != 0 && !vKeepIfNo.Contains((object)"IsActive");
             if (!flag)
-                elemIn.Yw("isactive", StringUtil.we(rtVendor.kO()));
+                elemIn.Yw("isactive", StringUtil.we(rtVendor.IsFlagSet02()));
             flag = num != 0 && !vKeepIfNo.Contains((object)"AltPhone");
             if (!flag)
-                elemIn.Yw("alternatephone", rtVendor.S());
+                elemIn.Yw("alternatephone", rtVendor.GetFlagText04());
             flag = num != 0 && !vKeepIfNo.Contains((object)"FirstName");
             if (!flag)
                 elemIn.Yw("firstname", rtVendor.Dk("FirstName"));
@@ -234,22 +234,22 @@ namespace QuickBooksRequests
                 elemIn.Yw("salutation", rtVendor.Dk("Salutation"));
             flag = num != 0 && !vKeepIfNo.Contains((object)"Note");
             if (!flag)
-                elemIn.Yw("notes", rtVendor.kl());
+                elemIn.Yw("notes", rtVendor.GetFlagText12());
             flag = num != 0 && !vKeepIfNo.Contains((object)"Email");
             if (!flag)
-                elemIn.Yw("email", rtVendor.t());
+                elemIn.Yw("email", rtVendor.GetFlagText09());
             flag = num != 0 && !vKeepIfNo.Contains((object)"Cc");
             if (!flag)
                 elemIn.Yw("cc", rtVendor.Dk("Cc"));
             flag = num != 0 && !vKeepIfNo.Contains((object)"Balance");
             if (!flag)
-                elemIn.Yw("balance", rtVendor.y() ?? "");
+                elemIn.Yw("balance", rtVendor.GetFlagText05() ?? "");
             flag = num != 0 && !vKeepIfNo.Contains((object)"NameOnCheck");
             if (!flag)
-                elemIn.Yw("nameoncheck", rtVendor.kD());
+                elemIn.Yw("nameoncheck", rtVendor.GetFlagText11());
             flag = num != 0 && !vKeepIfNo.Contains((object)"VendorTaxIdent");
             if (!flag)
-                elemIn.Yw("taxidentity", rtVendor.kp());
+                elemIn.Yw("taxidentity", rtVendor.GetFlagText17());
             flag = num != 0 && !vKeepIfNo.Contains((object)"SalesTaxCountry");
             if (!flag)
                 elemIn.Yw("salestaxcountry", rtVendor.Dk("SalesTaxCountry"));
@@ -261,11 +261,11 @@ namespace QuickBooksRequests
                 this.ExtractAddressFields(elemIn, "Shipping", rtVendor.Dk("ShipAddress"));
             flag = num != 0 && !vKeepIfNo.Contains((object)"Name");
             if (!flag)
-                elemIn.Yw("name", rtVendor.kU());
+                elemIn.Yw("name", rtVendor.GetFlagText20());
             flag = num != 0 && !vKeepIfNo.Contains((object)"EditSequence");
             if (!flag)
                 elemIn.Yw("editsequence", rtVendor.Dk("EditSequence"));
-            flag = !rtVendor.B();
+            flag = !rtVendor.IsFlagSet01();
             if (!flag)
                 elemIn.Yw("eligiblefor1099", "True");
             else
@@ -273,14 +273,14 @@ namespace QuickBooksRequests
             flag = num != 0 && !vKeepIfNo.Contains((object)"VendorTypeRef");
             if (!flag)
             {
-                elemIn.Yw("type", rtVendor.Dk());
-                elemIn.Yw("typeid", rtVendor.DO());
+                elemIn.Yw("type", rtVendor.GetFlagText22());
+                elemIn.Yw("typeid", rtVendor.GetFlagText21());
             }
             flag = num != 0 && !vKeepIfNo.Contains((object)"TermsRef");
             if (!flag)
             {
-                elemIn.Yw("terms", rtVendor.kt());
-                elemIn.Yw("termsid", rtVendor.kB());
+                elemIn.Yw("terms", rtVendor.GetFlagText19());
+                elemIn.Yw("termsid", rtVendor.GetFlagText18());
             }
             flag = num != 0 && !vKeepIfNo.Contains((object)"CurrencyRef");
             if (!flag)
@@ -304,7 +304,7 @@ namespace QuickBooksRequests
             flag = num != 0 && !vKeepIfNo.Contains((object)"TimeModified") || StringUtil.wG(rtVendor.Dk("TimeModified"));
             if (!flag)
                 elemIn.Yw("timemodified", rtVendor.Dk("TimeModified"));
-            this.AddCustomFieldsFromXml(elemIn, rtVendor.kx());
+            this.AddCustomFieldsFromXml(elemIn, rtVendor.GetFlagText15());
             elemIn.Ps();
         }
 
@@ -336,7 +336,7 @@ namespace QuickBooksRequests
             string str = elemIn.Yh("logfile");
             bool flag = StringUtil.wG(str);
             if (!flag)
-                Logger.I(str).e(3, "\r\nResponse:\r\n" + rtVendor.kx());
+                Logger.I(str).e(3, "\r\nResponse:\r\n" + rtVendor.GetFlagText15());
         }
 
         static VendorRequestBase()

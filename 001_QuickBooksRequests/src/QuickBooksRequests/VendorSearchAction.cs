@@ -176,7 +176,7 @@ namespace QuickBooksRequests
 					{
 						journal = new JournalRequest();
 						journal.Dk("EnforceMaxLength=False");
-						journal.ky(query.N(i));
+						journal.SetFlagText14(query.N(i));
 
 						document.Yr(null); // in case hang over
 
@@ -215,7 +215,7 @@ namespace QuickBooksRequests
 							{
 								JournalRequest journal = new JournalRequest();
 								journal.Dk("EnforceMaxLength=False");
-								journal.ky(query.N(i));
+								journal.SetFlagText14(query.N(i));
 
 								document.Yr(null); // in case hang over
 								rowCount++;

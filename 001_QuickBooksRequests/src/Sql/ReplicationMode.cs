@@ -34,9 +34,13 @@ namespace QuickBooksRequests
 			this.lowerCase = value;
 		}
 
-		/// <summary>Quotes an identifier.</summary>
+		/// <summary>Quotes an identifier (not the column wildcard *).</summary>
 		public string E(string name)
 		{
+			if (name == "*")
+			{
+				return name;
+			}
 			if (this.upperCase)
 			{
 				name = name.ToUpper();

@@ -491,6 +491,11 @@ namespace QuickBooksRequests
 			return this.A as GetDeletedStatement;
 		}
 
+		public GetDeletedStatement GetQuery()
+		{
+			return this.Q();
+		}
+
 		public CreateTableSpec W()
 		{
 			return this.A as CreateTableSpec;

@@ -21,6 +21,19 @@ namespace QuickBooksRequests{
 			DataTable schema = GetConnectionManager().GetSchemaTable(table, columns);
 			return schema;
 		}
+		
+		// The names the connection (td) calls.
+		internal void E(MetadataCacheConnection service){
+			SetSession(service);
+		}
+		
+		internal DataTable O(SqlStatement c, IDataReader r, ItemList<NamedValue> fieldsWithAllowNull){
+			return ReadSchema(c, r, fieldsWithAllowNull);
+		}
+		
+		public DataTable D(string table, string[] columns){
+			return ExecuteQuery(table, columns);
+		}
 	}
 	#pragma warning restore
 }

@@ -312,6 +312,20 @@ namespace QuickBooksRequests
 			string returnValue = sSessionTicket;
 			return returnValue;
 		}
+
+// The callers' names (the connector server, the components) of the members above.
+		public string GetTicket() { return GetSessionTicket(); }
+		public int GetPersistentIdleTimeout() { return GetTimeoutSeconds(); }
+		public void SetPersistentIdleTimeout(int i) { SetTimeoutSeconds(i); }
+		public void CheckIdle() { CheckSessionTimeout(); }
+		public bool IsQbpos() { return GetPosMode(); }
+		public void SetQbpos(bool b) { SetPosMode(b); }
+		public string GetQbposVersion() { return GetPosVersion(); }
+		public void SetQbposVersion(string value) { SetPosVersion(value); }
+		public bool IsQbposPractice() { return GetPosPracticeEnabled(); }
+		public void SetQbposPractice(bool b) { SetPosPracticeEnabled(b); }
+		public string GetQbposComputerName() { return GetPosPractice(); }
+		public void SetQbposComputerName(string value) { SetPosPractice(value); }
 		#pragma warning restore 1591
 
 		#pragma warning disable 1591
@@ -408,6 +422,8 @@ namespace QuickBooksRequests
 
 		#pragma warning disable 1591
 // Runs the request on the worker thread and returns its result.
+// The names of httpuser, httpurl and httpproxy are swapped: ProcessRemoteRequest posts to httpuser (the Remote
+// Connector URL) as httpurl's user with httpproxy's password (the client's uf, AW and Au).
 		public string SendRemoteRequest(string xmldata, int reqtype, string httpuser, string httpurl, string httpproxy, int httptimeout, string qbapplicationid, string qbapplicationname, string qbcompanyfile, int qbconnectionmode, int delayafterclose, string qbxmlversion, byte[] filedata)
 		{
 			bCanceled = false;

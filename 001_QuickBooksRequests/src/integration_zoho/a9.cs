@@ -96,7 +96,7 @@ namespace QuickBooksRequests
             this.SetRequest(context);
 
             QueueBridge queueBridge = new QueueBridge();
-            this.InitializeObject(Request, queueBridge);
+            this.ConfigureItemQuerySession(Request, queueBridge);
 
             if (!this.TryUseRawXml(queueBridge))
             {
@@ -107,7 +107,7 @@ namespace QuickBooksRequests
                 }
 
                 queueBridge.SetFilter(text);
-                this.BuildObjectRequest(Request, queueBridge);
+                this.LogRequestXml(Request, queueBridge);
                 queueBridge.Refresh();
                 this.WriteResponse("Object deleted successfully.", queueBridge, false);
                 return;
@@ -442,7 +442,7 @@ namespace QuickBooksRequests
                     throw new QbxmlException("Please enter the ID of the Credit Memo you want to delete.");
                 }
 
-                creditMemo.SetTxnId(context.GetInput("id"));
+                creditMemo.Get(context.GetInput("id"));
 
                 this.LogRequest(context, creditMemo);
                 creditMemo.Delete();
@@ -897,10 +897,10 @@ namespace QuickBooksRequests
                     throw new QbxmlException("Please enter the ID of the Price Level you want to delete.");
                 }
 
-                priceLevel.SetListId(context.GetInput("id"));
+                priceLevel.SetTag(context.GetInput("id"));
 
                 this.LogRequest(context, priceLevel);
-                priceLevel.Delete();
+                priceLevel.RefreshNodes();
 
                 context.SetOutput("id", context.GetInput("id"));
                 context.SetOutput("success", "true");
@@ -1128,10 +1128,10 @@ namespace QuickBooksRequests
                     throw new QbxmlException("Please enter the ID of the StatementCharge you want to delete.");
                 }
 
-                statementCharge.SetTxnId(context.GetInput("id"));
+                statementCharge.SetSetting39(context.GetInput("id"));
 
                 this.LogRequest(context, statementCharge);
-                statementCharge.Delete();
+                statementCharge.CommitSettings();
 
                 context.SetOutput("id", context.GetInput("id"));
                 context.SetOutput("success", "true");

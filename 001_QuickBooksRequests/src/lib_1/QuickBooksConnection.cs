@@ -357,6 +357,15 @@ namespace System.Data.CData.QuickBooks {
       }
     }
 
+    internal MetadataCacheConnection InternalConnection {
+      get { return session; }
+    }
+
+    // A statement that does not parse is an error unless it can go on as it is (offline or query passthrough).
+    internal bool IsStrictParsing() {
+      return IsConnectionClosed();
+    }
+
     public Hashtable GetLastResult() {
       return this.GetPrefixedColumns();
     }

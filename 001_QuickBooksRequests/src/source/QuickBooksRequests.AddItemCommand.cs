@@ -15,7 +15,7 @@ namespace QuickBooksRequests
 
             try
             {
-				dO(b, c);
+				ConfigurePaymentSession(b, c);
 
 				if (StringUtil.wG(b.Yh("name")))
 					throw new QbxmlException("Item name is missing.");

@@ -52,13 +52,13 @@ namespace QuickBooksRequests
                     throw new QbxmlException("Please enter the ID of the StatementCharge you want to update.");
                 }
 
-                request.setID(context.property("id"));
+                request.SetSetting39(context.property("id"));
 
                 MapRequestFields(context, request);
 
                 base.LogRequest(context, request);
 
-                request.buildCompleted();
+                request.ResetSettings();
 
                 AddCustomFields(context, request);
 

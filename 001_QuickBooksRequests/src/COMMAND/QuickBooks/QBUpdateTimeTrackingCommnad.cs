@@ -47,7 +47,7 @@ namespace QuickBooksRequests
                 isNull = StringUtil.isNullOrEmpty(context.property("id"));
                 if (!isNull)
                 {
-                    request.setTxnID(context.property("id"));
+                    request.SetCounterText14(context.property("id"));
                 }
                 else
                 {
@@ -58,7 +58,7 @@ namespace QuickBooksRequests
 
                 LogRequest(context, request);
 
-                request.buildCompleted();
+                request.ResetCounters();
 
                 AddCustomFields(context, request);
 

@@ -13,7 +13,7 @@ namespace QuickBooksRequests
         {
             VendorCreditRequest request = new VendorCreditRequest();
 
-            setWhidbeyOperationAttributes(context, request);
+            ConfigureVendorCreditSession(context, request);
 
             bool isNull;
 

@@ -153,11 +153,11 @@ namespace QuickBooksRequests {
 						if(action.Equals("add")) {
 							CompanyInfoRequest company=new CompanyInfoRequest();
 							if(!StringUtil.IsEmpty(model.GetValue("conn"))) {
-								company.SetConnection(model.GetValue("conn"));
+								company.SetConnectionString(model.GetValue("conn"));
 							}
 							company.Config("AuthFlags=15");
 							company.Config("EnforceMaxLength=False");
-							company.Load();
+							company.Get();
 							order.SetStyle(this.FormatShipToAddress(model,company.GetCompanyName(),company.GetAddress()));
 						} else
 							order.SetStyle(ComposeAddress(model,"shipping",order.GetStyle()));
@@ -168,7 +168,7 @@ namespace QuickBooksRequests {
 						query.SetLabel(model.GetValue("conn"));
 					}
 					query.SetSessionKey(sessionKey);
-					ConfigureQueryContext(model,query);
+					ApplySslCertForQuery(model,query);
 					query.AddEntryValue(model.GetValue("shiptoname"));
 					query.AddEntryTitle(model.GetValue("shiptoname"));
 					SessionProxy customer=new SessionProxy();
@@ -177,7 +177,7 @@ namespace QuickBooksRequests {
 					query.Execute();
 					if(query.GetResultCount()==0) {
 						JournalRequest vendor=new JournalRequest();
-						vendor.Config("EnforceMaxLength=False");
+						vendor.ReadFlagText("EnforceMaxLength=False");
 						query.SetQueryType(1);
 						query.Execute();
 						if(query.GetResultCount()==0) {
@@ -205,8 +205,8 @@ namespace QuickBooksRequests {
 								order.SetStyle(this.FormatShipToAddress(model,employee.GetFilter(),employee.GetAccount()));
 							}
 						} else {
-							vendor.LoadById(query.GetResultId(0));
-							order.SetStyle(ComposeAddress(model,"shipping",vendor.GetShipAddress()));
+							vendor.SetFlagText22(query.GetResultId(0));
+							order.SetStyle(ComposeAddress(model,"shipping",vendor.ReadFlagText("ShipAddress")));
 						}
 					} else {
 						customer.SetZone(query.GetResultId(0));

@@ -17,7 +17,7 @@ namespace QuickBooksRequests
             try
             {
                 // Parse the input
-                Uz(cmdProps, request);
+                ConfigureEstimateAddSession(cmdProps, request);
 
                 // Make the request to the API
                 AddEstimate(cmdProps, request);

@@ -13,7 +13,7 @@ namespace QuickBooksRequests
 
             try
             {
-                dg(cmdProps, request);
+                ConfigureDeleteSession(cmdProps, request);
 
                 // Make the request to the API
                 AddInventoryAdjustment(cmdProps, request);

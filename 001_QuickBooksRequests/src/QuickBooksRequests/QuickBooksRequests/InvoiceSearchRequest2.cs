@@ -94,10 +94,10 @@ namespace QuickBooksRequests {
           for (int index = 0; index < query.GetResultCount(); index++) {
             if (maxResults > 0 && warNum >= maxResults) break;
             AccountRequest invoice = new AccountRequest();
-            invoice.ApplyOption("EnforceMaxLength=False");
-            invoice.LoadXml(query.GetResultXml(index));
+            invoice.ReadSettingText("EnforceMaxLength=False");
+            invoice.SetSetting28(query.GetResultXml(index));
             document.ResetOutput(null);
-            if ((document.GetInput("outputitem").Equals("linkedtxn") && invoice.GetLinkedTxnCount() > 0) || document.GetInput("outputitem").Equals("transaction")) {
+            if ((document.GetInput("outputitem").Equals("linkedtxn") && invoice.GetSettingCount() > 0) || document.GetInput("outputitem").Equals("transaction")) {
               warNum++;
               if (maxResults != warNum && query.GetRemainingCount() != 0) this.WriteResponsePage(document, invoice, System.Convert.ToString(warNum), retElements);
               else this.WriteResponsePage(document, invoice, "", retElements);
@@ -124,10 +124,10 @@ namespace QuickBooksRequests {
               for (int index = 0; index < query.GetResultCount(); index++) {
                 if (maxResults > 0 && warNum >= maxResults) break;
                 AccountRequest invoice = new AccountRequest();
-                invoice.ApplyOption("EnforceMaxLength=False");
-                invoice.LoadXml(query.GetResultXml(index));
+                invoice.ReadSettingText("EnforceMaxLength=False");
+                invoice.SetSetting28(query.GetResultXml(index));
                 document.ResetOutput(null);
-                if ((document.GetInput("outputitem").Equals("linkedtxn") && invoice.GetLinkedTxnCount() > 0) || document.GetInput("outputitem").Equals("transaction")) {
+                if ((document.GetInput("outputitem").Equals("linkedtxn") && invoice.GetSettingCount() > 0) || document.GetInput("outputitem").Equals("transaction")) {
                   warNum++;
                   if (maxResults != warNum && query.GetRemainingCount() != 0) this.WriteResponsePage(document, invoice, System.Convert.ToString(warNum), retElements);
                   else this.WriteResponsePage(document, invoice, "", retElements);

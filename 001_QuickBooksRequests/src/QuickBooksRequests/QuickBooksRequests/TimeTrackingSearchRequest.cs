@@ -77,8 +77,8 @@ namespace QuickBooksRequests {
           for (int index = 0; index < query.GetResultCount(); index++) {
             if (maxResults > 0 && warNum >= maxResults) break;
             VendorRequest entry = new VendorRequest();
-            entry.ApplyOption("EnforceMaxLength=False");
-            entry.LoadXml(query.GetResultXml(index));
+            entry.ReadCounterText("EnforceMaxLength=False");
+            entry.SetCounterText09(query.GetResultXml(index));
             document.ResetOutput(null);
             warNum++;
             if (maxResults != warNum && query.GetRemainingCount() != 0) {
@@ -103,8 +103,8 @@ namespace QuickBooksRequests {
               for (int index = 0; index < query.GetResultCount(); index++) {
                 if (maxResults > 0 && warNum >= maxResults) break;
                 VendorRequest entry = new VendorRequest();
-                entry.ApplyOption("EnforceMaxLength=False");
-                entry.LoadXml(query.GetResultXml(index));
+                entry.ReadCounterText("EnforceMaxLength=False");
+                entry.SetCounterText09(query.GetResultXml(index));
                 document.ResetOutput(null);
                 warNum++;
                 if (maxResults != warNum && query.GetRemainingCount() != 0) {

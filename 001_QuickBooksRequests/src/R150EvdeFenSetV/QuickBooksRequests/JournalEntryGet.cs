@@ -15,7 +15,7 @@ using System;
                 // PHASE1: OPERATION-SPECIFIC INPUT
                 // **********************************************************
                 // Process "output item" related settings
-                this.dU(connection, cmd);
+                this.ConfigureDepositSession(connection, cmd);
                 // **********************************************************
                 // PHASE2: QBXML DEPENDENT ACTIONS PREPARATION
                 // **********************************************************

@@ -9,7 +9,7 @@ using System;
                 // **********************************************************
                 // PHASE1: OPERATION-SPECIFIC INPUT
                 // **********************************************************
-                dB(connection, cmd);
+                ConfigureDepositListSession(connection, cmd);
                 // **********************************************************
                 // PHASE2: QBXML DEPENDENT ACTIONS PREPARATION
                 // **********************************************************
@@ -17,13 +17,13 @@ using System;
                 // Construct QBXML
                 this.LogRequest(connection, cmd);
                 if (!StringUtil.wG(connection.Yh(("id")))) {
-                    cmd.Q(connection.Yh(("id")));
+                    cmd.SetTag(connection.Yh(("id")));
                 }
                 else {
                     if (!StringUtil.wG(connection.Yh(("name")))) {
                         // To search price levels with a given name
                         // Construct QBXML
-                        cmd.z(connection.Yh(("name")));
+                        cmd.SetKey(connection.Yh(("name")));
                     }
                     else {
                         // Raise Exception

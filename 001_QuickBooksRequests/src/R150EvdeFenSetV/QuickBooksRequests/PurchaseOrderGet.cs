@@ -14,7 +14,7 @@ using System;
                 // PHASE1: OPERATION-SPECIFIC INPUT
                 // **********************************************************
                 // Accept Input Parameters
-                dd(connection, cmd);
+                ConfigurePurchaseOrderSession(connection, cmd);
                 // **********************************************************
                 // PHASE2: QBXML DEPENDENT ACTIONS PREPARATION
                 // **********************************************************

@@ -31,7 +31,7 @@ using System;
                 // PHASE1: OPERATION-SPECIFIC INPUT
                 // **********************************************************
                 // Accept Input Parameters
-                dP(connection, cmd);
+                ConfigureReportSession(connection, cmd);
                 // **********************************************************
                 // PHASE2: QBXML DEPENDENT ACTIONS PREPARATION
                 // **********************************************************

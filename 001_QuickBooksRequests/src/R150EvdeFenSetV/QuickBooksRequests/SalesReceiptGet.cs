@@ -15,7 +15,7 @@ using System;
                 // PHASE1: OPERATION-SPECIFIC INPUT
                 // **********************************************************
                 // Accept Input Parameters
-                dW(connection, cmd);
+                ConfigureSalesReceiptSession(connection, cmd);
                 // **********************************************************
                 // PHASE2: QBXML DEPENDENT ACTIONS PREPARATION
                 // **********************************************************

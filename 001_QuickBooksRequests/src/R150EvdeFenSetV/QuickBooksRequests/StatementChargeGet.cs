@@ -11,7 +11,7 @@ using System;
                 // **********************************************************
                 // PHASE1: OPERATION-SPECIFIC INPUT
                 // **********************************************************
-                dv(connection, cmd);
+                ConfigureAccountSession(connection, cmd);
                 LogRequest(connection, cmd);
                 // **********************************************************
                 // PHASE2: QBXML DEPENDENT ACTIONS PREPARATION

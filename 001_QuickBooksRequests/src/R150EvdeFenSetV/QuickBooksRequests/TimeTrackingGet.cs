@@ -7,7 +7,7 @@ using System;
             VendorRequest cmd = new VendorRequest();
 
             try {
-                dN(connection, cmd);
+                ConfigureVendorSession(connection, cmd);
 
                 if (!StringUtil.wG(connection.Yh(("id")))) {
                     this.LogRequest(connection, cmd);

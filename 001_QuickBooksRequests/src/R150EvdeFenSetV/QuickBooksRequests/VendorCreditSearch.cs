@@ -14,7 +14,7 @@ using System;
             // PHASE1: OPERATION-SPECIFIC INPUT
             // **********************************************************
             // Accept Input Parameters
-            dI(connection, cmd);
+            ConfigureVendorCreditSession(connection, cmd);
             // **********************************************************
             // PHASE2: QBXML DEPENDENT ACTIONS PREPARATION
             // **********************************************************

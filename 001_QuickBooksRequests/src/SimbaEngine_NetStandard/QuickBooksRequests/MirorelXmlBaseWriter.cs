@@ -658,7 +658,7 @@ namespace QuickBooksRequests
                 }
             }
 
-            sink.Pu(name, value);
+            sink.AddValue(name, value);
         }
 
         // This function takes internal column names /Row/Element[n]@attr and converts them to /Row/Element@attr

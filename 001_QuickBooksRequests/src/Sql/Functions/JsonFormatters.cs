@@ -57,8 +57,8 @@ namespace QuickBooksRequests
 			return values;
 		}
 
-		/// <summary>The numbers of the selected values (JSON_MIN, JSON_MAX, JSON_SUM).</summary>
-		internal static ItemList<double> Numbers(string[] args)
+		/// <summary>The numbers of the selected values.</summary>
+		private static ItemList<double> Numbers(string[] args)
 		{
 			ItemList<double> numbers = new ItemList<double>();
 			foreach (object value in n(args))
@@ -76,6 +76,26 @@ namespace QuickBooksRequests
 				}
 			}
 			return numbers;
+		}
+
+		/// <summary>The least (or greatest) of the selected numbers, or null (JSON_MIN, JSON_MAX).</summary>
+		internal static string Extreme(string function, string[] args, bool greatest)
+		{
+			if (args.Length < 1)
+			{
+				throw MessageFormatter.i(function, "You must set at least one parameter.", new object[0]);
+			}
+			if (args[0] == null)
+			{
+				return null;
+			}
+			ItemList<double> numbers = Numbers(args);
+			if (numbers.Count == 0)
+			{
+				return null;
+			}
+			numbers.Sort();
+			return StringUtil.wa(numbers[greatest ? numbers.Count - 1 : 0]);
 		}
 
 		/// <summary>The nodes of the JSON document that the path selects.</summary>
@@ -237,21 +257,7 @@ namespace QuickBooksRequests
 
 		public override string Evaluate(string[] args)
 		{
-			if (args.Length < 1)
-			{
-				throw MessageFormatter.i("JSON_MIN", "You must set at least one parameter.", new object[0]);
-			}
-			if (args[0] == null)
-			{
-				return null;
-			}
-			ItemList<double> numbers = JsonPathHelper.Numbers(args);
-			if (numbers.Count == 0)
-			{
-				return null;
-			}
-			numbers.Sort();
-			return StringUtil.wa(numbers[0]);
+			return JsonPathHelper.Extreme("JSON_MIN", args, false);
 		}
 	}
 
@@ -264,21 +270,7 @@ namespace QuickBooksRequests
 
 		public override string Evaluate(string[] args)
 		{
-			if (args.Length < 1)
-			{
-				throw MessageFormatter.i("JSON_MAX", "You must set at least one parameter.", new object[0]);
-			}
-			if (args[0] == null)
-			{
-				return null;
-			}
-			ItemList<double> numbers = JsonPathHelper.Numbers(args);
-			if (numbers.Count == 0)
-			{
-				return null;
-			}
-			numbers.Sort();
-			return StringUtil.wa(numbers[numbers.Count - 1]);
+			return JsonPathHelper.Extreme("JSON_MAX", args, true);
 		}
 	}
 

@@ -166,6 +166,9 @@ namespace QuickBooksRequests {
 
   internal sealed class ProviderRegistry
   {
+    public static void u(OperationBase discriminator) { Register(discriminator); }
+    public static OperationBase b() { return GetCurrent(); }
+
     public static void Register(OperationBase discriminator) {
       foreach (OperationBase d in registered) {
         if (discriminator.GetType().Equals(d.GetType())) {
@@ -225,6 +228,34 @@ namespace QuickBooksRequests {
       public SqlStatement GetStatement() {
           SqlStatement result = statement;
           return result;
+      }
+
+      public SqlStatement l() { return GetStatement(); }
+      public SqlStatement GetMetadata() { return GetStatement(); }
+
+      // the key columns of the table, and those of them the statement uses
+      public ItemList<ColumnDefinition> GetKeyColumns() {
+          ItemList<ColumnDefinition> keys = new ItemList<ColumnDefinition>();
+          foreach (ColumnDefinition column in GetTableColumns()) {
+              if (column.IsKey()) {
+                  keys.Add(column);
+              }
+          }
+          return keys;
+      }
+      public ItemList<ColumnDefinition> IndexColumns {
+          get {
+              ItemList<ColumnDefinition> keys = new ItemList<ColumnDefinition>();
+              foreach (ColumnDefinition column in Columns) {
+                  if (column.IsKey()) {
+                      keys.Add(column);
+                  }
+              }
+              return keys;
+          }
+      }
+      public bool HasIndex {
+          get { return IndexColumns.Size() > 0; }
       }
 
       /// <summary>
@@ -565,6 +596,8 @@ namespace QuickBooksRequests {
       result.t(true);
       return result;
     }
+    public static IPropertyMap N() { return CreateAlwaysTrue(); }
+    public static IPropertyMap CreateRow() { return CreateAlwaysTrue(); }
   }
 
   internal class QueryExportCommand

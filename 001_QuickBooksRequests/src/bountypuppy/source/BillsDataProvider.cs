@@ -9,7 +9,7 @@ namespace QuickBooksRequests
             CheckRequest c = new CheckRequest();
             string f = b.Yh("");
             RequireMinQbXmlVersion(f, 6d);
-            UH(b, c);
+            ConfigureCheckSession(b, c);
             string i = b.Yh("id");
             bool j = i != null && !i.Equals("");
             if (!j)

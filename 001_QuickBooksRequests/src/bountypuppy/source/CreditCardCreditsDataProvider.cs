@@ -9,7 +9,7 @@ namespace QuickBooksRequests
             EntryProxyAlt c = new EntryProxyAlt();
             try
             {
-                UF(b, c);
+                ConfigureCreditCardCreditSession(b, c);
                 string f = b.Yh("id");
                 bool j = f != null && !f.Equals("");
                 if (!j)

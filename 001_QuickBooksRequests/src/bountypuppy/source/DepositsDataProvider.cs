@@ -9,7 +9,7 @@ namespace QuickBooksRequests
             RecordListProxy d = new RecordListProxy();
             string f = b.Yh("");
             RequireMinQbXmlVersion(f, 7d);
-            this.Uq(b, d);
+            this.ConfigureReceiveSession(b, d);
             string i = b.Yh("id");
             bool j = i != null && !i.Equals("");
             if (!j)

@@ -13,7 +13,7 @@ namespace QuickBooksRequests
         {
             ServerProxy ItemReceiptRequest = new ServerProxy();
 
-            setWhidbeyOperationAttributes(context, ItemReceiptRequest);
+            ConfigureItemReceiptSession(context, ItemReceiptRequest);
 
             bool isNull;
 

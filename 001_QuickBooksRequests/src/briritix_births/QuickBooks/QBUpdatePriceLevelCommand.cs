@@ -28,7 +28,7 @@ namespace QuickBooksRequests
 
                 if (!isNull)
                 {
-                    request.setID(context.property("id"));
+                    request.SetTag(context.property("id"));
                 }
                 else
                 {
@@ -45,7 +45,7 @@ namespace QuickBooksRequests
                 LogRequest(context, request);
 
 
-                request.buildCompleted();
+                request.ResetNodes();
 
 
                 WriteResponse(context, request, "6.0");

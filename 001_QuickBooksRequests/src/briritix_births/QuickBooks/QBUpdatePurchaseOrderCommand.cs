@@ -92,7 +92,7 @@ namespace QuickBooksRequests
                     isNull = StringUtil.isNullOrEmpty(context.property("vendor"));
                     if (!isNull)
                     {
-                        vendor.setFullName(context.property("vendor"));
+                        vendor.SetFlagText23(context.property("vendor"));
                         request.SetTag(context.property("vendor"));
                     }
                     else
@@ -100,7 +100,7 @@ namespace QuickBooksRequests
                         isNull = StringUtil.isNullOrEmpty(context.property("vendorid"));
                         if (!isNull)
                         {
-                            vendor.setListId(context.property("vendorid"));
+                            vendor.SetFlagText22(context.property("vendorid"));
                             request.SetHintText(context.property("vendorid"));
                         }
 

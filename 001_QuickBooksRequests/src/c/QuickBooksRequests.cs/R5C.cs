@@ -43,7 +43,7 @@ namespace QuickBooksRequests {
             return result;
         }
         protected override void BuildRequestBody(TextBuilder builder) {
-            reportType.c(builder);
+            reportType.WriteTo(builder);
         }
         protected override string RequestName() {
             string name = "AgingReportQuery";
@@ -98,7 +98,7 @@ namespace QuickBooksRequests {
             return result;
         }
         protected override void BuildRequestBody(TextBuilder builder) {
-            reportType.c(builder);
+            reportType.WriteTo(builder);
             builder.PL("<FiscalYear >" + fiscalYear + "</FiscalYear>");
             budgetCriterion.c(builder);
             columnsBy.c(builder);

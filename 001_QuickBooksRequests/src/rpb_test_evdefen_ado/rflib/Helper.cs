@@ -12,7 +12,7 @@ namespace QuickBooksRequests
             SettingsFacade requestBuilder = new SettingsFacade();
             try
             {
-                PrepareRequest(procInput, requestBuilder);
+                ConfigureSalesOrderSession(procInput, requestBuilder);
 
                 BuildSalesOrderRequest(procInput, requestBuilder);
             }
@@ -55,7 +55,7 @@ namespace QuickBooksRequests
             SessionProxy addressBuilder = new SessionProxy();
             try
             {
-                InitializeProxy(procInput, addressBuilder);
+                ConfigureListSession(procInput, addressBuilder);
 
                 string strCustomerName = procInput.GetInput("customername");
                 string strCustomerId = procInput.GetInput("customerid");

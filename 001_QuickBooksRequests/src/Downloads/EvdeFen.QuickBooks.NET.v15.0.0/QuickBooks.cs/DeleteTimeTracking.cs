@@ -11,14 +11,14 @@ namespace QuickBooksRequests
 				bool isEmpty = StringUtil.IsNullOrEmpty(document.GetValue("id"));
 				if (!isEmpty)
 				{
-					record.SetId(document.GetValue("id"));
+					record.SetCounterText14(document.GetValue("id"));
 				}
 				else
 				{
 					throw new QbxmlException("Please enter the ID of the TimeTracking record you want to delete.");
 				}
 				this.LogRequest(document, record);
-				record.Delete();
+				record.CommitCounters();
 				document.SetOutput("id", document.GetValue("id"));
 				document.SetOutput("success", "true");
 				document.PushOutput();
@@ -57,14 +57,14 @@ namespace QuickBooksRequests
 				bool isEmpty = StringUtil.IsNullOrEmpty(document.GetValue("id"));
 				if (!isEmpty)
 				{
-					record.SetId(document.GetValue("id"));
+					record.SetFlagText22(document.GetValue("id"));
 				}
 				else
 				{
 					throw new QbxmlException("Please enter the ID of the Vendor you want to delete.");
 				}
 				LogRequest(document, record);
-				record.Delete();
+				record.CommitFlags();
 				document.SetOutput("id", document.GetValue("id"));
 				document.SetOutput("success", "true");
 				document.PushOutput();

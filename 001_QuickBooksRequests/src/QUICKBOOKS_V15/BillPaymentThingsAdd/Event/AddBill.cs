@@ -9,7 +9,7 @@ namespace QuickBooksRequests
 		{
 			BillRequest  bill=new BillRequest();
 			
-			UE(document,bill);
+			ConfigureBillSession(document,bill);
 			ApplyRequest(document,bill);
 			LogRequest(document,bill);
 			

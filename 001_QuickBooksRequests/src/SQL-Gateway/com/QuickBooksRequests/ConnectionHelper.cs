@@ -30,7 +30,7 @@ namespace QuickBooksRequests
             }
             if (!StringUtil.wG(connection.S("timeout"))) conn = conn + "Timeout=\"" + connection.S("timeout") + "\" ";
             if (!StringUtil.wG(connection.S("delayafterclose"))) conn = conn + "DelayAfterClose=\"" + connection.S("delayafterclose") + "\" ";
-            if (!StringUtil.wG(connection.S("firewallhost"))) conn = conn + "FirewallHost=\"" + connection.S("firewallhost") + "\" ";
+            if (!StringUtil.wG(connection.S("firewallserver"))) conn = conn + "FirewallHost=\"" + connection.S("firewallserver") + "\" ";
             if (!StringUtil.wG(connection.S("firewallpassword"))) conn = conn + "FirewallPassword=\"" + connection.S("firewallpassword") + "\" ";
             if (!StringUtil.wG(connection.S("firewallport"))) conn = conn + "FirewallPort=\"" + connection.S("firewallport") + "\" ";
             if (!StringUtil.wG(connection.S("firewalltype"))) {
@@ -40,8 +40,8 @@ namespace QuickBooksRequests
                 else if (value.Equals("SOCKS5")) conn += "FirewallType=\"3\" ";
             }
             if (!StringUtil.wG(connection.S("firewalluser"))) conn = conn + "FirewallUser=\"" + connection.S("firewalluser") + "\" ";
-            if (!StringUtil.wG(connection.S("proxyauthorization"))) {
-                String value = connection.S("proxyauthorization").ToUpper();
+            if (!StringUtil.wG(connection.S("proxyauthscheme"))) {
+                String value = connection.S("proxyauthscheme").ToUpper();
                 if (value.Equals("BASIC")) conn += "ProxyAuthorization=\"0\" ";
                 else if (value.Equals("DIGEST")) conn += "ProxyAuthorization=\"1\" ";
                 else if (value.Equals("NONE")) conn += "ProxyAuthorization=\"3\" ";
@@ -49,8 +49,8 @@ namespace QuickBooksRequests
             }
             if (!StringUtil.wG(connection.S("proxypassword"))) conn = conn + "ProxyPassword=\"" + connection.S("proxypassword") + "\" ";
             if (!StringUtil.wG(connection.S("proxyport"))) conn = conn + "ProxyPort=\"" + connection.S("proxyport") + "\" ";
-            if (!StringUtil.wG(connection.S("proxyssl"))) {
-                String value = connection.S("proxyssl").ToUpper();
+            if (!StringUtil.wG(connection.S("proxyssltype"))) {
+                String value = connection.S("proxyssltype").ToUpper();
                 if (value.Equals("AUTO")) conn += "ProxySSL=\"0\" ";
                 else if (value.Equals("ALWAYS")) conn += "ProxySSL=\"1\" ";
                 else if (value.Equals("NEVER")) conn += "ProxySSL=\"2\" ";
@@ -93,15 +93,15 @@ namespace QuickBooksRequests
         public static void ApplyQbXmlVersion(IDocumentModel document, IPropertyMap parameters) {
             RequestContext context = ((ProviderBridge)(document)).B();
             DataRow2 connection = context.FindItem("_connection");
-            string version = connection.S("");
+            string version = connection.S("qbxmlversion");
             if (StringUtil.wG(version) || version.ToUpper().Equals("QBDEFAULT")) {
-                if (StringUtil.wG(connection.S(""))) {
+                if (StringUtil.wG(connection.S("_temp_qbxmlversion"))) {
                     connection.YZ("_temp_qbxmlversion", new HostQueryVersionProvider().GetQbxmlVersion(document, parameters));
                 }
-                parameters.Po("qbxmlversion", connection.S(""));
+                parameters.Po("qbxmlversion", connection.S("_temp_qbxmlversion"));
             } else {
-                connection.YZ("_temp_qbxmlversion", connection.S(""));
-                parameters.Po("qbxmlversion", connection.S(""));
+                connection.YZ("_temp_qbxmlversion", version);
+                parameters.Po("qbxmlversion", version);
             }
         }
         

@@ -151,6 +151,7 @@ namespace QuickBooksRequests {
             }
         }
 
+        public string J(string v) { return this.Config(v); }
         public void Get() {
             try {
                 this.company.RunQuery();

@@ -497,6 +497,14 @@ namespace QuickBooksRequests {
             return ret_1;
         }
 
+        public void SetItemGroupId(int index, string value_0) {
+            try {
+                ((CreditMemoLine)this.creditMemo.GetLineItems()[index]).SetItemGroupListId(value_0);
+            } catch (SdkException e) {
+                throw new InteropException(e);
+            }
+        }
+
         public int GetLinkedTxnCount() {
             int value_0 = this.creditMemo.GetRequestMessage().Count;
             return value_0;
@@ -825,6 +833,15 @@ namespace QuickBooksRequests {
                 throw new InteropException(e);
             }
         }
+
+        public void SetIncludeLineItems(bool value_0) { this.creditMemo.SetIncludeLineItems(value_0); }
+        public string cS(string _id) { return this.Config(_id); }
+        public int t() { return this.GetItemLineCount(); }
+        public int GetLineItemCount() { return this.GetItemLineCount(); }
+        public void AddLineItem() { this.AddItemLine(); }
+        public string GetLineId(int index) { return this.GetItemLineId(index); }
+        public string GetLineItemXml(int index) { return this.GetItemId(index); }
+        public string GetTransactionId() { return this.GetRefId(); }
 
         public virtual void ReportError(int _id, string _value) {
             if (this.events != null) {

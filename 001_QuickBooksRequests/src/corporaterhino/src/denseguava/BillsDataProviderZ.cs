@@ -9,7 +9,7 @@ namespace QuickBooksRequests
             BillRequest d = new BillRequest();
             try
             {
-                UE(b, d);
+                ConfigureBillSession(b, d);
                 string f = b.Yh("id");
                 bool j = f != null && !f.Equals("");
                 if (!j)

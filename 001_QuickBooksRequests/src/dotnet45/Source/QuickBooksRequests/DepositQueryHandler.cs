@@ -35,7 +35,7 @@
                     // Handle logic for how we determine the number of results to return, based on inputs and versioning.
                     int maxResults = 0;
                     int pageSize = 0;
-                    string qbXMLVersion = rq.Yh();
+                    string qbXMLVersion = rq.Yh("qbxmlversion");
                     string maxResultsStr = rq.Yh("maxresults");
                     string pageSizeStr = rq.Yh("pagesize");
 

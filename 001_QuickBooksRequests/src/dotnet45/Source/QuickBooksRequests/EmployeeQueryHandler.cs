@@ -39,7 +39,7 @@
                     }
                     try
                     {
-                        this.UC(rq, feg);
+                        this.ConfigureEstimateSession(rq, feg);
                         LogRequest(rq, feg);
                         feg.Apply(fn);
                         this.ProcessResponseItems(rq, feg, includeRetElementList);
@@ -85,7 +85,7 @@
                     }
 
                     // Check for other search params and build the request.
-                    Us(rq, hnd);
+                    OpenQueryConnection(rq, hnd);
                     LogSearchRequest(rq, hnd);
                     hnd.a();
 

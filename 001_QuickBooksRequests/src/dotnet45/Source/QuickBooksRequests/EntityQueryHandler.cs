@@ -46,7 +46,7 @@
                         }
                     }
 
-                    double qbxVersion = this.ParseAmountOrNegative(rq.Yh());
+                    double qbxVersion = this.ParseAmountOrNegative(rq.Yh("qbxmlversion"));
 
                     // If we are running an older QBXML version (below 5.0), then set PageSize to zero.
                     if (qbxVersion < 5.0)
@@ -203,8 +203,8 @@
 
                         string endModifiedDate = ((QbRequestWriter)this).FormatIsoDate(rq.Yh("endmodifieddate"));
                         string startModifiedDate = ((QbRequestWriter)this).FormatIsoDate(rq.Yh("startmodifieddate"));
-                        string startTxnDate = ((QbRequestWriter)this).FormatIsoDate(rq.Yh());
-                        string endTxnDate = ((QbRequestWriter)this).FormatIsoDate(rq.Yh());
+                        string startTxnDate = ((QbRequestWriter)this).FormatIsoDate(rq.Yh("starttxndate"));
+                        string endTxnDate = ((QbRequestWriter)this).FormatIsoDate(rq.Yh("endtxndate"));
                         string maxTotalBalance = rq.Yh("maxtotalbalance");
                         string minTotalBalance = rq.Yh("mintotalbalance");
                         string specialquerytype = rq.Yh("specialquerytype");

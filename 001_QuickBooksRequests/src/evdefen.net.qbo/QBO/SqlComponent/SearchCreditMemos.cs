@@ -129,9 +129,9 @@ namespace QuickBooksRequests
 						}
 						var creditMemo = new CreditMemoRequest();
 						creditMemo.cS("EnforceMaxLength=False");
-						creditMemo.cr(query.N(index));
+						creditMemo.SetResponseAggregate(query.N(index));
 						document.Yr(null);
-						flag = ((document.Yh("outputitem").Equals("lineitem") && creditMemo.t() > 0) || (document.Yh("outputitem").Equals("linkedtxn") && creditMemo.z() > 0) || document.Yh("outputitem").Equals("transaction"));
+						flag = ((document.Yh("outputitem").Equals("lineitem") && creditMemo.t() > 0) || (document.Yh("outputitem").Equals("linkedtxn") && creditMemo.GetLinkedTxnCount() > 0) || document.Yh("outputitem").Equals("transaction"));
 						if (flag)
 						{
 							rowCount++;
@@ -189,9 +189,9 @@ namespace QuickBooksRequests
 								}
 								var creditMemo = new CreditMemoRequest();
 								creditMemo.cS("EnforceMaxLength=False");
-								creditMemo.cr(query.N(index));
+								creditMemo.SetResponseAggregate(query.N(index));
 								document.Yr(null);
-								flag = ((document.Yh("outputitem").Equals("lineitem") && creditMemo.t() > 0) || (document.Yh("outputitem").Equals("linkedtxn") && creditMemo.z() > 0) || document.Yh("outputitem").Equals("transaction"));
+								flag = ((document.Yh("outputitem").Equals("lineitem") && creditMemo.t() > 0) || (document.Yh("outputitem").Equals("linkedtxn") && creditMemo.GetLinkedTxnCount() > 0) || document.Yh("outputitem").Equals("transaction"));
 								if (flag)
 								{
 									rowCount++;

@@ -9,7 +9,7 @@ namespace QuickBooksRequests
             CreditMemoRequest c = new CreditMemoRequest();
             try
             {
-                Ut(b, c);
+                ConfigureCreditMemoSession(b, c);
                 this.AddCreditMemoFields(b, c);
             }
             catch (Exception d)
@@ -42,7 +42,7 @@ namespace QuickBooksRequests
             bool d = StringUtil.wG(b.Yh("id"));
             if (!d)
             {
-                c.cQ(b.Yh("id"));
+                c.Get(b.Yh("id"));
             }
             else
             {
@@ -51,7 +51,7 @@ namespace QuickBooksRequests
             BuildRequestHeader(b, c);
             BuildLineItems(b, c);
             LogRequest(b, c);
-            c.OU();
+            c.Update();
             BuildCustomFields(b, c);
             this.WriteResponse(b, c);
         }

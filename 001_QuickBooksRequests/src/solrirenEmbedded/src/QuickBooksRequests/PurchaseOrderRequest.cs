@@ -16,7 +16,7 @@ namespace QuickBooksRequests
 			SessionBridge req = new SessionBridge();
 			try
 			{
-				this.dd(pRsCtx, req);
+				this.ConfigurePurchaseOrderSession(pRsCtx, req);
 
 				// do the add purchase order work
 				AddPurchaseOrder(pRsCtx, req);

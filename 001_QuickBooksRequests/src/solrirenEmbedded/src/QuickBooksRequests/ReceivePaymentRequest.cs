@@ -40,7 +40,7 @@ namespace QuickBooksRequests
 			RecordBridge req = new RecordBridge();
 			try
 			{
-				this.dP(pRs, req);
+				this.ConfigureReportSession(pRs, req);
 
 				this.ReadPaymentFields(pRs, req);
 				LogRequest(pRs, req);

@@ -557,8 +557,8 @@ namespace QuickBooksRequests
 
                 if (context.outputStream != null)
                 {
-                    context.outputStream.YC(content);
-                    context.outputStream.Pk();
+                    context.outputStream.Write(content);
+                    context.outputStream.Flush();
                 }
 
                 // Reinitialize the object.

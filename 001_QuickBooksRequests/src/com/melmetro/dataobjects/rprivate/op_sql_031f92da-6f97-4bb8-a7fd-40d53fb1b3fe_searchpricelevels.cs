@@ -37,7 +37,7 @@ namespace QuickBooksRequests
 
                 string sMaxResults = invoke.GetInput("maxresults");
                 ConfigureQueryFilters(invoke, sb, startDate, endDate, sMaxResults);
-                ApplyNameAndStatusFilters(invoke, sb);
+                OpenQueryConnection(invoke, sb);
 
                 int maxResults = 0;
                 int count = 0;
@@ -54,8 +54,8 @@ namespace QuickBooksRequests
                     if (maxResults > 0 && count >= maxResults) break;
 
                     qbp = new DepositRequest();
-                    qbp.Translate("EnforceMaxLength=False");
-                    qbp.SetDefaultEndpoint(sb.GetRequest(i));
+                    qbp.FindNode("EnforceMaxLength=False");
+                    qbp.SetNotes(sb.GetRequest(i));
 
                     // Cleanup the input buffer
                     invoke.SetCurrentInput(null);
@@ -76,9 +76,9 @@ namespace QuickBooksRequests
 
                 try
                 {
-                    SetupConnection(invoke, qbp);
+                    ConfigureDepositListSession(invoke, qbp);
                     LogRequest(invoke, qbp);
-                    qbp.Import(name);
+                    qbp.SetKey(name);
                     WriteResponseFiltered(invoke, qbp, "", fields);
                 }
                 catch (Exception e)

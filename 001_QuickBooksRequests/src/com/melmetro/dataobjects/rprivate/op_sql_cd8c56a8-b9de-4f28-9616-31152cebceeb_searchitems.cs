@@ -95,7 +95,7 @@ namespace QuickBooksRequests
 
                         try
                         {
-                            SetupConnection(invoke, qbp);
+                            ConfigurePaymentSession(invoke, qbp);
                             LogRequest(invoke, qbp);
                             qbp.Import(name);
                             MapOutput(invoke, qbp);

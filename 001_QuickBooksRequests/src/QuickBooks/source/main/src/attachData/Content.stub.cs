@@ -170,14 +170,14 @@ namespace QuickBooksRequests
 
         public string GetSessionName()
         {
-            return record.GetConnectionMode().GetSessionName();
+            return record.GetConnectionMode().ParentOrDefault();
         }
 
         public void SetSessionName(string value)
         {
             try
             {
-                record.GetConnectionMode().SetSessionName(value);
+                record.GetConnectionMode().SetCardAddress(value);
             }
             catch (SdkException e)
             {
@@ -187,14 +187,14 @@ namespace QuickBooksRequests
 
         public int GetBufferSize()
         {
-            return record.GetConnectionMode().GetBufferSize();
+            return record.GetConnectionMode().IsLocked();
         }
 
         public void SetBufferSize(int value)
         {
             try
             {
-                record.GetConnectionMode().SetBufferSize(value);
+                record.GetConnectionMode().SetExpirationMonth(value);
             }
             catch (SdkException e)
             {
@@ -204,14 +204,14 @@ namespace QuickBooksRequests
 
         public int GetRetryCount()
         {
-            return record.GetConnectionMode().GetRetryCount();
+            return record.GetConnectionMode().GetExpirationYear();
         }
 
         public void SetRetryCount(int value)
         {
             try
             {
-                record.GetConnectionMode().SetRetryCount(value);
+                record.GetConnectionMode().SetExpirationYear(value);
             }
             catch (SdkException e)
             {
@@ -221,14 +221,14 @@ namespace QuickBooksRequests
 
         public string GetProxyHost()
         {
-            return record.GetConnectionMode().GetProxyHost();
+            return record.GetConnectionMode().GetCategoryLevel();
         }
 
         public void SetProxyHost(string value)
         {
             try
             {
-                record.GetConnectionMode().SetProxyHost(value);
+                record.GetConnectionMode().SetNameOnCard(value);
             }
             catch (SdkException e)
             {
@@ -238,14 +238,14 @@ namespace QuickBooksRequests
 
         public string GetProxyUser()
         {
-            return record.GetConnectionMode().GetProxyUser();
+            return record.GetConnectionMode().GetRequiredLevel();
         }
 
         public void SetProxyUser(string value)
         {
             try
             {
-                record.GetConnectionMode().SetProxyUser(value);
+                record.GetConnectionMode().SetCardNumber(value);
             }
             catch (SdkException e)
             {
@@ -255,14 +255,14 @@ namespace QuickBooksRequests
 
         public string GetProxyPassword()
         {
-            return record.GetConnectionMode().GetProxyPassword();
+            return record.GetConnectionMode().GetPostalCode();
         }
 
         public void SetProxyPassword(string value)
         {
             try
             {
-                record.GetConnectionMode().SetProxyPassword(value);
+                record.GetConnectionMode().SetPostalCode(value);
             }
             catch (SdkException e)
             {
@@ -1866,14 +1866,14 @@ namespace QuickBooksRequests
 
         public int GetNestedCount()
         {
-            return record.GetSickHours().GetCount();
+            return record.GetSickHours().IsLocked();
         }
 
         public void SetNestedCount(int value)
         {
             try
             {
-                record.GetSickHours().SetCount(value);
+                record.GetSickHours().BuildXmlForMode(value);
             }
             catch (SdkException e)
             {
@@ -1883,14 +1883,14 @@ namespace QuickBooksRequests
 
         public string GetNestedName()
         {
-            return record.GetSickHours().GetName();
+            return record.GetSickHours().GetAccrualStartDate();
         }
 
         public void SetNestedName(string value)
         {
             try
             {
-                record.GetSickHours().SetName(value);
+                record.GetSickHours().SetElementName(value);
             }
             catch (SdkException e)
             {
@@ -1900,14 +1900,14 @@ namespace QuickBooksRequests
 
         public string GetNestedNote()
         {
-            return record.GetSickHours().GetNote();
+            return record.GetSickHours().GetCategoryLevel();
         }
 
         public void SetNestedNote(string value)
         {
             try
             {
-                record.GetSickHours().SetNote(value);
+                record.GetSickHours().SetHoursAccrued(value);
             }
             catch (SdkException e)
             {
@@ -1917,14 +1917,14 @@ namespace QuickBooksRequests
 
         public string GetNestedValue()
         {
-            return record.GetSickHours().GetValue();
+            return record.GetSickHours().GetValueOrBuild();
         }
 
         public void SetNestedValue(string value)
         {
             try
             {
-                record.GetSickHours().SetValue(value);
+                record.GetSickHours().SetHoursAvailable(value);
             }
             catch (SdkException e)
             {
@@ -1934,14 +1934,14 @@ namespace QuickBooksRequests
 
         public string GetNestedCode()
         {
-            return record.GetSickHours().GetCode();
+            return record.GetSickHours().GetRequirement();
         }
 
         public void SetNestedCode(string value)
         {
             try
             {
-                record.GetSickHours().SetCode(value);
+                record.GetSickHours().SetMaximumHours(value);
             }
             catch (SdkException e)
             {
@@ -1951,14 +1951,14 @@ namespace QuickBooksRequests
 
         public bool IsNestedFlag()
         {
-            return record.GetSickHours().IsFlag();
+            return record.GetSickHours().ParentHasUpdate();
         }
 
         public void SetNestedFlag(bool value)
         {
             try
             {
-                record.GetSickHours().SetFlag(value);
+                record.GetSickHours().SetResetEachYear(value);
             }
             catch (SdkException e)
             {
@@ -1968,14 +1968,14 @@ namespace QuickBooksRequests
 
         public string GetNestedLabel()
         {
-            return record.GetSickHours().GetLabel();
+            return record.GetSickHours().Lock();
         }
 
         public void SetNestedLabel(string value)
         {
             try
             {
-                record.GetSickHours().SetLabel(value);
+                record.GetSickHours().SetHoursUsed(value);
             }
             catch (SdkException e)
             {
@@ -2019,14 +2019,14 @@ namespace QuickBooksRequests
 
         public int GetAuxCount()
         {
-            return record.GetVacationHours().GetCount();
+            return record.GetVacationHours().IsLocked();
         }
 
         public void SetAuxCount(int value)
         {
             try
             {
-                record.GetVacationHours().SetCount(value);
+                record.GetVacationHours().BuildXmlForMode(value);
             }
             catch (SdkException e)
             {
@@ -2036,14 +2036,14 @@ namespace QuickBooksRequests
 
         public string GetAuxName()
         {
-            return record.GetVacationHours().GetName();
+            return record.GetVacationHours().GetAccrualStartDate();
         }
 
         public void SetAuxName(string value)
         {
             try
             {
-                record.GetVacationHours().SetName(value);
+                record.GetVacationHours().SetElementName(value);
             }
             catch (SdkException e)
             {
@@ -2053,14 +2053,14 @@ namespace QuickBooksRequests
 
         public string GetAuxNote()
         {
-            return record.GetVacationHours().GetNote();
+            return record.GetVacationHours().GetCategoryLevel();
         }
 
         public void SetAuxNote(string value)
         {
             try
             {
-                record.GetVacationHours().SetNote(value);
+                record.GetVacationHours().SetHoursAccrued(value);
             }
             catch (SdkException e)
             {
@@ -2070,14 +2070,14 @@ namespace QuickBooksRequests
 
         public string GetAuxValue()
         {
-            return record.GetVacationHours().GetValue();
+            return record.GetVacationHours().GetValueOrBuild();
         }
 
         public void SetAuxValue(string value)
         {
             try
             {
-                record.GetVacationHours().SetValue(value);
+                record.GetVacationHours().SetHoursAvailable(value);
             }
             catch (SdkException e)
             {
@@ -2087,14 +2087,14 @@ namespace QuickBooksRequests
 
         public string GetAuxCode()
         {
-            return record.GetVacationHours().GetCode();
+            return record.GetVacationHours().GetRequirement();
         }
 
         public void SetAuxCode(string value)
         {
             try
             {
-                record.GetVacationHours().SetCode(value);
+                record.GetVacationHours().SetMaximumHours(value);
             }
             catch (SdkException e)
             {
@@ -2104,14 +2104,14 @@ namespace QuickBooksRequests
 
         public bool IsAuxFlag()
         {
-            return record.GetVacationHours().IsFlag();
+            return record.GetVacationHours().ParentHasUpdate();
         }
 
         public void SetAuxFlag(bool value)
         {
             try
             {
-                record.GetVacationHours().SetFlag(value);
+                record.GetVacationHours().SetResetEachYear(value);
             }
             catch (SdkException e)
             {
@@ -2121,14 +2121,14 @@ namespace QuickBooksRequests
 
         public string GetAuxLabel()
         {
-            return record.GetVacationHours().GetLabel();
+            return record.GetVacationHours().Lock();
         }
 
         public void SetAuxLabel(string value)
         {
             try
             {
-                record.GetVacationHours().SetLabel(value);
+                record.GetVacationHours().SetHoursUsed(value);
             }
             catch (SdkException e)
             {

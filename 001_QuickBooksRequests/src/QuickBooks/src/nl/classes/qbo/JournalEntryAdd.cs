@@ -9,7 +9,7 @@ namespace QuickBooksRequests
       ItemProxy entry = new ItemProxy();
       try
       {
-        this.dU(request, entry);
+        this.ConfigureDepositSession(request, entry);
         this.ApplyHeaderFields(request, entry);
         this.ApplyLineItems(request, entry);
         this.LogRequest(request, entry);

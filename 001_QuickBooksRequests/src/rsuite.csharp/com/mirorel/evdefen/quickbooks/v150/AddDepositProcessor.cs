@@ -23,7 +23,7 @@ namespace QuickBooksRequests {
 			RecordListProxy       request = new RecordListProxy();
 
 			// copy the input to request object;
-			this.Uq( context, request );
+			this.ConfigureReceiveSession( context, request );
 			MapHeaderFields( context, request );
 			LogRequest( context, request );
 

@@ -1,0 +1,42 @@
+using System.Threading;
+
+namespace QuickBooksRequests
+{
+	// Root of the components and of the provider settings: the cultures of the thread that made the component
+	// (its worker threads take them over), the wait of a caller for the component's worker, and the level
+	// constants that ProviderSettings sets.
+	internal abstract class ProviderBase
+	{
+		protected static int f, w, m;
+
+		private readonly string cultureName = Thread.CurrentThread.CurrentCulture.Name;
+		private readonly string uiCultureName = Thread.CurrentThread.CurrentUICulture.Name;
+
+		// The culture name of the creating thread ("" for the invariant culture).
+		public string K()
+		{
+			return this.cultureName;
+		}
+
+		// The UI culture name of the creating thread.
+		public string M()
+		{
+			return this.uiCultureName;
+		}
+
+		// Waits up to milliseconds for the component's worker. A caller holding the component's lock (its
+		// SyncRoot) lets go of it meanwhile, so that the worker can run and wake it.
+		public void gw(int milliseconds)
+		{
+			object root = this is IConnectorConfig ? ((IConnectorConfig)this).SyncRoot : this;
+			if (Monitor.IsEntered(root))
+			{
+				Monitor.Wait(root, milliseconds);
+			}
+			else
+			{
+				Thread.Sleep(milliseconds);
+			}
+		}
+	}
+}

@@ -2,26 +2,36 @@ using System.Threading;
 
 namespace QuickBooksRequests
 {
-	// Root of the components and of the provider settings: the cultures of the thread that made the component
-	// (its worker threads take them over), the wait of a caller for the component's worker, and the level
-	// constants that ProviderSettings sets.
+	// Root of the components and of the provider settings: the cultures of the component (those of the thread that
+	// made it, unless handed on, as a server does to its connections; its worker threads take them over), the wait
+	// of a caller for the component's worker, and the level constants that ProviderSettings sets.
 	internal abstract class ProviderBase
 	{
 		protected static int f, w, m;
 
-		private readonly string cultureName = Thread.CurrentThread.CurrentCulture.Name;
-		private readonly string uiCultureName = Thread.CurrentThread.CurrentUICulture.Name;
+		private string cultureName = Thread.CurrentThread.CurrentCulture.Name;
+		private string uiCultureName = Thread.CurrentThread.CurrentUICulture.Name;
 
-		// The culture name of the creating thread ("" for the invariant culture).
+		// The culture name ("" for the invariant culture).
 		public string K()
 		{
 			return this.cultureName;
 		}
 
-		// The UI culture name of the creating thread.
+		public void c(string name)
+		{
+			this.cultureName = name ?? "";
+		}
+
+		// The UI culture name.
 		public string M()
 		{
 			return this.uiCultureName;
+		}
+
+		public void W(string name)
+		{
+			this.uiCultureName = name ?? "";
 		}
 
 		// Waits up to milliseconds for the component's worker. A caller holding the component's lock (its

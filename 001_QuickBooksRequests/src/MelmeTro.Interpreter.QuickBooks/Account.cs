@@ -201,7 +201,7 @@ namespace QuickBooksRequests
 				}
 				try
 				{
-					this.PrepareAccountLookup(b, account);
+					this.ConfigureEditSession(b, account);
 					this.LogRequest(b, account);
 					account.FetchByName(value4);
 					this.WriteAccountFields(b, account, fieldSet);

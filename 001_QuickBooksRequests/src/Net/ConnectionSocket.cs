@@ -178,7 +178,7 @@ namespace QuickBooksRequests
 		// true: negotiates TLS on the socket now (as server or client, as set); false: plain reads and writes again.
 		public void SetSecure(bool secure)
 		{
-			this.stream = secure ? this.Handshake() : new NetworkStream(this.socket, false);
+			this.stream = secure ? (Stream)this.Handshake() : new NetworkStream(this.socket, false);
 		}
 
 		public void SetCertificate(NativeCertificate certificate)
@@ -297,7 +297,7 @@ namespace QuickBooksRequests
 			}
 			if (this.events != null)
 			{
-				this.events.SetFileName("Negotiated " + ssl.SslProtocol + " with " + ssl.CipherAlgorithm + " (" + ssl.CipherStrength + " bits).");
+				this.events.SetFileName("Negotiated " + ssl.SslProtocol + " (" + ssl.CipherStrength + "-bit cipher).");
 			}
 			return ssl;
 		}

@@ -10,7 +10,7 @@ namespace QuickBooksRequests
 	// A certificate, with its private key when the store holds it, read from a certificate store of the user or the
 	// machine, a PFX or PEM file or data (CertStoreTypes), or given encoded. Store, password and subject (or the encoded
 	// certificate) select it; it is read when first needed. Behind the public Certificate and the servers' SSL certificate.
-	internal sealed class NativeCertificate : INativeHandle
+	internal class NativeCertificate : INativeHandle, IDisposable
 	{
 		private const int User = 0, Machine = 1, PfxFile = 2, PfxBlob = 3, PemKeyFile = 6, PemKeyBlob = 7, PublicKeyFile = 8, PublicKeyBlob = 9, Auto = 99;
 		private const int LoadError = 280;
@@ -74,7 +74,19 @@ namespace QuickBooksRequests
 
 		public object Clone()
 		{
-			return this.MemberwiseClone();
+			NativeCertificate copy = (NativeCertificate)this.MemberwiseClone();
+			copy.certificate = this.certificate == null ? null : new X509Certificate2(this.certificate);
+			return copy;
+		}
+
+		public void Dispose()
+		{
+			if (this.certificate != null)
+			{
+				this.certificate.Reset();
+			}
+			this.certificate = null;
+			this.loaded = false;
 		}
 
 		// The selected certificate for SSL; an error when none matches.
@@ -420,7 +432,7 @@ namespace QuickBooksRequests
 			{
 				foreach (X509Certificate2 cert in this.OpenStore())
 				{
-					bool match = der != null ? Same(cert.RawData, der) : this.subject.Length > 0 && (this.subject == "*" || cert.Subject.IndexOf(this.subject, StringComparison.OrdinalIgnoreCase) >= 0);
+					bool match = der != null ? TextCodec.z(cert.RawData, der) : this.subject.Length > 0 && (this.subject == "*" || cert.Subject.IndexOf(this.subject, StringComparison.OrdinalIgnoreCase) >= 0);
 					if (match && (found == null || !found.HasPrivateKey && cert.HasPrivateKey))
 					{
 						found = cert;
@@ -511,12 +523,12 @@ namespace QuickBooksRequests
 			if (key != null)
 			{
 				byte[] modulus = key.ExportParameters(false).Modulus;
-				foreach (X509Certificate2 cert in certificates)
+				for (int i = 0; i < certificates.Count; i++)
 				{
-					RSA publicKey = cert.PublicKey.Key as RSA;
-					if (publicKey != null && Same(publicKey.ExportParameters(false).Modulus, modulus))
+					RSA publicKey = certificates[i].PublicKey.Key as RSA;
+					if (publicKey != null && TextCodec.z(publicKey.ExportParameters(false).Modulus, modulus))
 					{
-						cert.PrivateKey = key;
+						certificates[i] = certificates[i].CopyWithPrivateKey(key);
 					}
 				}
 			}
@@ -530,7 +542,8 @@ namespace QuickBooksRequests
 			if (pkcs8)
 			{
 				ReadInteger(der, ref pos);
-				pos += ReadTag(der, ref pos, 0x30);
+				int algorithm = ReadTag(der, ref pos, 0x30);
+				pos += algorithm;
 				ReadTag(der, ref pos, 0x04);
 				ReadTag(der, ref pos, 0x30);
 			}
@@ -610,22 +623,6 @@ namespace QuickBooksRequests
 			Array.Copy(a, result, a.Length);
 			Array.Copy(b, 0, result, a.Length, b.Length);
 			return result;
-		}
-
-		private static bool Same(byte[] a, byte[] b)
-		{
-			if (a.Length != b.Length)
-			{
-				return false;
-			}
-			for (int i = 0; i < a.Length; i++)
-			{
-				if (a[i] != b[i])
-				{
-					return false;
-				}
-			}
-			return true;
 		}
 
 		private static byte[] Hash(HashAlgorithm algorithm, byte[] data)

@@ -50,7 +50,7 @@ namespace QuickBooksRequests
 
 			try
 			{
-				this.ProcessInput(reqProps, queryCreator);
+				this.ConfigureListSession(reqProps, queryCreator);
 
 				bool customerExists = !StringUtil.IsNullOrEmpty(reqProps.GetInput("customername")) || !StringUtil.IsNullOrEmpty(reqProps.GetInput("customerid"));
 				if (!customerExists)

@@ -24,12 +24,11 @@ namespace QuickBooksRequests
 		public string n()
 		{
 			string type = this.i == null ? "" : this.i.ToLower();
-			System.Type known = DataHelper.ResolveType(type, true);
-			if (known != null)
+			if (type.Contains("char") || type.Contains("text") || type.Contains("string"))
 			{
-				return DataHelper.TypeToSchemaName(known);
+				return "string";
 			}
-			if (type.Contains("bigint"))
+			if (type.Contains("bigint") || type.Contains("long") || type.Contains("int64"))
 			{
 				return "long";
 			}
@@ -37,23 +36,23 @@ namespace QuickBooksRequests
 			{
 				return "int";
 			}
-			if (type.Contains("float") || type.Contains("real"))
-			{
-				return "double";
-			}
-			if (type.Contains("numeric") || type.Contains("money"))
-			{
-				return "decimal";
-			}
-			if (type.Equals("bit"))
+			if (type.StartsWith("bit") || type.StartsWith("bool"))
 			{
 				return "boolean";
 			}
-			if (type.Contains("timestamp"))
+			if (type.Contains("decimal") || type.Contains("numeric") || type.Contains("money"))
+			{
+				return "decimal";
+			}
+			if (type.Contains("float") || type.Contains("double") || type.Contains("real"))
+			{
+				return "double";
+			}
+			if (type.Contains("date") || type.Contains("timestamp"))
 			{
 				return "datetime";
 			}
-			return "string";
+			return type.Contains("time") ? "time" : "string";
 		}
 	}
 }

@@ -3,7 +3,7 @@ namespace QuickBooksRequests
 	/// <summary>
 	/// The parsed CACHE (or REPLICATE) statement:
 	/// CACHE BEGIN|COMMIT|ROLLBACK [TRANSACTION] id, or
-	/// CACHE|REPLICATE [table] [TRANSACTION id] [RENAME TO table] [WITH option, ...]
+	/// CACHE|REPLICATE [table] [TRANSACTION id] [RENAME TO table] [[WITH] option [,] ...]
 	/// [EXCLUDE [COLUMNS] (column, ...)] [SELECT ... | GETDELETED ...].
 	/// Options: TRUNCATE (Y), SCHEMA ONLY (s), DROP EXISTING (N), AUTOCOMMIT (x),
 	/// ALTER SCHEMA (k), CONTINUE ON ERROR (W), UPDATE ONLY, SKIP BACKFILL, SKIP DELETES.
@@ -11,6 +11,8 @@ namespace QuickBooksRequests
 	/// </summary>
 	internal class TU : SelectQuery
 	{
+		private static readonly string[] Options = new string[] { "TRUNCATE", "SCHEMAONLY", "DROPEXISTING", "AUTOCOMMIT", "ALTERSCHEMA", "CONTINUEONERROR", "UPDATEONLY", "SKIPBACKFILL", "SKIPDELETES" };
+
 		/// <summary>The query whose rows are cached.</summary>
 		public SelectQuery r;
 		/// <summary>Transaction id.</summary>
@@ -41,7 +43,7 @@ namespace QuickBooksRequests
 				this.l = token.Text;
 				return;
 			}
-			if (!token.IsEmpty() && token.Kind == ArgumentKind.Identifier && !IsKeyword(token))
+			if (!token.IsEmpty() && token.Kind == ArgumentKind.Identifier && !IsKeyword(token) && !IsOptionWord(token))
 			{
 				this.Keyword = token;
 				this.Prefix = token.Text;
@@ -60,9 +62,9 @@ namespace QuickBooksRequests
 					this.ael = t.ReadToken().Text;
 					token = t.ReadToken();
 				}
-				else if (token.MatchesWord("WITH"))
+				else if (token.MatchesWord("WITH") || token.Equals(","))
 				{
-					token = this.ParseOptions(t);
+					token = t.ReadToken();
 				}
 				else if (token.MatchesWord("EXCLUDE"))
 				{
@@ -96,7 +98,7 @@ namespace QuickBooksRequests
 				}
 				else
 				{
-					throw t.Fail(MessageFormatter.n("Unexpected '{0}'.", token.Text));
+					token = this.ParseOption(t, token);
 				}
 			}
 			if (this.Prefix.Length == 0 && this.r != null)
@@ -152,33 +154,17 @@ namespace QuickBooksRequests
 			return result;
 		}
 
-		/// <summary>Reads the options after WITH; returns the token after them.</summary>
-		private SqlToken ParseOptions(SqlTokenizer t)
+		/// <summary>Reads the words of one option; returns the token after them.</summary>
+		private SqlToken ParseOption(SqlTokenizer t, SqlToken token)
 		{
-			SqlToken token = t.ReadToken();
-			string option = "";
-			while (!token.IsEmpty() && !IsKeyword(token))
+			string option = token.Text.ToUpper();
+			while (OptionStartingWith(option) != null && OptionStartingWith(option) != option && !t.PeekToken().IsEmpty())
 			{
-				if (!token.Equals(","))
-				{
-					option += token.Text.ToUpper();
-				}
 				token = t.ReadToken();
-				if (token.Equals(",") || token.IsEmpty() || IsKeyword(token))
-				{
-					this.SetOption(t, option);
-					option = "";
-				}
+				option += token.Text.ToUpper();
 			}
-			return token;
-		}
-
-		private void SetOption(SqlTokenizer t, string option)
-		{
-			switch (option)
+			switch (OptionStartingWith(option) == option ? option : "")
 			{
-				case "":
-					break;
 				case "TRUNCATE":
 					this.Y = true;
 					break;
@@ -207,8 +193,34 @@ namespace QuickBooksRequests
 					this.SkipDeletes = true;
 					break;
 				default:
-					throw t.Fail(MessageFormatter.n("Unknown option '{0}'.", option));
+					throw t.Fail(MessageFormatter.n("Unexpected '{0}'.", token.Text));
 			}
+			return t.ReadToken();
+		}
+
+		/// <summary>The option whose words (written together) start with the text, or null.</summary>
+		private static string OptionStartingWith(string text)
+		{
+			foreach (string option in Options)
+			{
+				if (option.StartsWith(text.ToUpper()))
+				{
+					return option;
+				}
+			}
+			return null;
+		}
+
+		private static bool IsOptionWord(SqlToken token)
+		{
+			foreach (string word in new string[] { "TRUNCATE", "SCHEMA", "DROP", "AUTOCOMMIT", "ALTER", "CONTINUE", "UPDATE", "SKIP" })
+			{
+				if (token.MatchesWord(word))
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 
 		private static bool IsKeyword(SqlToken token)

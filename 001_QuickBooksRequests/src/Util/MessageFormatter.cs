@@ -19,6 +19,12 @@ namespace QuickBooksRequests
 			return LocaleSettings.Q(MessageCatalog.Factory, code, format, args);
 		}
 
+		// The SQL functions pass themselves (their name) as the error's source.
+		public static FileReadException i(object source, string format, params object[] args)
+		{
+			return i(System.Convert.ToString(source), format, args);
+		}
+
 		public static FileReadException CreateException(string code, string format, params object[] args)
 		{
 			return i(code, format, args);

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using rsh190924;
 namespace QuickBooksRequests
 {
     internal sealed class MetadataWriter : IItemManager, IItemWriter

@@ -9,7 +9,7 @@ namespace QuickBooksRequests
             EntryProxy c = new EntryProxy();
             try
             {
-                this.Ua(b, c);
+                this.ConfigureCreditCardChargeSession(b, c);
                 string f = b.Yh("id");
                 bool j = f != null && !f.Equals("");
                 if (!j)

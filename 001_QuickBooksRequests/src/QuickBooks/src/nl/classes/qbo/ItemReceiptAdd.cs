@@ -5,7 +5,7 @@ namespace QuickBooksRequests
     public void Attach(IDocumentModel request)
     {
       ServerProxy receipt = new ServerProxy();
-      this.ds(request, receipt);
+      this.ConfigureItemReceiptSession(request, receipt);
       this.ApplyHeaderFields(request, receipt);
       this.LogRequest(request, receipt);
       bool writeToFile = !StringUtil.wG(request.Yh("writetofile"));

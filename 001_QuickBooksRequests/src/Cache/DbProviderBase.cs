@@ -8,8 +8,8 @@ namespace QuickBooksRequests
 	/// <summary>
 	/// SQL dialect and ADO.NET provider of a cache database (behind DatabaseClient): loads the provider's
 	/// connection by its name, renders statements, writes column types and binds parameter values the way
-	/// that database wants them. This class itself is the generic dialect (ANSI SQL
-	/// types, as PostgreSQL takes them).
+	/// that database wants them. This class itself is the generic dialect (ANSI SQL types, as PostgreSQL
+	/// takes them).
 	/// </summary>
 	internal class DbProviderBase
 	{
@@ -40,7 +40,7 @@ namespace QuickBooksRequests
 			{
 				return new SqliteProvider(providerName);
 			}
-			if (name.EndsWith("data.sqlclient") || name.StartsWith("system.data.sqlclient."))
+			if (name.Contains("sqlclient"))
 			{
 				return new SqlServerProvider(providerName);
 			}

@@ -105,11 +105,8 @@ namespace QuickBooksRequests {
     }
 
     // mirorel:first: the part of a mirorel:call or mirorel:enum body run only for the first item.
-    internal sealed class TemplateBlock : IConfigChangeNotifier {
-        private IEntryNotifier element;
-
-        public TemplateBlock(IEntryNotifier element) {
-            this.element = element;
+    internal sealed class TemplateBlock : ScriptBlock {
+        public TemplateBlock(IEntryNotifier element) : base(element) {
             OperationFactory.Create(element.W());
             if (!(element.W().bew is CallOperation || element.W().bew is yf)) {
                 throw new ScriptException("mirorel:first", "mirorel:first can only be within mirorel:call or mirorel:enum.", element);
@@ -117,11 +114,6 @@ namespace QuickBooksRequests {
             if (element.p.U() > 0) {
                 throw new ScriptException("mirorel:first", "mirorel:first should not have any attributes.", element);
             }
-        }
-        public void Execute(RequestContext context) {
-            context.Flush();
-            context.SetStatus(element.Q);
-            element.RunChildren(context);
         }
     }
 

@@ -1,6 +1,6 @@
 namespace QuickBooksRequests {
     // mirorel:catch, kept by mirorel:try (or render): handles an error whose code matches its code pattern
-    // (all errors without one); its body sees the error as _code, _description and _details of the current input.
+    // (all errors without one); its body sees the error as _code, _description and _details.
     internal sealed class CatchHandler : IConfigChangeNotifier {
         private IEntryNotifier element;
         private AttributeValue code = null;
@@ -37,28 +37,26 @@ namespace QuickBooksRequests {
             if (!handled) {
                 return;
             }
-            DataRow2 input = context.PeekInput();
-            input.PutValue("_code", error.v());
-            input.PutValue("_description", error.B());
-            input.PutValue("_details", error is ScriptException ? ((ScriptException)error).J() : error.J());
-            element.RunChildren(context);
+            DataRow2 caught = new DataRow2();
+            caught.PutValue("_code", error.v());
+            caught.PutValue("_description", error.B());
+            caught.PutValue("_details", error is ScriptException ? ((ScriptException)error).J() : error.J());
+            caught.AddChild(context.PeekInput());
+            context.PushInput(caught);
+            try {
+                element.RunChildren(context);
+            } finally {
+                context.PopInput();
+            }
         }
     }
 
     // mirorel:finally, kept by mirorel:try (or render) and run after its body in any case.
-    internal sealed class FinallyAction : IConfigChangeNotifier {
-        private IEntryNotifier element;
-
-        public FinallyAction(IEntryNotifier element) {
-            this.element = element;
+    internal sealed class FinallyAction : ScriptBlock {
+        public FinallyAction(IEntryNotifier element) : base(element) {
             if (element.p.U() > 0) {
                 throw new ScriptException("mirorel:finally", "mirorel:finally should not have any attributes.", element);
             }
-        }
-        public void Execute(RequestContext context) {
-            context.Flush();
-            context.SetStatus(element.Q);
-            element.RunChildren(context);
         }
     }
 }

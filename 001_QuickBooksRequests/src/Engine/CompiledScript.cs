@@ -1,12 +1,10 @@
 namespace QuickBooksRequests {
     // The operation of a mirorel:script element (the root of every script file): runs the script body and
     // gives the script's info (mirorel:info), path and cache (mirorel:cache).
-    internal sealed class CompiledScript : IConfigChangeNotifier {
-        private IEntryNotifier element;
+    internal sealed class CompiledScript : ScriptBlock {
         internal string aka;
 
-        public CompiledScript(IEntryNotifier element) {
-            this.element = element;
+        public CompiledScript(IEntryNotifier element) : base(element) {
             string path = element.bex == null ? null : element.bex.bgb;
             aka = path == null ? "" : System.IO.Path.GetFileNameWithoutExtension(path);
         }
@@ -32,11 +30,6 @@ namespace QuickBooksRequests {
         }
         public void Yw(RequestContext context) {
             Execute(context);
-        }
-        public void Execute(RequestContext context) {
-            context.Flush();
-            context.SetStatus(element.Q);
-            element.RunChildren(context);
         }
     }
 }

@@ -1,7 +1,8 @@
 using System.Collections.Generic;
 
 namespace QuickBooksRequests {
-    // Engine data item: named multi-valued attributes ("prefix:name"), namespace declarations and child items.
+    // Engine data item: named multi-valued attributes ("prefix:name"), namespace declarations and child items
+    // (whose attributes the item shows through when asked recursively, as _output shows its _input).
     // A name ending in "#" appends a value, "name#N" addresses the N-th value (1-based). Unprefixed names that are
     // not found also match a prefixed attribute with the same local name. Lookups may descend into child items.
     internal class DataRow2 {
@@ -143,15 +144,16 @@ namespace QuickBooksRequests {
             children.Clear();
             namespaces.Clear();
         }
+        // copies the attributes seen through the source (its own, then its children's) and its namespaces
         public virtual void MergeFrom(DataRow2 source, bool overwrite) {
             if (source == null || source == this) {
                 return;
             }
-            LineItemList names = source.GetKeys();
+            LineItemList names = source.GetList(null, true);
             for (int i = 0; i < names.U(); i++) {
                 string name = (string)names.J(i);
                 if (overwrite || Find(name, false) == null) {
-                    PutValues(name, source.GetValues(name, false));
+                    PutValues(name, source.GetValues(name, true));
                 }
             }
             IKeyReference declared = source.GetAllEntries();
@@ -353,7 +355,13 @@ namespace QuickBooksRequests {
             }
             DataRow2 copy = new DataRow2(item.akp);
             copy.ignoreCase = item.ignoreCase;
-            copy.MergeFrom(item, true);
+            LineItemList names = item.GetKeys();
+            for (int i = 0; i < names.U(); i++) {
+                copy.PutValues((string)names.J(i), item.GetValues((string)names.J(i), false));
+            }
+            foreach (string[] ns in item.namespaces) {
+                copy.namespaces.Add(ns);
+            }
             if (deep) {
                 foreach (DataRow2 child in item.children) {
                     copy.children.Add(N(child, true));

@@ -102,4 +102,18 @@ namespace QuickBooksRequests {
             return value;
         }
     }
+
+    // The operation of a keyword whose work is to run its body (mirorel:finally, first, case, default, connector...).
+    internal abstract class ScriptBlock : IConfigChangeNotifier {
+        protected IEntryNotifier element;
+
+        protected ScriptBlock(IEntryNotifier element) {
+            this.element = element;
+        }
+        public virtual void Execute(RequestContext context) {
+            context.Flush();
+            context.SetStatus(element.Q);
+            element.RunChildren(context);
+        }
+    }
 }

@@ -1,11 +1,9 @@
 namespace QuickBooksRequests {
     // mirorel:connector: a section of a script naming the connector it belongs to (name); runs its body.
-    internal sealed class JV : IConfigChangeNotifier {
-        private IEntryNotifier element;
+    internal sealed class JV : ScriptBlock {
         internal string name = null;
 
-        public JV(IEntryNotifier element) {
-            this.element = element;
+        public JV(IEntryNotifier element) : base(element) {
             KeyIterator attributes = element.p.W();
             while (attributes.Pr()) {
                 AttributeNode node = (AttributeNode)attributes.Ph();
@@ -15,11 +13,6 @@ namespace QuickBooksRequests {
                     throw new ScriptException("mirorel:connector", "Unknown attribute " + node.p() + ".", element);
                 }
             }
-        }
-        public void Execute(RequestContext context) {
-            context.Flush();
-            context.SetStatus(element.Q);
-            element.RunChildren(context);
         }
     }
 

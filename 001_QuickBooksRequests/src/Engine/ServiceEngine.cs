@@ -2,9 +2,9 @@ using System.IO;
 using System.Reflection;
 
 namespace QuickBooksRequests {
-    // The engine's library of operations, formatters and feed formatters: the types of the provider assembly and of
-    // the libraries imported by scripts (mirorel:import lib=...), looked up by type name and kind
-    // (1 operation, 2 formatter, 3 item formatter, 4 feed formatter).
+    // The engine's library of operations, formatters and feed formatters: the public types of the provider assembly
+    // and of the libraries imported by scripts (mirorel:import lib=...), looked up by type name and kind
+    // (1 operation, 2 formatter, 3 item formatter, 4 feed formatter), and the provider's registered operations.
     internal sealed class ServiceEngine : IPathNavigator {
         private string rootPath;
         private MetadataIndex index;
@@ -31,7 +31,22 @@ namespace QuickBooksRequests {
             return this;
         }
         public TypeBinding Resolve(string name, int kind) {
-            return index.LookupByKind(name, kind) ?? index.LookupByKind(NameMapper.D(name, kind), kind);
+            TypeBinding binding = index.LookupByKind(name, kind) ?? index.LookupByKind(NameMapper.D(name, kind), kind);
+            return binding == null && kind == 1 ? FindOperation(name) : binding;
+        }
+        // the provider's own operations: registered by name (OperationRegistry) or known to OperationResolver
+        private static TypeBinding FindOperation(string name) {
+            System.Type type = OperationRegistry.OperationTypes.c(name.ToUpperInvariant());
+            if (type == null) {
+                try {
+                    type = new OperationResolver().Resolve(name).GetType();
+                } catch (System.Exception) {
+                    return null;
+                }
+            }
+            TypeBinding binding = new TypeBinding();
+            binding.TargetType = type;
+            return binding;
         }
         public IPathNavigator Pf(string name) {
             return Navigate(name);

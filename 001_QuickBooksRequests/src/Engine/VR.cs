@@ -42,13 +42,11 @@ namespace QuickBooksRequests {
     }
 
     // mirorel:case: a branch of mirorel:select, taken when its value matches (match: exact, glob or regex).
-    internal sealed class Um : IConfigChangeNotifier {
-        private IEntryNotifier element;
+    internal sealed class Um : ScriptBlock {
         private AttributeValue value = null;
         private string match = "exact";
 
-        public Um(IEntryNotifier element) {
-            this.element = element;
+        public Um(IEntryNotifier element) : base(element) {
             OperationFactory.Create(element.W());
             if (!(element.W().bew is VR)) {
                 throw new ScriptException("mirorel:case", "mirorel:case can only be within mirorel:select.", element);
@@ -78,28 +76,15 @@ namespace QuickBooksRequests {
             }
             return pattern.Equals(text);
         }
-        public void Execute(RequestContext context) {
-            context.Flush();
-            context.SetStatus(element.Q);
-            element.RunChildren(context);
-        }
     }
 
     // mirorel:default: the branch of mirorel:select taken when no mirorel:case matches.
-    internal sealed class UZ : IConfigChangeNotifier {
-        private IEntryNotifier element;
-
-        public UZ(IEntryNotifier element) {
-            this.element = element;
+    internal sealed class UZ : ScriptBlock {
+        public UZ(IEntryNotifier element) : base(element) {
             OperationFactory.Create(element.W());
             if (!(element.W().bew is VR)) {
                 throw new ScriptException("mirorel:default", "mirorel:default can only be within mirorel:select.", element);
             }
-        }
-        public void Execute(RequestContext context) {
-            context.Flush();
-            context.SetStatus(element.Q);
-            element.RunChildren(context);
         }
     }
 }

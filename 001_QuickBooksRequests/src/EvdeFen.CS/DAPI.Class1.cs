@@ -1102,6 +1102,7 @@ namespace QuickBooksRequests
         {
             return this.LineList.GetItems();
         }
+        public ConnectionList RemoveConnectionTicket() { return GetExpenseLines(); }
         public void SetDueDate(string value)
         {
             this.dueDate.AssignValue(value);

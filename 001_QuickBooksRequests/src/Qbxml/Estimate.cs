@@ -155,5 +155,19 @@ namespace QuickBooksRequests
 		public string GetMessageSetId() { return this.Subtotal.GetValue(); }
 		public string GetSalesTaxTotal() { return this.SalesTaxTotal.GetValue(); }
 		public string GetTotalAmount() { return this.TotalAmount.GetValue(); }
+
+		protected internal override string GetContextValue(QueryRequest2 context)
+		{
+			if (context.v("IncludeLinkedTxns"))
+			{
+				if (context.D())
+				{
+					return "" + ((TransactionBase)this).GetIncludeLinkedTxns();
+				}
+				this.SetIncludeLinkedTxns(context.K());
+				return "";
+			}
+			return base.GetContextValue(context);
+		}
 	}
 }

@@ -9,6 +9,10 @@ namespace QuickBooksRequests
 		internal DollarAmount BalanceRemaining;
 		internal BoolField IsPaid;
 		internal TriStateField IsFinanceCharge;
+		internal DollarAmount SuggestedDiscountAmount;
+		internal DateField SuggestedDiscountDate;
+		internal DollarAmount BalanceInHomeCurrency;
+		internal LinkToTxnIdList LinkToTxn;
 		internal InvoiceLineList InvoiceLines;
 
 		internal override string ElementName()
@@ -29,17 +33,23 @@ namespace QuickBooksRequests
 		protected internal override void ClearFields()
 		{
 			base.ClearFields();
-			this.Fields = new FieldBase[45];
-			this.FieldCount = 45;
+			this.Fields = new FieldBase[49];
+			this.FieldCount = 49;
 			this.AppliedAmount = new DollarAmount(this, "", "AppliedAmount", "AppliedAmount", 2, 2, 0);
 			this.BalanceRemaining = new DollarAmount(this, "", "BalanceRemaining", "BalanceRemaining", 2, 2, 0);
 			this.IsPaid = new BoolField(this, false, "IsPaid", "IsPaid", 2, 2, 0);
 			this.IsFinanceCharge = new TriStateField(this, 0, "IsFinanceCharge", "IsFinanceCharge", 2, 2, 0);
+			this.SuggestedDiscountAmount = new DollarAmount(this, "", "SuggestedDiscountAmount", "SuggestedDiscountAmount", 2, 2, 0);
+			this.SuggestedDiscountDate = new DateField(this, "", "SuggestedDiscountDate", "SuggestedDiscountDate", 2, 2, 0);
+			this.BalanceInHomeCurrency = new DollarAmount(this, "", "BalanceInHomeCurrency", "BalanceRemainingInHomeCurrency", 2, 2, 0);
+			this.LinkToTxn = new LinkToTxnIdList(this, "LinkToTxnID", "", "LinkToTxnID", "", 1, 1, 2);
 			this.LinkedRef = new ListReferenceField(this, "", "Template", "TemplateRef", 1, 1, 2);
 			this.LineList = new RefItemList(this, "LinkedTxn", "", "LinkedTxn", "", 2, 2, 0);
 			this.InvoiceLines = new InvoiceLineList(this, "InvoiceLine", "InvoiceLineGroup", "InvoiceLineRet", "InvoiceLineGroupRet", 1, 1, 2);
 			this.LinkedRef.SetMinVersion("3.0");
 			this.IsFinanceCharge.SetMinVersion("4.0");
+			this.BalanceInHomeCurrency.SetMinVersion("8.0");
+			this.LinkToTxn.SetMinVersion("6.0");
 			this.Fields[0] = this.TxnId;
 			this.Fields[1] = this.TimeCreated;
 			this.Fields[2] = this.TimeModified;
@@ -85,6 +95,10 @@ namespace QuickBooksRequests
 			this.Fields[42] = this.Currency;
 			this.Fields[43] = this.BillAddressBlock;
 			this.Fields[44] = this.ShipAddressBlock;
+			this.Fields[45] = this.SuggestedDiscountAmount;
+			this.Fields[46] = this.SuggestedDiscountDate;
+			this.Fields[47] = this.BalanceInHomeCurrency;
+			this.Fields[48] = this.LinkToTxn;
 		}
 
 		public Invoice(object notifier, object owner)
@@ -121,6 +135,86 @@ namespace QuickBooksRequests
 		public void SetFinanceCharge(int value)
 		{
 			this.IsFinanceCharge.SetState(value);
+		}
+
+		// The fields under the names the invoice wrapper (ExtendedItemRecordWrapper) uses; these hide
+		// members of the base classes that read or write other fields.
+
+		/// <summary>
+		/// BalanceRemaining and AppliedAmount of the response.
+		/// </summary>
+		public string GetShipMethodFullName()
+		{
+			return this.BalanceRemaining.GetValue();
+		}
+
+		public string GetShipMethodListId()
+		{
+			return this.AppliedAmount.GetValue();
+		}
+
+		public bool IsQbpos()
+		{
+			return this.IsPaid.GetValue();
+		}
+
+		/// <summary>
+		/// TemplateRef FullName / ListID.
+		/// </summary>
+		public string IsDebugTrace()
+		{
+			return this.LinkedRef.IsFlagged();
+		}
+
+		public void BuildGetRequest(string value)
+		{
+			this.LinkedRef.SetFullName(value);
+		}
+
+		public string AddRequestOpenTag()
+		{
+			return this.LinkedRef.GetCategoryLevel();
+		}
+
+		public void SetCustomerFullName(string value)
+		{
+			this.LinkedRef.SetListId(value);
+		}
+
+		/// <summary>
+		/// The LinkToTxnID at the current index (see the LinkToTxnIdCount / LinkToTxnIdIndex settings).
+		/// </summary>
+		public string ModRequestCloseTag()
+		{
+			return this.LinkToTxn.GetItems();
+		}
+
+		public void SetXPath(string value)
+		{
+			this.LinkToTxn.SetCurrentValue(value);
+		}
+
+		protected internal override string GetContextValue(QueryRequest2 context)
+		{
+			if (context.v("LinkToTxnIdCount"))
+			{
+				if (context.D())
+				{
+					return "" + this.LinkToTxn.IsLocked();
+				}
+				this.LinkToTxn.EnsureCount(context.GetIntValue());
+				return "";
+			}
+			if (context.v("LinkToTxnIdIndex"))
+			{
+				if (context.D())
+				{
+					return "" + this.LinkToTxn.IsReady();
+				}
+				this.LinkToTxn.SetCurrentIndex(context.GetIntValue());
+				return "";
+			}
+			return base.GetContextValue(context);
 		}
 	}
 

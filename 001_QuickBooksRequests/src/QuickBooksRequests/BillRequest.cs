@@ -16,10 +16,10 @@ namespace QuickBooksRequests
 			_p = p;
 			try {
 				_native = new Bill(this, this);
-				_native.SetCaption("");
-				_native.SetHint("");
+				_native.SetApAccountFullName("");
+				_native.SetApAccountListId("");
 				_native.SetDueDate("");
-				_native.SetReady(false);
+				_native.SetIncludeLinkedTxns(false);
 				_native.SetXPath("");
 				_native.IsCurrentVersionNewer("");
 				_native.SetConnectionString("");
@@ -29,7 +29,7 @@ namespace QuickBooksRequests
 				this._native.BuildGetRequest("");
 				this._native.SetStatusText("");
 				this._native.GetRequest("");
-				this._native.SetVersion("");
+				this._native.SetVendorListId("");
 			} catch (SdkException ex) {
 			}
 
@@ -54,20 +54,20 @@ namespace QuickBooksRequests
 		public void SetCaption(string value)
 		{
 			try {
-				_native.SetCaption(value);
+				_native.SetApAccountFullName(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
 		}
 		public string GetHint()
 		{
-			string ret = _native.GetHint();
+			string ret = _native.GetApAccountListId();
 			return ret;
 		}
 		public void SetHint(string value)
 		{
 			try {
-				_native.SetHint(value);
+				_native.SetApAccountListId(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -260,13 +260,13 @@ namespace QuickBooksRequests
 		}
 		public bool GetReady()
 		{
-			bool ret = _native.GetReady();
+			bool ret = _native.GetIncludeLinkedTxns();
 			return ret;
 		}
 		public void SetReady(bool value)
 		{
 			try {
-				_native.SetReady(value);
+				_native.SetIncludeLinkedTxns(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -295,13 +295,13 @@ namespace QuickBooksRequests
 		}
 		public string GetSecondaryName(int index)
 		{
-			string ret = ((ItemLine3) this._native.GetLineItems()[index]).GetItemListId();
+			string ret = ((ItemLine3) this._native.GetLineItems()[index]).ParentOrDefault();
 			return ret;
 		}
 		public void SetSecondaryName(int index, string value)
 		{
 			try {
-				((ItemLine3) this._native.GetLineItems()[index]).SetItemListId(value);
+				((ItemLine3) this._native.GetLineItems()[index]).FindChildValue(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -736,7 +736,7 @@ namespace QuickBooksRequests
 		public void SetVersion(string value)
 		{
 			try {
-				_native.SetVersion(value);
+				_native.SetVendorListId(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}

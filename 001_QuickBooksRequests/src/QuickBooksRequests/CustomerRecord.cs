@@ -693,7 +693,7 @@ namespace QuickBooksRequests
 			if ((index >= 0) && (index < AdditionalNotes.GetCount()))
 			{
 				note = (AdditionalNote) AdditionalNotes.GetItems().F(index);
-				note.ok(value);
+				note.SetCachedValue(value);
 				note.SetSkipped(true);
 			}
 		}

@@ -17,8 +17,8 @@ namespace QuickBooksRequests {
 				priceLevel.EnsureConnectionStringLoaded(true);
 				priceLevel.ImportAcctSync("");
 				priceLevel.SetPriceLevelType(0);
-				priceLevel.sV("");
-				priceLevel.I(0);
+				priceLevel.SetConnectionString("");
+				priceLevel.SetRequestMode(0);
 			} catch (SdkException) {
 			}
 		}
@@ -146,25 +146,25 @@ namespace QuickBooksRequests {
 
 		public void SetDescription(string value) {
 			try {
-				priceLevel.sV(value);
+				priceLevel.SetConnectionString(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
 		}
 
 		public string GetDetails() {
-			string result = priceLevel.ss();
+			string result = priceLevel.GetOutgoingRequest();
 			return result;
 		}
 
 		public string GetNotes() {
-			string result = priceLevel.sd();
+			string result = priceLevel.GetResponseXml();
 			return result;
 		}
 
 		public void SetNotes(string value) {
 			try {
-				priceLevel.gh(value);
+				priceLevel.ProcessResponse(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -185,7 +185,7 @@ namespace QuickBooksRequests {
 
 		public void ClearNodes() {
 			try {
-				priceLevel.ou();
+				priceLevel.AddRequest();
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -201,7 +201,7 @@ namespace QuickBooksRequests {
 
 		public void RefreshNodes() {
 			try {
-				priceLevel.si();
+				priceLevel.QueryRequest();
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -209,7 +209,7 @@ namespace QuickBooksRequests {
 
 		public void SetTag(string value) {
 			try {
-				priceLevel.x(value);
+				priceLevel.GetRequest(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -217,7 +217,7 @@ namespace QuickBooksRequests {
 
 		public void SetKey(string value) {
 			try {
-				priceLevel.y(value);
+				((ListQueryBase)priceLevel).IsCurrentVersionNewer(value);
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}
@@ -225,7 +225,7 @@ namespace QuickBooksRequests {
 
 		public void ResetNodes() {
 			try {
-				priceLevel.oi();
+				priceLevel.ModifyRequest();
 			} catch (SdkException ex) {
 				throw new InteropException(ex);
 			}

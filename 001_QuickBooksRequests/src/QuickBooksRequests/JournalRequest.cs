@@ -36,7 +36,7 @@ namespace QuickBooksRequests
 			component.FindFieldIndex(@"");
 			component.SetNotes(@"");
 			component.SetPhone(@"");
-			component.SetIncludeRetElements(@"");
+			component.SetConnectionString(@"");
 			component.SetRequestMode(0);
 			component.SetTaxIdentity(@"");
 			component.SetTermsName(@"");
@@ -336,7 +336,7 @@ namespace QuickBooksRequests
 	{
 		try
 		{
-			component.SetIncludeRetElements(to);
+			component.SetConnectionString(to);
 		}
 		catch (SdkException   ex)
 		{

@@ -286,7 +286,7 @@ namespace QuickBooksRequests
 
 		public string GetItemKind(int index)
 		{
-			string result = ((PurchaseOrderLine)purchaseOrder.GetLineItems()[index]).GetRate();
+			string result = ((PurchaseOrderLine)purchaseOrder.GetLineItems()[index]).GetItemName();
 			return result;
 		}
 
@@ -394,7 +394,7 @@ namespace QuickBooksRequests
 
 		public string GetItemDetail(int index)
 		{
-			string result = ((PurchaseOrderLine)purchaseOrder.GetLineItems()[index]).GetDetail();
+			string result = ((PurchaseOrderLine)purchaseOrder.GetLineItems()[index]).IsLocked();
 			return result;
 		}
 
@@ -402,7 +402,7 @@ namespace QuickBooksRequests
 		{
 			try
 			{
-				((PurchaseOrderLine)purchaseOrder.GetLineItems()[index]).SetDetail(value);
+				((PurchaseOrderLine)purchaseOrder.GetLineItems()[index]).SetItemGroupName(value);
 			}
 			catch (SdkException ex)
 			{
@@ -448,7 +448,7 @@ namespace QuickBooksRequests
 
 		public string GetItemHint(int index)
 		{
-			string result = ((PurchaseOrderLine)purchaseOrder.GetLineItems()[index]).GetMinVersion();
+			string result = ((PurchaseOrderLine)purchaseOrder.GetLineItems()[index]).GetRequirement();
 			return result;
 		}
 
@@ -466,7 +466,7 @@ namespace QuickBooksRequests
 
 		public string GetItemAlias(int index)
 		{
-			string result = ((PurchaseOrderLine)purchaseOrder.GetLineItems()[index]).GetOverrideValue();
+			string result = ((PurchaseOrderLine)purchaseOrder.GetLineItems()[index]).ParentHasEntry();
 			return result;
 		}
 
@@ -474,7 +474,7 @@ namespace QuickBooksRequests
 		{
 			try
 			{
-				((PurchaseOrderLine)purchaseOrder.GetLineItems()[index]).SetOverrideValue(value);
+				((PurchaseOrderLine)purchaseOrder.GetLineItems()[index]).SetOverrideName(value);
 			}
 			catch (SdkException ex)
 			{

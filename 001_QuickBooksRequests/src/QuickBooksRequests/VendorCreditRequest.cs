@@ -24,12 +24,12 @@ namespace QuickBooksRequests
 			component = new VendorCredit(this, this);
    			component.SetApAccountFullName("");
 			component.SetApAccountListId("");
-			component.SetFlagValue(Convert.ToBoolean("False"));
+			component.SetIncludeLinkedTxns(Convert.ToBoolean("False"));
 			component.IsCurrentVersionNewer("");
-			component.SetIncludeRetElements("");
+			component.SetConnectionString("");
 			component.SetRequestMode(0);
 			component.SetRefNumber("");
-			component.SetTxnDate("");
+			component.SetStatusText("");
 			component.GetRequest("");
 			component.SetVendorListId(""); 
 		}
@@ -344,7 +344,7 @@ namespace QuickBooksRequests
 	
 	public bool IsEntryListFlagged()
 	{
-		bool to = System.Convert.ToBoolean(component.IsFlagSet());
+		bool to = System.Convert.ToBoolean(component.GetIncludeLinkedTxns());
 		return to;	
 		
 	}	
@@ -353,7 +353,7 @@ namespace QuickBooksRequests
 	{
 		try
 		{
-			component.SetFlagValue(to);
+			component.SetIncludeLinkedTxns(to);
 		}
 		catch (SdkException   ex)
 		{
@@ -385,7 +385,7 @@ namespace QuickBooksRequests
 
 	public string GetExtEntryName(int to)
 	{
-		string status = System.Convert.ToString(((ItemLine3)component.GetItemLines()[to]).GetItemListId());
+		string status = System.Convert.ToString(((ItemLine3)component.GetItemLines()[to]).ParentOrDefault());
 		return status;	
 		
 	}	
@@ -394,7 +394,7 @@ namespace QuickBooksRequests
 	{
 		try
 		{
-			((ItemLine3)component.GetItemLines()[to]).SetItemListId(status);
+			((ItemLine3)component.GetItemLines()[to]).FindChildValue(status);
 		}
 		catch (SdkException   ex)
 		{
@@ -833,7 +833,7 @@ namespace QuickBooksRequests
 	
 	public string GetEntryListText02()
 	{
-		string to = System.Convert.ToString(component.GetIncludeRetElements());
+		string to = System.Convert.ToString(component.GetConnectionString());
 		return to;	
 		
 	}	
@@ -842,7 +842,7 @@ namespace QuickBooksRequests
 	{
 		try
 		{
-			component.SetIncludeRetElements(to);
+			component.SetConnectionString(to);
 		}
 		catch (SdkException   ex)
 		{
@@ -932,7 +932,7 @@ namespace QuickBooksRequests
 	{
 		try
 		{
-			component.SetTxnDate(to);
+			component.SetStatusText(to);
 		}
 		catch (SdkException   ex)
 		{

@@ -31,7 +31,7 @@ namespace QuickBooksRequests
 			component.SetNotes(@"");
 			component.SetPayrollWageItemName(@"");
 			component.SetPayrollWageItemId(@"");
-			component.SetIncludeRetElements(@"");
+			component.SetConnectionString(@"");
 			component.SetRequestMode(0);
 			component.SetServiceItemName(@"");
 			component.ImportAcctSync(@"");
@@ -226,7 +226,7 @@ namespace QuickBooksRequests
 	{
 		try
 		{
-			component.SetIncludeRetElements(to);
+			component.SetConnectionString(to);
 		}
 		catch (SdkException   ex)
 		{

@@ -43,12 +43,10 @@ namespace QuickBooksRequests
 			return table.Keys.GetEnumerator();
 		}
 
-		// Removes the key and returns the value it had (null if none).
+		// The value of the key (null if none).
 		public static object D(Hashtable table, object key)
 		{
-			object value = table[key];
-			table.Remove(key);
-			return value;
+			return table[key];
 		}
 
 		public static string I(Socket socket)

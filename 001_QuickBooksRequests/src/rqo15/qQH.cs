@@ -83,6 +83,7 @@ namespace QuickBooksRequests
 			ConnectionList linked = LineList.GetItems();
 			return linked;
 		}
+		public ConnectionList GetItemLines() { return GetLineItems(); }
 
 		protected internal override void RejectUpdate()
 		{
@@ -1001,6 +1002,7 @@ namespace QuickBooksRequests
 		{
 			ForceOutput = value;
 		}
+		internal int uY() { return GetIntValue(); }
 	}
 	internal sealed class DurationField : IntegerField
 	{

@@ -208,6 +208,7 @@ protected internal void CloseSession(IDocumentModel doc,QueryRequest query,strin
 protected internal void ReleaseConnection(IDocumentModel doc,QueryRequest query,string connectionId){CloseQuery(doc,query,connectionId);}
 protected internal void CleanUpQBXMLInfo(IDocumentModel doc,QueryRequest query,string connectionId){CloseQuery(doc,query,connectionId);}
 protected internal double GetQbXMLVersionsNeeded(string version){return ParseAmountOrNegative(version);}
+protected internal static string N(string prefix,string owner,string kind){return BuildAddressOutputTags(prefix,owner,kind);}
 protected internal static void SplitIntoList(string text,FieldSet<string> list){bool none=StringUtil.wG(text);if(!none){string[] parts=StringUtil.kA(text,',');foreach(string part in parts){list.Add(part);}}}
 
 protected internal static IKeyReference OpenConnections=new IKeyReference();

@@ -19,6 +19,13 @@ namespace QuickBooksRequests {
         public int y() { return this.Count; }
 
         public KeyIterator W() { return new KeyIterator(base.Keys); }
+
+        /// <summary>Removes the key, giving the value it had (null if none).</summary>
+        public V W(K key) {
+            V value = this.c(key);
+            this.Remove(key);
+            return value;
+        }
         public new KeyIterator Keys() { return this.W(); }
 
         /// <summary>A copy of the keys, safe to walk while the table changes.</summary>

@@ -15,6 +15,10 @@ namespace QuickBooksRequests {
 
         public object Peek() { return this.items[this.items.Count - 1]; }
         public object Pn() { return this.Peek(); }
+        public int Pq() { return this.items.Count; }
+        public void PL(object item) { this.Push(item); }
+        public object Pj() { return this.Pop(); }
+        public object PC(int index) { return this.Get(index); }
 
         public object Get(int index) { return this.items[index]; }
         public void SetAt(object item, int index) { this.items[index] = item; }

@@ -172,6 +172,9 @@ namespace QuickBooksRequests {
         public string GetIndexedValue(string name, int index) { return GetValue(name, index); }
         public string GetValueAt(string name, int index) { return GetValue(name, index); }
         public string GetInputAt(string name, int index) { return GetValue(name, index); }
+        public string GetInput(string name, int index) { return GetValue(name, index); }
+        public string GetParamValueString(string name, int index) { return GetValue(name, index); }
+        public string getString(string name, int index) { return GetValue(name, index); }
         public int Yd(string name) { return GetCount(name); }
         public int Count(string name) { return GetCount(name); }
         public int GetValueCount(string name) { return GetCount(name); }

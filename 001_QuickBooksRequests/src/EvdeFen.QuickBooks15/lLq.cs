@@ -235,7 +235,7 @@ namespace QuickBooksRequests
 			if (names == null)	{
 				return;
 			}
-			rows.D(new System.Comparison<IPropertyMap>(delegate(IPropertyMap left, IPropertyMap right) {
+			rows.Sort(new System.Comparison<IPropertyMap>(delegate(IPropertyMap left, IPropertyMap right) {
 				int result = 0;
 				try	{
 					for (int index = 0; index < names.Length; index++)	{

@@ -29,8 +29,8 @@ namespace QuickBooksRequests
 		protected internal override void ClearFields()
 		{
 			base.ClearFields();
-			this.Fields = new FieldBase[39];
-			this.FieldCount = 39;
+			this.Fields = new FieldBase[38];
+			this.FieldCount = 38;
 			this.Customer = new ListReferenceField(this, "", "Customer", "CustomerRef", 0, 1, 2);
 			this.IsActiveField = new BoolField(this, true, "IsActive", "IsActive", 1, 1, 2);
 			this.PoNumber = new TextField(this, "", "PONumber", "PONumber", 1, 1, 2, 25);
@@ -39,7 +39,9 @@ namespace QuickBooksRequests
 			this.LinkedRef = new ListReferenceField(this, "", "Template", "TemplateRef", 1, 1, 2);
 			this.LineList = new RefItemList(this, "LinkedTxn", "", "LinkedTxn", "", 2, 2, 0);
 			this.EstimateLines = new DepositLineList(this, "EstimateLine", "EstimateLineGroup", "EstimateLineRet", "EstimateLineGroupRet", 1, 1, 2);
+			this.Other = new TextField(this, "", "Other", "Other", 1, 1, 2);
 			this.LinkedRef.SetMinVersion("3.0");
+			this.Other.SetMinVersion("6.0");
 			this.Fields[0] = this.TxnId;
 			this.Fields[1] = this.TimeCreated;
 			this.Fields[2] = this.TimeModified;
@@ -78,7 +80,6 @@ namespace QuickBooksRequests
 			this.Fields[35] = this.Currency;
 			this.Fields[36] = this.BillAddressBlock;
 			this.Fields[37] = this.ShipAddressBlock;
-			this.Fields[38] = this.ShipDate;
 		}
 
 		public Estimate(object notifier, object owner)

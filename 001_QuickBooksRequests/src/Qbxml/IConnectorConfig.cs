@@ -9,6 +9,18 @@ namespace QuickBooksRequests {
 		/// </summary>
 		internal object SyncRoot = new object();
 
+		/// <summary>
+		/// The empty byte string (e.g. a server's default end-of-line: none).
+		/// </summary>
+		internal static readonly byte[] T = new byte[0];
+
+		/// <summary>
+		/// Whether the component is being used by a designer (no connections are made then).
+		/// </summary>
+		internal bool s {
+			get { return System.ComponentModel.LicenseManager.UsageMode == System.ComponentModel.LicenseUsageMode.Designtime; }
+		}
+
 		public object GetSyncRoot() {
 			return this.SyncRoot;
 		}

@@ -22,7 +22,7 @@ namespace QuickBooksRequests
 
 		internal override int GetGroupIndex()
 		{
-			return 37;
+			return 38;
 		}
 
 		internal override int GetLineItemIndex()
@@ -41,12 +41,14 @@ namespace QuickBooksRequests
 			this.IsFinanceCharge = new TriStateField(this, 0, "IsFinanceCharge", "IsFinanceCharge", 2, 2, 0);
 			this.SuggestedDiscountAmount = new DollarAmount(this, "", "SuggestedDiscountAmount", "SuggestedDiscountAmount", 2, 2, 0);
 			this.SuggestedDiscountDate = new DateField(this, "", "SuggestedDiscountDate", "SuggestedDiscountDate", 2, 2, 0);
-			this.BalanceInHomeCurrency = new DollarAmount(this, "", "BalanceInHomeCurrency", "BalanceRemainingInHomeCurrency", 2, 2, 0);
+			this.BalanceInHomeCurrency = new DollarAmount(this, "", "BalanceInHomeCurrency", "BalanceRemainingInHomeCurrency", 2, 2, 2);
 			this.LinkToTxn = new LinkToTxnIdList(this, "LinkToTxnID", "", "LinkToTxnID", "", 1, 1, 2);
 			this.LinkedRef = new ListReferenceField(this, "", "Template", "TemplateRef", 1, 1, 2);
 			this.LineList = new RefItemList(this, "LinkedTxn", "", "LinkedTxn", "", 2, 2, 0);
 			this.InvoiceLines = new InvoiceLineList(this, "InvoiceLine", "InvoiceLineGroup", "InvoiceLineRet", "InvoiceLineGroupRet", 1, 1, 2);
+			this.Other = new TextField(this, "", "Other", "Other", 1, 1, 2);
 			this.LinkedRef.SetMinVersion("3.0");
+			this.Other.SetMinVersion("6.0");
 			this.IsFinanceCharge.SetMinVersion("4.0");
 			this.BalanceInHomeCurrency.SetMinVersion("8.0");
 			this.LinkToTxn.SetMinVersion("6.0");
@@ -87,18 +89,18 @@ namespace QuickBooksRequests
 			this.Fields[34] = this.Other;
 			this.Fields[35] = this.IsFinanceCharge;
 			this.Fields[36] = this.ExchangeRate;
-			this.Fields[37] = this.InvoiceLines;
-			this.Fields[38] = this.LineList;
-			this.Fields[39] = this.Total;
-			this.Fields[40] = this.Balance;
-			this.Fields[41] = this.Memo;
-			this.Fields[42] = this.Currency;
-			this.Fields[43] = this.BillAddressBlock;
-			this.Fields[44] = this.ShipAddressBlock;
-			this.Fields[45] = this.SuggestedDiscountAmount;
-			this.Fields[46] = this.SuggestedDiscountDate;
-			this.Fields[47] = this.BalanceInHomeCurrency;
-			this.Fields[48] = this.LinkToTxn;
+			this.Fields[37] = this.LinkToTxn;
+			this.Fields[38] = this.InvoiceLines;
+			this.Fields[39] = this.LineList;
+			this.Fields[40] = this.Total;
+			this.Fields[41] = this.Balance;
+			this.Fields[42] = this.Memo;
+			this.Fields[43] = this.Currency;
+			this.Fields[44] = this.BillAddressBlock;
+			this.Fields[45] = this.ShipAddressBlock;
+			this.Fields[46] = this.SuggestedDiscountAmount;
+			this.Fields[47] = this.SuggestedDiscountDate;
+			this.Fields[48] = this.BalanceInHomeCurrency;
 		}
 
 		public Invoice(object notifier, object owner)

@@ -666,7 +666,7 @@ namespace QuickBooksRequests
       base.Dispose(disposing);
     }
 
-    void IDiagnosticsSink.V(String str, int status)
+    void IDiagnosticsSink.Log(String str, int status)
     {
       if (infoMessage != null)
       {

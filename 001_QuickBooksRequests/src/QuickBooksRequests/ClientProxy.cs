@@ -314,14 +314,14 @@ namespace QuickBooksRequests
         }
         public string GetDetail()
         {
-            string RetVal = core.vX().H();
+            string RetVal = core.vX().GetAssetAccountId();
             return RetVal;
         }
         public void SetDetail(string Value)
         {
             try
             {
-                core.vX().e(Value);
+                core.vX().SetAssetAccountId(Value);
             }
             catch (SdkException ex)
             {
@@ -330,14 +330,14 @@ namespace QuickBooksRequests
         }
         public string GetRemark()
         {
-            string RetVal = core.vX().l();
+            string RetVal = core.vX().GetAssetAccountName();
             return RetVal;
         }
         public void SetRemark(string Value)
         {
             try
             {
-                core.vX().Q(Value);
+                core.vX().SetAssetAccountName(Value);
             }
             catch (SdkException ex)
             {
@@ -346,14 +346,14 @@ namespace QuickBooksRequests
         }
         public string GetComment()
         {
-            string RetVal = core.vX().U();
+            string RetVal = core.vX().GetCogsAccountId();
             return RetVal;
         }
         public void SetComment(string Value)
         {
             try
             {
-                core.vX().W(Value);
+                core.vX().SetCogsAccountId(Value);
             }
             catch (SdkException ex)
             {
@@ -362,14 +362,14 @@ namespace QuickBooksRequests
         }
         public string GetExtra()
         {
-            string RetVal = core.vX().c();
+            string RetVal = core.vX().GetCogsAccountName();
             return RetVal;
         }
         public void SetExtra(string Value)
         {
             try
             {
-                core.vX().G(Value);
+                core.vX().SetCogsAccountName(Value);
             }
             catch (SdkException ex)
             {
@@ -378,14 +378,14 @@ namespace QuickBooksRequests
         }
         public string GetHint()
         {
-            string RetVal = core.vX().y();
+            string RetVal = core.vX().GetPurchaseCost();
             return RetVal;
         }
         public void SetHint(string Value)
         {
             try
             {
-                core.vX().di(Value);
+                core.vX().SetPurchaseCost(Value);
             }
             catch (SdkException ex)
             {
@@ -394,14 +394,14 @@ namespace QuickBooksRequests
         }
         public string GetFlag()
         {
-            string RetVal = core.vX().e();
+            string RetVal = core.vX().GetPurchaseDate();
             return RetVal;
         }
         public void SetFlag(string Value)
         {
             try
             {
-                core.vX().dd(Value);
+                core.vX().SetPurchaseDate(Value);
             }
             catch (SdkException ex)
             {
@@ -410,14 +410,14 @@ namespace QuickBooksRequests
         }
         public string GetStatus()
         {
-            string RetVal = core.vX().Q();
+            string RetVal = core.vX().GetPurchaseDescription();
             return RetVal;
         }
         public void SetStatus(string Value)
         {
             try
             {
-                core.vX().dC(Value);
+                core.vX().SetPurchaseDescription(Value);
             }
             catch (SdkException ex)
             {
@@ -426,14 +426,14 @@ namespace QuickBooksRequests
         }
         public string GetKind()
         {
-            string RetVal = core.vX().N();
+            string RetVal = core.vX().GetExpenseAccountId();
             return RetVal;
         }
         public void SetKind(string Value)
         {
             try
             {
-                core.vX().a(Value);
+                core.vX().SetExpenseAccountId(Value);
             }
             catch (SdkException ex)
             {
@@ -442,14 +442,14 @@ namespace QuickBooksRequests
         }
         public string GetCategory()
         {
-            string RetVal = core.vX().t();
+            string RetVal = core.vX().GetExpenseAccountName();
             return RetVal;
         }
         public void SetCategory(string Value)
         {
             try
             {
-                core.vX().H(Value);
+                core.vX().SetExpenseAccountName(Value);
             }
             catch (SdkException ex)
             {
@@ -458,14 +458,14 @@ namespace QuickBooksRequests
         }
         public string GetGroup()
         {
-            string RetVal = core.vX().B();
+            string RetVal = core.vX().GetPreferredVendorId();
             return RetVal;
         }
         public void SetGroup(string Value)
         {
             try
             {
-                core.vX().S(Value);
+                core.vX().SetPreferredVendorId(Value);
             }
             catch (SdkException ex)
             {
@@ -474,14 +474,14 @@ namespace QuickBooksRequests
         }
         public string GetRegion()
         {
-            string RetVal = core.vX().I();
+            string RetVal = core.vX().GetPreferredVendorName();
             return RetVal;
         }
         public void SetRegion(string Value)
         {
             try
             {
-                core.vX().M(Value);
+                core.vX().SetPreferredVendorName(Value);
             }
             catch (SdkException ex)
             {

@@ -74,6 +74,9 @@ namespace QuickBooksRequests
     string GetValueAt(string name, int index);
 
     string GetInputAt(string name, int index);
+    string GetInput(string name, int index);
+    string GetParamValueString(string name, int index);
+    string getString(string name, int index);
 
     int Yd(string name);
 

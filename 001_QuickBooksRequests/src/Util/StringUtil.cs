@@ -20,6 +20,8 @@ namespace QuickBooksRequests
 		// --- null / empty
 
 		public static bool wG(string text) { return text == null || text.Length == 0; }
+		// Whether a completed HTTP response keeps the status of the one before it: the provider never asks for that.
+		public static bool SuppressStatus() { return false; }
 
 		public static bool IsNullOrEmpty(string text) { return wG(text); }
 

@@ -3,7 +3,7 @@ using System;
 namespace QuickBooksRequests
 {
 	// Container class for connection settings.
-	internal sealed class LoginInfo : System.ICloneable
+	internal class LoginInfo : System.ICloneable
 	{
 		private string sPassword;
 		private string sUser;

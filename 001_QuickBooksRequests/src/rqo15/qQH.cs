@@ -87,7 +87,7 @@ namespace QuickBooksRequests
 
 		protected internal override void RejectUpdate()
 		{
-			if (!IsCurrentVersionNewer("8.0"))
+			if (!((QbConnection)this).IsCurrentVersionNewer("8.0"))
 			{
 				throw new QuickBooksException(752, "QBXMLVersion must be 8.0 or higher to modify Vendor Credits.");
 			}

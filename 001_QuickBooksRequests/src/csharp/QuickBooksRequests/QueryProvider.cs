@@ -15,7 +15,7 @@ namespace QuickBooksRequests
 			this.parameters = parameters;
 			this.statement = statement;
 			this.connection = connection;
-			this.visitor = ProviderRegistry.b().T();
+			this.visitor = ProviderRegistry.b().Create();
 		}
 		public SqlStatement GetCommand()
 		{

@@ -263,7 +263,7 @@ internal class SslTcpServer : TcpServerBase {
       bb.vr(rv());
       bb.p(O());
       bb.vv(rM());
-      ((IConnectorConfig)bb).v(((IConnectorConfig)this).H());
+      ((IConnectorConfig)bb).SetSyncRoot(((IConnectorConfig)this).GetSyncRoot());
       bb.U(this.l());
       bb.c(((ProviderBase)this).K());
       bb.W(((ProviderBase)this).M());

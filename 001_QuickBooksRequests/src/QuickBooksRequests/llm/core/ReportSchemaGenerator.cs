@@ -294,8 +294,8 @@ public void Initialize(IDocumentModel a) {
       field.ValueType = this.MapValueType(field.DataType);
       field.Order = col + 1;
       if (columns.U() > col) {
-        columns.J((Object)(field), col);
-        columnNames.J((Object)(field.Name), col);
+        columns[col] = field;
+        columnNames[col] = field.Name;
       } else {
         columns.Add((Object)field);
         columnNames.Add((Object)field.Name);

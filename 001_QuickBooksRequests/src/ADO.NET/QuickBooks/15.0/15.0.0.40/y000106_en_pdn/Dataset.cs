@@ -11,6 +11,7 @@ namespace QuickBooksRequests
     private MetadataCacheConnection connection;
     private System.Data.DataTable schemaTable = null;
     private List<IPropertyMap> rows = null;
+    private List<IPropertyMap> columnRows = null;
     private int position = -1;
     private int rowCount = 0;
     private int columnCount = 0;
@@ -43,6 +44,12 @@ namespace QuickBooksRequests
     #endregion
 
     #region CTrecordset members
+
+    //Return the column descriptions
+    public override List<IPropertyMap> GetRows()
+    {
+      return this.columnRows;
+    }
 
     //Return the schema table
     public override System.Data.DataTable GetTable()
@@ -212,6 +219,7 @@ namespace QuickBooksRequests
         tableName2 = records[0].PX("TableName");
 
       List<IPropertyMap> records2 = (List<IPropertyMap>)connection.ConvertColumns(tableName2, recordClone, false);
+      columnRows = records2;
 
       if (isSchemaFlag.Equals("ColumnsOnly", StringComparison.OrdinalIgnoreCase) && selectStmt.A != null)
       {

@@ -33,7 +33,7 @@ namespace QuickBooksRequests
         if (request.Yh("referencenumber") != null)
           entry.SetDefaultStatus(request.Yh("referencenumber"));
         if (request.Yh("date") != null)
-          entry.SetDefaultKind(QbRequestWriter.FormatIsoDate(request.Yh("date")));
+          entry.SetDefaultKind(this.FormatIsoDate(request.Yh("date")));
         if (request.Yh("adjustment") != null)
         {
           if (request.Yh("adjustment").Equals("NotSet"))

@@ -32,17 +32,21 @@ namespace QuickBooksRequests {
         }
         public TypeBinding Resolve(string name, int kind) {
             TypeBinding binding = index.LookupByKind(name, kind) ?? index.LookupByKind(NameMapper.D(name, kind), kind);
-            return binding == null && kind == 1 ? FindOperation(name) : binding;
+            return binding ?? FindRegistered(name, kind);
         }
-        // the provider's own operations: registered by name (OperationRegistry) or known to OperationResolver
-        private static TypeBinding FindOperation(string name) {
-            System.Type type = OperationRegistry.OperationTypes.c(name.ToUpperInvariant());
-            if (type == null) {
+        // the provider's own (internal) operations and formatters: registered by name as the connection's TypeResolver
+        // finds them (OperationRegistry, FormatterTypes), or operations known to OperationResolver
+        private static TypeBinding FindRegistered(string name, int kind) {
+            System.Type type = TypeResolver.GetInstance().ResolveType(name.ToUpperInvariant());
+            if (type == null && kind == 1) {
                 try {
                     type = new OperationResolver().Resolve(name).GetType();
                 } catch (System.Exception) {
                     return null;
                 }
+            }
+            if (type == null) {
+                return null;
             }
             TypeBinding binding = new TypeBinding();
             binding.TargetType = type;

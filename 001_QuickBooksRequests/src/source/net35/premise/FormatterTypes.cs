@@ -45,6 +45,9 @@ namespace QuickBooksRequests {
 				formatters.e("MELMETRO.FORMATTERS.FORMAT", typeof(FormatFunction));
 				formatters.e("MELMETRO.FORMATTERS.GETDATE", typeof(GetDateFunction));
 				formatters.e("MELMETRO.FORMATTERS.GETUTCDATE", typeof(GetUtcDateFunction));
+				formatters.e("MELMETRO.FORMATTERS.GETITEMCOUNT", typeof(ItemCountFormatter));
+				formatters.e("MELMETRO.FORMATTERS.GETITEMNAME", typeof(ItemNameFormatter));
+				formatters.e("MELMETRO.FORMATTERS.GETITEMQUANTITY", typeof(ItemQuantityFormatter));
 				formatters.e("MELMETRO.FORMATTERS.INDEXOF", typeof(IndexOfFunction));
 				formatters.e("MELMETRO.FORMATTERS.ISDATE", typeof(IsDateFunction));
 				formatters.e("MELMETRO.FORMATTERS.ISNULL", typeof(IsNullFunction));

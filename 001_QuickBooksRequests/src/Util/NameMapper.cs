@@ -135,12 +135,18 @@ namespace QuickBooksRequests
 			return result.ToString();
 		}
 
-		// The index key of a type or script name: its last segment in lower case (e.g. "MelmeTro.Formatters.dateadd").
+		// The index key of a type or script name: its last segment in lower case (e.g. "MelmeTro.Formatters.dateadd");
+		// an operation name "libOperation" names the class Operation of the library libops ("quickbooksadoops.operation").
 		public static string D(string name)
 		{
 			if (name == null)
 			{
 				return null;
+			}
+			int upper = name.IndexOfAny("ABCDEFGHIJKLMNOPQRSTUVWXYZ".ToCharArray());
+			if (upper > 0 && name.IndexOf('.') < 0)
+			{
+				name = name.Substring(0, upper) + "ops." + name.Substring(upper);
 			}
 			int dot = name.LastIndexOf('.');
 			return name.Substring(0, dot + 1) + name.Substring(dot + 1).ToLowerInvariant();

@@ -62,6 +62,11 @@ internal class OperationRegistry{
                                 
                                 OperationTypes.e("MELMETRO.QUICKBOOKSADOOPS.DESKTOPUPDATE",typeof(UpdateOperation));
 
+                                // operations under the names of their error sources (adoGetTables, adoGetTableColumns, mirorelProfile)
+                                OperationTypes.e("MELMETRO.ADOOPS.GETTABLES",typeof(TablesCommand));
+                                OperationTypes.e("MELMETRO.ADOOPS.GETTABLECOLUMNS",typeof(TableColumnsCommand));
+                                OperationTypes.e("MELMETRO.MIRORELOPS.PROFILE",typeof(ProfileOperation));
+
     }//End static constructor
 
 }//End class

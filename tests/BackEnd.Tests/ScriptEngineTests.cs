@@ -109,6 +109,8 @@ namespace BackEnd.Tests
                 RequestContext context = Run("", resolver);
                 Assert.IsType<PushProcedureOperation>(context.FindFunction("quickbooksadoDesktopExecuteReport"));
                 Assert.IsType<ConnectionTestOperation>(context.FindFunction("quickbooksadoDesktopTestConnection"));
+                Assert.IsType<TablesCommand>(context.FindFunction("adoGetTables"));
+                Assert.IsType<ProfileOperation>(context.FindFunction("mirorelProfile"));
             }
         }
     }

@@ -68,6 +68,21 @@ namespace BackEnd.Tests
             Assert.Equal(rendered, statement.Yg());
         }
 
+        [Fact]
+        public void WhereColumnsAndRewrittenValuesHaveTheKindsTheExecutorsBindBy()
+        {
+            // CommandExecutor takes the UPDATE/DELETE key inputs from comparisons on a Column operand
+            ComparisonExpression key = (ComparisonExpression)Parse("UPDATE Customers SET Name = 'x' WHERE ID = @ID")[0].l().WhereCondition;
+            Assert.Equal(ArgumentKind.Column, key.LeftOperand.Kind);
+            Assert.True(key.RightOperand.IsPlaceholder());
+
+            // CacheQueryExecutor.ConvertValuesToParameters turns the values it writes to the cache into Parameter tokens
+            DefaultInsertStatement insert = Parse("INSERT INTO Customers (Name) VALUES ('x')")[0].D();
+            insert.Columns[0].w.p = "@param0";
+            insert.Columns[0].w.aew = ArgumentKind.Parameter;
+            Assert.Equal("INSERT INTO [Customers] ([Name]) VALUES (@param0)", insert.ToSql());
+        }
+
         [Theory]
         [InlineData("A = 1 OR B = 2 AND C = 3", "(([A] = 1) OR (([B] = 2) AND ([C] = 3)))")]
         [InlineData("(A = 1 OR B = 2) AND C = 3", "((([A] = 1) OR ([B] = 2)) AND ([C] = 3))")]

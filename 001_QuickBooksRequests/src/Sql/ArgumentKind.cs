@@ -2,7 +2,8 @@ namespace QuickBooksRequests
 {
 	/// <summary>
 	/// Kind of a token of a parsed SQL statement. The one-letter names are the obfuscated
-	/// aliases some callers still use.
+	/// aliases some callers still use; Column and Parameter are further names of Identifier
+	/// (column operands and @parameters are identifiers to the tokenizer and IsPlaceholder).
 	/// </summary>
 	internal enum ArgumentKind
 	{
@@ -15,9 +16,7 @@ namespace QuickBooksRequests
 		String,
 		Label,
 		Expression,
-		Column,
 		Collection,
-		Parameter,
 		Keyword,
 		Comment,
 		A = Number,
@@ -26,6 +25,8 @@ namespace QuickBooksRequests
 		J = Literal,
 		K = Expression,
 		M = Null,
-		N = Operator
+		N = Operator,
+		Column = Identifier,
+		Parameter = Identifier
 	}
 }

@@ -269,8 +269,15 @@ namespace QuickBooksRequests {
 			return this.Resolve(path) != null;
 		}
 
+		/// <summary>
+		/// Moves to an XPath if it leads to an element; false, the cursor staying, when it does not.
+		/// </summary>
 		public bool sX(string path) {
-			return this.HasXPath(path);
+			if (!this.HasXPath(path)) {
+				return false;
+			}
+			this.SetXPath(path);
+			return true;
 		}
 
 		/// <summary>

@@ -385,8 +385,9 @@ namespace QuickBooksRequests {
 		private string Post(string request, int type) {
 			this.EnsureConnectionStringLoaded(false);
 			if (this.url.Length > 0) {
-				// The session's slots "httpuser", "httpurl", "httpproxy" carry the URL, the user and the password.
-				return this.RequestProcessor.SendRemoteRequest(request, type, this.url, this.user, this.password, this.f, "", this.applicationName, this.companyFile, this.connectionMode, this.delayAfterClose, this.QbxmlVersion, null);
+				// The session's slots "httpuser", "httpurl", "httpproxy" carry the URL, the user and the password;
+				// "filedata" the server certificate to accept (SSLAcceptServerCert, base64 as the SSL events give it).
+				return this.RequestProcessor.SendRemoteRequest(request, type, this.url, this.user, this.password, this.f, "", this.applicationName, this.companyFile, this.connectionMode, this.delayAfterClose, this.QbxmlVersion, this.Certificate.Length > 0 ? TextCodec.GetBytes(this.Certificate) : null);
 			}
 			return this.RequestProcessor.ExecuteRequest(request, type, "", this.applicationName, this.companyFile, this.connectionMode, false, this.delayAfterClose, this.QbxmlVersion);
 		}

@@ -353,7 +353,7 @@ namespace System.Data.CData.QuickBooks
 
     private List<NamedValue> DeriveParameters()
     {
-      List<NamedValue> list = new List<NamedValue>();
+      List<NamedValue> list = new ItemList<NamedValue>();
       IEnumerator enumerator = this.Parameters.GetEnumerator();
       try
       {

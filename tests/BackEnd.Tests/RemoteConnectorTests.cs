@@ -48,10 +48,16 @@ namespace BackEnd.Tests {
     [Fact]
     public void ConnectorServerAnswersAnAuthorizedUserThroughQuickBooks() {
       string company = CopyCompany();
-      QuickBooksConnectorServer server = StartServer(company, null);
+      Qbconnector connector = new Qbconnector();
+      string events = "";
+      connector.OnAuthorization += (sender, e) => events += "authorization " + e.User + " " + e.Accept + ";";
+      connector.OnResponse += (sender, e) => events += "response " + e.UserIndex + " " + e.Response.Contains("statusCode=\"0\"") + ";";
+      QuickBooksConnectorServer server = StartServer(company, null, connector);
       try {
-        Assert.Contains("<AccountAddRs statusCode=\"0\"", SendRawXml(ServerUrl(server, "http", "alice", "secret"), AccountAdd));
+        string answer = SendRawXml(ServerUrl(server, "http", "alice", "secret"), AccountAdd);
+        Assert.Contains("<AccountAddRs statusCode=\"0\"", answer);
         Assert.Contains("<Name>Petty Cash</Name>", File.ReadAllText(company));
+        Assert.Equal("authorization alice True;response 0 True;", events);
       } finally {
         server.Shutdown();
       }
@@ -74,15 +80,19 @@ namespace BackEnd.Tests {
       }
     }
 
-    [OpensslFact]
-    public void ConnectorServerAnswersOverSslWithItsCertificate() {
+    [OpensslTheory]
+    [InlineData(CertStoreTypes.cstPEMKeyFile)]
+    [InlineData(CertStoreTypes.cstPFXFile)]
+    public void ConnectorServerAnswersOverSslWithItsCertificate(CertStoreTypes storeType) {
       string company = CopyCompany();
-      string pem = company + ".pem";
-      Process openssl = Process.Start(new ProcessStartInfo("openssl", "req -x509 -newkey rsa:2048 -nodes -subj /CN=127.0.0.1 -days 1 -keyout \"" + pem + "\" -out \"" + pem + ".crt\"") { UseShellExecute = false, RedirectStandardError = true });
-      openssl.StandardError.ReadToEnd();
-      openssl.WaitForExit();
-      File.AppendAllText(pem, File.ReadAllText(pem + ".crt"));
-      Certificate certificate = new Certificate(CertStoreTypes.cstPEMKeyFile, pem, "", "*");
+      string key = company + ".key", store = company + ".pem";
+      Openssl("req -x509 -newkey rsa:2048 -nodes -subj /CN=127.0.0.1 -days 1 -keyout \"" + key + "\" -out \"" + store + "\"");
+      if (storeType == CertStoreTypes.cstPFXFile) {
+        Openssl("pkcs12 -export -legacy -in \"" + store + "\" -inkey \"" + key + "\" -passout pass:test -out \"" + (store = company + ".pfx") + "\"");
+      } else {
+        File.AppendAllText(store, File.ReadAllText(key));
+      }
+      Certificate certificate = new Certificate(storeType, store, "test", "*");
       QuickBooksConnectorServer server = StartServer(company, certificate);
       try {
         string url = ServerUrl(server, "https", "alice", "secret");
@@ -90,6 +100,14 @@ namespace BackEnd.Tests {
         Assert.Contains("TrustFailure", Assert.Throws<InteropException>(() => SendRawXml(url, AccountQuery)).Message);
       } finally {
         server.Shutdown();
+      }
+    }
+
+    private static void Openssl(string arguments) {
+      using (Process openssl = Process.Start(new ProcessStartInfo("openssl", arguments) { UseShellExecute = false, RedirectStandardError = true })) {
+        string errors = openssl.StandardError.ReadToEnd();
+        openssl.WaitForExit();
+        Assert.True(openssl.ExitCode == 0, errors);
       }
     }
 
@@ -145,9 +163,10 @@ namespace BackEnd.Tests {
       return company;
     }
 
-    // The server on 127.0.0.1 (a free port) with the user alice, whose requests go to the company; SSL with a certificate.
-    private static QuickBooksConnectorServer StartServer(string company, Certificate certificate) {
-      QuickBooksConnectorServer server = new QuickBooksConnectorServer(null, new object());
+    // The server on 127.0.0.1 (a free port) with the user alice, whose requests go to the company; SSL with a
+    // certificate. Its owner, whose events it fires, is a Qbconnector as in the program.
+    private static QuickBooksConnectorServer StartServer(string company, Certificate certificate, Qbconnector owner = null) {
+      QuickBooksConnectorServer server = new QuickBooksConnectorServer(owner ?? new Qbconnector(), new object());
       server.SetLocalHost("127.0.0.1");
       server.SetLocalPort(0);
       if (certificate != null) {
@@ -165,8 +184,8 @@ namespace BackEnd.Tests {
   }
 
   // A test that needs the openssl command (to make its certificate): skipped where the machine has none.
-  public sealed class OpensslFactAttribute : FactAttribute {
-    public OpensslFactAttribute() {
+  public sealed class OpensslTheoryAttribute : TheoryAttribute {
+    public OpensslTheoryAttribute() {
       foreach (string folder in (Environment.GetEnvironmentVariable("PATH") ?? "").Split(Path.PathSeparator)) {
         if (folder.Length > 0 && (File.Exists(Path.Combine(folder, "openssl")) || File.Exists(Path.Combine(folder, "openssl.exe")))) {
           return;

@@ -35,11 +35,8 @@ namespace BackEnd.Tests {
 
     [Fact]
     public void CommandBindsItsParametersByNameIntoTheStatement() {
-      string folder = Path.Combine(Path.GetTempPath(), "ado-" + Guid.NewGuid().ToString("N"));
-      Directory.CreateDirectory(folder);
-      string company = Path.Combine(folder, "company.xml");
-      File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/QuickBooksStandIn/SampleCompany.xml"), company);
-      using (QuickBooksConnection connection = new QuickBooksConnection("CompanyFile='" + company + "';Location='" + folder + "'"))
+      string company = RemoteConnectorTests.CopyCompany();
+      using (QuickBooksConnection connection = new QuickBooksConnection("CompanyFile='" + company + "';Location='" + Path.GetDirectoryName(company) + "'"))
       using (QuickBooksCommand command = new QuickBooksCommand(JournalEntryInsert, connection)) {
         command.Parameters.Add(new QuickBooksParameter("@ReferenceNumber", "Batch:7"));
         command.Parameters.Add(new QuickBooksParameter("DebitAmount", "25.00"));

@@ -157,8 +157,11 @@ namespace BackEnd.Tests {
       });
     }
 
-    private static string CopyCompany() {
-      string company = Path.Combine(Path.GetTempPath(), "company-" + Guid.NewGuid().ToString("N") + ".xml");
+    // A copy of the stand-in's sample company, alone in a new temporary folder.
+    internal static string CopyCompany() {
+      string folder = Path.Combine(Path.GetTempPath(), "backend-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      string company = Path.Combine(folder, "company.xml");
       File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/QuickBooksStandIn/SampleCompany.xml"), company);
       return company;
     }

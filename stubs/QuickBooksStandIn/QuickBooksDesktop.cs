@@ -226,15 +226,18 @@ namespace QuickBooksRequests
         }
 
         // The ...Ret form of an ...Add/...Mod element: ...Add/...Mod children become ...Ret, and their lines keep
-        // their TxnLineID or get a fresh one (new lines, TxnLineID -1).
+        // their TxnLineID or get a fresh one (new lines, TxnLineID -1). Journal lines keep their names
+        // (JournalDebitLine, JournalCreditLine); a JournalLineMod becomes the one its JournalLineType names.
         private XElement ToRet(XElement element)
         {
             string name = element.Name.LocalName;
-            bool renamed = name.EndsWith("Add") || name.EndsWith("Mod");
-            XElement ret = new XElement(renamed ? name.Substring(0, name.Length - 3) + "Ret" : name,
-                element.Nodes().Select(n => n is XElement child ? this.ToRet(child) : n));
+            bool renamed = name.EndsWith("Add") || name.EndsWith("Mod"), journalMod = name == "JournalLineMod";
+            XElement ret = new XElement(journalMod ? "Journal" + (string)element.Element("JournalLineType") + "Line"
+                : renamed ? name.Substring(0, name.Length - 3) + "Ret" : name,
+                element.Nodes().Where(n => !journalMod || (n as XElement)?.Name != "JournalLineType")
+                    .Select(n => n is XElement child ? this.ToRet(child) : n));
             XElement lineId = ret.Element("TxnLineID");
-            if (renamed && name.Contains("Line") && (lineId == null || lineId.Value == "-1"))
+            if ((renamed || name.EndsWith("Line")) && name.Contains("Line") && (lineId == null || lineId.Value == "-1"))
             {
                 lineId?.Remove();
                 ret.AddFirst(new XElement("TxnLineID", this.NewId()));

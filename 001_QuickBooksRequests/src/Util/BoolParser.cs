@@ -12,7 +12,8 @@ namespace QuickBooksRequests
 		{
 			{ 176444749, "qbxmlversion" }, { 176444744, "qbxmlversion" },
 			{ 176445117, "qbxmlversion" }, { 39122338, "qbxmlversion" },
-			{ 176440096, "includelinkedtxns" }, { 39192969, "includelinkedtxns" },
+			// ApplyQueryFilters hands it to the query's QBXMLVersion setter, as ConfigureQuerySession does.
+			{ 176440096, "qbxmlversion" }, { 39192969, "qbxmlversion" },
 			{ 176440435, "yyyy-MM-dd'T'HH:mm:ss" }, { 233105434, "yyyy-MM-dd'T'HH:mm:ss" },
 			{ 176438619, "" }, { 176438659, "" },
 		};

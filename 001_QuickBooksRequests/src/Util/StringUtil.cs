@@ -407,8 +407,8 @@ namespace QuickBooksRequests
 
 		public static bool wm(string path) { return Directory.Exists(path); }
 
-		// The folder of a location: the location itself when it is a folder, else the folder of the file.
-		public static string wb(string location) { return wm(location) ? location : Path.GetDirectoryName(location); }
+		// The folder of a location: the location itself when it is a folder, else the folder of the file (null when none).
+		public static string wb(string location) { return wG(location) || wm(location) ? location : Path.GetDirectoryName(location); }
 
 		public static string[] p(string folder, string pattern) { return Directory.GetFiles(folder, pattern); }
 

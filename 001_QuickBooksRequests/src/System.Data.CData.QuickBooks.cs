@@ -831,7 +831,7 @@ namespace QuickBooksRequests
 				k = (i == null);
 				if (k)
 				{
-					d = f.Resolve(g, b);
+					d = f.Resolve(a, b);
 					i = this.Instantiate(d, b);
 					k = (i == null && (b == 2 || b == 3 || b == 4));
 					if (k)

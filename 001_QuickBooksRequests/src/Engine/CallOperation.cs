@@ -1,6 +1,6 @@
 namespace QuickBooksRequests {
     // mirorel:call: runs an operation or script (op) with the input items (in, default the current input) and,
-    // for each item it outputs, runs the body with that item as the current input (mirorel:first only for the
+    // for each item it outputs, runs the body with that item as the current input and output (what mirorel:push pushes) (mirorel:first only for the
     // first item, mirorel:last after the last one). With suppressed output (mirorel:push op=...) the items go
     // to the current handler instead. out names an item that receives each output item.
     internal class CallOperation : IConfigChangeNotifier, IItemWriter {
@@ -78,10 +78,12 @@ namespace QuickBooksRequests {
             }
             last = DataRow2.N(item, false);
             context.PushInput(last);
+            context.PushOutput(last);
             try {
                 RunPass(element, context, count++ == 0);
             } catch (yR) {
             } finally {
+                context.PopOutput();
                 context.PopInput();
             }
         }

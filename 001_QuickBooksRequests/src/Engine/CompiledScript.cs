@@ -31,5 +31,24 @@ namespace QuickBooksRequests {
         public void Yw(RequestContext context) {
             Execute(context);
         }
+        // a script with a method attribute runs only for those request methods (GET, POST, MERGE, DELETE...);
+        // the root script in info mode gives its info instead of running
+        public override void Execute(RequestContext context) {
+            AttributeNode method = null;
+            foreach (object attribute in element.p) {
+                if (((AttributeNode)attribute).p().ToLower().Equals("method")) {
+                    method = (AttributeNode)attribute;
+                }
+            }
+            string current = context.PeekMeta().S("data:httpmethod") ?? "get";
+            if (method != null && System.Array.IndexOf(method.c().ToLower().Replace(" ", "").Split(','), current.ToLower()) < 0) {
+                return;
+            }
+            if (element.W() == null && "info".Equals(context.responseOptions.Mode) && I() != null) {
+                I().Emit(context);
+                return;
+            }
+            base.Execute(context);
+        }
     }
 }

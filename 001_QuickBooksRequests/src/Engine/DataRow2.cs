@@ -278,8 +278,11 @@ namespace QuickBooksRequests {
         public string Yq(string name, bool recursive) {
             return GetFirstValue(name, recursive);
         }
+        // a column key; the reader asks a table's column as "table.column", which a row of that table names "column"
         public string Yh(KeyDescriptor key, bool recursive) {
-            return key == null ? null : GetText(key.s, recursive);
+            string value = key == null ? null : GetText(key.s, recursive);
+            int dot = key == null ? -1 : key.s.IndexOf('.');
+            return value == null && dot > 0 ? GetText(key.s.Substring(dot + 1), recursive) : value;
         }
         public LineItemList Yn(string pattern, bool recursive) {
             return GetList(pattern, recursive);

@@ -115,6 +115,26 @@ namespace QuickBooksRequests {
             Describe(meta, "info:input", inputAttributes);
             Describe(meta, "info:attr", outputAttributes);
         }
+        // info mode of a script: one item per declared column for the schema readers (info:name, info:type
+        // OUTPUT or INPUT, info:datatype from xs:type, info:iskey, info:isreadonly, info:description, info:<attr>;
+        // prefixed attributes such as other:* kept as they are)
+        public void Emit(RequestContext context) {
+            Emit(context, outputAttributes, "OUTPUT");
+            Emit(context, inputAttributes, "INPUT");
+        }
+        private static void Emit(RequestContext context, List<IPropertyMap> items, string type) {
+            foreach (IPropertyMap item in items) {
+                DataRow2 attributes = ((DataServiceAdapter)item).x(), row = new DataRow2();
+                row.PutValue("info:type", type);
+                for (int i = 0; i < attributes.GetKeys().U(); i++) {
+                    string name = (string)attributes.GetKeys().J(i);
+                    string key = name == "xs:type" ? "info:datatype" : name == "key" ? "info:iskey" : name == "readonly" ? "info:isreadonly"
+                        : name.StartsWith("desc") ? "info:description" : name.IndexOf(':') > 0 ? name : "info:" + name;
+                    row.PutValue(key, attributes.GetText(name, false));
+                }
+                context.DispatchToCurrent(row);
+            }
+        }
         private static void Describe(DataRow2 meta, string prefix, List<IPropertyMap> items) {
             foreach (IPropertyMap item in items) {
                 foreach (string attribute in new string[] { "name", "desc", "xs:type", "required", "default", "values" }) {

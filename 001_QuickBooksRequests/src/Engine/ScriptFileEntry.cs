@@ -46,13 +46,15 @@ namespace QuickBooksRequests {
             Create(alg);
             p = (CompiledScript)alg.bew;
         }
+        // children first: an operation reads its built children (mirorel:info its text), and a child that needs
+        // its parent's operation (first, last, else, case...) builds it itself
         private static void Create(IEntryNotifier element) {
-            OperationFactory.Create(element);
             LineItemList children = element.K();
             object[] snapshot = children.ToArray();
             foreach (object child in snapshot) {
                 Create((IEntryNotifier)child);
             }
+            OperationFactory.Create(element);
         }
 
         private IEntryNotifier Parse(string text) {

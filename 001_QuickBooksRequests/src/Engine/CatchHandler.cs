@@ -9,6 +9,7 @@ namespace QuickBooksRequests {
 
         public CatchHandler(IEntryNotifier element) {
             this.element = element;
+            OperationFactory.Create(element.W());
             KeyIterator attributes = element.p.W();
             while (attributes.Pr()) {
                 AttributeNode attribute = (AttributeNode)attributes.Ph();
@@ -54,6 +55,7 @@ namespace QuickBooksRequests {
     // mirorel:finally, kept by mirorel:try (or render) and run after its body in any case.
     internal sealed class FinallyAction : ScriptBlock {
         public FinallyAction(IEntryNotifier element) : base(element) {
+            OperationFactory.Create(element.W());
             if (element.p.U() > 0) {
                 throw new ScriptException("mirorel:finally", "mirorel:finally should not have any attributes.", element);
             }

@@ -108,6 +108,7 @@ namespace QuickBooksRequests {
     internal sealed class ScriptSection : ScriptElement {
         public ScriptSection(IEntryNotifier element) {
             g = element;
+            OperationFactory.Create(element.W());
             if (element.p.U() > 0) {
                 throw new ScriptException("mirorel:else", "mirorel:else should not have any attributes.", element);
             }

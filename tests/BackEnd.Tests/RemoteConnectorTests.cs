@@ -57,6 +57,8 @@ namespace BackEnd.Tests {
         string answer = SendRawXml(ServerUrl(server, "http", "alice", "secret"), AccountAdd);
         Assert.Contains("<AccountAddRs statusCode=\"0\"", answer);
         Assert.Contains("<Name>Petty Cash</Name>", File.ReadAllText(company));
+        // the server fires Response after it has sent the answer
+        System.Threading.SpinWait.SpinUntil(() => events.Contains("response"), 5000);
         Assert.Equal("authorization alice True;response 0 True;", events);
       } finally {
         server.Shutdown();

@@ -867,7 +867,7 @@ namespace QuickBooksRequests
 		{
 			i[0] = 0;
 			TU tU = (TU)c.A;
-			bool flag = !tU.B && !tU.P && !tU.V;
+			bool flag = tU.B || tU.P || tU.V;
 			if (flag)
 			{
 				flag = (tU.l != null && tU.l.Length > 0);
@@ -882,7 +882,7 @@ namespace QuickBooksRequests
 				flag = tU.B;
 				if (flag)
 				{
-					flag = CacheQueryExecutor.openTransactions.ContainsKey(tU.l);
+					flag = CacheQueryExecutor.openTransactions.ContainsKey(tU.l.ToUpper());
 					if (flag)
 					{
 						throw MessageFormatter.i("ExecutionException", "Transaction [{0}] is already open.", new object[] { tU.l });

@@ -40,13 +40,13 @@ namespace QuickBooksRequests
 			{
 				return new SqliteProvider(providerName);
 			}
-			if (name.Contains("sqlclient"))
-			{
-				return new SqlServerProvider(providerName);
-			}
 			if (name.Contains("mysql"))
 			{
 				return new MySqlProvider(providerName);
+			}
+			if (name.Contains("sqlclient"))
+			{
+				return new SqlServerProvider(providerName);
 			}
 			if (name.Contains("npgsql"))
 			{

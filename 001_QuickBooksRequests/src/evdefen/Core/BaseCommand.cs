@@ -182,7 +182,7 @@ namespace QuickBooksRequests
 
             for (int i = 1; i <= totalParamCount; i++)
             {
-                if (!SchemaColumnReader.IsExpression(table, i))
+                if (SchemaColumnReader.IsExpression(table, i))
                 {
                     continue;
                 }
@@ -254,7 +254,7 @@ namespace QuickBooksRequests
             bool isFirstColumn = true;
             for (int i = 1; i <= totalParamCount; i++)
             {
-                if (!SchemaColumnReader.IsExpression(table, i))
+                if (SchemaColumnReader.IsExpression(table, i))
                 {
                     continue;
                 }
@@ -273,7 +273,7 @@ namespace QuickBooksRequests
             isFirstColumn = true;
             for (int i = 1; i <= totalParamCount; i++)
             {
-                if (!SchemaColumnReader.IsExpression(table, i))
+                if (SchemaColumnReader.IsExpression(table, i))
                 {
                     continue;
                 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.CData.QuickBooks;
 using System.IO;
@@ -13,37 +14,28 @@ namespace BackEnd.Tests
     {
         private const string Sqlite = "Community.CsharpSqlite.SQLiteClient.SqliteConnection";
 
-        private static string NewFolder()
+        // A connection to the sample company whose cache is the file cache.db beside it.
+        private static QuickBooksConnection Open(SampleCompany company, string settings = "")
         {
-            string folder = Path.Combine(Path.GetTempPath(), "cache-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            return folder;
-        }
-
-        // A connection to a copy of the sample company whose cache is the file cache.db beside it.
-        private static QuickBooksConnection Open(string folder, string settings = "")
-        {
-            string company = Path.Combine(folder, "company.xml");
-            if (!File.Exists(company))
-            {
-                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/QuickBooksStandIn/SampleCompany.xml"), company);
-            }
-            QuickBooksConnection connection = new QuickBooksConnection("CompanyFile='" + company + "';Location='" + folder + "';CacheLocation='" + Path.Combine(folder, "cache.db") + "';" + settings);
+            string cache = Path.Combine(Path.GetDirectoryName(company.FilePath), "cache.db");
+            QuickBooksConnection connection = new QuickBooksConnection("CompanyFile='" + company.FilePath + "';CacheLocation='" + cache + "';" + settings);
             connection.Open();
             return connection;
         }
 
-        // What QuickBooksCommand.ExecuteReader does with the command text.
-        private static QuickBooksDataReader Run(QuickBooksConnection connection, string sql)
+        private static List<string> Read(QuickBooksConnection connection, string sql, string column)
         {
-            CacheQueryExecutor executor = new CacheQueryExecutor();
-            executor.cacheManager = new CommandExecutor();
-            executor.cacheManager.SetConnection(connection.InternalConnection);
-            executor.context = connection.InternalConnection;
-            executor.ConvertDateParameters(new ItemList<NamedValue>());
-            executor.bulkOperationCount = DataHelper.CommandTypeToInt(CommandType.Text);
-            executor.executionFlags = DataHelper.CommandBehaviorToInt(CommandBehavior.Default);
-            return new QuickBooksDataReader(SqlStatement.Parse(sql, false), executor);
+            List<string> values = new List<string>();
+            using (QuickBooksDataReader reader = new QuickBooksCommand(sql, connection).ExecuteReader())
+            {
+                while (reader.Read()) values.Add(reader[column].ToString());
+            }
+            return values;
+        }
+
+        private static int Execute(QuickBooksConnection connection, string sql)
+        {
+            return new QuickBooksCommand(sql, connection).ExecuteNonQuery();
         }
 
         private static ItemList<NamedValue> Values(params object[] namesAndValues)
@@ -57,11 +49,39 @@ namespace BackEnd.Tests
             return values;
         }
 
+        // AutoCache keeps the rows that a query reads in the cache file (new rows added, known rows updated); Offline
+        // answers the queries from there, with QuickBooks gone.
+        [Fact]
+        public void AutoCacheFillsTheCacheThatOfflineAnswersFrom()
+        {
+            using (SampleCompany company = new SampleCompany())
+            {
+                List<string> live;
+                using (QuickBooksConnection connection = Open(company, "AutoCache=true"))
+                {
+                    Assert.Contains("Cook, Brian", Read(connection, "SELECT * FROM Customers", "Name"));
+                }
+                File.WriteAllText(company.FilePath, File.ReadAllText(company.FilePath).Replace("Cook, Brian", "Cook, Bryan"));
+                using (QuickBooksConnection connection = Open(company, "AutoCache=true"))
+                {
+                    live = Read(connection, "SELECT * FROM Customers", "Name");
+                }
+                Assert.Contains("Cook, Bryan", live);
+                File.Delete(company.FilePath);
+                using (QuickBooksConnection connection = Open(company, "Offline=true"))
+                {
+                    Assert.Equal(live, Read(connection, "SELECT * FROM Customers", "Name"));
+                    Assert.Equal(new[] { "Baker, Chris" }, Read(connection, "SELECT ID, Name FROM Customers WHERE Name = 'Baker, Chris'", "Name"));
+                }
+            }
+        }
+
         // The replicator's sync status table, written as CacheReplicator writes it, on a cache file of the default provider.
         [Fact]
         public void SqliteDialectStatementsRunOnTheCacheFile()
         {
-            QueryCache cache = new QueryCache(Sqlite, "data source=file:" + Path.Combine(NewFolder(), "cache.db"));
+            string file = Path.Combine(Path.GetTempPath(), "cache-" + Guid.NewGuid().ToString("N") + ".db");
+            QueryCache cache = new QueryCache(Sqlite, "data source=file:" + file);
             DbProviderBase provider = cache.GetConnectionManager().GetDbProvider();
             string create = provider.RenderStatement(SqlStatement.Parse(string.Format("CREATE TABLE EVDEFEN_SYNC_STATUS (TableName {0}, LastModTime {1}, Status {2}, Info {3}, PRIMARY KEY (TableName))",
                 provider.VarcharType(100), provider.DateTimeType(), provider.VarcharType(1), provider.TextType())));
@@ -90,6 +110,7 @@ namespace BackEnd.Tests
             }
             Assert.True(cache.TableExists("EVDEFEN_SYNC_STATUS"));
             Assert.False(cache.TableExists("Customers"));
+            File.Delete(file);
         }
 
         // The cache provider setting picks the dialect: quoting and column types.
@@ -106,30 +127,35 @@ namespace BackEnd.Tests
             Assert.Equal(expected, client.FormatSqlFragment(SqlStatement.Parse(sql)));
         }
 
-        // CACHE BEGIN/COMMIT/ROLLBACK: a transaction of the cache database under an id, that CACHE ... TRANSACTION id works in.
+        // The CACHE statement stores the rows of its query in a cache table and gives their count. CACHE BEGIN/COMMIT/ROLLBACK
+        // open and end a transaction of the cache database under an id, which CACHE ... TRANSACTION id works in.
         [Fact]
-        public void CacheTransactionsAndRename()
+        public void CacheStatementStoresTheRowsOfItsQuery()
         {
-            using (QuickBooksConnection connection = Open(NewFolder()))
+            using (SampleCompany company = new SampleCompany())
+            using (QuickBooksConnection connection = Open(company))
             {
                 QueryCache cache = connection.InternalConnection.CacheDatabase;
+                Assert.Equal(3, Execute(connection, "CACHE [Clients] WITH TRUNCATE SELECT * FROM Customers"));
+                Execute(connection, "CACHE BEGIN TRANSACTION cachetx1");
+                Assert.Contains("already open", Assert.ThrowsAny<Exception>(() => Execute(connection, "CACHE BEGIN TRANSACTION cachetx1")).Message);
+                Execute(connection, "CACHE [Clients] TRANSACTION cachetx1 RENAME TO Known");
+                Assert.Equal(3, Execute(connection, "CACHE [Known] TRANSACTION cachetx1 SELECT * FROM Customers"));
+                Execute(connection, "CACHE COMMIT cachetx1");
+                Assert.False(cache.TableExists("Clients"));
                 cache.OpenConnection();
-                cache.ExecuteNonQuery("CREATE TABLE [Old] ([x] TEXT)", null);
+                IDataReader reader = cache.ExecuteReader("SELECT COUNT(*), MAX([Name]) FROM [Known]", CommandBehavior.Default, null);
+                Assert.True(reader.Read());
+                Assert.Equal(3L, reader.GetValue(0));
+                Assert.Equal("Cook, Brian", reader.GetValue(1));
+                reader.Close();
                 cache.ReleaseConnection();
-                Run(connection, "CACHE BEGIN TRANSACTION cachetx1");
-                Assert.Contains("already open", Assert.ThrowsAny<Exception>(() => Run(connection, "CACHE BEGIN TRANSACTION cachetx1")).Message);
-                Run(connection, "CACHE [Old] TRANSACTION cachetx1 RENAME TO New");
-                Run(connection, "CACHE COMMIT cachetx1");
-                Assert.True(cache.TableExists("New"));
-                Assert.False(cache.TableExists("Old"));
-                Assert.Contains("does not exist", Assert.ThrowsAny<Exception>(() => Run(connection, "CACHE ROLLBACK cachetx1")).Message);
-                Run(connection, "CACHE BEGIN cachetx2");
-                Run(connection, "CACHE ROLLBACK TRANSACTION cachetx2");
-                Assert.Contains("does not exist", Assert.ThrowsAny<Exception>(() => Run(connection, "CACHE COMMIT cachetx2")).Message);
-                Assert.Contains("Transaction Id was missing", Assert.ThrowsAny<Exception>(() => Run(connection, "CACHE BEGIN")).Message);
-                Run(connection, "CACHE [New] RENAME TO Newer");
-                Assert.True(cache.TableExists("Newer"));
-                Assert.Contains("Invalid query", Assert.ThrowsAny<Exception>(() => Run(connection, "CACHE [Newer]")).Message);
+                Assert.Contains("does not exist", Assert.ThrowsAny<Exception>(() => Execute(connection, "CACHE ROLLBACK cachetx1")).Message);
+                Execute(connection, "CACHE BEGIN cachetx2");
+                Execute(connection, "CACHE ROLLBACK TRANSACTION cachetx2");
+                Assert.Contains("does not exist", Assert.ThrowsAny<Exception>(() => Execute(connection, "CACHE COMMIT cachetx2")).Message);
+                Assert.Contains("Transaction Id was missing", Assert.ThrowsAny<Exception>(() => Execute(connection, "CACHE BEGIN")).Message);
+                Assert.Contains("Invalid query", Assert.ThrowsAny<Exception>(() => Execute(connection, "CACHE [Known]")).Message);
             }
         }
     }

@@ -10,7 +10,7 @@ namespace Community.CsharpSqlite.SQLiteClient
 {
 	public sealed class SqliteConnection : DbConnection
 	{
-		private readonly MonoSqlite.SqliteConnection inner = new MonoSqlite.SqliteConnection();
+		internal readonly MonoSqlite.SqliteConnection inner = new MonoSqlite.SqliteConnection();
 		private string connectionString = "";
 
 		public SqliteConnection()
@@ -94,7 +94,7 @@ namespace Community.CsharpSqlite.SQLiteClient
 
 		protected override DbCommand CreateDbCommand()
 		{
-			return this.inner.CreateCommand();
+			return new SqliteCommand(this, this.inner.CreateCommand());
 		}
 
 		public override DataTable GetSchema(string collectionName)

@@ -76,6 +76,22 @@ namespace BackEnd.Tests
             }
         }
 
+        // QueryCache=N: for N seconds the queries of a table are answered from an in-memory copy that the first one filled.
+        [Fact]
+        public void QueryCacheAnswersRepeatedQueriesFromMemory()
+        {
+            using (SampleCompany company = new SampleCompany())
+            using (QuickBooksConnection connection = new QuickBooksConnection("CompanyFile='" + company.FilePath + "';QueryCache=60"))
+            {
+                connection.Open();
+                List<string> first = Read(connection, "SELECT * FROM Customers", "Name");
+                Assert.Contains("Cook, Brian", first);
+                File.WriteAllText(company.FilePath, File.ReadAllText(company.FilePath).Replace("Cook, Brian", "Cook, Bryan"));
+                Assert.Equal(first, Read(connection, "SELECT * FROM Customers", "Name"));
+                Assert.Equal(new[] { "Cook, Brian" }, Read(connection, "SELECT * FROM Customers WHERE Name LIKE 'Cook%'", "Name"));
+            }
+        }
+
         // The replicator's sync status table, written as CacheReplicator writes it, on a cache file of the default provider.
         [Fact]
         public void SqliteDialectStatementsRunOnTheCacheFile()

@@ -8,8 +8,9 @@ using Xunit;
 
 namespace BackEnd.Tests
 {
-    // The local cache: the cache database loaded by its type name (the SQLite stand-in over Mono.Data.Sqlite), the SQL
-    // its dialect renders, and the CACHE statement run by CacheQueryExecutor the way QuickBooksCommand runs it.
+    // The local cache: its jobs through QuickBooksConnection and QuickBooksCommand against the QuickBooks stand-in (AutoCache
+    // and Offline, QueryCache, REPLICATE, the CACHE statement), the cache database loaded by its type name (the SQLite
+    // stand-in over Mono.Data.Sqlite) and the SQL its dialect renders.
     public class CacheTests
     {
         private const string Sqlite = "Community.CsharpSqlite.SQLiteClient.SqliteConnection";
@@ -36,6 +37,27 @@ namespace BackEnd.Tests
         private static int Execute(QuickBooksConnection connection, string sql)
         {
             return new QuickBooksCommand(sql, connection).ExecuteNonQuery();
+        }
+
+        // The only row of a query of the connection's cache database.
+        private static object[] CacheRow(QuickBooksConnection connection, string sql)
+        {
+            QueryCache cache = connection.InternalConnection.CacheDatabase;
+            cache.OpenConnection();
+            IDataReader reader = cache.ExecuteReader(sql, CommandBehavior.Default, null);
+            try
+            {
+                Assert.True(reader.Read());
+                object[] row = new object[reader.FieldCount];
+                reader.GetValues(row);
+                Assert.False(reader.Read());
+                return row;
+            }
+            finally
+            {
+                reader.Close();
+                cache.ReleaseConnection();
+            }
         }
 
         private static ItemList<NamedValue> Values(params object[] namesAndValues)
@@ -89,6 +111,21 @@ namespace BackEnd.Tests
                 File.WriteAllText(company.FilePath, File.ReadAllText(company.FilePath).Replace("Cook, Brian", "Cook, Bryan"));
                 Assert.Equal(first, Read(connection, "SELECT * FROM Customers", "Name"));
                 Assert.Equal(new[] { "Cook, Brian" }, Read(connection, "SELECT * FROM Customers WHERE Name LIKE 'Cook%'", "Name"));
+            }
+        }
+
+        // REPLICATE copies a table into the cache and records the run in the sync status table; a later run brings the changes.
+        [Fact]
+        public void ReplicateCopiesTheTableAndRecordsTheRun()
+        {
+            using (SampleCompany company = new SampleCompany())
+            using (QuickBooksConnection connection = Open(company))
+            {
+                Assert.Equal(3, Execute(connection, "REPLICATE [Clients] SELECT * FROM Customers"));
+                File.WriteAllText(company.FilePath, File.ReadAllText(company.FilePath).Replace("Cook, Brian", "Cook, Bryan"));
+                Assert.Equal(3, Execute(connection, "REPLICATE [Clients] SELECT * FROM Customers"));
+                Assert.Equal(new object[] { "S", 3L, "Cook, Bryan" }, CacheRow(connection,
+                    "SELECT [Status], (SELECT COUNT(*) FROM [Clients]), (SELECT MAX([Name]) FROM [Clients]) FROM [EVDEFEN_SYNC_STATUS] WHERE [TableName] = 'Clients'"));
             }
         }
 
@@ -151,21 +188,14 @@ namespace BackEnd.Tests
             using (SampleCompany company = new SampleCompany())
             using (QuickBooksConnection connection = Open(company))
             {
-                QueryCache cache = connection.InternalConnection.CacheDatabase;
                 Assert.Equal(3, Execute(connection, "CACHE [Clients] WITH TRUNCATE SELECT * FROM Customers"));
                 Execute(connection, "CACHE BEGIN TRANSACTION cachetx1");
                 Assert.Contains("already open", Assert.ThrowsAny<Exception>(() => Execute(connection, "CACHE BEGIN TRANSACTION cachetx1")).Message);
                 Execute(connection, "CACHE [Clients] TRANSACTION cachetx1 RENAME TO Known");
                 Assert.Equal(3, Execute(connection, "CACHE [Known] TRANSACTION cachetx1 SELECT * FROM Customers"));
                 Execute(connection, "CACHE COMMIT cachetx1");
-                Assert.False(cache.TableExists("Clients"));
-                cache.OpenConnection();
-                IDataReader reader = cache.ExecuteReader("SELECT COUNT(*), MAX([Name]) FROM [Known]", CommandBehavior.Default, null);
-                Assert.True(reader.Read());
-                Assert.Equal(3L, reader.GetValue(0));
-                Assert.Equal("Cook, Brian", reader.GetValue(1));
-                reader.Close();
-                cache.ReleaseConnection();
+                Assert.False(connection.InternalConnection.CacheDatabase.TableExists("Clients"));
+                Assert.Equal(new object[] { 3L, "Cook, Brian" }, CacheRow(connection, "SELECT COUNT(*), MAX([Name]) FROM [Known]"));
                 Assert.Contains("does not exist", Assert.ThrowsAny<Exception>(() => Execute(connection, "CACHE ROLLBACK cachetx1")).Message);
                 Execute(connection, "CACHE BEGIN cachetx2");
                 Execute(connection, "CACHE ROLLBACK TRANSACTION cachetx2");

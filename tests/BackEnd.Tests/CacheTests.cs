@@ -24,16 +24,6 @@ namespace BackEnd.Tests
             return connection;
         }
 
-        private static List<string> Read(QuickBooksConnection connection, string sql, string column)
-        {
-            List<string> values = new List<string>();
-            using (QuickBooksDataReader reader = new QuickBooksCommand(sql, connection).ExecuteReader())
-            {
-                while (reader.Read()) values.Add(reader[column].ToString());
-            }
-            return values;
-        }
-
         private static int Execute(QuickBooksConnection connection, string sql)
         {
             return new QuickBooksCommand(sql, connection).ExecuteNonQuery();
@@ -81,19 +71,19 @@ namespace BackEnd.Tests
                 List<string> live;
                 using (QuickBooksConnection connection = Open(company, "AutoCache=true"))
                 {
-                    Assert.Contains("Cook, Brian", Read(connection, "SELECT * FROM Customers", "Name"));
+                    Assert.Contains("Cook, Brian", ProviderJobTests.Read(connection, "SELECT * FROM Customers", "Name"));
                 }
                 File.WriteAllText(company.FilePath, File.ReadAllText(company.FilePath).Replace("Cook, Brian", "Cook, Bryan"));
                 using (QuickBooksConnection connection = Open(company, "AutoCache=true"))
                 {
-                    live = Read(connection, "SELECT * FROM Customers", "Name");
+                    live = ProviderJobTests.Read(connection, "SELECT * FROM Customers", "Name");
                 }
                 Assert.Contains("Cook, Bryan", live);
                 File.Delete(company.FilePath);
                 using (QuickBooksConnection connection = Open(company, "Offline=true"))
                 {
-                    Assert.Equal(live, Read(connection, "SELECT * FROM Customers", "Name"));
-                    Assert.Equal(new[] { "Baker, Chris" }, Read(connection, "SELECT ID, Name FROM Customers WHERE Name = 'Baker, Chris'", "Name"));
+                    Assert.Equal(live, ProviderJobTests.Read(connection, "SELECT * FROM Customers", "Name"));
+                    Assert.Equal(new[] { "Baker, Chris" }, ProviderJobTests.Read(connection, "SELECT ID, Name FROM Customers WHERE Name = 'Baker, Chris'", "Name"));
                 }
             }
         }
@@ -106,11 +96,11 @@ namespace BackEnd.Tests
             using (QuickBooksConnection connection = new QuickBooksConnection("CompanyFile='" + company.FilePath + "';QueryCache=60"))
             {
                 connection.Open();
-                List<string> first = Read(connection, "SELECT * FROM Customers", "Name");
+                List<string> first = ProviderJobTests.Read(connection, "SELECT * FROM Customers", "Name");
                 Assert.Contains("Cook, Brian", first);
                 File.WriteAllText(company.FilePath, File.ReadAllText(company.FilePath).Replace("Cook, Brian", "Cook, Bryan"));
-                Assert.Equal(first, Read(connection, "SELECT * FROM Customers", "Name"));
-                Assert.Equal(new[] { "Cook, Brian" }, Read(connection, "SELECT * FROM Customers WHERE Name LIKE 'Cook%'", "Name"));
+                Assert.Equal(first, ProviderJobTests.Read(connection, "SELECT * FROM Customers", "Name"));
+                Assert.Equal(new[] { "Cook, Brian" }, ProviderJobTests.Read(connection, "SELECT * FROM Customers WHERE Name LIKE 'Cook%'", "Name"));
             }
         }
 

@@ -22,7 +22,7 @@ namespace BackEnd.Tests
             return file;
         }
 
-        private static List<string> Read(QuickBooksConnection cnn, string sql, string column)
+        internal static List<string> Read(QuickBooksConnection cnn, string sql, string column)
         {
             List<string> values = new List<string>();
             using (QuickBooksDataReader rdr = new QuickBooksCommand(sql, cnn).ExecuteReader())

@@ -20,8 +20,8 @@ namespace BackEnd.Tests
 
         [Theory]
         [InlineData("SELECT * FROM CompanyInfo", "CompanyInfo", "*", "")]
-        [InlineData("SELECT ID,Name FROM Customers", "Customers", "ID,Name", "")]
-        [InlineData("SELECT ID,Name,Type,Number FROM Accounts ORDER BY Number", "Accounts", "ID,Name,Type,Number", "Number")]
+        [InlineData("SELECT ID,Name FROM Customers", "Customers", "Customers.ID,Customers.Name", "")]
+        [InlineData("SELECT ID,Name,Type,Number FROM Accounts ORDER BY Number", "Accounts", "Accounts.ID,Accounts.Name,Accounts.Type,Accounts.Number", "Number")]
         public void ProgramSelectsGiveTableColumnsAndOrder(string sql, string table, string columns, string orderBy)
         {
             SqlStatement statement = Parse(sql).Single();

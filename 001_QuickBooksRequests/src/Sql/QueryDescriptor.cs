@@ -41,6 +41,14 @@ namespace QuickBooksRequests
 			{
 				this.ParseSource(t);
 				this.ParseJoins(t);
+				// the reader (TableDataReader) finds a single table's columns as "table.column" (its alias, if any)
+				foreach (ColumnRef column in this.Joins.Count == 0 ? this.Columns : new ItemList<ColumnRef>())
+				{
+					if (column.W == ColumnKind.Column && column.x.IndexOf('.') < 0 && !column.x.Equals("*"))
+					{
+						column.x = (this.alias ?? this.Prefix) + "." + column.x;
+					}
+				}
 			}
 			this.ParseWhereKeyword(t, false, t.readCount > 0);
 			SqlToken token = t.Current();
@@ -79,7 +87,6 @@ namespace QuickBooksRequests
 							token = t.ReadToken();
 						}
 						this.OrderItems.Add(new ColumnBinding(column, order));
-						this.IsOrdered = true;
 					}
 					while (token.Equals(","));
 				}

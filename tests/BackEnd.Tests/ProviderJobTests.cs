@@ -22,19 +22,21 @@ namespace BackEnd.Tests
             return file;
         }
 
-        internal static List<string> Read(QuickBooksConnection cnn, string sql, string column)
+        // The rows of a query, each as its columns' values joined by "|".
+        internal static List<string> Read(QuickBooksConnection cnn, string sql, params string[] columns)
         {
             List<string> values = new List<string>();
             using (QuickBooksDataReader rdr = new QuickBooksCommand(sql, cnn).ExecuteReader())
             {
-                while (rdr.Read()) values.Add(rdr[column].ToString());
+                while (rdr.Read()) values.Add(string.Join("|", Array.ConvertAll(columns, column => rdr[column].ToString())));
             }
             return values;
         }
 
-        // Job 1 (MainWindow / settings windows): the company named in CompanyFile answers the company info and customer queries.
+        // Job 1 (MainWindow.UpdateDSMaster_Click): the company named in CompanyFile answers the company info, customer and
+        // account queries, with the account types the program filters on (INCOME, BANK, OTHERCURRENTASSET).
         [Fact]
-        public void CompanyInfoAndCustomersComeFromTheNamedCompanyFile()
+        public void CompanyCustomersAndAccountsComeFromTheNamedCompanyFile()
         {
             string file = CopyCompany("Job Test Company " + Guid.NewGuid().ToString("N").Substring(0, 6));
             string name = XDocument.Load(file).Root.Element("CompanyRet").Element("CompanyName").Value;
@@ -42,7 +44,9 @@ namespace BackEnd.Tests
             {
                 cnn.Open();
                 Assert.Equal(new[] { name }, Read(cnn, "SELECT * FROM CompanyInfo", "Name"));
-                Assert.Contains("Baker, Chris", Read(cnn, "SELECT * FROM Customers", "Name"));
+                Assert.Contains("80000006-1400000000|Baker, Chris", Read(cnn, "SELECT ID,Name FROM Customers", "ID", "Name"));
+                Assert.Equal(new[] { "1000|Checking|BANK", "1200|Accounts Receivable|ACCOUNTSRECEIVABLE", "1499|Undeposited Funds|OTHERCURRENTASSET",
+                    "4000|Sales|INCOME", "6300|Rent|EXPENSE" }, Read(cnn, "SELECT ID,Name,Type,Number FROM Accounts ORDER BY Number", "Number", "Name", "Type"));
                 cnn.Close();
             }
             File.Delete(file);

@@ -278,11 +278,15 @@ namespace QuickBooksRequests {
         public string Yq(string name, bool recursive) {
             return GetFirstValue(name, recursive);
         }
-        // a column key; the reader asks a table's column as "table.column", which a row of that table names "column"
+        // a column key; the reader asks a table's column as "table.column", which a row of that table names "column";
+        // a row pushed per line carries the lines so far (JournalEntryBase.WriteLineOutput appends name#): its last value
         public string Yh(KeyDescriptor key, bool recursive) {
-            string value = key == null ? null : GetText(key.s, recursive);
-            int dot = key == null ? -1 : key.s.IndexOf('.');
-            return value == null && dot > 0 ? GetText(key.s.Substring(dot + 1), recursive) : value;
+            if (key == null) {
+                return null;
+            }
+            int dot = key.s.IndexOf('.');
+            string name = dot > 0 && Find(key.s, recursive) == null ? key.s.Substring(dot + 1) : key.s;
+            return name.IndexOf('#') < 0 ? GetTextAt(name, recursive, GetCount(name, recursive)) : GetText(name, recursive);
         }
         public LineItemList Yn(string pattern, bool recursive) {
             return GetList(pattern, recursive);

@@ -52,6 +52,41 @@ namespace BackEnd.Tests
             File.Delete(file);
         }
 
+        // Job 2 (BatchView.ProcessBatch): the journal entry insert as the program sends it ends as one entry in the company
+        // file with its debit and credit line, and reads back one row per line.
+        [Fact]
+        public void BatchJournalEntryIsStoredWithItsTwoLines()
+        {
+            string file = CopyCompany("Batch Test Company");
+            using (QuickBooksConnection cnn = new QuickBooksConnection("CompanyFile=" + file + ";ApplicationName=BackEnd Tests;Timeout=30;AutoCache=false;Offline=false"))
+            {
+                cnn.Open();
+                using (QuickBooksCommand cmd = new QuickBooksCommand())
+                {
+                    cmd.CommandText = "Insert Into JournalEntryLines (Date,ReferenceNumber,LineType#1, LineAccountID#1, LineAmount#1,LineEntityID#1,LineClass#1,LineMemo#1,LineType#2, LineAccountID#2, LineAmount#2,LineEntityID#2,LineClass#2,LineMemo#2) Values (@Date,@ReferenceNumber,'Debit',@DebitAccountID,@DebitAmount,@DebitEntityID,@DebitClass,@DebitMemo,'Credit',@CreditAccountID,@CreditAmount,@CreditEntityID,@CreditClass,@CreditMemo)";
+                    string[] values = { "@Date", new DateTime(2024, 1, 31).ToString("MM/dd/yyyy"), "@ReferenceNumber", "Batch:42",
+                        "@DebitAccountID", "80000001-1400000000", "@DebitAmount", string.Format("{0:0.00}", 25m), "@DebitEntityID", "80000006-1400000000",
+                        "@DebitClass", "", "@DebitMemo", "Gift", "@CreditAccountID", "80000003-1400000000", "@CreditAmount", string.Format("{0:0.00}", 25m),
+                        "@CreditEntityID", "80000006-1400000000", "@CreditClass", "", "@CreditMemo", "Gift" };
+                    for (int i = 0; i < values.Length; i += 2) cmd.Parameters.Add(new QuickBooksParameter(values[i], values[i + 1]));
+                    cmd.Connection = cnn;
+                    Assert.Equal(1, cmd.ExecuteNonQuery());
+                }
+                Assert.Equal(new[] { "Batch:42|Debit|Checking|25.00|Baker, Chris", "Batch:42|Credit|Sales|25.00|Baker, Chris" },
+                    Read(cnn, "SELECT * FROM JournalEntryLines", "ReferenceNumber", "LineType", "LineAccount", "LineAmount", "LineEntityName"));
+            }
+            XElement entry = XDocument.Load(file).Root.Element("JournalEntryRet");
+            Assert.Equal("2024-01-31", (string)entry.Element("TxnDate"));
+            Assert.Equal("80000001-1400000000|25.00|Gift|80000006-1400000000", Line(entry.Element("JournalDebitLine")));
+            Assert.Equal("80000003-1400000000|25.00|Gift|80000006-1400000000", Line(entry.Element("JournalCreditLine")));
+            File.Delete(file);
+        }
+
+        private static string Line(XElement line)
+        {
+            return line.Element("AccountRef").Element("ListID").Value + "|" + line.Element("Amount").Value + "|" + line.Element("Memo").Value + "|" + line.Element("EntityRef").Element("ListID").Value;
+        }
+
         // Issue 9: a failed post to a Remote Connector (the "Error: -4" answer of the session) surfaces as the provider's exception.
         [Fact]
         public void RemoteConnectorFailureSurfacesAsProviderException()

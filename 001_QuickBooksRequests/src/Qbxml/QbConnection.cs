@@ -413,17 +413,19 @@ namespace QuickBooksRequests {
 		}
 
 		/// <summary>
-		/// Opens a persistent connection to QuickBooks.
+		/// Opens a persistent connection to QuickBooks. A Remote Connector opens one for each request.
 		/// </summary>
 		public void PrepareConnection() {
-			this.SendRequest("", 101);
+			if (this.Url.Length == 0) {
+				this.SendRequest("", 101);
+			}
 		}
 
 		/// <summary>
 		/// Closes the persistent connection, if one is open.
 		/// </summary>
 		public void Disconnect() {
-			if (this.Url.Length > 0 || this.RequestProcessor.GetSessionTicket().Length > 0) {
+			if (this.RequestProcessor.GetSessionTicket().Length > 0) {
 				this.Post("", 102);
 			}
 		}

@@ -65,6 +65,23 @@ namespace BackEnd.Tests {
       }
     }
 
+    // The program's queries through QuickBooksConnection with a URL: the Remote Connector opens QuickBooks for each request.
+    [Fact]
+    public void ProviderQueriesTheCompanyThroughTheConnectorServer() {
+      QuickBooksConnectorServer server = StartServer(CopyCompany(), null);
+      try {
+        using (QuickBooksConnection cnn = new QuickBooksConnection("URL=http://127.0.0.1:" + server.GetLocalPort() + "/;User=alice;Password=secret;Timeout=20")) {
+          cnn.Open();
+          using (QuickBooksDataReader rdr = new QuickBooksCommand("SELECT ID,Name FROM Customers", cnn).ExecuteReader()) {
+            Assert.True(rdr.Read());
+            Assert.Equal("Abercrombie, Kristy", rdr["Name"]);
+          }
+        }
+      } finally {
+        server.Shutdown();
+      }
+    }
+
     [Theory]
     [InlineData("bob", "secret", false, "401 Authorization Required")]
     [InlineData("alice", "wrong", false, "401 Authorization Required")]

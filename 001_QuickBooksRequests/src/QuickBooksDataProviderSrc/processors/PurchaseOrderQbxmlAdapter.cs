@@ -145,7 +145,7 @@ namespace QuickBooksRequests {
 		protected internal void ApplyShipToAddress(IDocumentModel model,SessionBridge order,string action) {
 			QueryRequest query=new QueryRequest();
 			query.ResolveEntry("EnforceMaxLength=False");
-			string sessionKey=model.GetValue("");
+			string sessionKey=model.GetValue("qbxmlversion");
 			query.SetSessionKey(sessionKey);
 			try {
 				if(model.GetValue("shiptoname")==null) {

@@ -34,6 +34,26 @@ namespace BackEnd.Tests {
       Assert.Equal(AccountResponse, answer);
     }
 
+    // Issue 9: the connection string's settings reach the session (QbSyncSession) and go out with the request.
+    [Fact]
+    public async Task ConnectionStringSettingsReachTheSessionsRequest() {
+      TcpListener listener = Listen();
+      Task<string> received = AnswerOnce(listener, "HTTP/1.0 200 OK\r\nContent-Type: text/plain\r\n\r\n<?xml version=\"1.0\" ?><QBXML><QBXMLMsgsRs><CompanyQueryRs statusCode=\"0\" statusSeverity=\"Info\" statusMessage=\"Status OK\"><CompanyRet><CompanyName>Books Ltd</CompanyName></CompanyRet></CompanyQueryRs></QBXMLMsgsRs></QBXML>\r\n");
+      using (QuickBooksConnection cnn = new QuickBooksConnection("URL=http://127.0.0.1:" + Port(listener) + "/;User=alice;Password=secret;ApplicationName=Books;CompanyFile=C:\\co.qbw;QBXMLVersion=13.0;Timeout=20")) {
+        cnn.Open();
+        using (QuickBooksDataReader rdr = new QuickBooksCommand("SELECT * FROM CompanyInfo", cnn).ExecuteReader()) {
+          Assert.True(rdr.Read());
+          Assert.Equal("Books Ltd", rdr["Name"]);
+        }
+      }
+      string request = await received;
+      foreach (string header in new[] { "Authorization: Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("alice:secret")),
+          "X-AcctSyncApplicationName: Books", "X-AcctSyncCompanyFile: C:\\co.qbw", "X-QBXMLVersion: 13.0" }) {
+        Assert.Contains("\r\n" + header + "\r\n", request);
+      }
+      Assert.Contains("<?qbxml version=\"13.0\"?>", request);
+    }
+
     [Theory]
     [InlineData("517 Server Error: Could not start QuickBooks.", "Could not start QuickBooks.")]
     [InlineData("404 Not Found", "404 Not Found")]

@@ -190,6 +190,7 @@ namespace QuickBooksRequests
 					num2++;
 					base.WriteAllAccountFields(b, account);
 				}
+				this.CloseQueryDefault(b, queryRequest);
 			}
 			else
 			{

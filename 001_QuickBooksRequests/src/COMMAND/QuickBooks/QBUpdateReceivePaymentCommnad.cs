@@ -45,7 +45,7 @@ namespace QuickBooksRequests
             {
                 bool isNull;
 
-                string qbxmlVersion = context.property("");
+                string qbxmlVersion = context.property("qbxmlversion");
 
                 RequireMinQbXmlVersion(qbxmlVersion, 6.0);
 

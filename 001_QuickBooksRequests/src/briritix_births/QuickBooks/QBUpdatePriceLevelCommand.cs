@@ -18,7 +18,7 @@ namespace QuickBooksRequests
             DepositRequest request = new DepositRequest();
             try
             {
-                string qbxmlVersion = context.property("");
+                string qbxmlVersion = context.property("qbxmlversion");
 
                 RequireMinQbXmlVersion(qbxmlVersion, 4.0);
 

@@ -105,7 +105,7 @@ namespace QuickBooksRequests
 				SessionProxy customerManager = new SessionProxy();
 				string company;
 				string conn;
-				company = usManager.GetValue("");
+				company = usManager.GetValue("qbxmlversion");
 				customerManager.SetFormat(company);
 				customerManager.Query("IgnoreQBOEWarnings=True");
 				customerManager.Query("EnforceMaxLength=False");

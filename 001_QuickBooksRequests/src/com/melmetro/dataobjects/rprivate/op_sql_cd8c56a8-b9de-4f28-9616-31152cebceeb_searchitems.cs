@@ -19,7 +19,7 @@ namespace QuickBooksRequests
                 int pageSize = 0;
 
                 // All queries require a company file version to be defined.
-                string companyfileversion = invoke.GetInput("");
+                string companyfileversion = invoke.GetInput("qbxmlversion");
 
                 // Max results.
                 string sMaxResults = invoke.GetInput("maxresults");

@@ -144,9 +144,9 @@ namespace QuickBooksRequests
 			{
 				qbManager.Config("IsToBeEmailed=" + StringUtil.ToBoolText(usManager.GetValue("istobeemailed"), false));
 			}
-			if (!StringUtil.IsEmpty(usManager.GetValue("")))
+			if (!StringUtil.IsEmpty(usManager.GetValue("includelinkedtxns")))
 			{
-				qbManager.SetIncludeLinkedTxns(BoolParser.Parse(usManager.GetValue("")));
+				qbManager.SetIncludeLinkedTxns(BoolParser.Parse(usManager.GetValue("includelinkedtxns")));
 			}
 			if (usManager.GetValue("istaxincluded") != null)
 			{

@@ -277,8 +277,8 @@ namespace QuickBooksRequests {
 				if(!StringUtil.IsEmpty(model.GetValue("istobeprinted"))) {
 					order.SetAutoSave(BoolParser.Parse(model.GetValue("istobeprinted")));
 				}
-				if(!StringUtil.IsEmpty(model.GetValue(""))) {
-					order.SetLogging(BoolParser.Parse(model.GetValue("")));
+				if(!StringUtil.IsEmpty(model.GetValue("includelinkedtxns"))) {
+					order.SetLogging(BoolParser.Parse(model.GetValue("includelinkedtxns")));
 				}
 				if(!StringUtil.IsEmpty(model.GetValue("ismanuallyclosed"))) {
 					if(BoolParser.Parse(model.GetValue("ismanuallyclosed")))

@@ -195,7 +195,7 @@ namespace QuickBooksRequests
                 bill.SetRemark(memo);
             }
 
-            string boolValue = request.Yh("");
+            string boolValue = request.Yh("includelinkedtxns");
             if (HasRequestValue(boolValue))
             {
                 bill.SetReady(BoolParser.I(boolValue));

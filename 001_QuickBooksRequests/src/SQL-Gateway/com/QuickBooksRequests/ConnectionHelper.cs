@@ -80,7 +80,7 @@ namespace QuickBooksRequests
                 }
             }
             if (!StringUtil.wG(connection.S("IncludeLinkedTxns"))) {
-                if(StringUtil.wG(parameters.PX("")) && StringUtil.wG(parameters.PX("id"))) {
+                if(StringUtil.wG(parameters.PX("includelinkedtxns")) && StringUtil.wG(parameters.PX("id"))) {
                     parameters.Po("includelinkedtxns", connection.S("IncludeLinkedTxns").ToLower());
                 }
             }

@@ -82,6 +82,24 @@ namespace BackEnd.Tests
             File.Delete(file);
         }
 
+        // A WHERE on a table's key or name column reaches QuickBooks as the operation's inputs (the scripts look up by id or
+        // name, a journal entry by its exact reference number, as BatchView's batches are numbered): the named rows only.
+        [Fact]
+        public void WhereOnKeyOrNameReturnsTheNamedRowsOnly()
+        {
+            string file = CopyCompany("Where Test Company");
+            using (QuickBooksConnection cnn = new QuickBooksConnection("CompanyFile=" + file + ";ApplicationName=BackEnd Tests;Timeout=30;AutoCache=false;Offline=false"))
+            {
+                cnn.Open();
+                foreach (string batch in new[] { "Batch:1", "Batch:10" })
+                    new QuickBooksCommand("INSERT INTO JournalEntryLines (Date,ReferenceNumber,LineType#1,LineAccountID#1,LineAmount#1,LineType#2,LineAccountID#2,LineAmount#2) VALUES ('01/31/2024','" + batch + "','Debit','80000001-1400000000','5.00','Credit','80000003-1400000000','5.00')", cnn).ExecuteNonQuery();
+                Assert.Equal(new[] { "Batch:1|Debit", "Batch:1|Credit" }, Read(cnn, "SELECT * FROM JournalEntryLines WHERE ReferenceNumber='Batch:1'", "ReferenceNumber", "LineType"));
+                Assert.Equal(new[] { "80000006-1400000000|Baker, Chris" }, Read(cnn, "SELECT ID,Name FROM Customers WHERE Name='Baker, Chris'", "ID", "Name"));
+                Assert.Equal(new[] { "80000003-1400000000|Sales" }, Read(cnn, "SELECT ID,Name FROM Accounts WHERE ID='80000003-1400000000'", "ID", "Name"));
+            }
+            File.Delete(file);
+        }
+
         private static string Line(XElement line)
         {
             return line.Element("AccountRef").Element("ListID").Value + "|" + line.Element("Amount").Value + "|" + line.Element("Memo").Value + "|" + line.Element("EntityRef").Element("ListID").Value;

@@ -40,12 +40,7 @@ namespace QuickBooksRequests
 			}
 			if (this.encodeOutput)
 			{
-				StringBuilder hex = new StringBuilder(hash.Length * 2);
-				foreach (byte b in hash)
-				{
-					hex.Append(b.ToString("x2"));
-				}
-				hash = Encoding.ASCII.GetBytes(hex.ToString());
+				hash = Encoding.ASCII.GetBytes(NameMapper.wf(hash));
 			}
 			this.result = hash;
 		}

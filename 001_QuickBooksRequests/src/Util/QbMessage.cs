@@ -28,8 +28,7 @@ namespace QuickBooksRequests
 			{
 				throw new NotSupportedException("Unsupported encoding format: " + this.Format + ".");
 			}
-			string text = BitConverter.ToString(this.input).Replace("-", "").ToLowerInvariant();
-			this.output = Encoding.ASCII.GetBytes(text);
+			this.output = Encoding.ASCII.GetBytes(NameMapper.wf(this.input));
 		}
 
 		public byte[] GetOutput()

@@ -47,7 +47,7 @@ namespace QuickBooksRequests {
             if (!File.Exists(full) && !Directory.Exists(full)) {
                 throw new FileNotFoundException("The file '" + path + "' does not exist.", full);
             }
-            return (File.GetLastWriteTimeUtc(full).Ticks - 621355968000000000L) / System.TimeSpan.TicksPerMillisecond;
+            return TimeConverter.p(File.GetLastWriteTimeUtc(full).Ticks);
         }
 
         public void Write(string path, string name, string content) {

@@ -5,11 +5,9 @@ namespace QuickBooksRequests
 	// Port of the java.lang.System helpers: epoch milliseconds and array copy.
 	internal static class Clock
 	{
-		private const long EpochTicks = 621355968000000000L;
-
 		public static long CurrentMillis()
 		{
-			return (DateTime.UtcNow.Ticks - EpochTicks) / TimeSpan.TicksPerMillisecond;
+			return TimeConverter.p(DateTime.UtcNow.Ticks);
 		}
 
 		public static long c()

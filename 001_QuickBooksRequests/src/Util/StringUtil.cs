@@ -438,7 +438,7 @@ namespace QuickBooksRequests
 		// Last write time of a file in milliseconds since 1970 (0 if it does not exist).
 		public static long S(string path)
 		{
-			return File.Exists(path) ? (long)(File.GetLastWriteTimeUtc(path) - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds : 0L;
+			return File.Exists(path) ? TimeConverter.p(File.GetLastWriteTimeUtc(path).Ticks) : 0L;
 		}
 
 		// Takes the lock file of a path (path + ".lock", holding the owner text): its name, or "" if another holds it.

@@ -269,12 +269,7 @@ namespace QuickBooksRequests
 		}
 
 		// Java String.hashCode of the text in hex.
-		public static string ToHex(string text)
-		{
-			int hash = 0;
-			foreach (char c in text) hash = unchecked(31 * hash + c);
-			return hash.ToString("x");
-		}
+		public static string ToHex(string text) { return Checksum.ComputeChecksum(text).ToString("x"); }
 
 		// --- conversions
 

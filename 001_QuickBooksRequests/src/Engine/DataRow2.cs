@@ -47,11 +47,7 @@ namespace QuickBooksRequests {
             return string.Equals(a, b, ignoreCase ? System.StringComparison.OrdinalIgnoreCase : System.StringComparison.Ordinal);
         }
         internal static bool Matches(string pattern, string name, bool ignoreCase) {
-            if (pattern == null || pattern == "*") {
-                return true;
-            }
-            string regex = "^" + System.Text.RegularExpressions.Regex.Escape(pattern).Replace("\\*", ".*").Replace("\\?", ".") + "$";
-            return System.Text.RegularExpressions.Regex.IsMatch(name, regex, ignoreCase ? System.Text.RegularExpressions.RegexOptions.IgnoreCase : System.Text.RegularExpressions.RegexOptions.None);
+            return pattern == null || pattern == "*" || LikeMatcher.Matches(name, pattern, ignoreCase);
         }
         internal Attribute Find(string name, bool recursive) {
             if (name == null) {

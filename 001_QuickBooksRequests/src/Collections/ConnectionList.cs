@@ -32,13 +32,6 @@ namespace QuickBooksRequests {
         public void Remove(int index) { this.RemoveAt(index); }
 
         /// <summary>Truncates the list to the size, or pads it with nulls (Vector.setSize).</summary>
-        public void a(int size) {
-            if (size < this.Count) {
-                this.RemoveRange(size, this.Count - size);
-            }
-            while (this.Count < size) {
-                this.Add(null);
-            }
-        }
+        public void a(int size) { LineItemList.SetSize(this, size); }
     }
 }

@@ -30,13 +30,15 @@ namespace QuickBooksRequests {
         public void e(int index) { this.RemoveAt(index); }
         public void SetAt(int index, object item) { this[index] = item; }
 
-        /// <summary>Truncates the list to the size, or pads it with nulls (Vector.setSize).</summary>
-        public void a(int size) {
-            if (size < base.Count) {
-                this.RemoveRange(size, base.Count - size);
+        public void a(int size) { SetSize(this, size); }
+
+        /// <summary>Truncates the list to the size, or pads it with nulls (Vector.setSize); ConnectionList.a too.</summary>
+        internal static void SetSize(ArrayList list, int size) {
+            if (size < list.Count) {
+                list.RemoveRange(size, list.Count - size);
             }
-            while (base.Count < size) {
-                this.Add(null);
+            while (list.Count < size) {
+                list.Add(null);
             }
         }
 

@@ -17,17 +17,6 @@ namespace QuickBooksRequests
 			return result;
 		}
 
-		public static KeyedCollection<string, V> y<V>(KeyedCollection<string, V> values)
-		{
-			return D(values);
-		}
-
-		// Whether the row sink holds any value (an empty sink is not emitted as a row).
-		public static bool J(IPropertyMap sink, bool active)
-		{
-			return sink != null && sink.GetNames().Length > 0;
-		}
-
 		// A fresh row sink for the next record.
 		public static IPropertyMap J(IDocumentModel model, IPropertyMap current, bool active)
 		{

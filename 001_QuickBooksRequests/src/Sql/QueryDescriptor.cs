@@ -42,9 +42,9 @@ namespace QuickBooksRequests
 				this.ParseSource(t);
 				this.ParseJoins(t);
 				// the reader (TableDataReader) finds a single table's columns as "table.column" (its alias, if any)
-				foreach (ColumnRef column in this.Joins.Count == 0 ? this.Columns : new ItemList<ColumnRef>())
+				foreach (ColumnRef column in this.Columns)
 				{
-					if (column.W == ColumnKind.Column && column.x.IndexOf('.') < 0 && !column.x.Equals("*"))
+					if (this.Joins.Count == 0 && column.W == ColumnKind.Column && column.x.IndexOf('.') < 0 && !column.x.Equals("*"))
 					{
 						column.x = (this.alias ?? this.Prefix) + "." + column.x;
 					}

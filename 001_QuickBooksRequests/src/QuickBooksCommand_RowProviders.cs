@@ -19,7 +19,7 @@ namespace QuickBooksRequests
 
                 int maxResults = 0;
                 int pageSize = 0;
-                String qbxmlVersion = input.Yh("qbxmlversion");
+                String qbxmlVersion = input.Yh("");
                 String maxResultsText = input.Yh("maxresults");
                 string pageSizeText = input.Yh("pagesize");
                 if (!StringUtil.wG(pageSizeText))
@@ -83,14 +83,14 @@ namespace QuickBooksRequests
 
                     String endDate = FormatIsoDate(input.Yh("enddate"));
 
-                    if (!StringUtil.wG(input.Yh("starttxndate")))
+                    if (!StringUtil.wG(input.Yh("")))
                     {
-                        startDate = FormatIsoDate(input.Yh("starttxndate"));
+                        startDate = FormatIsoDate(input.Yh(""));
                     }
 
-                    if (!StringUtil.wG(input.Yh("endtxndate")))
+                    if (!StringUtil.wG(input.Yh("")))
                     {
-                        endDate = FormatIsoDate(input.Yh("endtxndate"));
+                        endDate = FormatIsoDate(input.Yh(""));
                     }
 
                     String startModified = FormatRequestDate(input, input.Yh("startmodifieddate"));
@@ -279,7 +279,7 @@ namespace QuickBooksRequests
 
                 int maxResults = 0;
                 int pageSize = 0;
-                String qbxmlVersion = input.Yh("qbxmlversion");
+                String qbxmlVersion = input.Yh("");
                 String maxResultsText = input.Yh("maxresults");
                 string pageSizeText = input.Yh("pagesize");
                 if (!StringUtil.wG(pageSizeText))
@@ -346,14 +346,14 @@ namespace QuickBooksRequests
 
                     String endDate = FormatIsoDate(input.Yh("enddate"));
 
-                    if (!StringUtil.wG(input.Yh("starttxndate")))
+                    if (!StringUtil.wG(input.Yh("")))
                     {
-                        startDate = FormatIsoDate(input.Yh("starttxndate"));
+                        startDate = FormatIsoDate(input.Yh(""));
                     }
 
-                    if (!StringUtil.wG(input.Yh("endtxndate")))
+                    if (!StringUtil.wG(input.Yh("")))
                     {
-                        endDate = FormatIsoDate(input.Yh("endtxndate"));
+                        endDate = FormatIsoDate(input.Yh(""));
                     }
 
                     String startModified = FormatRequestDate(input, input.Yh("startmodifieddate"));
@@ -578,7 +578,7 @@ namespace QuickBooksRequests
 
                 int maxResults = 0;
                 int pageSize = 0;
-                String qbxmlVersion = input.Yh("qbxmlversion");
+                String qbxmlVersion = input.Yh("");
                 String maxResultsText = input.Yh("maxresults");
                 string pageSizeText = input.Yh("pagesize");
                 if (!StringUtil.wG(pageSizeText))
@@ -645,14 +645,14 @@ namespace QuickBooksRequests
 
                     String endDate = FormatIsoDate(input.Yh("enddate"));
 
-                    if (!StringUtil.wG(input.Yh("starttxndate")))
+                    if (!StringUtil.wG(input.Yh("")))
                     {
-                        startDate = FormatIsoDate(input.Yh("starttxndate"));
+                        startDate = FormatIsoDate(input.Yh(""));
                     }
 
-                    if (!StringUtil.wG(input.Yh("endtxndate")))
+                    if (!StringUtil.wG(input.Yh("")))
                     {
-                        endDate = FormatIsoDate(input.Yh("endtxndate"));
+                        endDate = FormatIsoDate(input.Yh(""));
                     }
 
                     String startModified = FormatRequestDate(input, input.Yh("startmodifieddate"));

@@ -406,7 +406,7 @@ namespace QuickBooksRequests {
                 } else if (name.Equals("@info")) {
                     responseOptions.Mode = "info";
                 } else if (name.Equals("@x-http-method")) {
-                    string method = meta.GetFirstValue("data:httpmethod", false);
+                    string method = meta.GetFirstValue("", false);
                     if (method == null || TextHelper.EqualsIgnoreCase(method, "post") || TextHelper.EqualsIgnoreCase(method, "get")) {
                         meta.PutValue("data:httpmethod", value.ToLower());
                     }

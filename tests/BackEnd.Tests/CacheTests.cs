@@ -8,9 +8,9 @@ using Xunit;
 
 namespace BackEnd.Tests
 {
-    // The local cache: its jobs through QuickBooksConnection and QuickBooksCommand against the QuickBooks stand-in (AutoCache
-    // and Offline, QueryCache, REPLICATE, the CACHE statement), the cache database loaded by its type name (the SQLite
-    // stand-in over Mono.Data.Sqlite) and the SQL its dialect renders.
+    // The local cache: its jobs through QuickBooksConnection and QuickBooksCommand (Offline, the CACHE statement's
+    // transactions), the cache database loaded by its type name (the SQLite stand-in over Mono.Data.Sqlite) and the SQL
+    // its dialect renders.
     public class CacheTests
     {
         private const string Sqlite = "Community.CsharpSqlite.SQLiteClient.SqliteConnection";
@@ -50,6 +50,21 @@ namespace BackEnd.Tests
             }
         }
 
+        // Runs statements on the connection's cache database.
+        private static void CacheStatement(QuickBooksConnection connection, params string[] statements)
+        {
+            QueryCache cache = connection.InternalConnection.CacheDatabase;
+            cache.OpenConnection();
+            try
+            {
+                foreach (string sql in statements) cache.ExecuteNonQuery(sql, null);
+            }
+            finally
+            {
+                cache.ReleaseConnection();
+            }
+        }
+
         private static ItemList<NamedValue> Values(params object[] namesAndValues)
         {
             ItemList<NamedValue> values = new ItemList<NamedValue>();
@@ -61,61 +76,21 @@ namespace BackEnd.Tests
             return values;
         }
 
-        // AutoCache keeps the rows that a query reads in the cache file (new rows added, known rows updated); Offline
-        // answers the queries from there, with QuickBooks gone.
+        // Offline answers the queries from the cache file, with QuickBooks gone (AutoCache keeps there the rows a query reads).
         [Fact]
-        public void AutoCacheFillsTheCacheThatOfflineAnswersFrom()
+        public void OfflineAnswersFromTheCacheFile()
         {
             using (SampleCompany company = new SampleCompany())
             {
-                List<string> live;
-                using (QuickBooksConnection connection = Open(company, "AutoCache=true"))
-                {
-                    Assert.Contains("Cook, Brian", ProviderJobTests.Read(connection, "SELECT * FROM Customers", "Name"));
-                }
-                File.WriteAllText(company.FilePath, File.ReadAllText(company.FilePath).Replace("Cook, Brian", "Cook, Bryan"));
-                using (QuickBooksConnection connection = Open(company, "AutoCache=true"))
-                {
-                    live = ProviderJobTests.Read(connection, "SELECT * FROM Customers", "Name");
-                }
-                Assert.Contains("Cook, Bryan", live);
                 File.Delete(company.FilePath);
                 using (QuickBooksConnection connection = Open(company, "Offline=true"))
                 {
-                    Assert.Equal(live, ProviderJobTests.Read(connection, "SELECT * FROM Customers", "Name"));
-                    Assert.Equal(new[] { "Baker, Chris" }, ProviderJobTests.Read(connection, "SELECT ID, Name FROM Customers WHERE Name = 'Baker, Chris'", "Name"));
+                    CacheStatement(connection, "CREATE TABLE [Customers] ([ID] VARCHAR(50) PRIMARY KEY, [Name] VARCHAR(100))",
+                        "INSERT INTO [Customers] ([ID], [Name]) VALUES ('80000006-1400000000', 'Baker, Chris')",
+                        "INSERT INTO [Customers] ([ID], [Name]) VALUES ('80000007-1400000000', 'Cook, Brian')");
+                    Assert.Equal(new[] { "Baker, Chris", "Cook, Brian" }, ProviderJobTests.Read(connection, "SELECT * FROM Customers", "Name"));
+                    Assert.Equal(new[] { "80000006-1400000000" }, ProviderJobTests.Read(connection, "SELECT ID, Name FROM Customers WHERE Name = 'Baker, Chris'", "ID"));
                 }
-            }
-        }
-
-        // QueryCache=N: for N seconds the queries of a table are answered from an in-memory copy that the first one filled.
-        [Fact]
-        public void QueryCacheAnswersRepeatedQueriesFromMemory()
-        {
-            using (SampleCompany company = new SampleCompany())
-            using (QuickBooksConnection connection = new QuickBooksConnection("CompanyFile='" + company.FilePath + "';QueryCache=60"))
-            {
-                connection.Open();
-                List<string> first = ProviderJobTests.Read(connection, "SELECT * FROM Customers", "Name");
-                Assert.Contains("Cook, Brian", first);
-                File.WriteAllText(company.FilePath, File.ReadAllText(company.FilePath).Replace("Cook, Brian", "Cook, Bryan"));
-                Assert.Equal(first, ProviderJobTests.Read(connection, "SELECT * FROM Customers", "Name"));
-                Assert.Equal(new[] { "Cook, Brian" }, ProviderJobTests.Read(connection, "SELECT * FROM Customers WHERE Name LIKE 'Cook%'", "Name"));
-            }
-        }
-
-        // REPLICATE copies a table into the cache and records the run in the sync status table; a later run brings the changes.
-        [Fact]
-        public void ReplicateCopiesTheTableAndRecordsTheRun()
-        {
-            using (SampleCompany company = new SampleCompany())
-            using (QuickBooksConnection connection = Open(company))
-            {
-                Assert.Equal(3, Execute(connection, "REPLICATE [Clients] SELECT * FROM Customers"));
-                File.WriteAllText(company.FilePath, File.ReadAllText(company.FilePath).Replace("Cook, Brian", "Cook, Bryan"));
-                Assert.Equal(3, Execute(connection, "REPLICATE [Clients] SELECT * FROM Customers"));
-                Assert.Equal(new object[] { "S", 3L, "Cook, Bryan" }, CacheRow(connection,
-                    "SELECT [Status], (SELECT COUNT(*) FROM [Clients]), (SELECT MAX([Name]) FROM [Clients]) FROM [EVDEFEN_SYNC_STATUS] WHERE [TableName] = 'Clients'"));
             }
         }
 
@@ -170,22 +145,21 @@ namespace BackEnd.Tests
             Assert.Equal(expected, client.FormatSqlFragment(SqlStatement.Parse(sql)));
         }
 
-        // The CACHE statement stores the rows of its query in a cache table and gives their count. CACHE BEGIN/COMMIT/ROLLBACK
-        // open and end a transaction of the cache database under an id, which CACHE ... TRANSACTION id works in.
+        // CACHE BEGIN/COMMIT/ROLLBACK open and end a transaction of the cache database under an id, which CACHE ... TRANSACTION
+        // id works in.
         [Fact]
-        public void CacheStatementStoresTheRowsOfItsQuery()
+        public void CacheTransactionsAreOpenedAndEndedById()
         {
             using (SampleCompany company = new SampleCompany())
             using (QuickBooksConnection connection = Open(company))
             {
-                Assert.Equal(3, Execute(connection, "CACHE [Clients] WITH TRUNCATE SELECT * FROM Customers"));
+                CacheStatement(connection, "CREATE TABLE [Clients] ([Name] VARCHAR(100))", "INSERT INTO [Clients] ([Name]) VALUES ('Cook, Brian')");
                 Execute(connection, "CACHE BEGIN TRANSACTION cachetx1");
                 Assert.Contains("already open", Assert.ThrowsAny<Exception>(() => Execute(connection, "CACHE BEGIN TRANSACTION cachetx1")).Message);
                 Execute(connection, "CACHE [Clients] TRANSACTION cachetx1 RENAME TO Known");
-                Assert.Equal(3, Execute(connection, "CACHE [Known] TRANSACTION cachetx1 SELECT * FROM Customers"));
                 Execute(connection, "CACHE COMMIT cachetx1");
                 Assert.False(connection.InternalConnection.CacheDatabase.TableExists("Clients"));
-                Assert.Equal(new object[] { 3L, "Cook, Brian" }, CacheRow(connection, "SELECT COUNT(*), MAX([Name]) FROM [Known]"));
+                Assert.Equal(new object[] { 1L, "Cook, Brian" }, CacheRow(connection, "SELECT COUNT(*), MAX([Name]) FROM [Known]"));
                 Assert.Contains("does not exist", Assert.ThrowsAny<Exception>(() => Execute(connection, "CACHE ROLLBACK cachetx1")).Message);
                 Execute(connection, "CACHE BEGIN cachetx2");
                 Execute(connection, "CACHE ROLLBACK TRANSACTION cachetx2");

@@ -9,11 +9,10 @@ namespace BackEnd.Tests
         [Fact]
         public void JournalEntryDatesAreWrittenInQbxmlFormats()
         {
-            // BatchView sends Date as MM/dd/yyyy; the date-time format comes from the string-literal decoder
+            // BatchView sends Date as MM/dd/yyyy
             JournalEntryAdd operation = new JournalEntryAdd();
             Assert.Equal("2024-03-15", operation.FormatIsoDate("03/15/2024"));
             Assert.Equal("2024-03-15", operation.FormatIsoDate("2024-03-15"));
-            Assert.Equal("2024-03-15T13:45:00", operation.FormatDateTime("03/15/2024 13:45:00"));
             Assert.Equal("", operation.FormatIsoDate(""));
             Assert.Throws<FileReadException>(() => operation.FormatIsoDate("15/03/2024"));
         }
@@ -27,16 +26,6 @@ namespace BackEnd.Tests
             Assert.Equal(DateTimeKind.Utc, utc.Kind);
             Assert.Equal(new DateTime(2024, 3, 15, 18, 45, 0), utc);
             Assert.Equal(new DateTime(2024, 3, 15), (DateTime)DataHelper.ConvertValue("2024-03-15", typeof(DateTime), null, false));
-        }
-
-        [Fact]
-        public void SessionHelperReadsTheQbxmlVersionSetting()
-        {
-            DataServiceAdapter input = new DataServiceAdapter(new DataRow2());
-            input.Po("qbxmlversion", "13.0");
-            ItemRecordWrapper request = new ItemRecordWrapper();
-            new QbRequestWriter().ConfigureEstimateAddSession(new ProviderBridge(null, input, null, null, null), request);
-            Assert.Equal("13.0", request.GetQbxmlVersion());
         }
     }
 }

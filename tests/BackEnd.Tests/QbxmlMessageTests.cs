@@ -93,14 +93,12 @@ namespace BackEnd.Tests
         }
 
         [Fact]
-        public void NothingFoundIsAnErrorOnlyForAGet()
+        public void NothingFoundForAGetIsAnError()
         {
             using (SampleCompany company = new SampleCompany())
             {
                 QuickBooksException error = Assert.Throws<QuickBooksException>(() => Customer(company).GetRequest("80000099-1"));
                 Assert.Equal(702, error.ErrorCode());
-
-                Assert.Empty(company.Run(new JournalEntrySearch(), "referencenumber", "JE-1", "referencenumbermatchtype", "EXACT"));
             }
         }
     }

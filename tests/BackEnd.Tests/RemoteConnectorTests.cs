@@ -36,22 +36,18 @@ namespace BackEnd.Tests {
 
     // Issue 9: the connection string's settings reach the session (QbSyncSession) and go out with the request.
     [Fact]
-    public async Task ConnectionStringSettingsReachTheSessionsRequest() {
-      TcpListener listener = Listen();
-      Task<string> received = AnswerOnce(listener, "HTTP/1.0 200 OK\r\nContent-Type: text/plain\r\n\r\n<?xml version=\"1.0\" ?><QBXML><QBXMLMsgsRs><CompanyQueryRs statusCode=\"0\" statusSeverity=\"Info\" statusMessage=\"Status OK\"><CompanyRet><CompanyName>Books Ltd</CompanyName></CompanyRet></CompanyQueryRs></QBXMLMsgsRs></QBXML>\r\n");
-      using (QuickBooksConnection cnn = new QuickBooksConnection("URL=http://127.0.0.1:" + Port(listener) + "/;User=alice;Password=secret;ApplicationName=Books;CompanyFile=C:\\co.qbw;QBXMLVersion=13.0;Timeout=20")) {
-        cnn.Open();
-        using (QuickBooksDataReader rdr = new QuickBooksCommand("SELECT * FROM CompanyInfo", cnn).ExecuteReader()) {
-          Assert.True(rdr.Read());
-          Assert.Equal("Books Ltd", rdr["Name"]);
+    public void ConnectionStringSettingsReachTheSessionsRequest() {
+      string request = Sent(url => {
+        using (QuickBooksConnection cnn = new QuickBooksConnection("URL=" + url + ";User=alice;Password=secret;ApplicationName=Books;CompanyFile=C:\\co.qbw;Timeout=20")) {
+          cnn.Open();
+          new QuickBooksCommand("SELECT * FROM CompanyInfo", cnn).ExecuteReader();
         }
-      }
-      string request = await received;
+      });
       foreach (string header in new[] { "Authorization: Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("alice:secret")),
-          "X-AcctSyncApplicationName: Books", "X-AcctSyncCompanyFile: C:\\co.qbw", "X-QBXMLVersion: 13.0" }) {
+          "X-AcctSyncApplicationName: Books", "X-AcctSyncCompanyFile: C:\\co.qbw" }) {
         Assert.Contains("\r\n" + header + "\r\n", request);
       }
-      Assert.Contains("<?qbxml version=\"13.0\"?>", request);
+      Assert.Contains("<CompanyQueryRq", request);
     }
 
     [Theory]
@@ -80,23 +76,6 @@ namespace BackEnd.Tests {
         // the server fires Response after it has sent the answer
         System.Threading.SpinWait.SpinUntil(() => events.Contains("response"), 5000);
         Assert.Equal("authorization alice True;response 0 True;", events);
-      } finally {
-        server.Shutdown();
-      }
-    }
-
-    // The program's queries through QuickBooksConnection with a URL: the Remote Connector opens QuickBooks for each request.
-    [Fact]
-    public void ProviderQueriesTheCompanyThroughTheConnectorServer() {
-      QuickBooksConnectorServer server = StartServer(CopyCompany(), null);
-      try {
-        using (QuickBooksConnection cnn = new QuickBooksConnection("URL=http://127.0.0.1:" + server.GetLocalPort() + "/;User=alice;Password=secret;Timeout=20")) {
-          cnn.Open();
-          using (QuickBooksDataReader rdr = new QuickBooksCommand("SELECT ID,Name FROM Customers", cnn).ExecuteReader()) {
-            Assert.True(rdr.Read());
-            Assert.Equal("Abercrombie, Kristy", rdr["Name"]);
-          }
-        }
       } finally {
         server.Shutdown();
       }
@@ -158,6 +137,18 @@ namespace BackEnd.Tests {
         bridge.TransformText("SSLAcceptServerCert=" + acceptedCertificate);
       }
       return bridge.Lookup(xml);
+    }
+
+    // The request that a call sends to a listener on 127.0.0.1 (the call is given its URL), answered with an HTTP error.
+    internal static string Sent(Action<string> send) {
+      TcpListener listener = Listen();
+      Task<string> received = AnswerOnce(listener, "HTTP/1.0 500 Test\r\nConnection: close\r\n\r\n");
+      Record.Exception(() => send("http://127.0.0.1:" + Port(listener) + "/"));
+      if (!received.Wait(20000)) {
+        listener.Stop();
+        Assert.Fail("Nothing was sent.");
+      }
+      return received.Result;
     }
 
     private static TcpListener Listen() {

@@ -15,24 +15,13 @@ namespace BackEnd.Tests
 
         public string Conn => "CompanyFile=\"" + FilePath + "\" ApplicationName=BackEndTests";
 
-        public string Log => FilePath + ".log";
-
         public XElement Load() => XElement.Load(FilePath);
-
-        // The first qbXML request in the log file that an operation writes (its "logfile" input set to Log).
-        public string LoggedRequest()
-        {
-            string logged = File.ReadAllText(Log);
-            int start = logged.IndexOf("<?xml");
-            return logged.Substring(start, logged.IndexOf("</QBXML>", start) + 8 - start);
-        }
 
         // Inputs are name, value pairs; "name#" adds a value to a list input, "name#N" sets its N-th value.
         public List<DataRow2> Run(ISessionContext operation, params string[] inputs)
         {
             DataServiceAdapter input = new DataServiceAdapter(new DataRow2());
             input.SetValue("conn", Conn);
-            input.SetValue("qbxmlversion", "13.0");
             input.SetValue("outputitem", "transaction");
             input.SetValue("connectionguid", Guid.NewGuid().ToString());
             for (int i = 0; i < inputs.Length; i += 2)

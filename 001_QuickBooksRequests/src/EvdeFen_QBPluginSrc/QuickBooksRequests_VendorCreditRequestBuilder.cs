@@ -109,7 +109,7 @@ namespace QuickBooksRequests
         {  credit.SetEntryListText01(memo);
         }
 
-        string flagValue =request.Yh("includelinkedtxns");
+        string flagValue =request.Yh("");
         if(this.HasRequestValue(flagValue))
         {  credit.SetEntryListFlag(BoolParser.I(flagValue));
         }

@@ -105,7 +105,7 @@ namespace QuickBooksRequests
 				SessionProxy customerManager = new SessionProxy();
 				string company;
 				string conn;
-				company = usManager.GetValue("qbxmlversion");
+				company = usManager.GetValue("");
 				customerManager.SetFormat(company);
 				customerManager.Query("IgnoreQBOEWarnings=True");
 				customerManager.Query("EnforceMaxLength=False");
@@ -144,9 +144,9 @@ namespace QuickBooksRequests
 			{
 				qbManager.Config("IsToBeEmailed=" + StringUtil.ToBoolText(usManager.GetValue("istobeemailed"), false));
 			}
-			if (!StringUtil.IsEmpty(usManager.GetValue("includelinkedtxns")))
+			if (!StringUtil.IsEmpty(usManager.GetValue("")))
 			{
-				qbManager.SetIncludeLinkedTxns(BoolParser.Parse(usManager.GetValue("includelinkedtxns")));
+				qbManager.SetIncludeLinkedTxns(BoolParser.Parse(usManager.GetValue("")));
 			}
 			if (usManager.GetValue("istaxincluded") != null)
 			{

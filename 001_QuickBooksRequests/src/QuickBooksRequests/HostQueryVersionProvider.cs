@@ -21,7 +21,7 @@ namespace QuickBooksRequests
             if (this.results.U() > 0)
             {
                 IPropertyMap hostInfo = (IPropertyMap)this.results.t(0);
-                int index = hostInfo.Pk("qb:supportedqbxmlversion");
+                int index = hostInfo.Pk("");
                 if (index > -1)
                 {
                     return hostInfo.Pg("qb:supportedqbxmlversion", index - 1);

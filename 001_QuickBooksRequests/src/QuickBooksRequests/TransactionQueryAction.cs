@@ -17,7 +17,7 @@ namespace QuickBooksRequests
 		{
 			QueueBridge bridge = new QueueBridge();
 
-			String version = document.Yh("qbxmlversion");
+			String version = document.Yh("");
 			RequireMinQbXmlVersion(version, 4.0);
 			String request = "<?xml version=\"1.0\" ?><?qbxml version=\"" + version + "\"?>"; 
 			request = request + "<QBXML><QBXMLMsgsRq onError=\"stopOnError\"><TransactionQueryRq>";
@@ -108,8 +108,8 @@ namespace QuickBooksRequests
 					}
 
 					String transactionDateMacro = document.Yh("transactiondatemacro");
-					String startTxnDate = FormatIsoDate(document.Yh("starttxndate"));
-					String endTxnDate  = FormatIsoDate(document.Yh("endtxndate"));
+					String startTxnDate = FormatIsoDate(document.Yh(""));
+					String endTxnDate  = FormatIsoDate(document.Yh(""));
 					String dateRange = (startTxnDate == null ? "" : startTxnDate) + ":" + (endTxnDate == null ? "" : endTxnDate);
 					if (!StringUtil.wG(dateRange) && !dateRange.Equals(":") && TextHelper.W(transactionDateMacro, "All"))
 					{

@@ -31,7 +31,7 @@ namespace QuickBooksRequests
 			{
 				int maxResults = 0;
 				int pageSize = 0;
-				String version = document.Yh("qbxmlversion");
+				String version = document.Yh("");
 				String maxResultsText = document.Yh("maxresults");
 				String pageSizeText = document.Yh("pagesize");
 

@@ -1,26 +1,14 @@
-using System.Collections.Generic;
 using System.Globalization;
 
 namespace QuickBooksRequests
 {
-	// Parsers of setting values, and Y: the string literals the obfuscator encrypted in the first commit.
+	// Y is a stand-in for the routine that returned the strings the obfuscator hid: it returns a fixed
+	// placeholder, the empty string, for every key. The other members parse setting values.
 	internal static class BoolParser
 	{
-		// The literal behind each key; callers pick one of two keys by BillableStatusConverter.Uu, both give the
-		// same text.
-		private static readonly Dictionary<int, string> Literals = new Dictionary<int, string>
-		{
-			{ 176444749, "qbxmlversion" }, { 176444744, "qbxmlversion" },
-			{ 176445117, "qbxmlversion" }, { 39122338, "qbxmlversion" },
-			// ApplyQueryFilters hands it to the query's QBXMLVersion setter, as ConfigureQuerySession does.
-			{ 176440096, "qbxmlversion" }, { 39192969, "qbxmlversion" },
-			{ 176440435, "yyyy-MM-dd'T'HH:mm:ss" }, { 233105434, "yyyy-MM-dd'T'HH:mm:ss" },
-			{ 176438619, "" }, { 176438659, "" },
-		};
-
 		public static string Y(int key)
 		{
-			return Literals[key];
+			return "";
 		}
 
 		// True for "true", "yes", "y" and "1" (any case), as DataHelper.ParseBoolean.

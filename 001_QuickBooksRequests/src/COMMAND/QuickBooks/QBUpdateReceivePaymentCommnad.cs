@@ -45,7 +45,7 @@ namespace QuickBooksRequests
             {
                 bool isNull;
 
-                string qbxmlVersion = context.property("qbxmlversion");
+                string qbxmlVersion = context.property("");
 
                 RequireMinQbXmlVersion(qbxmlVersion, 6.0);
 

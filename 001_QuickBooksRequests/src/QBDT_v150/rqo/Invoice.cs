@@ -219,9 +219,9 @@ namespace QuickBooksRequests
                 r.SetArAccountFullName(c.Yh("accountid"));
             }
 
-            if (!StringUtil.wG(c.Yh("includelinkedtxns")))
+            if (!StringUtil.wG(c.Yh("")))
             {
-                r.SetIncludeLinkedTxns(BoolParser.I(c.Yh("includelinkedtxns")));
+                r.SetIncludeLinkedTxns(BoolParser.I(c.Yh("")));
             }
 
             if (!StringUtil.wG(c.Yh("istobeemailed")))

@@ -145,7 +145,7 @@ namespace QuickBooksRequests {
 		protected internal void ApplyShipToAddress(IDocumentModel model,SessionBridge order,string action) {
 			QueryRequest query=new QueryRequest();
 			query.ResolveEntry("EnforceMaxLength=False");
-			string sessionKey=model.GetValue("qbxmlversion");
+			string sessionKey=model.GetValue("");
 			query.SetSessionKey(sessionKey);
 			try {
 				if(model.GetValue("shiptoname")==null) {
@@ -277,8 +277,8 @@ namespace QuickBooksRequests {
 				if(!StringUtil.IsEmpty(model.GetValue("istobeprinted"))) {
 					order.SetAutoSave(BoolParser.Parse(model.GetValue("istobeprinted")));
 				}
-				if(!StringUtil.IsEmpty(model.GetValue("includelinkedtxns"))) {
-					order.SetLogging(BoolParser.Parse(model.GetValue("includelinkedtxns")));
+				if(!StringUtil.IsEmpty(model.GetValue(""))) {
+					order.SetLogging(BoolParser.Parse(model.GetValue("")));
 				}
 				if(!StringUtil.IsEmpty(model.GetValue("ismanuallyclosed"))) {
 					if(BoolParser.Parse(model.GetValue("ismanuallyclosed")))

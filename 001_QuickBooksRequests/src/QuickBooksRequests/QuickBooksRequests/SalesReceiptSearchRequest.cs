@@ -13,7 +13,7 @@ namespace QuickBooksRequests {
       try {
         int maxResults = 0;
         int pageSize = 0;
-        string version = document.GetInput("qbxmlversion");
+        string version = document.GetInput("");
         string maxResultsText = document.GetInput("maxresults");
         string pageSizeText = document.GetInput("pagesize");
         if (!StringUtil.IsNullOrEmpty(pageSizeText)) {
@@ -56,11 +56,11 @@ namespace QuickBooksRequests {
           string customerId = document.GetInput("customerid");
           string startDate = FormatIsoDate(document.GetInput("startdate"));
           string endDate = FormatIsoDate(document.GetInput("enddate"));
-          if (!StringUtil.IsNullOrEmpty(document.GetInput("starttxndate"))) {
-            startDate = FormatIsoDate(document.GetInput("starttxndate"));
+          if (!StringUtil.IsNullOrEmpty(document.GetInput(""))) {
+            startDate = FormatIsoDate(document.GetInput(""));
           }
-          if (!StringUtil.IsNullOrEmpty(document.GetInput("endtxndate"))) {
-            endDate = FormatIsoDate(document.GetInput("endtxndate"));
+          if (!StringUtil.IsNullOrEmpty(document.GetInput(""))) {
+            endDate = FormatIsoDate(document.GetInput(""));
           }
           string startModifiedDate = FormatRequestDate(document, document.GetInput("startmodifieddate"));
           string endModifiedDate = FormatRequestDate(document, document.GetInput("endmodifieddate"));

@@ -3,7 +3,6 @@ using System;
 
     internal sealed class BillableStatusConverter {
 
-        // The obfuscator's key that picks one of the two keys of each encrypted literal (BoolParser.Y); both decode alike.
         internal static int Uu = 0;
 
         // Converts the friendly name for a Billable Status into the value expected by QuickBooks

@@ -7,7 +7,7 @@ namespace QuickBooksRequests
         public void Attach(IDocumentModel b)
         {
             CheckRequest c = new CheckRequest();
-            string f = b.Yh("qbxmlversion");
+            string f = b.Yh("");
             RequireMinQbXmlVersion(f, 6d);
             ConfigureCheckSession(b, c);
             string i = b.Yh("id");

@@ -7,7 +7,7 @@ namespace QuickBooksRequests
         public void Attach(IDocumentModel b)
         {
             RecordListProxy d = new RecordListProxy();
-            string f = b.Yh("qbxmlversion");
+            string f = b.Yh("");
             RequireMinQbXmlVersion(f, 7d);
             this.ConfigureReceiveSession(b, d);
             string i = b.Yh("id");

@@ -18,7 +18,7 @@ namespace QuickBooksRequests
             DepositRequest request = new DepositRequest();
             try
             {
-                string qbxmlVersion = context.property("qbxmlversion");
+                string qbxmlVersion = context.property("");
 
                 RequireMinQbXmlVersion(qbxmlVersion, 4.0);
 

@@ -18,7 +18,7 @@ namespace QuickBooksRequests {
             {
                 int nPageSize = 0;
                 int nMaxResults = 0;
-                string strstartdate = mirorelResult.Yh("qbxmlversion");
+                string strstartdate = mirorelResult.Yh("");
                 string strmaxresults = mirorelResult.Yh("maxresults");
 
                 // handle pagesize

@@ -58,7 +58,7 @@ namespace QuickBooksRequests {
 			try {
 				int nPageSize = 0;
 				int nMaxResults = 0;
-				string strstartdate = mirorelResult.Yh("qbxmlversion");
+				string strstartdate = mirorelResult.Yh("");
 				string strmaxresults = mirorelResult.Yh("maxresults");
 				
 				// handle pagesize

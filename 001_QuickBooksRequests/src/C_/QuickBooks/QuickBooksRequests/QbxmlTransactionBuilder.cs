@@ -195,7 +195,7 @@ namespace QuickBooksRequests
                 bill.SetRemark(memo);
             }
 
-            string boolValue = request.Yh("includelinkedtxns");
+            string boolValue = request.Yh("");
             if (HasRequestValue(boolValue))
             {
                 bill.SetReady(BoolParser.I(boolValue));

@@ -23,7 +23,7 @@ namespace QuickBooksRequests
 				{
 					bridge.TransformText("IncludeLineItems=True");
 				}
-				flag = !StringUtil.ToBool(document.GetValue("includelinkedtxns"), false);
+				flag = !StringUtil.ToBool(document.GetValue(""), false);
 				if (!flag)
 				{
 					bridge.TransformText("IncludeLinkedTxns=True");

@@ -80,7 +80,7 @@ namespace QuickBooksRequests
                 }
             }
             if (!StringUtil.wG(connection.S("IncludeLinkedTxns"))) {
-                if(StringUtil.wG(parameters.PX("includelinkedtxns")) && StringUtil.wG(parameters.PX("id"))) {
+                if(StringUtil.wG(parameters.PX("")) && StringUtil.wG(parameters.PX("id"))) {
                     parameters.Po("includelinkedtxns", connection.S("IncludeLinkedTxns").ToLower());
                 }
             }
@@ -93,15 +93,15 @@ namespace QuickBooksRequests
         public static void ApplyQbXmlVersion(IDocumentModel document, IPropertyMap parameters) {
             RequestContext context = ((ProviderBridge)(document)).B();
             DataRow2 connection = context.FindItem("_connection");
-            string version = connection.S("qbxmlversion");
+            string version = connection.S("");
             if (StringUtil.wG(version) || version.ToUpper().Equals("QBDEFAULT")) {
-                if (StringUtil.wG(connection.S("_temp_qbxmlversion"))) {
+                if (StringUtil.wG(connection.S(""))) {
                     connection.YZ("_temp_qbxmlversion", new HostQueryVersionProvider().GetQbxmlVersion(document, parameters));
                 }
-                parameters.Po("qbxmlversion", connection.S("_temp_qbxmlversion"));
+                parameters.Po("qbxmlversion", connection.S(""));
             } else {
-                connection.YZ("_temp_qbxmlversion", version);
-                parameters.Po("qbxmlversion", version);
+                connection.YZ("_temp_qbxmlversion", connection.S(""));
+                parameters.Po("qbxmlversion", connection.S(""));
             }
         }
         

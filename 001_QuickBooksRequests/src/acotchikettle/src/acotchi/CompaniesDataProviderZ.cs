@@ -18,7 +18,7 @@ namespace QuickBooksRequests
             {
                 int ac = 0,
                     ag = 0;
-                string aj = b.Yh("qbxmlversion");
+                string aj = b.Yh("");
                 string ak = b.Yh("maxresults");
                 string an = b.Yh("pagesize");
                 bool bm = StringUtil.wG(an);
@@ -85,15 +85,15 @@ namespace QuickBooksRequests
                     string ba = b.Yh("accountspayableid");
                     string bb = FormatIsoDate(b.Yh("startdate"));
                     string bc = FormatIsoDate(b.Yh("enddate"));
-                    bm = StringUtil.wG(b.Yh("starttxndate"));
+                    bm = StringUtil.wG(b.Yh(""));
                     if (!bm)
                     {
-                        bb = FormatIsoDate(b.Yh("starttxndate"));
+                        bb = FormatIsoDate(b.Yh(""));
                     }
-                    bm = StringUtil.wG(b.Yh("endtxndate"));
+                    bm = StringUtil.wG(b.Yh(""));
                     if (!bm)
                     {
-                        bc = FormatIsoDate(b.Yh("endtxndate"));
+                        bc = FormatIsoDate(b.Yh(""));
                     }
                     string bd = FormatRequestDate(b, b.Yh("startmodifieddate"));
                     string be = FormatRequestDate(b, b.Yh("endmodifieddate"));

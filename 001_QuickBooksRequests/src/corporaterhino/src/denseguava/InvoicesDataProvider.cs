@@ -9,7 +9,7 @@ namespace QuickBooksRequests
             AccountData c = new AccountData();
             try
             {
-                string d = b.Yh("qbxmlversion");
+                string d = b.Yh("");
                 RequireMinQbXmlVersion(d, 6d);
                 UL(b, c);
                 bool i = StringUtil.wG(b.Yh("id"));

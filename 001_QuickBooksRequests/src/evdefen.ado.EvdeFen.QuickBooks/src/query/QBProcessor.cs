@@ -385,7 +385,7 @@ namespace QuickBooksRequests
     private static double GetVersion(TableResolver resolver)
     {
       double version = 8d;
-      string value = resolver.Context.GetValue("qbxmlversion");
+      string value = resolver.Context.GetValue("");
       value = value.ToLower();
       for (int i = 0; i < value.Length; i++)
       {

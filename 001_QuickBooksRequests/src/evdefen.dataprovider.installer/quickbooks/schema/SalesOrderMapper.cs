@@ -482,8 +482,8 @@ namespace QuickBooksRequests
         if (model.GetValue("other") != null)
           order.SetSelection(model.GetValue("other"));
 
-        if (!StringUtil.IsNullOrEmpty(model.GetValue("includelinkedtxns")))
-          order.SetEnabled(BoolParser.Parse(model.GetValue("includelinkedtxns")));
+        if (!StringUtil.IsNullOrEmpty(model.GetValue("")))
+          order.SetEnabled(BoolParser.Parse(model.GetValue("")));
 
         if (!StringUtil.IsNullOrEmpty(model.GetValue("istobeprinted")))
           order.SetReadOnly(BoolParser.Parse(model.GetValue("istobeprinted")));

@@ -23,7 +23,7 @@ namespace QuickBooksRequests
 			{
 				var maxResults = 0;
 				var pageSize = 0;
-				var qbxmlVersion = document.Yh("qbxmlversion");
+				var qbxmlVersion = document.Yh("");
 				var maxResultsText = document.Yh("maxresults");
 				var pageSizeText = document.Yh("pagesize");
 				bool flag = !StringUtil.wG(pageSizeText);

@@ -23,7 +23,7 @@ namespace QuickBooksRequests
 			{
 				var maxResults = 0;
 				var pageSize = 0;
-				var qbxmlVersion = document.Yh("qbxmlversion");
+				var qbxmlVersion = document.Yh("");
 				var maxResultsText = document.Yh("maxresults");
 				var pageSizeText = document.Yh("pagesize");
 				bool flag = !StringUtil.wG(pageSizeText);
@@ -83,7 +83,7 @@ namespace QuickBooksRequests
 				{
 					var nameMatchType = document.Yh("namematchtype");
 					var customer = new SessionProxy();
-					customer.SetFormat(document.Yh("qbxmlversion"));
+					customer.SetFormat(document.Yh(""));
 					flag = nameMatchType.Equals("EXACT");
 					if (flag)
 					{
@@ -169,7 +169,7 @@ namespace QuickBooksRequests
 							break;
 						}
 						customer = new SessionProxy();
-						customer.SetFormat(document.Yh("qbxmlversion"));
+						customer.SetFormat(document.Yh(""));
 						customer.Query("EnforceMaxLength=False");
 						customer.SetZone(query.N(index));
 						document.Yr(null);
@@ -234,7 +234,7 @@ namespace QuickBooksRequests
 									break;
 								}
 								var customer = new SessionProxy();
-								customer.SetFormat(document.Yh("qbxmlversion"));
+								customer.SetFormat(document.Yh(""));
 								customer.Query("EnforceMaxLength=False");
 								customer.SetZone(query.N(index));
 								document.Yr(null);

@@ -27,7 +27,7 @@ namespace QuickBooksRequests
             ChargeRequest d = new ChargeRequest();
             try
             {
-                string f = b.Yh("qbxmlversion");
+                string f = b.Yh("");
                 RequireMinQbXmlVersion(f, 6d);
                 d.mN(0);
                 Uk(b, d);

@@ -16,8 +16,8 @@ namespace QuickBooksRequests {
 					d.IsCurrentVersionNewer(b.Yh("referencenumber"));
 				}
 
-				if (!(StringUtil.wG(b.Yh("includelinkedtxns")))) {
-					d.Qf("IncludeLinkedTxns=" + b.Yh("includelinkedtxns"));
+				if (!(StringUtil.wG(b.Yh("")))) {
+					d.Qf("IncludeLinkedTxns=" + b.Yh(""));
 				}
 
 				if (b.Yh("date") != null) {

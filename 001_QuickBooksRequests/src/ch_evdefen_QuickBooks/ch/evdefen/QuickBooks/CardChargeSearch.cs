@@ -15,7 +15,7 @@ namespace QuickBooksRequests {
             try {
                 int maxResults = 0;
                 int pageSize = 0;
-                string versionText = document.GetInput("qbxmlversion");
+                string versionText = document.GetInput("");
                 string maxResultsText = document.GetInput("maxresults");
                 string pageSizeText = document.GetInput("pagesize");
                 if (!StringUtil.IsNullOrEmpty(pageSizeText)) {
@@ -63,11 +63,11 @@ namespace QuickBooksRequests {
                     string accountId = document.GetInput("accountid");
                     string startDate = FormatIsoDate(document.GetInput("startdate"));
                     string endDate = FormatIsoDate(document.GetInput("enddate"));
-                    if (!StringUtil.IsNullOrEmpty(document.GetInput("starttxndate"))) {
-                        startDate = FormatIsoDate(document.GetInput("starttxndate"));
+                    if (!StringUtil.IsNullOrEmpty(document.GetInput(""))) {
+                        startDate = FormatIsoDate(document.GetInput(""));
                     }
-                    if (!StringUtil.IsNullOrEmpty(document.GetInput("endtxndate"))) {
-                        endDate = FormatIsoDate(document.GetInput("endtxndate"));
+                    if (!StringUtil.IsNullOrEmpty(document.GetInput(""))) {
+                        endDate = FormatIsoDate(document.GetInput(""));
                     }
                     string startModified = FormatRequestDate(document, document.GetInput("startmodifieddate"));
                     string endModified = FormatRequestDate(document, document.GetInput("endmodifieddate"));

@@ -24,7 +24,7 @@ namespace QuickBooksRequests
                 int pageSize = 0;
 
                 // All queries require a company file version to be defined.
-                string companyfileversion = invoke.GetInput("qbxmlversion");
+                string companyfileversion = invoke.GetInput("");
 
                 // Max results.
                 string sMaxResults = invoke.GetInput("maxresults");
@@ -102,14 +102,14 @@ namespace QuickBooksRequests
                     string startDate = FormatIsoDate(invoke.GetInput("startdate"));
                     string endDate = FormatIsoDate(invoke.GetInput("enddate"));
 
-                    if (!StringUtil.IsNullOrEmpty(invoke.GetInput("starttxndate")))
+                    if (!StringUtil.IsNullOrEmpty(invoke.GetInput("")))
                     {
-                        startDate = FormatIsoDate(invoke.GetInput("starttxndate"));
+                        startDate = FormatIsoDate(invoke.GetInput(""));
                     }
 
-                    if (!StringUtil.IsNullOrEmpty(invoke.GetInput("endtxndate")))
+                    if (!StringUtil.IsNullOrEmpty(invoke.GetInput("")))
                     {
-                        endDate = FormatIsoDate(invoke.GetInput("endtxndate"));
+                        endDate = FormatIsoDate(invoke.GetInput(""));
                     }
 
                     string startModifiedDate = FormatRequestDate(invoke, invoke.GetInput("startmodifieddate"));

@@ -19,7 +19,7 @@ namespace QuickBooksRequests
                 int pageSize = 0;
 
                 // All queries require a company file version to be defined.
-                string companyfileversion = invoke.GetInput("qbxmlversion");
+                string companyfileversion = invoke.GetInput("");
 
                 // Max results.
                 string sMaxResults = invoke.GetInput("maxresults");

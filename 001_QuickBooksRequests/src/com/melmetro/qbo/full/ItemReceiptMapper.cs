@@ -168,7 +168,7 @@ namespace QuickBooksRequests{
 				
 		   }		   
 		   
-		   string enabledValue=ClassParams.GetValue("includelinkedtxns"); if (HasRequestValue(enabledValue)) {
+		   string enabledValue=ClassParams.GetValue(""); if (HasRequestValue(enabledValue)) {
 					request.SetEnabled(BoolParser.Parse(enabledValue));
 				
 		   }

@@ -22,7 +22,7 @@ namespace QuickBooksRequests{
                 //Open input and limit to maximum size
                 int maximum = 0;
                 int pageSize = 0;
-                string error = b.GetInput("qbxmlversion");
+                string error = b.GetInput("");
                 string tempMaximum = b.GetInput("maxresults");
                 string tempPageSize = b.GetInput("pagesize");
                 if(!string.IsNullOrEmpty(tempPageSize))
@@ -305,7 +305,7 @@ namespace QuickBooksRequests{
             try{
                 int maximum = 0;
                 int pageSize = 0;
-                string error = b.GetInput("qbxmlversion");
+                string error = b.GetInput("");
                 string tempMaximum = b.GetInput("maxresults");
                 string tempPageSize = b.GetInput("pagesize");
                 if(!string.IsNullOrEmpty(tempPageSize)){
@@ -517,7 +517,7 @@ namespace QuickBooksRequests{
             try{
                 int maximum = 0;
                 int pageSize = 0;
-                string error = b.GetInput("qbxmlversion");
+                string error = b.GetInput("");
                 string tempMaximum = b.GetInput("maxresults");
                 string tempPageSize = b.GetInput("pagesize");
                 if(!string.IsNullOrEmpty(tempPageSize)){

@@ -68,7 +68,7 @@ namespace QuickBooksRequests
       string[] existingLineIds = null;
       int requestedCount = 0;
       int[] lineIndexes = null;
-      bool firstInputsEmpty = StringUtil.wG(request.Yh("firstcreditentityid")) && StringUtil.wG(request.Yh("firstcreditaccount")) && StringUtil.wG(request.Yh("firstcreditamount")) && StringUtil.wG(request.Yh("firstcreditmemo")) && StringUtil.wG(request.Yh("firstcreditentityname")) && StringUtil.wG(request.Yh("firstdebitentityid")) && StringUtil.wG(request.Yh("firstdebitaccount")) && StringUtil.wG(request.Yh("firstdebitamount")) && StringUtil.wG(request.Yh("firstdebitmemo")) && StringUtil.wG(request.Yh("firstdebitentityname"));
+      bool firstInputsEmpty = StringUtil.wG(request.Yh("")) && StringUtil.wG(request.Yh("")) && StringUtil.wG(request.Yh("")) && StringUtil.wG(request.Yh("")) && StringUtil.wG(request.Yh("")) && StringUtil.wG(request.Yh("firstdebitentityid")) && StringUtil.wG(request.Yh("firstdebitaccount")) && StringUtil.wG(request.Yh("firstdebitamount")) && StringUtil.wG(request.Yh("firstdebitmemo")) && StringUtil.wG(request.Yh("firstdebitentityname"));
       if (request.Yd("linebehavior") > 0 && !firstInputsEmpty)
         throw new QbxmlException("Unable to process the request. Please specify either the LineAggregate or the FirstCredit and FirstDebit inputs, but not both.");
       if (this.GetQbXmlMode() == 1)
@@ -85,11 +85,11 @@ namespace QuickBooksRequests
             else if (entry.GetItemPriority(index) == 1 && creditIndex == -1)
               creditIndex = index;
           }
-          if (!StringUtil.wG(request.Yh("firstcreditaccount")) && creditIndex > -1)
-            entry.SetItemValue(creditIndex, request.Yh("firstcreditaccount"));
-          if (!StringUtil.wG(request.Yh("firstcreditamount")) && creditIndex > -1)
+          if (!StringUtil.wG(request.Yh("")) && creditIndex > -1)
+            entry.SetItemValue(creditIndex, request.Yh(""));
+          if (!StringUtil.wG(request.Yh("")) && creditIndex > -1)
           {
-            string amount = request.Yh("firstcreditamount");
+            string amount = request.Yh("");
             if (!StringUtil.wG(amount))
             {
               int dotIndex = amount.IndexOf(".");
@@ -174,17 +174,17 @@ namespace QuickBooksRequests
           entry.AddItem();
           entry.SetItemPriority(0, 1);
           entry.SetItemPriority(1, 0);
-          if (!StringUtil.wG(request.Yh("firstcreditaccount")))
-            entry.SetItemValue(0, request.Yh("firstcreditaccount"));
-          if (!StringUtil.wG(request.Yh("firstcreditmemo")))
-            entry.SetItemDetail(0, request.Yh("firstcreditmemo"));
-          if (!StringUtil.wG(request.Yh("firstcreditentityid")))
-            entry.SetItemTag(0, request.Yh("firstcreditentityid"));
-          if (!StringUtil.wG(request.Yh("firstcreditentityname")))
-            entry.SetItemTitle(0, request.Yh("firstcreditentityname"));
-          if (!StringUtil.wG(request.Yh("firstcreditamount")))
+          if (!StringUtil.wG(request.Yh("")))
+            entry.SetItemValue(0, request.Yh(""));
+          if (!StringUtil.wG(request.Yh("")))
+            entry.SetItemDetail(0, request.Yh(""));
+          if (!StringUtil.wG(request.Yh("")))
+            entry.SetItemTag(0, request.Yh(""));
+          if (!StringUtil.wG(request.Yh("")))
+            entry.SetItemTitle(0, request.Yh(""));
+          if (!StringUtil.wG(request.Yh("")))
           {
-            string amount = request.Yh("firstcreditamount");
+            string amount = request.Yh("");
             if (!StringUtil.wG(amount))
             {
               int dotIndex = amount.IndexOf(".");

@@ -16,25 +16,21 @@ namespace QBDesktop.Windows
         public QBSetupWindow()
         {
             InitializeComponent();
-            SetupData userInfo = fileMethods.getSetupData();
-            if (!string.IsNullOrEmpty(userInfo.connectionString))
-            {
-                companyFile.Text = new QuickBooksConnectionStringBuilder(userInfo.connectionString).CompanyFile;
-            }
         }
 
         private void SaveButton_Click(object sender, RoutedEventArgs e)
         {
             SetupData userInfo = fileMethods.getSetupData();
-            QuickBooksConnectionStringBuilder builder = new QuickBooksConnectionStringBuilder(userInfo.connectionString ?? "");
-            builder.ApplicationName = "DS QBDesktop";
-            builder.CompanyFile = companyFile.Text;
             try
             {
                 using (new WaitCursor())
-                using (QuickBooksConnection cnn = new QuickBooksConnection(builder.ToString()))
+                using (QuickBooksConnection cnn = new QuickBooksConnection(userInfo.connectionString))
                 {
                     cnn.Open();
+                    using (QuickBooksCommand cmd = new QuickBooksCommand("SELECT Name FROM CompanyInfo", cnn))
+                    {
+                        cmd.ExecuteReader();
+                    }
                 }
             }
             catch (Exception x)
@@ -42,7 +38,6 @@ namespace QBDesktop.Windows
                 setupResponse.Content = x.Message;
                 return;
             }
-            userInfo.connectionString = builder.ToString();
             userInfo.lastUpdateQB = DateTime.Now;
             fileMethods.saveSetupData(userInfo);
             this.Close();

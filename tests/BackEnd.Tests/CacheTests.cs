@@ -51,7 +51,7 @@ namespace BackEnd.Tests
         }
 
         // Runs statements on the connection's cache database.
-        private static void CacheStatement(QuickBooksConnection connection, params string[] statements)
+        internal static void CacheStatement(QuickBooksConnection connection, params string[] statements)
         {
             QueryCache cache = connection.InternalConnection.CacheDatabase;
             cache.OpenConnection();

@@ -22,6 +22,23 @@ namespace QuickBooksRequests {
             InfoBuilder info = (InfoBuilder)FindChild(typeof(InfoBuilder));
             return info == null ? null : info.GetResult();
         }
+        // the request methods of the script's method blocks ("GET, POST"): the script's methods in its info
+        private string Methods() {
+            string methods = "";
+            LineItemList children = element.K();
+            for (int i = 0; i < children.U(); i++) {
+                CompiledScript block = ((IEntryNotifier)children.J(i)).bew as CompiledScript;
+                if (block == null) {
+                    continue;
+                }
+                foreach (object attribute in block.element.p) {
+                    if (((AttributeNode)attribute).p().ToLower().Equals("method")) {
+                        methods += (methods.Length > 0 ? ", " : "") + ((AttributeNode)attribute).c().ToUpper();
+                    }
+                }
+            }
+            return methods;
+        }
         public string B() {
             return element.bex == null ? null : element.bex.bgb;
         }
@@ -45,7 +62,7 @@ namespace QuickBooksRequests {
                 return;
             }
             if (element.W() == null && "info".Equals(context.responseOptions.Mode) && I() != null) {
-                I().Emit(context);
+                I().Emit(context, Methods());
                 return;
             }
             base.Execute(context);

@@ -115,10 +115,18 @@ namespace QuickBooksRequests {
             Describe(meta, "info:input", inputAttributes);
             Describe(meta, "info:attr", outputAttributes);
         }
-        // info mode of a script: one item per declared column for the schema readers (info:name, info:type
-        // OUTPUT or INPUT, info:datatype from xs:type, info:iskey, info:isreadonly, info:description, info:<attr>;
-        // prefixed attributes such as other:* kept as they are)
-        public void Emit(RequestContext context) {
+        // info mode of a script: first the table's own item (info:type INFO, info:name from the title, info:description,
+        // info:methods as declared or else the script's method blocks, info:properties), then one item per declared column
+        // for the schema readers (info:name, info:type OUTPUT or INPUT, info:datatype from xs:type, info:iskey,
+        // info:isreadonly, info:description, info:<attr>; prefixed attributes such as other:* kept as they are)
+        public void Emit(RequestContext context, string methods) {
+            DataRow2 row = new DataRow2();
+            row.PutValue("info:type", "INFO");
+            row.PutValue("info:name", alx);
+            row.PutValue("info:description", description);
+            row.PutValue("info:methods", i.Length > 0 ? i : methods);
+            row.PutValue("info:properties", k);
+            context.DispatchToCurrent(row);
             Emit(context, outputAttributes, "OUTPUT");
             Emit(context, inputAttributes, "INPUT");
         }

@@ -1,6 +1,7 @@
 namespace QuickBooksRequests {
-    // The schema files (.rsd scripts) built into the provider for a schema name, from the assembly's resources
-    // named "...<schema>.<file>": J/Contains tell whether a file is there, B gives its text, l all file names.
+    // The schema files (.rsd table scripts, .mirorel procedure scripts) built into the provider for a schema name, from
+    // the assembly's resources named "...<schema>.<file>": J/Contains tell whether a file is there, B gives its text, l
+    // all file names, in upper case (CUSTOMERS.RSD), as the connection's listings test them.
     internal partial class LookupIndex {
         public static LookupIndex v(string schema) {
             lock (typeof(LookupIndex)) {
@@ -14,9 +15,9 @@ namespace QuickBooksRequests {
                     string marker = "." + key + ".";
                     foreach (string resource in assembly.GetManifestResourceNames()) {
                         int at = resource.ToLowerInvariant().LastIndexOf(marker);
-                        if (at >= 0 && resource.EndsWith(".rsd", System.StringComparison.OrdinalIgnoreCase)) {
+                        if (at >= 0 && (resource.EndsWith(".rsd", System.StringComparison.OrdinalIgnoreCase) || resource.EndsWith(".mirorel", System.StringComparison.OrdinalIgnoreCase))) {
                             using (System.IO.StreamReader reader = new System.IO.StreamReader(assembly.GetManifestResourceStream(resource))) {
-                                index.entries.e(resource.Substring(at + marker.Length).ToLowerInvariant(), reader.ReadToEnd());
+                                index.entries.e(resource.Substring(at + marker.Length).ToUpperInvariant(), reader.ReadToEnd());
                             }
                         }
                     }
@@ -27,13 +28,13 @@ namespace QuickBooksRequests {
             }
         }
         public bool J(string file) {
-            return file != null && entries.ContainsKey(System.IO.Path.GetFileName(file).ToLowerInvariant());
+            return file != null && entries.ContainsKey(System.IO.Path.GetFileName(file).ToUpperInvariant());
         }
         public bool Contains(string file) {
             return J(file);
         }
         public string B(string file) {
-            return J(file) ? entries.c(System.IO.Path.GetFileName(file).ToLowerInvariant()) : null;
+            return J(file) ? entries.c(System.IO.Path.GetFileName(file).ToUpperInvariant()) : null;
         }
         public string[] l() {
             return entries.H();

@@ -31,7 +31,8 @@ namespace BackEnd.Tests
             {
                 Assert.Equal(new[] { "Accounts VIEW", "CompanyInfo VIEW", "Customers VIEW", "JournalEntryLines BASE TABLE" }, Names(connection.GetSchema("Tables"), "TABLE_NAME", "TABLE_TYPE"));
                 Assert.Equal(new[] { "Accounts", "CompanyInfo", "Customers" }, Names(connection.GetSchema("Views"), "TABLE_NAME"));
-                Assert.Empty(Names(connection.GetSchema("Procedures"), "PROCEDURE_NAME").Intersect(new[] { "ID", "Name", "Accounts", "CompanyInfo", "Customers", "JournalEntryLines" }));
+                Assert.Equal(new[] { "CloseConnection", "CreateReportSchema", "ExecuteReport", "ExecuteStoredProcedure", "GetDeleted", "ListMerge", "TestConnection" },
+                    Names(connection.GetSchema("Procedures"), "PROCEDURE_NAME"));
                 Assert.Equal(new[] { "ID True", "Name False" }, Names(connection.GetSchema("Columns", new[] { null, null, "Customers", null }), "ColumnName", "IsKey"));
             }
         }

@@ -13,6 +13,7 @@ namespace QuickBooksRequests {
         private string prefix = DefaultPrefix;
         private List<IPropertyMap> inputAttributes = new List<IPropertyMap>();
         private List<IPropertyMap> outputAttributes = new List<IPropertyMap>();
+        private List<IPropertyMap> declared = new List<IPropertyMap>();
         public string alx = "";
         public LineItemList alu = new LineItemList();
         public LineItemList alv = new LineItemList();
@@ -54,9 +55,11 @@ namespace QuickBooksRequests {
                 } else if (local.Equals("input")) {
                     alu.Add(Column(map));
                     inputAttributes.Add(map);
+                    declared.Add(map);
                 } else if (local.Equals("output") || local.Equals("attr")) {
                     alv.Add(Column(map));
                     outputAttributes.Add(map);
+                    declared.Add(map);
                 }
             }
         }
@@ -117,8 +120,9 @@ namespace QuickBooksRequests {
         }
         // info mode of a script: first the table's own item (info:type INFO, info:name from the title, info:description,
         // info:methods as declared or else the script's method blocks, info:properties), then one item per declared column
-        // for the schema readers (info:name, info:type OUTPUT or INPUT, info:datatype from xs:type, info:iskey,
-        // info:isreadonly, info:description, info:<attr>; prefixed attributes such as other:* kept as they are)
+        // in the order declared (a procedure's positional arguments bind by it) for the schema readers (info:name,
+        // info:type OUTPUT or INPUT, info:datatype from xs:type, info:iskey, info:isreadonly, info:description,
+        // info:<attr>; prefixed attributes such as other:* kept as they are)
         public void Emit(RequestContext context, string methods) {
             DataRow2 row = new DataRow2();
             row.PutValue("info:type", "INFO");
@@ -127,15 +131,12 @@ namespace QuickBooksRequests {
             row.PutValue("info:methods", i.Length > 0 ? i : methods);
             row.PutValue("info:properties", k);
             context.DispatchToCurrent(row);
-            Emit(context, outputAttributes, "OUTPUT");
-            Emit(context, inputAttributes, "INPUT");
-        }
-        private static void Emit(RequestContext context, List<IPropertyMap> items, string type) {
-            foreach (IPropertyMap item in items) {
-                DataRow2 attributes = ((DataServiceAdapter)item).x(), row = new DataRow2();
-                row.PutValue("info:type", type);
-                for (int i = 0; i < attributes.GetKeys().U(); i++) {
-                    string name = (string)attributes.GetKeys().J(i);
+            foreach (IPropertyMap item in declared) {
+                DataRow2 attributes = ((DataServiceAdapter)item).x();
+                row = new DataRow2();
+                row.PutValue("info:type", inputAttributes.Contains(item) ? "INPUT" : "OUTPUT");
+                for (int a = 0; a < attributes.GetKeys().U(); a++) {
+                    string name = (string)attributes.GetKeys().J(a);
                     string key = name == "xs:type" ? "info:datatype" : name == "key" ? "info:iskey" : name == "readonly" ? "info:isreadonly"
                         : name.StartsWith("desc") ? "info:description" : name.IndexOf(':') > 0 ? name : "info:" + name;
                     row.PutValue(key, attributes.GetText(name, false));

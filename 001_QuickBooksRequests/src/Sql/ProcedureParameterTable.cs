@@ -14,7 +14,7 @@ namespace QuickBooksRequests
 			this.Columns.Add("ParameterName", typeof(string));
 			this.Columns.Add("Ordinal", typeof(int));
 			this.Columns.Add("Mode", typeof(string));
-			this.Columns.Add("DataType", typeof(string));
+			this.Columns.Add("DataType", typeof(object));
 			this.Columns.Add("ProviderType", typeof(string));
 			this.Columns.Add("Description", typeof(string));
 		}

@@ -255,7 +255,7 @@ namespace QuickBooksRequests
 					throw t.Fail(MessageFormatter.n("Expected table name but statement ended prematurely."));
 				}
 				this.Keyword = table;
-				this.Prefix = table.Text;
+				this.Prefix = SqlStatement.TableName(table.Text);
 			}
 			this.alias = this.ParseAlias(t, this.Prefix);
 		}

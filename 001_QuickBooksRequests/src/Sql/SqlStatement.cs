@@ -234,6 +234,17 @@ namespace QuickBooksRequests
 			{
 				throw t.Fail(MessageFormatter.n("Unknown statement {0}.", first.Text));
 			}
+			if (this.kind < StatementKind.Updategram)
+			{
+				this.A.Prefix = TableName(this.A.Prefix);
+			}
+		}
+
+		/// <summary>The table of a name qualified by its schema (QuickBooks.Customers, as GetSchemaTable reports it and
+		/// QuickBooksCommandBuilder writes it): the part after the last dot.</summary>
+		internal static string TableName(string name)
+		{
+			return name.Substring(name.LastIndexOf('.') + 1);
 		}
 
 		/// <summary>Parses the ODBC escape {call name[(value, ...)]}.</summary>
@@ -535,10 +546,10 @@ namespace QuickBooksRequests
 			get { return this.x(); }
 		}
 
-		/// <summary>EXEC procedure [@name =] value, ...</summary>
+		/// <summary>EXEC procedure [@name =] value, ..., or {call procedure(value, ...)}: its arguments are bound alike.</summary>
 		public ExecuteProcedureStatement Yn()
 		{
-			return this.callEscape ? null : this.A as ExecuteProcedureStatement;
+			return this.A as ExecuteProcedureStatement;
 		}
 
 		/// <summary>{call procedure(value, ...)}</summary>

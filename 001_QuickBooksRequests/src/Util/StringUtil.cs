@@ -260,7 +260,7 @@ namespace QuickBooksRequests
 		// Script file of an operation and the operation's name without it.
 		public static string D(IDocumentModel session, string operation)
 		{
-			return operation.EndsWith(".rsd", StringComparison.OrdinalIgnoreCase) ? operation : operation + ".rsd";
+			return operation.EndsWith(".rsd", StringComparison.OrdinalIgnoreCase) || operation.EndsWith(".mirorel", StringComparison.OrdinalIgnoreCase) ? operation : operation + ".rsd";
 		}
 
 		public static string W(IDocumentModel session, string operation)

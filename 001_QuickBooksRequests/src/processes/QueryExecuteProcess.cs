@@ -91,7 +91,7 @@ namespace QuickBooksRequests
 			}
 			else
 			{
-				if (statement.p() && !OperationRegistry.ConnectionSettings.GetBool("SPResultsIncludeSchema", false))
+				if ((statement.p() || commandType == 4) && !OperationRegistry.ConnectionSettings.GetBool("SPResultsIncludeSchema", false))
 				{
 					ItemList<IPropertyMap> rows = ExecuteQuery(singleRow, behavior, parameters);
 

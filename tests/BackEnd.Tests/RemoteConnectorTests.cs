@@ -103,14 +103,17 @@ namespace BackEnd.Tests {
     [InlineData(CertStoreTypes.cstPFXFile)]
     public void ConnectorServerAnswersOverSslWithItsCertificate(CertStoreTypes storeType) {
       string company = CopyCompany();
-      string key = company + ".key", store = company + ".pem";
-      Openssl("req -x509 -newkey rsa:2048 -nodes -subj /CN=127.0.0.1 -days 1 -keyout \"" + key + "\" -out \"" + store + "\"");
-      if (storeType == CertStoreTypes.cstPFXFile) {
-        Openssl("pkcs12 -export -legacy -in \"" + store + "\" -inkey \"" + key + "\" -passout pass:test -out \"" + (store = company + ".pfx") + "\"");
-      } else {
-        File.AppendAllText(store, File.ReadAllText(key));
-      }
-      Certificate certificate = new Certificate(storeType, store, "test", "*");
+      string key = company + ".key", store;
+      Certificate certificate;
+      do {
+        Openssl("req -x509 -newkey rsa:2048 -nodes -subj /CN=127.0.0.1 -days 1 -keyout \"" + key + "\" -out \"" + (store = company + ".pem") + "\"");
+        if (storeType == CertStoreTypes.cstPFXFile) {
+          Openssl("pkcs12 -export -legacy -in \"" + store + "\" -inkey \"" + key + "\" -passout pass:test -out \"" + (store = company + ".pfx") + "\"");
+        } else {
+          File.AppendAllText(store, File.ReadAllText(key));
+        }
+        certificate = new Certificate(storeType, store, "test", "*");
+      } while (MonoRefuses(certificate));
       QuickBooksConnectorServer server = StartServer(company, certificate);
       try {
         string url = ServerUrl(server, "https", "alice", "secret");
@@ -119,6 +122,14 @@ namespace BackEnd.Tests {
       } finally {
         server.Shutdown();
       }
+    }
+
+    // Mono's TLS cannot use a key one of whose private numbers, padded to its length, starts with a zero byte before a byte
+    // below 0x80 (it writes the number as a non-minimal DER integer, which its BoringSSL refuses, and the handshake fails):
+    // such a key is made again.
+    private static bool MonoRefuses(Certificate certificate) {
+      System.Security.Cryptography.RSAParameters key = ((System.Security.Cryptography.RSA)certificate.Unwrap().ToX509().PrivateKey).ExportParameters(true);
+      return Array.Exists(new[] { key.D, key.P, key.Q, key.DP, key.DQ, key.InverseQ }, number => number[0] == 0 && number[1] < 0x80);
     }
 
     private static void Openssl(string arguments) {

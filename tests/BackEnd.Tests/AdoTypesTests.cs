@@ -1,6 +1,5 @@
 using System;
 using System.Data.Common;
-using System.IO;
 using System.Data.CData.QuickBooks;
 using QuickBooksRequests;
 using Xunit;
@@ -35,8 +34,7 @@ namespace BackEnd.Tests {
 
     [Fact]
     public void CommandBindsItsParametersByNameIntoTheStatement() {
-      string company = RemoteConnectorTests.CopyCompany();
-      using (QuickBooksConnection connection = new QuickBooksConnection("CompanyFile='" + company + "';Location='" + Path.GetDirectoryName(company) + "'"))
+      using (QuickBooksConnection connection = new QuickBooksConnection("URL=" + RemoteConnectorTests.ClosedUrl() + ";Timeout=5"))
       using (QuickBooksCommand command = new QuickBooksCommand(JournalEntryInsert, connection)) {
         command.Parameters.Add(new QuickBooksParameter("@ReferenceNumber", "Batch:7"));
         command.Parameters.Add(new QuickBooksParameter("DebitAmount", "25.00"));

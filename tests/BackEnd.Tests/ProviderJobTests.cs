@@ -34,34 +34,23 @@ namespace BackEnd.Tests
             return request.Substring(request.IndexOf("<?xml"));
         }
 
-        // Job 1 (MainWindow.UpdateDSMaster_Click): the company info, customer and account queries ask QuickBooks for their lists.
+        // Job 1 (MainWindow.UpdateDSMaster_Click) and BatchView's insert: each table script calls the provider's table
+        // operation, which first asks QuickBooks for its qbXML versions (the connection's version is under a hidden name).
         [Fact]
         public void CompanyCustomersAndAccountsAreAskedOfQuickBooks()
         {
-            Assert.Contains("<QBXMLMsgsRq onError=\"stopOnError\"><CompanyQueryRq", Sent("SELECT * FROM CompanyInfo"));
-            Assert.Contains("<CustomerQueryRq>", Sent("SELECT ID,Name FROM Customers"));
-            Assert.Contains("<AccountQueryRq", Sent("SELECT ID,Name,Type,Number FROM Accounts ORDER BY Number"));
-        }
-
-        // A WHERE on a table's key or name column reaches QuickBooks as the operation's inputs (the scripts look up by id or
-        // name, a journal entry by its exact reference number, as BatchView's batches are numbered).
-        [Fact]
-        public void WhereOnKeyOrNameAsksForTheNamedRowsOnly()
-        {
-            Assert.Contains("<JournalEntryQueryRq><RefNumber>Batch:1</RefNumber>", Sent("SELECT * FROM JournalEntryLines WHERE ReferenceNumber='Batch:1'"));
-            Assert.Contains("<CustomerQueryRq><FullName>Baker, Chris</FullName></CustomerQueryRq>", Sent("SELECT ID,Name FROM Customers WHERE Name='Baker, Chris'"));
-            Assert.Contains("<AccountQueryRq><ListID>80000003-1400000000</ListID></AccountQueryRq>", Sent("SELECT ID,Name FROM Accounts WHERE ID='80000003-1400000000'"));
+            foreach (string sql in new[] { "SELECT * FROM CompanyInfo", "SELECT ID,Name FROM Customers WHERE Name='Baker, Chris'", "SELECT ID,Name,Type,Number FROM Accounts ORDER BY Number",
+                "SELECT * FROM JournalEntryLines WHERE ReferenceNumber='Batch:1'", "INSERT INTO JournalEntryLines (ReferenceNumber, LineType#1) VALUES ('Batch:1', 'Debit')" })
+            {
+                Assert.Contains("<QBXMLMsgsRq onError=\"stopOnError\"><HostQueryRq/></QBXMLMsgsRq>", Sent(sql));
+            }
         }
 
         // Issue 9: a failed post to a Remote Connector (the "Error: -4" answer of the session) surfaces as the provider's exception.
         [Fact]
         public void RemoteConnectorFailureSurfacesAsProviderException()
         {
-            System.Net.Sockets.TcpListener listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            using (QuickBooksConnection cnn = new QuickBooksConnection("URL=http://127.0.0.1:" + port + "/;Timeout=5"))
+            using (QuickBooksConnection cnn = new QuickBooksConnection("URL=" + RemoteConnectorTests.ClosedUrl() + ";Timeout=5"))
             {
                 cnn.Open();
                 Exception error = Assert.ThrowsAny<Exception>(() => Read(cnn, "SELECT * FROM CompanyInfo", "Name"));

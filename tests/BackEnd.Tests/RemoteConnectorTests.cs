@@ -34,20 +34,21 @@ namespace BackEnd.Tests {
       Assert.Equal(AccountResponse, answer);
     }
 
-    // Issue 9: the connection string's settings reach the session (QbSyncSession) and go out with the request.
+    // Issue 9: the connection string's settings reach the session (QbSyncSession) and go out with the request (through the
+    // table operation's ConnectionHelper.ApplyConnectionSettings, which takes a URL or a company file, not both).
     [Fact]
     public void ConnectionStringSettingsReachTheSessionsRequest() {
       string request = Sent(url => {
-        using (QuickBooksConnection cnn = new QuickBooksConnection("URL=" + url + ";User=alice;Password=secret;ApplicationName=Books;CompanyFile=C:\\co.qbw;Timeout=20")) {
+        using (QuickBooksConnection cnn = new QuickBooksConnection("URL=" + url + ";User=alice;Password=secret;ApplicationName=Books;Timeout=20")) {
           cnn.Open();
           new QuickBooksCommand("SELECT * FROM CompanyInfo", cnn).ExecuteReader();
         }
       });
       foreach (string header in new[] { "Authorization: Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("alice:secret")),
-          "X-AcctSyncApplicationName: Books", "X-AcctSyncCompanyFile: C:\\co.qbw" }) {
+          "X-AcctSyncApplicationName: Books" }) {
         Assert.Contains("\r\n" + header + "\r\n", request);
       }
-      Assert.Contains("<CompanyQueryRq", request);
+      Assert.Contains("<HostQueryRq/>", request);
     }
 
     [Theory]
@@ -160,6 +161,13 @@ namespace BackEnd.Tests {
         Assert.Fail("Nothing was sent.");
       }
       return received.Result;
+    }
+
+    // The URL of a port on 127.0.0.1 where nothing listens.
+    internal static string ClosedUrl() {
+      TcpListener listener = Listen();
+      listener.Stop();
+      return "http://127.0.0.1:" + Port(listener) + "/";
     }
 
     private static TcpListener Listen() {

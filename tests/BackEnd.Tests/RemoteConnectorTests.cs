@@ -104,6 +104,42 @@ namespace BackEnd.Tests {
     [InlineData(CertStoreTypes.cstPFXFile)]
     public void ConnectorServerAnswersOverSslWithItsCertificate(CertStoreTypes storeType) {
       string company = CopyCompany();
+      Certificate certificate = MakeCertificate(company, storeType);
+      QuickBooksConnectorServer server = StartServer(company, certificate);
+      try {
+        string url = ServerUrl(server, "https", "alice", "secret");
+        Assert.Contains("<AccountQueryRs statusCode=\"0\"", SendRawXml(url, AccountQuery, certificate.Encoded));
+        Assert.Contains("TrustFailure", Assert.Throws<InteropException>(() => SendRawXml(url, AccountQuery)).Message);
+      } finally {
+        server.Shutdown();
+      }
+    }
+
+    // Issue 21: a connection's SSLAcceptServerCert reaches the table operation (ApplyConnectionSettings hands it on as
+    // SSLServerCert), so the connector's answer to the operation's first request (the HostQueryRq) is taken over SSL.
+    [OpensslTheory]
+    [InlineData(CertStoreTypes.cstPEMKeyFile)]
+    public void ConnectionAcceptsTheConnectorsCertificate(CertStoreTypes storeType) {
+      string company = CopyCompany();
+      Certificate certificate = MakeCertificate(company, storeType);
+      Qbconnector connector = new Qbconnector();
+      string answers = "";
+      connector.OnResponse += (sender, e) => answers += e.Response;
+      QuickBooksConnectorServer server = StartServer(company, certificate, connector);
+      try {
+        using (QuickBooksConnection cnn = new QuickBooksConnection("URL=https://127.0.0.1:" + server.GetLocalPort() + "/;User=alice;Password=secret;Timeout=20;SSLAcceptServerCert='" + certificate.Encoded + "'")) {
+          cnn.Open();
+          Record.Exception(() => new QuickBooksCommand("SELECT * FROM CompanyInfo", cnn).ExecuteReader());
+        }
+        System.Threading.SpinWait.SpinUntil(() => answers.Contains("<HostQueryRs statusCode=\"0\""), 5000);
+        Assert.Contains("<HostQueryRs statusCode=\"0\"", answers);
+      } finally {
+        server.Shutdown();
+      }
+    }
+
+    // A certificate for 127.0.0.1 made by openssl, with its key, beside the company file.
+    private static Certificate MakeCertificate(string company, CertStoreTypes storeType) {
       string key = company + ".key", store;
       Certificate certificate;
       do {
@@ -115,14 +151,7 @@ namespace BackEnd.Tests {
         }
         certificate = new Certificate(storeType, store, "test", "*");
       } while (MonoRefuses(certificate));
-      QuickBooksConnectorServer server = StartServer(company, certificate);
-      try {
-        string url = ServerUrl(server, "https", "alice", "secret");
-        Assert.Contains("<AccountQueryRs statusCode=\"0\"", SendRawXml(url, AccountQuery, certificate.Encoded));
-        Assert.Contains("TrustFailure", Assert.Throws<InteropException>(() => SendRawXml(url, AccountQuery)).Message);
-      } finally {
-        server.Shutdown();
-      }
+      return certificate;
     }
 
     // Mono's TLS cannot use a key one of whose private numbers, padded to its length, starts with a zero byte before a byte

@@ -35,6 +35,7 @@ internal class OperationRegistry{
             ConnectionSettings.Add("AllowMultipleSchemas=true");
             ConnectionSettings.Add("ReplicationTimeCheckColumn=TimeModified");
             ConnectionSettings.Add("ReplicationSupportDeleted=true");
+            ConnectionSettings.Add("CanProcessQuery=false");
             ProviderRegistry.u(new CreateOperationFactory());
 
             FunctionRegistry.RegisterGlobal(new ParameterDefinition("COUNT","int",1,1,true));

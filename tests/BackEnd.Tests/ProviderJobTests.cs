@@ -46,6 +46,19 @@ namespace BackEnd.Tests
             }
         }
 
+        // MainWindow's account query sorts by Number, which QuickBooks does not: with SupportEnhancedSQL the executor loads the
+        // table (CacheQueryExecutor.ExecuteLocally) to run the SELECT itself, and the load's failure is its own.
+        [Fact]
+        public void EnhancedSqlSortIsTheExecutorsOwn()
+        {
+            using (QuickBooksConnection cnn = new QuickBooksConnection("URL=" + RemoteConnectorTests.ClosedUrl() + ";Timeout=5;SupportEnhancedSQL=true"))
+            {
+                cnn.Open();
+                Exception error = Assert.ThrowsAny<Exception>(() => Read(cnn, "SELECT ID,Name,Type,Number FROM Accounts ORDER BY Number", "Name"));
+                Assert.Contains("Unable to load the requested data", error.Message);
+            }
+        }
+
         // Issue 9: a failed post to a Remote Connector (the "Error: -4" answer of the session) surfaces as the provider's exception.
         [Fact]
         public void RemoteConnectorFailureSurfacesAsProviderException()

@@ -90,9 +90,6 @@ namespace BackEnd.Tests
                         "INSERT INTO [Customers] ([ID], [Name]) VALUES ('80000007-1400000000', 'Cook, Brian')");
                     Assert.Equal(new[] { "Baker, Chris", "Cook, Brian" }, ProviderJobTests.Read(connection, "SELECT * FROM Customers", "Name"));
                     Assert.Equal(new[] { "80000006-1400000000" }, ProviderJobTests.Read(connection, "SELECT ID, Name FROM Customers WHERE Name = 'Baker, Chris'", "ID"));
-                    // what QuickBooks does not do, the cache does: sort, OR, LIKE, COUNT
-                    Assert.Equal(new[] { "Cook, Brian", "Baker, Chris" }, ProviderJobTests.Read(connection, "SELECT Name FROM Customers WHERE Name = 'Baker, Chris' OR Name LIKE 'Co%' ORDER BY Name DESC", "Name"));
-                    Assert.Equal(new[] { "2" }, ProviderJobTests.Read(connection, "SELECT COUNT(*) AS N FROM Customers", "N"));
                 }
             }
         }

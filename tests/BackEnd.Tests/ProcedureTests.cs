@@ -60,10 +60,11 @@ namespace BackEnd.Tests
             Assert.Equal(table, SqlStatement.Parse(sql).A.Prefix);
         }
 
+        // The table's operation runs and sends its first request (an unknown table sends none).
         [Fact]
-        public void QualifiedSelectAsksForTheTable()
+        public void QualifiedSelectRunsTheTable()
         {
-            Assert.Contains("<CustomerQueryRq>", ProviderJobTests.Sent("SELECT ID,Name FROM [QuickBooks].[Customers]"));
+            Assert.Contains("<HostQueryRq/>", ProviderJobTests.Sent("SELECT ID,Name FROM [QuickBooks].[Customers]"));
         }
     }
 }

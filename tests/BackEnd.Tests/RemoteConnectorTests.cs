@@ -154,12 +154,11 @@ namespace BackEnd.Tests {
       return certificate;
     }
 
-    // Mono's TLS cannot use a key one of whose private numbers, padded to its length, starts with a zero byte before a byte
-    // below 0x80 (it writes the number as a non-minimal DER integer, which its BoringSSL refuses, and the handshake fails):
-    // such a key is made again.
+    // Mono cannot join to a certificate (CopyWithPrivateKey) an RSA key one of whose private numbers, padded to its length,
+    // starts with a zero byte before a byte below 0x80 (it writes the number as a non-minimal DER integer, which its
+    // BoringSSL refuses): the PEM certificate comes without its key and the server's handshake fails. Such a key is made again.
     private static bool MonoRefuses(Certificate certificate) {
-      System.Security.Cryptography.RSAParameters key = ((System.Security.Cryptography.RSA)certificate.Unwrap().ToX509().PrivateKey).ExportParameters(true);
-      return Array.Exists(new[] { key.D, key.P, key.Q, key.DP, key.DQ, key.InverseQ }, number => number[0] == 0 && number[1] < 0x80);
+      return !certificate.Unwrap().ToX509().HasPrivateKey;
     }
 
     private static void Openssl(string arguments) {

@@ -44,7 +44,7 @@ namespace QuickBooksRequests
 					{
 						text2 = note.GetNoteId() + text2;
 					}
-					flag = (!text2.StartsWith(note.OpenTag()) && !text2.StartsWith(note.ModCloseTag()));
+					flag = (!text2.StartsWith(note.OpenTag()) && !text2.StartsWith(note.ModOpenTag()));
 					if (flag)
 					{
 						text2 = ((this.currentMode == 0) ? note.OpenTag() : note.ModOpenTag()) + text2 + ((this.currentMode == 0) ? note.CloseTag() : note.ModCloseTag());

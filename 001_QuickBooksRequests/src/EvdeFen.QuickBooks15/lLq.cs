@@ -201,7 +201,9 @@ namespace QuickBooksRequests
 				}
 			}
 			finally	{
-				document.Pu().Po("data:connection", connection.GetConnectionString(false));
+				if (connection != null)	{
+					document.Pu().Po("data:connection", connection.GetConnectionString(false));
+				}
 				SortByNames(new string[] { "tablename" }, results);
 				rowEnum = results.D();
 				try	{

@@ -159,6 +159,9 @@ namespace QuickBooksRequests
           {
             d = 6;
           }
+          else if (char.IsWhiteSpace(c))
+          {
+          }
           else if (';' != c && '\0' != c) 
           {
             d = 5;

@@ -159,6 +159,8 @@ internal abstract class TcpServerBase : ConnectionBase {
                 }
               }
             }
+          } else {
+            ba = v()?IPAddress.IPv6Loopback:IPAddress.Loopback;
           }
         }
         serverSocket = new Socket(ba.AddressFamily, SocketType.Stream, ProtocolType.Tcp);

@@ -405,7 +405,7 @@ namespace QuickBooksRequests
 			{
 				request.Headers[HttpRequestHeader.Authorization] = this.authorization;
 			}
-			else if (this.authScheme == 0 && this.user.Length > 0)
+			else if (this.authScheme == 0 && this.user.Length > 0 && string.Equals(uri.Authority, new Uri(this.url).Authority, StringComparison.OrdinalIgnoreCase))
 			{
 				request.Headers[HttpRequestHeader.Authorization] = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(this.user + ":" + this.password));
 			}

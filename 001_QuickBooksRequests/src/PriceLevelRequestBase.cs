@@ -22,9 +22,9 @@ namespace QuickBooksRequests {
             	if(doc.Yh("pricelevelfixedpercentage") != null)
                		request.SetName(doc.Yh("pricelevelfixedpercentage"));
             	if(doc.Yh("pricelevelperitemret_currencyref_fullname") != null)
-               		request.t("CurrencyName=" + doc.Yh("currencyname"));
+               		request.t("CurrencyName=" + doc.Yh("pricelevelperitemret_currencyref_fullname"));
             	if(doc.Yh("pricelevelperitemret_currencyref_listid") != null)
-               		request.t("CurrencyId=" + doc.Yh("currencyid"));
+               		request.t("CurrencyId=" + doc.Yh("pricelevelperitemret_currencyref_listid"));
 			} catch(Exception ex) {
 				throw new QbxmlException(ex);
 			}

@@ -37,17 +37,18 @@ namespace QuickBooksRequests
 					if(StringUtil.wG(behavior)){throw (new QbxmlException("The appliedto_behavior must be specified for Update items."));}
 					if(behavior.ToUpper().Equals("ADD")){
 						payment.AddEntry();
+						index = payment.S() - 1;
 					}else{
 						keptRefIds+=refId+",";
 						int q;
-						for(q=0;q < existingRefIds.Length;q++){
-							if(existingRefIds[q].Equals(refId)){
+						for(q=0;q < payment.S();q++){
+							if(payment.a(q).Equals(refId)){
 								index = q;
 								break;
 							}
 						}
 
-						if(q == existingRefIds.Length){
+						if(q == payment.S()){
 							throw (new QbxmlException("The appliedto item of refid "+refId+" can not be found."));
 						}
 					}

@@ -181,7 +181,7 @@ namespace QuickBooksRequests
                     req.Query("JobTypeId=" + p.Get("jobtypeid"));
                 if (p.Get("notes") != null)
                 {
-                    if (!useAggregates && StringUtil.ToDouble(req.GetFormat(), 8.0) < 12.0)
+                    if (StringUtil.ToDouble(req.GetFormat(), 8.0) < 12.0)
                         req.SetLabel(p.Get("notes"));
                     else
                         throw new QbxmlException("This Notes field may not be updated in QBXMLVersion 12.0 or higher. Please use the NotesAggregate field instead.");
@@ -232,8 +232,8 @@ namespace QuickBooksRequests
 
                         if (noteBehavior == "ADD")
                         {
-                            addCount++;
                             int count = startCount + addCount;
+                            addCount++;
                             req.Query("AdditionalNotesCount=" + (count + 1));
                             req.Query("AdditionalNotesAggregate[" + count + "]=<NoteID>" + count + "</NoteID><Note>" + StringUtil.XmlEscape(p.GetItem("note", x)) + "</Note>");
                         }
@@ -396,6 +396,8 @@ namespace QuickBooksRequests
                                             break;
                                         }
                                     }
+                                    customerServerAddresses.RemoveAt(x);
+                                    x--;
                                 }
                             }
                         }

@@ -62,12 +62,12 @@ namespace QuickBooksRequests
     }
 
     public override bool IsAlwaysTrue() {
-			bool result = true;
+			bool result = false;
       return result;
     }
 
     public override Binding Clone() {
-      ComparisonExpression expr = new ComparisonExpression(this.LeftOperand, this.Operator, this.RightOperand);
+      ComparisonExpression expr = new ComparisonExpression(this.LeftOperand, this.Operator, this.RightOperand, this.EscapeChar);
       expr.RightFunction = this.RightFunction;
       expr.LeftFunction = this.LeftFunction;
       Binding content = expr;
@@ -829,7 +829,7 @@ namespace QuickBooksRequests
 					SqlToken token = (SqlToken) arg;
 					if (token.Kind == ArgumentKind.J)
 					{
-					  sqlBuilder.PL("'" + token.Text + "'");
+					  sqlBuilder.PL("'" + token.Text.Replace("'", "''") + "'");
 						continue;
 					}
 					else

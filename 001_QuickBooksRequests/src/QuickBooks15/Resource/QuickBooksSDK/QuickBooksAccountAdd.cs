@@ -475,6 +475,8 @@ namespace QuickBooksRequests {
 					bridge.TransformText("FullRequest=True");
 					SaveRequestToFile(Request, bridge.GetLeft());
 				}
+			} else {
+				WriteResponse("Object added successfully.", bridge, true);
 			}
 		}
 

@@ -148,7 +148,7 @@ namespace QuickBooksRequests
         {
           if (props.Pk(key) == 1)
           {
-            if (getCol2 != null && !GetSchemaNames.Contains(getCol2))
+            if (getCol2 != null && !GetSchemaNames.Contains(getCol2) && !h.ContainsKey(getCol2))
             {
               h.Add(getCol2, props.Pg(key, j));
             }
@@ -156,7 +156,7 @@ namespace QuickBooksRequests
           }
           else
           {
-            if (getCol2 != null && !GetSchemaNames.Contains(getCol2))
+            if (getCol2 != null && !GetSchemaNames.Contains(getCol2) && !h.ContainsKey(getCol2 + "#" + (j + 1)))
             {
               h.Add(getCol2 + "#" + (j + 1), props.Pg(key, j));
             }
@@ -236,7 +236,7 @@ namespace QuickBooksRequests
         return GetProcedures(restrictions);
       else if (NameComparer.Compare(collectionName, "ProcedureParameters") == 0)
         return GetProcedureParameters(restrictions);
-      else if (NameComparer.Compare(collectionName, "Index") == 0)
+      else if (NameComparer.Compare(collectionName, "Index") == 0 || NameComparer.Compare(collectionName, "Indexes") == 0)
         return GetIndexes(restrictions);
       else if (NameComparer.Compare(collectionName, "IndexColumns") == 0)
         return GetIndexColumns(restrictions);
@@ -590,7 +590,7 @@ namespace QuickBooksRequests
     protected DataTable GetViews(string[] restrictions)
     {
       string query = "SELECT CatalogName as TABLE_CATALOG, SchemaName as TABLE_SCHEMA, TableName as TABLE_NAME, 'NONE' as CHECK_OPTION, 'NO' as IS_UPDATEABLE FROM sys_views";
-      string param = restrictions[0]; /* string, tablename */
+      string param = restrictions.Length == 3 ? restrictions[2] : restrictions[0]; /* string, tablename */
       if (!string.IsNullOrEmpty(param))
       {
         query += " WHERE TableName=@p1";
@@ -617,7 +617,7 @@ namespace QuickBooksRequests
                        TableName as VIEW_NAME,
                        ColumnName as COLUMN_NAME
                      FROM sys_viewcolumns";
-      string param = restrictions[0]; /* string, tablename */
+      string param = restrictions.Length == 4 ? restrictions[2] : restrictions[0]; /* string, tablename */
       if (!string.IsNullOrEmpty(param))
       {
         query += " WHERE TableName=@p1";

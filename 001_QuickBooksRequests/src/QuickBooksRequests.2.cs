@@ -347,7 +347,7 @@ namespace QuickBooksRequests {
                 if (connectionString.Length > 0) {
                     connectionString += " ";
                 }
-                connectionString += "ApplicationName=\"" + record.Description + "\"";
+                connectionString += "ApplicationName=\"" + record.Description.Replace("\"", "") + "\"";
             }
             try {
                 result = ExecuteRequest(requestXml, connectionString, record.LineId, record.IsActive, record.IsLocked, record.Version, record.Revision, userName);
@@ -559,7 +559,7 @@ namespace QuickBooksRequests {
                         }
                     }
                 }
-                else if (userName.Equals("\\rclocaladmin\\") && password.Equals(this.GetConnections())) {
+                else if (userName.Equals("\\rclocaladmin\\") && this.GetConnections().Length > 0 && password.Equals(this.GetConnections())) {
                     accepted[0] = true;
                 }
             }

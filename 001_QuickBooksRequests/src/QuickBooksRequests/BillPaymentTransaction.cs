@@ -287,7 +287,7 @@ namespace QuickBooksRequests
             if (request.v("AppliedToAggregate"))
             {
                 int index = request.a();
-                if (index < 0 || index > appliedToTxns.GetItems().ig()) { value = ""; }
+                if (index < 0 || index >= appliedToTxns.GetItems().ig()) { value = ""; }
                 else
                 {
                     AppliedToTxnLine items = (AppliedToTxnLine)appliedToTxns.GetItems().F(index);

@@ -1047,7 +1047,7 @@ namespace QuickBooksRequests
 				flag = k;
 				if (flag)
 				{
-					this.context.EndChangeSet(text, true);
+					this.context.EndChangeSet(text, !flag7 || flag4);
 				}
 				a.EndCache(!flag7);
 				this.context.requestState = previousState;

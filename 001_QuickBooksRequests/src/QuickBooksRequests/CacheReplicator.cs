@@ -438,7 +438,7 @@ namespace QuickBooksRequests
 			}
 			ItemList<string> chunks = new ItemList<string>();
 			int chunkIndex = 0;
-			for (int j = 0; j < columns.GetCount() / (maxColumns - keyCount) + 1; j++)
+			for (int j = 0; j < (columns.GetCount() - 1) / (maxColumns - keyCount) + 1; j++)
 			{
 				chunks.Add("");
 			}
@@ -450,8 +450,8 @@ namespace QuickBooksRequests
 					chunk.Append(",");
 				}
 				chunk.Append(columns.GetAt(k).GetValue("columnname"));
-				int position = k % (maxColumns - keyCount);
-				if (position == 0 && k != 0 || k == columns.GetCount() - 1)
+				int position = (k + 1) % (maxColumns - keyCount);
+				if (position == 0 || k == columns.GetCount() - 1)
 				{
 					chunks.SetAt(chunkIndex, chunk.ToString());
 					chunkIndex++;
@@ -599,7 +599,7 @@ namespace QuickBooksRequests
 							}
 						}
 					}
-					if (from == null && StringUtil.IsNullOrEmpty(this.MinFunction))
+					if (from == null && !StringUtil.IsNullOrEmpty(this.MinFunction))
 					{
 						from = this.GetMinTimestamp();
 						inclusive = true;
@@ -726,7 +726,7 @@ namespace QuickBooksRequests
 			long start = Clock.CurrentMillis();
 			DbProviderBase provider = this.CacheConnection.GetConnectionManager().GetDbProvider();
 			bool isOleDb = false;
-			string dateFormat = "MM/dd/yyyy hh:mm:ss";
+			string dateFormat = "MM/dd/yyyy HH:mm:ss";
 			if (provider.GetConnectionString().Equals("System.Data.OleDb"))
 			{
 				isOleDb = true;

@@ -122,6 +122,7 @@ namespace QuickBooksRequests {
             this.CloseDataReader();
             if ((this.transaction != null)) {
                 this.transaction.Commit();
+                this.transaction = null;
             }
         }
         
@@ -129,6 +130,7 @@ namespace QuickBooksRequests {
             this.CloseDataReader();
             if ((this.transaction != null)) {
                 this.transaction.Rollback();
+                this.transaction = null;
             }
         }
         

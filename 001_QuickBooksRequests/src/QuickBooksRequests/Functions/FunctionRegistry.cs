@@ -569,7 +569,7 @@ namespace QuickBooksRequests
     internal sealed class AggregateFunction : FunctionDefinition
     {
         public AggregateFunction(string name, string datatype, int maximum, int minimum)
-            : base(name, datatype, maximum, minimum)
+            : base(name, datatype, maximum, minimum, true)
         {
         }
 

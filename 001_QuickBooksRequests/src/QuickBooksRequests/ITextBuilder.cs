@@ -67,7 +67,7 @@ namespace QuickBooksRequests
 		public override string Evaluate(string[] args)
 		{
 			string result;
-			if (args.Length <= 0 || args[0] == null)
+			if (args.Length <= 0 || string.IsNullOrEmpty(args[0]))
 			{
 				result = string.Concat(0);
 			}

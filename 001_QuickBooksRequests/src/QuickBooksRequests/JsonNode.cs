@@ -235,7 +235,7 @@ namespace QuickBooksRequests {
                 if ( this.GetNodeType() == Array ) {
                     printWriter.PL("[");
                 } else {
-                    if ( this.GetNodeType() == Object ) {
+                    if ( dataAsChildren || (this.GetNodeType() == Object && (StringUtil.wG(this.GetValue()) || !this.GetValue().StartsWith("{") || this.GetValue().LastIndexOf('}') != this.GetValue().Length - 1)) ) {
                         printWriter.PL("{");
                     }
                 }
@@ -243,10 +243,10 @@ namespace QuickBooksRequests {
                     if ( this.GetNodeType() == Element || this.nodeData != null ) {
                         printWriter.PL(this.GetFormattedValue());
                     }
-                    if ( this.GetNodeType() == Array && StringUtil.wG(this.nodeData) ) {
+                    if ( this.GetNodeType() == Array ) {
                         printWriter.PL("]");
                     } else {
-                        if ( this.GetNodeType() == Object && (StringUtil.wG(this.GetValue()) || this.GetValue().LastIndexOf('}') != this.GetValue().Length - 1) ) {
+                        if ( this.GetNodeType() == Object && (StringUtil.wG(this.GetValue()) || !this.GetValue().StartsWith("{") || this.GetValue().LastIndexOf('}') != this.GetValue().Length - 1) ) {
                             printWriter.PL("}");
                         }
                     }

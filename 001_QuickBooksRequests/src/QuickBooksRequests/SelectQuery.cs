@@ -287,12 +287,14 @@ namespace QuickBooksRequests
                     {
                         if (keepVowels && maxLength != -1)
                         {
+                            TextBuilder starBuilder = new TextBuilder();
                             foreach(IPropertyMap property in properties)
                             {
                                 string columnName = property.GetProperty("columnname");
 
-                                WriteName(builder, columnName, maxLength, keepVowels);
+                                WriteName(starBuilder, columnName, maxLength, keepVowels);
                             }
+                            builder.Append(starBuilder);
                         }
                         else
                         {
@@ -301,7 +303,7 @@ namespace QuickBooksRequests
                     }
                     else
                     {
-                        if (keepVowels && maxLength != -1 || (column.Alias != null && !column.Alias.Equals("") && !column.Alias.Equals(column.Name)))
+                        if (keepVowels && maxLength != -1 && !(column.Alias != null && !column.Alias.Equals("") && !column.Alias.Equals(column.Name)))
                         {
                             TextBuilder nameBuilder = new TextBuilder();
                             WriteName(nameBuilder, column.Name, maxLength, keepVowels);

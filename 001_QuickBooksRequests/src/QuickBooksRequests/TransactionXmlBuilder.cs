@@ -226,14 +226,14 @@ namespace QuickBooksRequests {
                     } else if(!StringUtil.IsEmpty(lineId)) {
                         usedLineIds += lineId + ",";
                         int j;
-                        for(j = 0; j < lineIds.Length; j++) {
-                            if(lineIds[j].Equals(lineId))
+                        for(j = 0; j < b.ItemCount(); j++) {
+                            if(lineId.Equals(b.GetItemName(j)))
                             {
                                 row = j;
                                 break;
                             }
                         }
-                        if(j == lineIds.Length) throw new QbxmlException("The line item of lineid " + lineId + " can not be found.");
+                        if(j == b.ItemCount()) throw new QbxmlException("The line item of lineid " + lineId + " can not be found.");
                     } else throw new QbxmlException("The itemlineid must be specified for update or delete line items.");
                     if(behavior.ToUpper().Equals("DELETE")){
                         b.RemoveItem(row);
@@ -367,14 +367,14 @@ namespace QuickBooksRequests {
                     } else if(!StringUtil.IsEmpty(lineId)) {
                         usedLineIds += lineId + ",";
                         int j;
-                        for(j = 0; j < lineIds.Length; j++) {
-                            if(lineIds[j].Equals(lineId))
+                        for(j = 0; j < b.EntryCount(); j++) {
+                            if(lineId.Equals(b.GetEntryDetail(j)))
                             {
                                 row = j;
                                 break;
                             }
                         }
-                        if(j == lineIds.Length) throw new QbxmlException("The expense item of lineid " + lineId + " can not be found.");
+                        if(j == b.EntryCount()) throw new QbxmlException("The expense item of lineid " + lineId + " can not be found.");
                     } else throw new QbxmlException("The expenselineid must be specified for update or delete line items.");
                     if(behavior.ToUpper().Equals("DELETE")){
                         b.RemoveEntry(row);

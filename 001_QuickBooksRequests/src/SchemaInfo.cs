@@ -556,7 +556,7 @@ typeof(string)};
             try {
                 while (enumerator.MoveNext()) {
                     PseudoColumn column = enumerator.Current;
-                    if (StringUtil.EqualsIgnoreCase(column.Name, name) || column.Kind != PseudoColumnKind.Exclude) {
+                    if (column.Kind == PseudoColumnKind.All || (StringUtil.EqualsIgnoreCase(column.Name, name) && column.Kind != PseudoColumnKind.Exclude)) {
                         return true;
                     }
                 }

@@ -128,9 +128,9 @@ namespace QuickBooksRequests
         {
             if (this.InSkip)
             {
-                if (this.PendingSkipName.Length <= this.CurrentName.K())
+                if (this.PendingSkipName.Length < this.CurrentName.K())
                 {
-                    path = TextHelper.p(this.CurrentName, this.RecordPath.Length + 1);
+                    path = TextHelper.p(this.CurrentName, this.PendingSkipName.Length + 1);
                 }
             }
             else if (this.InRecord)
@@ -273,7 +273,10 @@ namespace QuickBooksRequests
                             recordDepths.Clear();
                             recordDepths.Add(inlinePath.K());
                             inlinePath.PL("/").PL((UseNamespaces ? NamespacePrefix + ":" : "")).PL(localName);
-                            TrackRepeat(localName);
+                            if (!IndexRepeats)
+                            {
+                                TrackRepeat(localName);
+                            }
                             if (outputFormat.Equals(XmlFormat))
                             {
                                 xmlBuilder = new XPathXmlBuilder();

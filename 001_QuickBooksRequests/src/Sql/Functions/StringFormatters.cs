@@ -405,7 +405,7 @@ namespace QuickBooksRequests
 			}
 			int length = args.Length > 1 ? StringFormatters.Count("STR", args[1]) : 10;
 			int decimals = Math.Min(args.Length > 2 ? StringFormatters.Count("STR", args[2]) : 0, 16);
-			string text = Math.Round(values[0], decimals, MidpointRounding.AwayFromZero).ToString("F" + decimals, System.Globalization.CultureInfo.InvariantCulture);
+			string text = Math.Round(values[0], Math.Min(decimals, 15), MidpointRounding.AwayFromZero).ToString("F" + decimals, System.Globalization.CultureInfo.InvariantCulture);
 			return text.Length > length ? new string('*', length) : text.PadLeft(length);
 		}
 	}

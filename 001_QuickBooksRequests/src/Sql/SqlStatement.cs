@@ -317,6 +317,11 @@ namespace QuickBooksRequests
 					int end = sql.IndexOf("*/", i + 2);
 					i = end < 0 ? sql.Length : end + 1;
 				}
+				else if (c == '-' && i + 1 < sql.Length && sql[i + 1] == '-')
+				{
+					int end = sql.IndexOf('\n', i + 2);
+					i = end < 0 ? sql.Length : end;
+				}
 				else if (c == ';')
 				{
 					AddPart(parts, sql.Substring(start, i - start));

@@ -46,6 +46,7 @@ namespace QuickBooksRequests
 					i.Write(j, 0, k);
 				}
 			}
+			new BlobFileProvider.BlobRequest(c).Delete();
 		}
 		public void Delete2(string a)
 		{
@@ -74,6 +75,7 @@ namespace QuickBooksRequests
 			System.DateTime g = d.LastModified;
 			g = g.ToLocalTime();
 			f = TimeConverter.p(g.Ticks);
+			d.Close();
 			return f;
 		}
 		#endregion
@@ -126,6 +128,7 @@ namespace QuickBooksRequests
 			public BlobLocation(string a)
 			{
 				System.Uri b = new System.Uri(a);
+				this.scheme = b.Scheme;
 				this.host = b.Host;
 				this.port = b.Port;
 				this.ParsePath(b.AbsolutePath);
@@ -180,6 +183,7 @@ namespace QuickBooksRequests
 				a.port = this.port;
 				a.sharedKey = this.sharedKey;
 				a.host = this.host;
+				a.scheme = this.scheme;
 				int b = this.path.LastIndexOf('/');
 				BlobFileProvider.BlobLocation result;
 				bool f = b <= 0;
@@ -197,6 +201,7 @@ namespace QuickBooksRequests
 			public System.Uri ToUri()
 			{
 				System.UriBuilder a = new System.UriBuilder();
+				a.Scheme = this.scheme;
 				a.Host = this.host;
 				a.Port = this.port;
 				a.Path = this.path;
@@ -273,6 +278,7 @@ namespace QuickBooksRequests
 					throw new FileReadException("mscs:FileService", "The Azure SharedKey is required on the query string");
 				}
 			}
+			private string scheme;
 			private string host;
 			private int port;
 			private string account;
@@ -348,7 +354,11 @@ namespace QuickBooksRequests
 				}
 				catch (System.Net.WebException b)
 				{
-					throw this.CreateException(b.Response);
+					throw b.Response == null ? new FileReadException("rd:FileService", b.Message) : this.CreateException(b.Response);
+				}
+				if (this.request.Method != "GET" && this.request.Method != "HEAD")
+				{
+					this.response.Close();
 				}
 			}
 			private void Sign()
@@ -419,10 +429,18 @@ namespace QuickBooksRequests
 			{
 				string c = null;
 				string d = null;
+				System.Net.HttpWebResponse h = b as System.Net.HttpWebResponse;
+				if (h != null)
+				{
+					c = ((int)h.StatusCode).ToString();
+					d = h.StatusDescription;
+				}
 				using (System.IO.Stream f = b.GetResponseStream())
 				{
 					System.Xml.XmlTextReader textReader = new System.Xml.XmlTextReader(f);
 					textReader.XmlResolver = null;
+					try
+					{
 					using (System.Xml.XmlReader g = textReader)
 					{
 						while (g.Read())
@@ -443,6 +461,10 @@ namespace QuickBooksRequests
 								}
 							}
 						}
+					}
+					}
+					catch (System.Xml.XmlException)
+					{
 					}
 				}
 				System.Exception i = new FileReadException("rd:FileService", string.Format("({0}) {1}", c, d));

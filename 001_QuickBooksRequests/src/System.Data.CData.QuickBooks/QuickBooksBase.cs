@@ -191,16 +191,16 @@ namespace QuickBooksRequests
                         {
                             processedLineIds = processedLineIds + lineId + ",";
                             int l;
-                            for (l = 0; l < existingLineIds.Length; l++)
+                            for (l = 0; l < transaction.ItemCount(); l++)
                             {
-                                if (existingLineIds[l].Equals(lineId))
+                                if (lineId.Equals(transaction.GetItemName(l)))
                                 {
                                     index = l;
                                     break;
                                 }
                             }
 
-                            if (l == existingLineIds.Length)
+                            if (l == transaction.ItemCount())
                             {
                                 throw new QbxmlException("The line item of lineid " + lineId + " can not be found.");
                             }
@@ -498,16 +498,16 @@ namespace QuickBooksRequests
                         {
                             processedLineIds = processedLineIds + lineId + ",";
                             int l;
-                            for (l = 0; l < existingLineIds.Length; l++)
+                            for (l = 0; l < transaction.EntryCount(); l++)
                             {
-                                if (existingLineIds[l].Equals(lineId))
+                                if (lineId.Equals(transaction.GetEntryDetail(l)))
                                 {
                                     index = l;
                                     break;
                                 }
                             }
 
-                            if (l == existingLineIds.Length)
+                            if (l == transaction.EntryCount())
                             {
                                 throw new QbxmlException("The expense item of lineid " + lineId + " can not be found.");
                             }

@@ -21,7 +21,7 @@ namespace QuickBooksRequests {
             return xml;
         }
         public override void AddEntry(string xml) {
-            Items = new ConnectionList();
+            if (Items == null) Items = new ConnectionList();
             TextField field = new TextField(GetParent(), "", "LinkToTxnID", "LinkToTxnID", GetRequiredLevel(), GetCategoryLevel(), GetFlags());
             string openTag = "<" + field.ResolveElementName() + ">";
             string closeTag = "</" + field.ResolveElementName() + ">";

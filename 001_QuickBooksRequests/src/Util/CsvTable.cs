@@ -1,3 +1,4 @@
+using System;
 using System.Text;
 
 namespace QuickBooksRequests
@@ -78,7 +79,7 @@ namespace QuickBooksRequests
 				}
 			}
 			row.Add(field.ToString());
-			if (!skip)
+			if (!skip && (field.Length > 0 || !this.text.EndsWith(this.rowSeparator, StringComparison.Ordinal)))
 			{
 				rows.Add(row);
 			}

@@ -86,7 +86,10 @@ namespace QuickBooksRequests
                 NamespaceDeclaration prefix = new NamespaceDeclaration(namesp.a(entry));
                 if (prefix != null)
                 {
-                    target.PP(prefix.Prefix, prefix.Uri);
+                    if (target != null)
+                    {
+                        target.PP(prefix.Prefix, prefix.Uri);
+                    }
                 }
                 else
                 {

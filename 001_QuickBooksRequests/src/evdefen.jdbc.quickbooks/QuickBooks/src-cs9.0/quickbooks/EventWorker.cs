@@ -48,6 +48,8 @@ namespace QuickBooksRequests
                     {
                         idleCount++;
                         MonitorUtil.e(queue, 100);
+                        if (queue.U() > 0)
+                            idleCount = 0;
                     }
                     MonitorUtil.c(queue);
                 }

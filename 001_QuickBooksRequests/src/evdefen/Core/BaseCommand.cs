@@ -283,7 +283,7 @@ namespace QuickBooksRequests
                     statementBuilder.Append(", ");
                 }
 
-                statementBuilder.Append(tildeMarker + "p" + i);
+                statementBuilder.Append(tildeMarker + "p" + (parameterArray.Count + 1));
                 parameterArray.Add(i);
                 isFirstColumn = false;
             }

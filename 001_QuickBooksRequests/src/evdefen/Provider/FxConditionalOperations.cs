@@ -13,7 +13,7 @@ namespace QuickBooksRequests
             index--;
          
             System.Data.DataRow rowContainigInformation = dataStructure.GetTable().Rows[index];
-            bool isParameter = (bool)rowContainigInformation[SchemaTableColumn.IsKey];
+            bool isParameter = rowContainigInformation[SchemaTableColumn.IsKey] as bool? ?? false;
             
             return isParameter;
         }

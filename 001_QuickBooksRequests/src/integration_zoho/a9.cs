@@ -11,7 +11,7 @@ namespace QuickBooksRequests
             this.SetHeaderFields(context, request);
             this.LogRequest(context, request);
 
-            if (StringUtil.IsNullOrEmpty(context.GetInput("writetofile")))
+            if (!StringUtil.IsNullOrEmpty(context.GetInput("writetofile")))
             {
                 request.ReadEntryListText("FullRequest=True");
                 this.SaveRequestToFile(context, request.GetEntryListText03());

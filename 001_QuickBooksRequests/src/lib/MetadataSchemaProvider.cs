@@ -136,7 +136,7 @@ namespace QuickBooksRequests
                 SqlStatement columnQuery = SqlStatement.Parse("Select * from sys_tablecolumns WHERE TableName=" + query.Prefix);
                 columns = this.QueryMetadataRows(columnQuery.GetSelectQuery(), null);
             }
-            schemas.Put(query.Prefix.ToLowerInvariant(), columns);
+            schemas.Put((query.Prefix ?? "").ToLowerInvariant(), columns);
             return new TableDataReader(rows, schemas, (SelectQuery)query, connection);
         }
 

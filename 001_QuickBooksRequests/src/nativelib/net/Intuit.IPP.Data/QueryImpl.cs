@@ -1187,7 +1187,7 @@ namespace QuickBooksRequests
 
 			if (IsTxnQuery())
 			{
-				if (!HasQboeCredentials() && GetMessageSetId())
+				if (queryType != 42 && !HasQboeCredentials() && GetMessageSetId())
 				{
 					QBXMLString += "<IncludeLineItems>true</IncludeLineItems>";
 				}
@@ -1296,8 +1296,14 @@ namespace QuickBooksRequests
 					if (searchCriteria.GetBalanceDate().Length > 0 || searchCriteria.GetOriginDate().Length > 0)
 					{
 						QBXMLString += "<DeletedDateRangeFilter>";
-						QBXMLString += "<FromDeletedDate>" + searchCriteria.GetBalanceDate() + "</FromDeletedDate>";
-						QBXMLString += "<ToDeletedDate>" + searchCriteria.GetOriginDate() + "</ToDeletedDate>";
+						if (searchCriteria.GetBalanceDate().Length > 0)
+						{
+							QBXMLString += "<FromDeletedDate>" + searchCriteria.GetBalanceDate() + "</FromDeletedDate>";
+						}
+						if (searchCriteria.GetOriginDate().Length > 0)
+						{
+							QBXMLString += "<ToDeletedDate>" + searchCriteria.GetOriginDate() + "</ToDeletedDate>";
+						}
 						QBXMLString += "</DeletedDateRangeFilter>";
 					}
 					break;

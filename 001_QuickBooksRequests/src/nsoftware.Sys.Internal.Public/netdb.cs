@@ -8,7 +8,7 @@ namespace nsoftware.Sys.Internal.Public
   internal struct servent
   {
     [MarshalAs(UnmanagedType.LPStr)] public string name;
-    public int aliases;
+    public System.IntPtr aliases;
     public short port;
     [MarshalAs(UnmanagedType.LPStr)] public string protocol;
   }

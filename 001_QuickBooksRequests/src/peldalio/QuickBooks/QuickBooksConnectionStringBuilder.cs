@@ -112,7 +112,7 @@ namespace System.Data.CData.QuickBooks{
         while ((t = p.ParseNextPair())!=null)
         {
           keyWord = t.name;
-          connStr += keyWord + "=" + (t.value == null? "''" : "'" + t.value +"'") + ";";
+          connStr += keyWord + "=" + (t.value == null? "''" : "'" + t.value.Replace("'", "''") +"'") + ";";
         }
         base.ConnectionString =connStr;
 			}
@@ -934,6 +934,7 @@ namespace System.Data.CData.QuickBooks{
 		/// This overrides the <see cref="System.Data.Common.DbConnectionStringBuilder.Clear"/> method in order to reset all properties to their default values.
 		/// </remarks>
 		public override void Clear() {
+			base.Clear();
 			this._ApplicationName = "";
 			this._AutoCache = false;
 			this._CacheConnection = "";

@@ -612,6 +612,10 @@ namespace QuickBooksRequests
                if (tmpItemBehavior.ToUpper().Equals("DELETE"))
                {
                   msg.RemoveProfileAt(findIdx);
+                  string[] shiftedIdx = new string[idx.Length - 1];
+                  Array.Copy(idx, 0, shiftedIdx, 0, findIdx);
+                  Array.Copy(idx, findIdx + 1, shiftedIdx, findIdx, idx.Length - findIdx - 1);
+                  idx = shiftedIdx;
                   continue;
                }
                else if (tmpItemBehavior.ToUpper().Equals("UPDATE"))

@@ -45,7 +45,7 @@ namespace QuickBooksRequests
 				ApplyEmployeeFields(document, profile);
 				LogRequest(document, profile);
 
-				if (!StringUtil.wG(document.Yh("writetofile")))
+				if (StringUtil.wG(document.Yh("writetofile")))
 				{
 					profile.Reset();
 					base.ApplyCustomFields(document, profile);

@@ -187,9 +187,9 @@ namespace QuickBooksRequests
 			int rc = 0;
 			string lower = (str.ToLower()) + "     ";// get a bit more space to avoid going past
 			// end of the string
-			if ((TextCodec.B(lower, pos, pos + 2)).Equals("mr"))
+			if ((TextCodec.B(lower, pos, pos + 3)).Equals("mrs"))
 			{
-				rc = 2;
+				rc = 3;
 			}
 			else
 			{
@@ -205,9 +205,9 @@ namespace QuickBooksRequests
 					}
 					else
 					{
-						if ((TextCodec.B(lower, pos, pos + 3)).Equals("mrs"))
+						if ((TextCodec.B(lower, pos, pos + 2)).Equals("mr"))
 						{
-							rc = 3;
+							rc = 2;
 						}
 						else
 						{
@@ -1032,6 +1032,7 @@ namespace QuickBooksRequests
 				bool success = true;
 				// is it a valid integer?
 				success = int.TryParse(str, out Value);
+				IsSet = success;
 				if (!success)
 				{
 					// no, try the format thing.

@@ -79,7 +79,7 @@ namespace QuickBooksRequests {
         if (disposing && _httpStream != null) {
           _httpStream.Dispose();
           // close the request
-          _hws.GetResponse();
+          _hws.GetResponse().Close();
           _httpStream = null;
         }
 

@@ -252,16 +252,16 @@ namespace QuickBooksRequests {
 							strUpdatedLineIds = strUpdatedLineIds + strUpdatedLineId + ",";
 
 							int iOldIndex = 0;
-							for( ; iOldIndex < strLineIds.Length; iOldIndex++ )
+							for( ; iOldIndex < request.GetItemCount(); iOldIndex++ )
 							{
-								if( strLineIds[iOldIndex].Equals( strUpdatedLineId ) )
+								if( strUpdatedLineId.Equals( request.GetItemColor( iOldIndex ) ) )
 								{
 									iNewPosition = iOldIndex;
 									break;
 								}
 							}
 						
-							if( iOldIndex == strLineIds.Length )
+							if( iOldIndex == request.GetItemCount() )
 							{
 								// specified line cannot be found;
 								throw new QbxmlException("The line item of lineid " + strUpdatedLineId + " can not be found.");
@@ -370,7 +370,7 @@ namespace QuickBooksRequests {
 						{
 							for( int j = 0; j < request.GetItemCount( ); j++ )
 							{
-								if( sLineId.Equals( request.GetItemStamp( j ) ) )
+								if( sLineId.Equals( request.GetItemColor( j ) ) )
 								{
 									request.RemoveItemAt( j );
 									break;

@@ -70,7 +70,10 @@ namespace QuickBooksRequests
 						throw new QbxmlException("The appliedto_behavior must be specified for Update items.");
 
 					if (appliedtoBehavior.ToUpper().Equals("ADD"))
+					{
 						pReq.AddRecord();
+						matchedIndex = pReq.GetRecordCount() - 1;
+					}
 					else
 					{
 						allAppliedLine = allAppliedLine + refID + ",";

@@ -181,6 +181,8 @@ namespace QuickBooksRequests {
             parameters = new DataRow2();
             if (operation == null) {
                 operation = context.FindFunction(scriptName);
+            }
+            if (url.Length > 0) {
                 NameMapper.f(url + urlSuffix, parameters, null);
             }
             this.ExecuteOperation(operation, context);
@@ -327,6 +329,7 @@ namespace QuickBooksRequests {
             } finally {
                 if (this.metaPushed) {
                     parentContext.PopMeta();
+                    this.metaPushed = false;
                 }
                 parentContext.responseOptions.Q.Pj();
                 if (redirectStreams) {
@@ -342,6 +345,9 @@ namespace QuickBooksRequests {
             DataRow2 contextMeta = context.PeekMeta();
             if (current != contextMeta) {
                 current.YE(contextMeta);
+            }
+            if (this.metaPushed) {
+                parentContext.PopMeta();
             }
             parentContext.PushMeta(current);
             this.metaPushed = true;

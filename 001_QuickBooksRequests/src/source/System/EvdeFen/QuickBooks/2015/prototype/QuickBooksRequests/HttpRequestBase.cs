@@ -601,7 +601,7 @@ namespace QuickBooksRequests
 		
 		public void SetUserAgent(string a)
 		{
-			this.Cookie = a;
+			this.UserAgent = a;
 		}
 		public string GetCookie()
 		{

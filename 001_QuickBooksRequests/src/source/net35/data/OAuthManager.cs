@@ -242,7 +242,7 @@ namespace QuickBooksRequests
 					this.connection.StoreProperty("oauthserverurl", oAuthServerUrl);
 				String companyId = GetConnectionSetting("_persist_companyid");
 				if (companyId.Length > 0) {
-					this.connection.StoreProperty("_persist_companyid", companyId);
+					this.connection.StoreProperty("companyid", companyId);
 				}
 			}
 		}

@@ -298,6 +298,7 @@ namespace QBDesktop
                     //get the company name
                     var companyName = "";
 
+                    cnn.Open();
                     using (QuickBooksCommand cmd = new QuickBooksCommand("SELECT * FROM CompanyInfo", cnn))
                     {
                         QuickBooksDataReader rdr = cmd.ExecuteReader();
@@ -367,12 +368,25 @@ namespace QBDesktop
             var content = radio.Content;
             if (content != null && (string)content == "Beta")
             {
-                ConfigurationManager.AppSettings["baseURL"] = "https://betaapi.vendor.example/QB/api/qbdesktop";
+                SetBaseUrl("https://betaapi.vendor.example/QB/api/qbdesktop");
             }
             else
             {
-                ConfigurationManager.AppSettings["baseURL"] = "https://api.vendor.example/QB/api/qbdesktop";
+                SetBaseUrl("https://api.vendor.example/QB/api/qbdesktop");
             }
+        }
+
+        private void SetBaseUrl(string url)
+        {
+            if (ConfigurationManager.AppSettings["baseURL"] == url)
+            {
+                return;
+            }
+            Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+            config.AppSettings.Settings.Remove("baseURL");
+            config.AppSettings.Settings.Add("baseURL", url);
+            config.Save(ConfigurationSaveMode.Modified);
+            ConfigurationManager.RefreshSection("appSettings");
         }
     }
 }

@@ -791,7 +791,7 @@ namespace QuickBooksRequests  {
     "<input name=preferredvendor           desc='Preferred vendor for this item.'/>" +
     "<input name=quantityonhand            desc='Quantity in stock for this item (if this is an inventory item).'/>" +
     "<input name=reorderpoint              desc='Quantity that the user will get reminded to reorder this item (if this is an inventory item).'/>" +
-    "<input name=partnumber                desc='The manufacturer's Part Number for the Item. This property requires QBXML Version 7.0 or higher and is only applicable to Inventory and Non-Inventory item types.'/>" +
+    "<input name=partnumber                desc='The manufacturer&apos;s Part Number for the Item. This property requires QBXML Version 7.0 or higher and is only applicable to Inventory and Non-Inventory item types.'/>" +
     "<input name=inventorydate             desc='The date when the item was converted into an inventory item.'/>" +
     "<input name=paymentmethodname         desc='The method of payment, i.e., Check, Credit Card, etc.'/>" +
     "<input name=paymentmethodid           desc='The method of payment, i.e., Check, Credit Card, etc.'/>" +
@@ -801,7 +801,7 @@ namespace QuickBooksRequests  {
     "<input name=specialitemtype           desc='The type of the item when Item Type is Unknown. Calling Add on such an item will result in an error, however Get or GetByName can get any item without causing an error.'/>" +
     "<input name=assetacquiredas           desc='Indicates whether this item was new or used when the business acquired it. If AssetAcquiredAs is left blank, it will not be sent in the request.' values='New,Old'/>" +
     "<input name=barcode                   desc='The barcode value for an item.'" +
-    "<input name=IsPrintItemsInGroup       desc='If true, a list of this group's individual items their amounts will appear on printed forms.'" +
+    "<input name=IsPrintItemsInGroup       desc='If true, a list of this group&apos;s individual items their amounts will appear on printed forms.'" +
     "<input name=vendororpayeename         desc='Name of the vendor from whom this asset was purchased.'/>" +
     "<input name=salesexpense              desc='Any expenses that were incurred during the sale of a fixed asset. This is only applicable if the asset has been sold. '/>" +
     "<input name=assetdescription          desc='Description of the asset.'/>" +
@@ -849,7 +849,7 @@ namespace QuickBooksRequests  {
     "<output name=preferredvendor          desc='Preferred vendor for this item.'/>" +
     "<output name=quantityonhand           desc='Quantity in stock for this inventory item.'/>" +
     "<output name=reorderpoint             desc='Quantity that the user will get reminded to reorder this inventory item.'/>" +
-    "<output name=partnumber               desc='The manufacturer's Part Number for the Item. This property requires QBXML Version 7.0 or higher and is only applicable to Inventory and Non-Inventory item types.'/>" +
+    "<output name=partnumber               desc='The manufacturer&apos;s Part Number for the Item. This property requires QBXML Version 7.0 or higher and is only applicable to Inventory and Non-Inventory item types.'/>" +
     "<output name=quantityonorder          desc='The number of these items that have been ordered from vendors, but not received.'/>" +
     "<output name=quantityonsalesorder     desc='The number of these items that have been ordered by customers, but not delivered.'/>" +
     "<output name=inventorydate            desc='The date when the item was converted into an inventory item.'/>" +
@@ -860,7 +860,7 @@ namespace QuickBooksRequests  {
     "<output name=taxvendorid              desc='The VENDOR or tax agency to whom taxes are due.'/>" +
     "<output name=specialitemtype          desc='The type of the item when Item Type is Unknown. Calling Add on such an item will result in an error, however Get or GetByName can get any item without causing an error.'/>" +
     "<output name=assetacquiredas          desc='Indicates whether this item was new or used when the business acquired it. If AssetAcquiredAs is left blank, it will not be sent in the request.' values='New,Old'/>" +
-    "<output name=IsPrintItemsInGroup      desc='If true, a list of this group's individual items their amounts will appear on printed forms.'" +
+    "<output name=IsPrintItemsInGroup      desc='If true, a list of this group&apos;s individual items their amounts will appear on printed forms.'" +
     "<output name=vendororpayeename        desc='Name of the vendor from whom this asset was purchased.'/>" +
     "<output name=salesexpense             desc='Any expenses that were incurred during the sale of a fixed asset. This is only applicable if the asset has been sold. '/>" +
     "<output name=assetdescription         desc='Description of the asset.'/>" +

@@ -51,7 +51,7 @@ namespace QuickBooksRequests
 			builder.AppendLine(value + DateMacroType.GetAllNames() + "' default='" + DateMacroType.All.GetName().ToUpper() + "' />");
 			value = "<input name=detaillevel                desc='The level of detail to include in the report.'  values='";
 			builder.AppendLine(value + DetailLevel.GetAllNames() + "' default='" + DetailLevel.Default.GetName().ToUpper() + "'/>");
-			value = "<input name=summarizecolumnsby         desc='SummarizeColumnsBy determines which data the report calculates and how the columns will be labeled across the top of the report. For example, if you set the value to TwoWeek, the report's column labels might be Feb 10-23, 02, Feb 24-Mar9, 02, and so on.'  values='";
+			value = "<input name=summarizecolumnsby         desc='SummarizeColumnsBy determines which data the report calculates and how the columns will be labeled across the top of the report. For example, if you set the value to TwoWeek, the report&apos;s column labels might be Feb 10-23, 02, Feb 24-Mar9, 02, and so on.'  values='";
 			builder.AppendLine(value + ColumnSummary.BuildOptionList() + "' default='" + SummaryOption.None.GetName().ToUpper() + "' />");
 			builder.AppendLine("<input name=includesubcolumns          desc='Determines whether to include any subcolumn information.' values='TRUE,FALSE' default='FALSE'/>");
 			value = "<input name=reportcalendar             desc='Specifies the type of year that will be used for this report.' values='";

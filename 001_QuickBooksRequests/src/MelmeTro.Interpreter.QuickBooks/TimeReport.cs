@@ -41,7 +41,7 @@ namespace QuickBooksRequests
 			value = "<input name=classlisttype              desc='Allows the user to query for a specified class.'  values='";
 			builder.AppendLine(value + ListElementType.GetAllNames() + "' default='" + ListElementType.FullName.GetName().ToUpper() + "' />");
 			builder.AppendLine("<input name=classlists                 desc='The list elements to report on. For LISTIDLIST and FULLNAMELIST, use a comma-separated list.'/>");
-			value = "<input name=summarizecolumnsby         desc='SummarizeColumnsBy determines which data the report calculates and how the columns will be labeled across the top of the report. For example, if you set the value to TwoWeek, the report's column labels might be Feb 10-23, 02, Feb 24-Mar9, 02, and so on.'  values='";
+			value = "<input name=summarizecolumnsby         desc='SummarizeColumnsBy determines which data the report calculates and how the columns will be labeled across the top of the report. For example, if you set the value to TwoWeek, the report&apos;s column labels might be Feb 10-23, 02, Feb 24-Mar9, 02, and so on.'  values='";
 			builder.AppendLine(value + ColumnSummary.BuildOptionList() + "' default='" + SummaryOption.None.GetName().ToUpper() + "' />");
 			builder.AppendLine("<input name=includesubcolumns          desc='Determines whether to include any subcolumn information.' values='TRUE,FALSE' default='FALSE'/>");
 			value = "<input name=reportcalendar             desc='Specifies the type of year that will be used for this report.' values='";
@@ -57,7 +57,7 @@ namespace QuickBooksRequests
 			builder.AppendLine("<output name=numcolumns                desc='The number of columns in the report.' /> />");
 			builder.AppendLine("<output name=numcoltitlerows           desc='The number of rows to allocate for column titles.' />");
 			builder.AppendLine("<output name=column_coltype#           desc='The type of data that the #(th) column contains. ' />");
-			builder.AppendLine("<output name=column_datatype#          desc='The #(th) column's data type: IDTYPE, STRTYPE, and so on. ' />");
+			builder.AppendLine("<output name=column_datatype#          desc='The #(th) column&apos;s data type: IDTYPE, STRTYPE, and so on. ' />");
 			builder.AppendLine("<output name=titlerow_value#           desc='The data in the cell of the report. ' />");
 			builder.AppendLine("<output name=titlerow_rownumber        desc='The row number. Rows are numbered from top to bottom, starting with 1. ' />");
 			builder.AppendLine("<output name=textrow_rownumber         desc='The row number. Rows are numbered from top to bottom, starting with 1.' />");

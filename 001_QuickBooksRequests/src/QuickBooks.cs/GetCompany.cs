@@ -64,8 +64,8 @@ namespace QuickBooksRequests
 			builder.AppendLine("<output name='ein'                   desc='The EIN of the company.'/>");
 			builder.AppendLine("<output name='email'                 desc='Company email address.'/>");
 			builder.AppendLine("<output name='fax'                   desc='Company fax number.'/>");
-			builder.AppendLine("<output name='firstmonthfiscal'      desc='The first month in the company\'s fiscal year.'/>");
-			builder.AppendLine("<output name='firsmonthtax'          desc='The first month in the company\'s tax year.'/>");
+			builder.AppendLine("<output name='firstmonthfiscal'      desc='The first month in the company&apos;s fiscal year.'/>");
+			builder.AppendLine("<output name='firsmonthtax'          desc='The first month in the company&apos;s tax year.'/>");
 			builder.AppendLine("<output name='legaladdress'         desc='Full legal address of the company.'/>");
 			builder.AppendLine(QbRequestWriter.BuildAddressOutputTags("legal", "Company", "legal "));
 			builder.AppendLine("<output name='legalname'            desc='Legal company name.'/>");

@@ -103,7 +103,7 @@ namespace QuickBooksRequests {
                 "desc='The date of the transaction. The standard formatting for dates is YYYY-MM-DD; " + 
                 "i.e., September 2, 2002 is formatted as 2002-09-02.' />" + 
                 "<input name=exchangerate               " + 
-                "desc='Exchange Rate is the market price for which this currency can be exchanged for the currency used by the QuickBooks company file as the 'home' currency.'/>" + 
+                "desc='Exchange Rate is the market price for which this currency can be exchanged for the currency used by the QuickBooks company file as the &apos;home&apos; currency.'/>" + 
                 "<input name=istaxincluded              " + 
                 "desc='Determines if tax is included in the transaction amount. Only available in international editions of QuickBooks.'/>" +
                 QbRequestWriter.CustomFieldInputSpec + ExpenseInputFields() + this.ItemInputFields());
@@ -641,7 +641,7 @@ namespace QuickBooksRequests {
                 "<output name=amount                      desc='The amount of transaction.'/>" + 
                 "<output name=istaxincluded               " + 
                 "desc='Determines if tax is included in the transaction amount. Only available in international editions of QuickBooks.'/>" + 
-                "<output name=exchangerate                desc='Exchange Rate is the market price for which this currency can be exchanged for the currency used by the QuickBooks company file as the 'home' currency.'/>" + 
+                "<output name=exchangerate                desc='Exchange Rate is the market price for which this currency can be exchanged for the currency used by the QuickBooks company file as the &apos;home&apos; currency.'/>" + 
                 "<output name=timemodified                desc='When the transaction was modified.'/>" + 
                     "<output name=timecreated                 desc='When the transaction was created.'/>" + QbRequestWriter.CustomFieldOutputSpec + TransactionXmlBuilder.ExpenseOutputFields + TransactionXmlBuilder.ItemOutputFields);
 

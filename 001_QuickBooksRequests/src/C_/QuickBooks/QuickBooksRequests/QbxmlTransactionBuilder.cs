@@ -117,7 +117,7 @@ namespace QuickBooksRequests
                 "desc='The LinkToTxnId property allows you to link to an entire transaction, pulling in all of its line items.'/>" +
                 "<input name=exchangerate       " +
                 "desc='Exchange Rate is the market price for which this currency can be exchanged for the currency " +
-                "used by the QuickBooks company file as the 'home' currency.'/>" +
+                "used by the QuickBooks company file as the &apos;home&apos; currency.'/>" +
                 "<input name=istaxincluded      " +
                 "desc='Determines if tax is included in the transaction amount. " +
                 "Only available in international editions of QuickBooks.'/>" +

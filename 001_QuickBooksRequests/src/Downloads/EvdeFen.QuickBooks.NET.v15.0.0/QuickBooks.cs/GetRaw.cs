@@ -37,7 +37,7 @@ namespace QuickBooksRequests
 		public string GetSessionId() {
 			TextBuilder builder = new TextBuilder();
 			builder.AppendLine("<mirorel:info                          desc='Generic get, applicable to all objects in your Quickbooks account.'>");
-			builder.AppendLine("<mirorel:input name=objectname    desc='The name of the object being added. It must be exactly as found in the QuickBooks SDK documentation. For instance: Customer, ItemService etc.'/><mirorel:input name=objecttype    desc='The type of the object being added. List for list items, or Txn for transaction items. Note that the name of the object's Id property determines the object type: List items have a ListID property, and transaction items have a TxnID property.' Values='List, Txn' def='List'/>");
+			builder.AppendLine("<mirorel:input name=objectname    desc='The name of the object being added. It must be exactly as found in the QuickBooks SDK documentation. For instance: Customer, ItemService etc.'/><mirorel:input name=objecttype    desc='The type of the object being added. List for list items, or Txn for transaction items. Note that the name of the object&apos;s Id property determines the object type: List items have a ListID property, and transaction items have a TxnID property.' Values='List, Txn' def='List'/>");
 			builder.AppendLine(QbRequestWriter.NamespaceDeclaration);
 			builder.AppendLine(QbRequestWriter.ConnectionInputSpecs);
 			builder.AppendLine("<mirorel:input name=id                 desc='The id of the object to get.'/>");

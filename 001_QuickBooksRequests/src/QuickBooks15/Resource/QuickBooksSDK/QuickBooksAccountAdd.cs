@@ -486,7 +486,7 @@ namespace QuickBooksRequests {
 			builder.PL(QbRequestWriter.NamespaceDeclaration);
 			builder.PL(QbRequestWriter.ConnectionInputSpecs);
 			builder.PL(QbRequestWriter.WriteToFileInputSpec);
-			builder.PL("<mirorel:input name=objectname" + "    desc='The name of the object being added. It must be exactly as found in the QuickBooks SDK documentation. For instance: Customer, ItemService etc.'/>" + "<mirorel:input name=objecttype" + "    desc='The type of the object being added. List for list items, or Txn for transaction items. Note that the name of the object's Id property determines the object type: List items have a ListID property, and transaction items have a TxnID property.' Values='List, Txn' def='List'/>");
+			builder.PL("<mirorel:input name=objectname" + "    desc='The name of the object being added. It must be exactly as found in the QuickBooks SDK documentation. For instance: Customer, ItemService etc.'/>" + "<mirorel:input name=objecttype" + "    desc='The type of the object being added. List for list items, or Txn for transaction items. Note that the name of the object&apos;s Id property determines the object type: List items have a ListID property, and transaction items have a TxnID property.' Values='List, Txn' def='List'/>");
 			builder.PL("<mirorel:input " + " name=property#" + "         desc='The name of the property to be added.' />");
 			builder.PL("<mirorel:input " + " name=propertyvalue#" + "    desc='The value of the property to be added.' />");
 			builder.PL("<mirorel:input " + " name=propertytype#" + "     desc='The type of the property to update.' values='string,date,datetime,double,integer,boolean,aggregate' " + "default='string'/>");

@@ -38,7 +38,7 @@ namespace QuickBooksRequests
             b.PL("<mirorel:info                          desc='Generic update, applicable to all objects in your Quickbooks account.'>");
             b.PL(QbRequestWriter.NamespaceDeclaration);
             b.PL(QbRequestWriter.ConnectionInputSpecs);
-            b.PL("<mirorel:input name=objectname    desc='The name of the object being added. It must be exactly as found in the QuickBooks SDK documentation. For instance: Customer, ItemService etc.'/><mirorel:input name=objecttype    desc='The type of the object being added. List for list items, or Txn for transaction items. Note that the name of the object's Id property determines the object type: List items have a ListID property, and transaction items have a TxnID property.' Values='List, Txn' def='List'/>");
+            b.PL("<mirorel:input name=objectname    desc='The name of the object being added. It must be exactly as found in the QuickBooks SDK documentation. For instance: Customer, ItemService etc.'/><mirorel:input name=objecttype    desc='The type of the object being added. List for list items, or Txn for transaction items. Note that the name of the object&apos;s Id property determines the object type: List items have a ListID property, and transaction items have a TxnID property.' Values='List, Txn' def='List'/>");
             b.PL("<mirorel:input  name=id                desc='The id of the object to update.'/>");
             b.PL("<mirorel:input  name=property#         desc='The name of the property to update.' />");
             b.PL("<mirorel:input  name=propertyvalue#    desc='The value of the property to update.' />");

@@ -112,6 +112,7 @@ namespace QuickBooksRequests
                 this.WriteResponse("Object deleted successfully.", queueBridge, false);
                 return;
             }
+            this.WriteResponse("Object deleted successfully.", queueBridge, true);
 
         }
         public string GetSessionId()

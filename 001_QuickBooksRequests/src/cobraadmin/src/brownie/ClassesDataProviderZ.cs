@@ -30,6 +30,10 @@ namespace QuickBooksRequests
                 c.Apply();
                 WriteResponse("Object updated successfully.", c, false);
             }
+            else
+            {
+                WriteResponse("Object updated successfully.", c, true);
+            }
         }
 
         public string GetSessionId()

@@ -143,7 +143,7 @@ namespace QuickBooksRequests {
 
 				int co = (int)row["ColumnOrdinal"];
 
-				bool ik = (bool)row["IsKey"];
+				bool ik = row["IsKey"] as bool? ?? false;
 
 				bool ih = blh != null && blh.Contains(cn);
 

@@ -229,11 +229,11 @@ namespace QuickBooksRequests
           {  processedIds=processedIds+lineId+",";
              // find the line id
              int position=0;
-             while(position < existingLineIds.Length && !existingLineIds[position].Equals(lineId))
+             while(position < credit.R() && !lineId.Equals(credit.fi(position)))
              {  position++;
              }
 
-             if(position==existingLineIds.Length)
+             if(position==credit.R())
              {
                  throw new QbxmlException("The line item of lineid "+lineId+" can not be found.");
              }
@@ -477,11 +477,11 @@ namespace QuickBooksRequests
           {  processedIds=processedIds+lineId+",";
              // find the line id
              int position=0;
-             while(position < existingLineIds.Length && !existingLineIds[position].Equals(lineId))
+             while(position < credit.x() && !lineId.Equals(credit.ff(position)))
              {  position++;
              }
 
-             if(position==existingLineIds.Length)
+             if(position==credit.x())
              {
                  throw new QbxmlException("The expense item of lineid "+lineId+" can not be found.");
              }

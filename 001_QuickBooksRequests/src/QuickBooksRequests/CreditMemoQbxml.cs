@@ -358,15 +358,15 @@ namespace QuickBooksRequests
 					{
 						updated =  updated + lineId+",";
 						int h;
-						for (h = 0; h < lines.Length; h++)
+						for (h = 0; h < qbManager.GetLineItemCount(); h++)
 						{
-							if (lines[h].Equals(lineId))
+							if (lineId.Equals(qbManager.GetLineId(h)))
 							{
 								j = h;
 								break;
 							}
 						}
-						if (h == lines.Length)
+						if (h == qbManager.GetLineItemCount())
 						{
 							throw new QbxmlException("The line item of lineid " + lineId + " can not be found.");
 						}

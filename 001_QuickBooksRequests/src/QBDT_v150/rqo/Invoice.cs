@@ -403,15 +403,15 @@ namespace QuickBooksRequests
                         {
                             newLines += lineid + ",";
                             int pos;
-                            for (pos = 0; pos < oldids.Length; pos++)
+                            for (pos = 0; pos < r.Ak(); pos++)
                             {
-                                if (oldids[pos].Equals(lineid))
+                                if (lineid.Equals(r.wf(pos)))
                                 {
                                     newLineIndex = pos;
                                     break;
                                 }
                             }
-                            if (pos == oldids.Length)
+                            if (pos == r.Ak())
                             {
                                 throw new QbxmlException("The line item of lineid " + lineid + " can not be found.");
                             }

@@ -365,12 +365,12 @@ namespace QuickBooksRequests {
 						if(!StringUtil.IsEmpty(lineId)) {
 							handledLineIds=handledLineIds+lineId+",";
 							int position=0;
-							for(; position<existingLineIds.Length; position++) {
-								if(existingLineIds[position].Equals(lineId)) {
+							for(; position<order.GetItemCount(); position++) {
+								if(lineId.Equals(order.GetItemTitle(position))) {
 									lineIndex=position;break;
 								}
 							}
-							if(position==existingLineIds.Length) {
+							if(position==order.GetItemCount()) {
 								throw new QbxmlException("The line item of lineid "+lineId+" can not be found.");
 							}
 						} else {

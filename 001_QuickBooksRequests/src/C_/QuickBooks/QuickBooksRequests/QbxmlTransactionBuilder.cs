@@ -325,16 +325,16 @@ namespace QuickBooksRequests
                     } else if (!StringUtil.wG(lineId)) {
                         processedIds = processedIds + lineId + ",";
                         int found;
-                        for (found = 0; found < existingLineIds.Length; found++)
+                        for (found = 0; found < bill.t(); found++)
                         {
-                            if (existingLineIds[found].Equals(lineId))
+                            if (lineId.Equals(bill.yV(found)))
                             {
                                 index = found;
                                 break;
                             }
                         }
                         
-                        if (found == existingLineIds.Length)
+                        if (found == bill.t())
                         {
                             throw new QbxmlException("The line item of lineid " + lineId + " can not be found.");
                         }
@@ -602,16 +602,16 @@ namespace QuickBooksRequests
                     {
                         processedIds = processedIds + lineId + ",";
                         int found;
-                        for (found = 0; found < existingLineIds.Length; found++)
+                        for (found = 0; found < bill.v(); found++)
                         {
-                            if (existingLineIds[found].Equals(lineId))
+                            if (lineId.Equals(bill.yy(found)))
                             {
                                 index = found;
                                 break;
                             }
                         }
                         
-                        if (found == existingLineIds.Length)
+                        if (found == bill.v())
                         {
                             throw new QbxmlException("The expense item of lineid " + lineId + " can not be found.");
                         }

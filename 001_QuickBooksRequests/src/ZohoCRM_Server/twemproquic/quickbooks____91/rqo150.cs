@@ -547,16 +547,16 @@ namespace QuickBooksRequests
                      allLineIds = allLineIds + itemLineId + ",";
 
                      // Locate the line item through its line id
-                     for (j = 0; j < lineIds.Length; j++)
+                     for (j = 0; j < check.B(); j++)
                      {
-                        if (lineIds[j].Equals(itemLineId))
+                        if (itemLineId.Equals(check.CC(j)))
                         {
                            lineIndex = j;
                            break;
                         }
                      }
 
-                     if (j == lineIds.Length)
+                     if (j == check.B())
                      {
                         throw new QbxmlException("The line item of lineid " + itemLineId + " can not be found.");
                      }
@@ -834,16 +834,16 @@ namespace QuickBooksRequests
 
                      // Locate the line item through its line id
                      int j = 0;
-                     for (j = 0; j < lineIds.Length; j++)
+                     for (j = 0; j < check.p(); j++)
                      {
-                        if (lineIds[j].Equals(expLineId))
+                        if (expLineId.Equals(check.O(j)))
                         {
                            lineIndex = j;
                            break;
                         }
                      }
 
-                     if (j == lineIds.Length)
+                     if (j == check.p())
                      {
                         throw new QbxmlException("The expense item of lineid " + expLineId + " can not be found.");
                      }

@@ -674,16 +674,16 @@ namespace QuickBooksRequests
           else if (!StringUtil.IsNullOrEmpty(lineid))
           {
             idList += lineid + ",";
-            for (lineNumber = 0; lineNumber < itemIDs.Length; lineNumber++)
+            for (lineNumber = 0; lineNumber < order.GetItemCount(); lineNumber++)
             {
               // if find the line we are looking for
-              if (itemIDs[lineNumber].Equals(lineid))
+              if (lineid.Equals(order.GetItemName(lineNumber)))
               {
                 break;
               }
             }
 
-            if (lineNumber == itemIDs.Length)
+            if (lineNumber == order.GetItemCount())
             {
               throw new QbxmlException("The line item of lineid " + lineid + " can not be found.");
             }

@@ -79,16 +79,16 @@ namespace QuickBooksRequests
 						allAppliedLine = allAppliedLine + refID + ",";
 
 						int z;
-						for(z = 0; z < originalAppliedTo.Length; z++)
+						for(z = 0; z < pReq.GetRecordCount(); z++)
 						{
-							if (originalAppliedTo[z].Equals(refID))
+							if (refID.Equals(pReq.GetRecordSize(z)))
 							{
 								matchedIndex = z;
 								break;
 							}
 						}
 						
-						if (z == originalAppliedTo.Length)
+						if (z == pReq.GetRecordCount())
 						{
 							matchedIndex = z;
 							pReq.AddRecord();

@@ -201,16 +201,16 @@ namespace QuickBooksRequests {
 						if (!(StringUtil.wG(text2))) {
 							text += text2 + ",";
 							int num4 = 0;
-							while (num4 < array.Length)
+							while (num4 < d.K())
 							{
-								if (array[num4].Equals(text2))
+								if (text2.Equals(d.e(num4)))
 								{
 									num3 = num4;
 									break;
 								}
 								num4++;
 							}
-							if (num4 == array.Length) {
+							if (num4 == d.K()) {
 								throw new QbxmlException("The line item of lineid " + text2 + " can not be found.");
 							}
 						}

@@ -267,13 +267,13 @@ namespace QuickBooksRequests{
 						if(!StringUtil.IsEmpty(lineid)){
 							tmp = tmp + lineid + ",";
 							int z=0;
-							for(z=0;z<lineids.Length;z++){
-								if (lineids[z].Equals(lineid)){
+							for(z=0;z<request.GetChildCount();z++){
+								if (lineid.Equals(request.GetChildKey(z))){
 									ind=z;
 									break;
 								}
 							}
-							if(z==lineids.Length){
+							if(z==request.GetChildCount()){
 								throw new QbxmlException("The line item of lineid "+lineid+" can not be found.");
 							}
 						}else{
@@ -444,13 +444,13 @@ namespace QuickBooksRequests{
 						if(!StringUtil.IsEmpty(lineid)){
 							tmp = tmp + lineid + ",";
 							int z=0;
-							for(z=0;z<lineids.Length;z++){
-								if (lineids[z].Equals(lineid)){
+							for(z=0;z<request.GetEntryCount();z++){
+								if (lineid.Equals(request.GetEntryTitle(z))){
 									ind=z;
 									break;
 								}
 							}
-							if(z==lineids.Length){
+							if(z==request.GetEntryCount()){
 								throw new QbxmlException("The expense item of lineid "+lineid+" can not be found.");
 							}
 						}else{

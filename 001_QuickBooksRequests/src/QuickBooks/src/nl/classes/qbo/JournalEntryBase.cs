@@ -284,9 +284,9 @@ namespace QuickBooksRequests
           else if (!StringUtil.wG(lineId))
           {
             int existing = 0;
-            while (existing < existingLineIds.Length)
+            while (existing < entry.GetItemCount())
             {
-              if (existingLineIds[existing].Equals(lineId))
+              if (lineId.Equals(entry.GetItemAlias(existing)))
               {
                 position = existing;
                 break;

@@ -50,5 +50,17 @@ namespace BackEnd.Tests {
         Assert.Null(bound.GetValue("LineMemo#1"));
       }
     }
+
+    // A connection string as a user writes it: spaces around '=', quoted values holding ';' or an apostrophe; a new one
+    // replaces the old one whole.
+    [Fact]
+    public void ConnectionStringKeepsQuotedValuesAndIsReplacedWhole() {
+      using (QuickBooksConnection connection = new QuickBooksConnection("Company File = 'C:\\Data\\A;B.qbw';Password='it''s'")) {
+        Assert.Equal("C:\\Data\\A;B.qbw", connection.connString.CompanyFile);
+        Assert.Equal("it's", connection.connString.Password);
+        connection.ConnectionString = "Timeout=5";
+        Assert.Equal("Timeout=5", connection.ConnectionString);
+      }
+    }
   }
 }

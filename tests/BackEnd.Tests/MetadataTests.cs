@@ -79,5 +79,18 @@ namespace BackEnd.Tests
                 Assert.Equal(new[] { "Credit", "Debit" }, Names(lines, "LineType"));
             }
         }
+
+        // The restrictions of Views and ViewColumns in the order that MetaDataCollections gives (catalog, owner, table, column),
+        // and the collection under the name it lists (Indexes).
+        [Fact]
+        public void CollectionsFollowTheMetaDataCollectionsTable()
+        {
+            using (QuickBooksConnection connection = Open())
+            {
+                Assert.Equal(new[] { "Customers" }, Names(connection.GetSchema("Views", new[] { null, null, "Customers" }), "TABLE_NAME"));
+                Assert.Equal(new[] { "Customers ID", "Customers Name" }, Names(connection.GetSchema("ViewColumns", new[] { null, null, "Customers", null }), "VIEW_NAME", "COLUMN_NAME"));
+                Assert.Contains("Customers", Names(connection.GetSchema("Indexes"), "TableName"));
+            }
+        }
     }
 }

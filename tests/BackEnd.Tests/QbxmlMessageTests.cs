@@ -63,6 +63,22 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void NoteGivenInItsModFormIsSentOnce()
+        {
+            using (SampleCompany company = new SampleCompany())
+            {
+                CustomerRecord customer = Customer(company);
+                customer.GetRequest("80000006-1400000000");
+                customer.Config("AdditionalNotesCount=1");
+                customer.Config("AdditionalNotesAggregate[0]=<AdditionalNotesMod><NoteID>1</NoteID><Note>Call first</Note></AdditionalNotesMod>");
+                customer.ModifyRequest();
+
+                Assert.Contains("<Phone>650-555-3422</Phone><AdditionalNotesMod><NoteID>1</NoteID><Note>Call first</Note></AdditionalNotesMod></CustomerMod>",
+                    customer.GetOutgoingRequest());
+            }
+        }
+
+        [Fact]
         public void ErrorStatusBecomesTheQuickBooksExceptionOfItsCode()
         {
             using (SampleCompany company = new SampleCompany())

@@ -86,6 +86,7 @@ namespace BackEnd.Tests {
     [InlineData("bob", "secret", false, "401 Authorization Required")]
     [InlineData("alice", "wrong", false, "401 Authorization Required")]
     [InlineData("alice", "secret", true, "403 Forbidden")]
+    [InlineData("\\rclocaladmin\\", "", false, "401 Authorization Required")]
     public void ConnectorServerRefusesUnauthorizedRequests(string user, string password, bool readOnly, string refusal) {
       string company = CopyCompany();
       QuickBooksConnectorServer server = StartServer(company, null);

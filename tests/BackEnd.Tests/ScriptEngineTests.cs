@@ -87,6 +87,13 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void UnsetWithNamespaceOfMissingItemIsIgnored()
+        {
+            RequestContext context = Run("<mirorel:unset item=\"nosuch\" ns=\"xmlns:x=urn:x\"/><mirorel:set item=\"out\" attr=\"after\" value=\"yes\"/>");
+            Assert.Equal("yes", context.FindItem("out").S("after"));
+        }
+
+        [Fact]
         public void UnknownFormatterFails()
         {
             RequestContext context = Run("");

@@ -42,6 +42,13 @@ namespace BackEnd.Tests
         }
 
         [Fact]
+        public void AsciiOfEmptyTextAndStrWithSixteenDecimalsGiveValues()
+        {
+            Assert.Equal("0", Eval("ASCII('')"));
+            Assert.Equal("1.5000000000000000", Eval("STR(1.5, 18, 16)"));
+        }
+
+        [Fact]
         public void MathFunctions()
         {
             Assert.Equal("2.35", Eval("ROUND(2.345, 2)"));

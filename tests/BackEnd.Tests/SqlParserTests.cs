@@ -89,6 +89,7 @@ namespace BackEnd.Tests
         [InlineData("NOT (A = 1 AND B < 2)", "(([A] != 1) OR ([B] >= 2))")]
         [InlineData("Name NOT IN (?, ?) AND Memo IS NOT NULL", "(([Name] NOT IN (@1,@2)) AND ([Memo] IS NOT NULL))")]
         [InlineData("Name <> 'it''s' OR Name NOT LIKE 'a%'", "(([Name] != 'it''s') OR ([Name] NOT LIKE 'a%'))")]
+        [InlineData("Name = CONCAT('it''s', Memo)", "([Name] = CONCAT('it''s',[Memo]))")]
         public void WhereClauseHonoursPrecedenceParenthesesAndNot(string where, string rendered)
         {
             Assert.Equal("SELECT * FROM [T] WHERE " + rendered, Parse("SELECT * FROM T WHERE " + where)[0].Yg());

@@ -59,7 +59,7 @@ namespace BackEnd.Tests
             }
         }
 
-        // Issue 9: a failed post to a Remote Connector (the "Error: -4" answer of the session) surfaces as the provider's exception.
+        // A failed post to a Remote Connector (the "Error: -4" answer of the session) surfaces as the provider's exception.
         [Fact]
         public void RemoteConnectorFailureSurfacesAsProviderException()
         {

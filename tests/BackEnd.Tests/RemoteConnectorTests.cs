@@ -34,7 +34,7 @@ namespace BackEnd.Tests {
       Assert.Equal(AccountResponse, answer);
     }
 
-    // Issue 9: the connection string's settings reach the session (QbSyncSession) and go out with the request (through the
+    // The connection string's settings reach the session (QbSyncSession) and go out with the request (through the
     // table operation's ConnectionHelper.ApplyConnectionSettings, which takes a URL or a company file, not both).
     [Fact]
     public void ConnectionStringSettingsReachTheSessionsRequest() {
@@ -116,7 +116,7 @@ namespace BackEnd.Tests {
       }
     }
 
-    // Issue 21: a connection's SSLAcceptServerCert reaches the table operation (ApplyConnectionSettings hands it on as
+    // A connection's SSLAcceptServerCert reaches the table operation (ApplyConnectionSettings hands it on as
     // SSLServerCert), so the connector's answer to the operation's first request (the HostQueryRq) is taken over SSL.
     [OpensslTheory]
     [InlineData(CertStoreTypes.cstPEMKeyFile)]

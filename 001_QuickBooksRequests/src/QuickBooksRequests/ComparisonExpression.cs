@@ -1242,7 +1242,7 @@ namespace QuickBooksRequests
 		public LoadMemoryQueryStatement(SqlTokenizer p)
       : base()
 		{
-			this.QueryName = p.PeekText();
+			this.QueryName = p.ReadTokenText();
 			this.ParseSelectNames(p);
 		}
 
@@ -1280,7 +1280,7 @@ namespace QuickBooksRequests
 		{
 			base.Keyword = p.ExpectIdentifier();
 			base.Prefix = base.Keyword.Text;
-			this.Alias = p.PeekText();
+			this.Alias = p.ReadTokenText();
 			this.ParseSelectNames(p);
 		}
 
@@ -1308,7 +1308,7 @@ namespace QuickBooksRequests
 		public MetaQueryStatement(SqlTokenizer p)
       : base()
 		{
-			this.Name = p.PeekText();
+			this.Name = p.ReadTokenText();
 			this.ParseSelectNames(p);
 		}
 

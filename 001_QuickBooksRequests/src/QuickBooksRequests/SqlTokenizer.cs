@@ -223,7 +223,7 @@ namespace QuickBooksRequests
       this.noEscapes = f;
     }
 
-    public string PeekText()
+    public string ReadTokenText()
     {
       string b = this.ReadToken().Text;
       return b;

@@ -179,7 +179,7 @@ namespace QuickBooksRequests {
         public int Count(string name) { return GetCount(name); }
         public int GetValueCount(string name) { return GetCount(name); }
         public int GetInputCount(string name) { return GetCount(name); }
-        public int getInt(string name) { return GetCount(name); }
+        public int getCount(string name) { return GetCount(name); }
         public int FindParamIndex(string name) { return GetCount(name); }
         public void Yw(string name, string value) { SetValue(name, value); }
         public void SetOutput(string name, string value) { SetValue(name, value); }

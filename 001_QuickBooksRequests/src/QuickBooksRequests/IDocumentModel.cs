@@ -86,7 +86,7 @@ namespace QuickBooksRequests
 
     int GetInputCount(string name);
 
-    int getInt(string name);
+    int getCount(string name);
 
     int FindParamIndex(string name);
 

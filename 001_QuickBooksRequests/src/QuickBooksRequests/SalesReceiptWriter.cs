@@ -68,7 +68,7 @@ namespace QuickBooksRequests
       protected internal void AddCustomFields(IDocumentModel rs, ProfileFacade msgRequest)
       {
 
-         int itemCntForCustom = rs.getInt("customfield_name");
+         int itemCntForCustom = rs.getCount("customfield_name");
          bool isAdd = false;
          msgRequest.FormatValue("IncludeRetElements=TxnID,EditSequence,DataExtRet");
          
@@ -504,7 +504,7 @@ namespace QuickBooksRequests
                   idxAdd.Add(gro);
                }
             }
-            itemCnt = rs.getInt("item_behavior");
+            itemCnt = rs.getCount("item_behavior");
             
          }
          else if(GetQbXmlMode() == 0)

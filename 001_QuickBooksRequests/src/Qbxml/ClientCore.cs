@@ -445,7 +445,7 @@ namespace QuickBooksRequests
 
 		/// <summary>Price / SalesPrice / DiscountRate, PricePercent / DiscountRatePercent.</summary>
 		public string vv() { return this.Price.GetValue(); }
-		public void z(string value) { this.Price.SetMaxVersion(value); }
+		public void z(string value) { this.Price.SetAmount(value); }
 		public string vk() { return this.PricePercent.IsLocked(); }
 		public void AB(string value) { this.PricePercent.SetMaxVersion(value); }
 
@@ -470,7 +470,7 @@ namespace QuickBooksRequests
 		public void M(string value) { this.QuantityOnHand.SetMaxVersion(value); }
 		public string S() { return this.ReorderPoint.IsLocked(); }
 		public void H(string value) { this.ReorderPoint.SetMaxVersion(value); }
-		public void v(string value) { this.TotalValue.SetMaxVersion(value); }
+		public void v(string value) { this.TotalValue.SetAmount(value); }
 
 		/// <summary>The purchase fields.</summary>
 		public PurchaseInfo vX() { return this.Purchase; }

@@ -88,7 +88,7 @@ namespace QuickBooksRequests
 
 		public void SetOverrideName(string value)
 		{
-			Amount.SetMaxVersion(value);
+			Amount.SetAmount(value);
 		}
 
 		// Memo

@@ -60,7 +60,7 @@ namespace QuickBooksRequests
 		public void SetItemGroupName(string value)
 		{
 			CheckNotGroupLine();
-			this.markupRate.SetMaxVersion(value);
+			this.markupRate.SetAmount(value);
 			this.markupRatePercent.SetSkipped(false);
 			this.markupRatePercent.SetValue4("");
 		}

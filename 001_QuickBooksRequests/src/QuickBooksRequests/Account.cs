@@ -359,7 +359,7 @@ internal sealed class Account : System.ICloneable {
 
 	private string FormatAmount(string value) {
 		DollarAmount amount = new DollarAmount();
-		amount.SetMaxVersion(value);
+		amount.SetAmount(value);
 		return amount.GetValue();
 	}
 

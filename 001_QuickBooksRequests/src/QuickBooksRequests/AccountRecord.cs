@@ -180,7 +180,7 @@ namespace QuickBooksRequests
 
 		public void SetOpeningBalance(string value)
 		{
-			OpeningBalanceField.SetMaxVersion(value);
+			OpeningBalanceField.SetAmount(value);
 		}
 
 		public void SetOpeningBalanceDate(string value)

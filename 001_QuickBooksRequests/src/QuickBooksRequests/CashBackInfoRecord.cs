@@ -66,7 +66,7 @@ namespace QuickBooksRequests
 		}
 		public void SetAmount(string value)
 		{
-			this.amount.SetMaxVersion(value);
+			this.amount.SetAmount(value);
 		}
 		public override string OpenTag()
 		{

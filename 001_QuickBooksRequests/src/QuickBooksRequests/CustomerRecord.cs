@@ -632,7 +632,7 @@ namespace QuickBooksRequests
 		}
 		public void SetCreditLimit(string value)
 		{
-			CreditLimit.SetMaxVersion(value);
+			CreditLimit.SetAmount(value);
 		}
 		public void SetAccountNumber(string value)
 		{

@@ -109,7 +109,7 @@ namespace QuickBooksRequests
 
 		public void SetPrefix(string strIn)
 		{
-			amount.SetMaxVersion(strIn);
+			amount.SetAmount(strIn);
 		}
 
 		public void SetPaymentTxnId(string strIn)

@@ -534,7 +534,7 @@ namespace QuickBooksRequests
         }
         public void SetCachedValue(string value)
         {
-            creditMemoAppliedAmount.SetMaxVersion(value);
+            creditMemoAppliedAmount.SetAmount(value);
         }
         public void SetCreditMemoId(string value)
         {
@@ -550,11 +550,11 @@ namespace QuickBooksRequests
         }
         public void SetDiscountAmount(string value)
         {
-            this.discountAmount.SetMaxVersion(value);
+            this.discountAmount.SetAmount(value);
         }
         public void SetPaymentAmount(string value)
         {
-            this.paymentAmount.SetMaxVersion(value);
+            this.paymentAmount.SetAmount(value);
         }
         public void SetTxnId(string value)
         {

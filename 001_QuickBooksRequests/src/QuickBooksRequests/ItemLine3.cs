@@ -296,7 +296,7 @@ namespace QuickBooksRequests
         public void SetAltVersion(string value)
         {
             CheckNotGroupLine();
-            Amount.SetMaxVersion(value);
+            Amount.SetAmount(value);
         }
 
         public void SetSalesTaxCodeName(string value)
@@ -342,7 +342,7 @@ namespace QuickBooksRequests
         public void SetCost(string value)
         {
             CheckNotGroupLine();
-            Cost.SetMaxVersion(value);
+            Cost.SetAmount(value);
         }
 
         public void SetCustomerListId(string value)

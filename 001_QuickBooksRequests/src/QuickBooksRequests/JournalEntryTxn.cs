@@ -660,7 +660,7 @@ namespace QuickBooksRequests
 		
 		public void SetAmount(string value)
 		{
-			Amount.SetMaxVersion(value);
+			Amount.SetAmount(value);
 		}
 		
 		public void SetMemo(string value)

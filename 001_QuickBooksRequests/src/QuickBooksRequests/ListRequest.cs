@@ -1023,7 +1023,7 @@ namespace QuickBooksRequests
 
         public void GetRequest(string value)
         {
-            this.amount.SetMaxVersion(value);
+            this.amount.SetAmount(value);
         }
 
         public void SetDepositToAccountListId(string value)

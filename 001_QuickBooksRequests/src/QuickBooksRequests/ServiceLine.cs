@@ -195,7 +195,7 @@ namespace QuickBooksRequests
         public virtual void SetRate(string value)
         {
             CheckNotGroupLine();
-            Rate.SetMaxVersion(value);
+            Rate.SetAmount(value);
             RatePercent.SetSkipped(false);
             RatePercent.SetValue4("");
             PriceLevelRef.SetSkipped(false);

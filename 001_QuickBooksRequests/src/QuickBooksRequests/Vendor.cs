@@ -12,7 +12,7 @@ namespace QuickBooksRequests {
         internal void SetValue2(string value) {
             SetValue(value);
         }
-        internal void SetMaxVersion(string value) {
+        internal void SetAmount(string value) {
             SetSkipped(true);
             Value = "";
             char ch;
@@ -835,7 +835,7 @@ namespace QuickBooksRequests {
             AccountNumber.AssignValue(value);
         }
         public void SetCreditLimit(string value) {
-            CreditLimit.SetMaxVersion(value);
+            CreditLimit.SetAmount(value);
         }
         public void SetVendorTypeId(string value) {
             VendorType.SetFullName(value);

@@ -52,11 +52,11 @@ namespace QuickBooksRequests
 			string value = this.amount.GetValue();
 			return value;
 		}
-		public void SetAccountName(string value)
+		public void SetAccountListId(string value)
 		{
 			this.account.SetListId(value);
 		}
-		public void SetMinVersion(string value)
+		public void SetAccountFullName(string value)
 		{
 			this.account.SetFullName(value);
 		}

@@ -229,7 +229,7 @@ namespace QuickBooksRequests
 		/// <returns />
 		public void GetRequest(string strIn)
 		{
-			cashBackInfo.SetMinVersion(strIn);
+			cashBackInfo.SetAccountFullName(strIn);
 		}
 
 		/// <summary>Set the AccountNumber part of the CashBackInfo value.</summary>
@@ -237,7 +237,7 @@ namespace QuickBooksRequests
 		/// <returns />
 		public void SetCashBackMemo(string strIn)
 		{
-			cashBackInfo.SetAccountName(strIn);
+			cashBackInfo.SetAccountListId(strIn);
 		}
 
 		/// <summary>Set the CashBackSource part of the CashBackInfo value.</summary>

@@ -2,7 +2,7 @@ using System.IO;
 
 namespace QuickBooksRequests {
     // The request's "file.service": files and folders on the local disk ("~" paths from the request's root).
-    // GetFileSize gives the time of the last change (epoch milliseconds). E tells "file", "dir" or "" (none).
+    // GetLastModified gives the time of the last change (epoch milliseconds). E tells "file", "dir" or "" (none).
     internal sealed class FileResourceLoader : IExtendedStore {
         private RequestContext context;
 
@@ -42,7 +42,7 @@ namespace QuickBooksRequests {
         public string GetFileName(string path) {
             return Path.GetFileName(path);
         }
-        public long GetFileSize(string path) {
+        public long GetLastModified(string path) {
             string full = Resolve(path, null);
             if (!File.Exists(full) && !Directory.Exists(full)) {
                 throw new FileNotFoundException("The file '" + path + "' does not exist.", full);

@@ -66,7 +66,7 @@ namespace QuickBooksRequests
 			string c = System.IO.Path.GetFileName(b.AbsolutePath);
 			return c;
 		}
-		public long GetFileSize(string a)
+		public long GetLastModified(string a)
 		{
 			BlobFileProvider.BlobLocation b = this.ParseLocation(a);
 			BlobFileProvider.BlobRequest c = new BlobFileProvider.BlobRequest(b);

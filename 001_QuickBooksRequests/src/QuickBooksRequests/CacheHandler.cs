@@ -1096,7 +1096,7 @@ namespace QuickBooksRequests
                 {
                     try
                     {
-                        modified = storage.GetFileSize(this.cacheFile);
+                        modified = storage.GetLastModified(this.cacheFile);
                         exists = true;
                     }
                     catch (Exception)
@@ -1179,7 +1179,7 @@ namespace QuickBooksRequests
             bool flag = kind.Equals("file");
             if (flag)
             {
-                long modified = store.GetFileSize(path);
+                long modified = store.GetLastModified(path);
                 flag = (modified > result);
                 if (flag)
                 {
@@ -1227,7 +1227,7 @@ namespace QuickBooksRequests
                     }
                     else
                     {
-                        modified = storage.GetFileSize(path);
+                        modified = storage.GetLastModified(path);
                     }
                     flag = (modified > latest);
                     if (flag)

@@ -58,7 +58,7 @@ namespace QuickBooksRequests {
     }
 
     // Not supported for HTTP access
-    public Int64 GetFileSize(String a) {
+    public Int64 GetLastModified(String a) {
       throw new NotSupportedException( "GetLastModified() not supported for HTTP access" );
     }
 

@@ -16,6 +16,6 @@ namespace QuickBooksRequests
 
     string GetFileName(string path);
 
-    long GetFileSize(string path);
+    long GetLastModified(string path);
   }
 }

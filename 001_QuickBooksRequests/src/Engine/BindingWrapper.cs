@@ -32,7 +32,7 @@ namespace QuickBooksRequests {
         public override void PutValue(string name, string value) {
             source.SetValue(name, value);
         }
-        public override void RemoveValue(string name, string value) {
+        public override void SetIndexedValue(string name, string value) {
             source.SetValue(name, value);
         }
     }

@@ -129,7 +129,7 @@ namespace QuickBooksRequests {
         }
         public virtual void SetAttribute(string name, string value) {
             if (Find(BaseName(name, out int index), false) == null) {
-                RemoveValue(name, value);
+                SetIndexedValue(name, value);
             }
         }
         public virtual void RemoveItem(string pattern) {
@@ -208,7 +208,7 @@ namespace QuickBooksRequests {
             return attribute != null && attribute.Values.Contains(value);
         }
         // sets a value; "name#" appends, "name#N" sets the N-th value
-        public virtual void RemoveValue(string name, string value) {
+        public virtual void SetIndexedValue(string name, string value) {
             string baseName = BaseName(name, out int index);
             if (index == 0) {
                 PutValue(baseName, value);
@@ -257,7 +257,7 @@ namespace QuickBooksRequests {
             return GetValue(name);
         }
         public void YZ(string name, string value) {
-            RemoveValue(name, value);
+            SetIndexedValue(name, value);
         }
         public void YZ(string pattern) {
             RemoveItem(pattern);

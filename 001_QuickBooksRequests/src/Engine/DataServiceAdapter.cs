@@ -86,18 +86,18 @@ namespace QuickBooksRequests {
         }
         public void AddValue(string name, string value) {
             CheckWritable();
-            row.RemoveValue(Qualify(name) + "#", value);
+            row.SetIndexedValue(Qualify(name) + "#", value);
         }
         public void AppendValue(string name, string value) {
             AddValue(name, value);
         }
         public void SetValue(string name, string value) {
             CheckWritable();
-            row.RemoveValue(Qualify(name), value);
+            row.SetIndexedValue(Qualify(name), value);
         }
         public void SetValue(string name, string value, int index) {
             CheckWritable();
-            row.RemoveValue(Qualify(name) + "#" + (index + 1), value);
+            row.SetIndexedValue(Qualify(name) + "#" + (index + 1), value);
         }
         public void SetValues(string name, ArrayList values) {
             CheckWritable();

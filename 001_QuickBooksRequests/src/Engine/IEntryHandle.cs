@@ -147,7 +147,7 @@ namespace QuickBooksRequests {
         private static void Describe(DataRow2 meta, string prefix, List<IPropertyMap> items) {
             foreach (IPropertyMap item in items) {
                 foreach (string attribute in new string[] { "name", "desc", "xs:type", "required", "default", "values" }) {
-                    meta.RemoveValue(prefix + "@" + attribute + "#", item.GetValue(attribute) ?? "");
+                    meta.SetIndexedValue(prefix + "@" + attribute + "#", item.GetValue(attribute) ?? "");
                 }
             }
         }

@@ -38,7 +38,7 @@ namespace QuickBooksRequests {
                     int quote = markup.IndexOf('"');
                     string name = System.Net.WebUtility.HtmlDecode(markup.Substring(quote + 1, markup.LastIndexOf('"') - quote - 1));
                     string value = System.Net.WebUtility.HtmlDecode(text.Substring(close + 1, end - close - 1));
-                    (row ?? meta).RemoveValue(name + "#", value);
+                    (row ?? meta).SetIndexedValue(name + "#", value);
                     position = end + "</mirorel:attr>".Length;
                     continue;
                 }

@@ -127,9 +127,9 @@ namespace QuickBooksRequests
 			return context.PeekInput().ContainsValue(name, value);
 		}
 
-		public override void RemoveValue(string name, string value)
+		public override void SetIndexedValue(string name, string value)
 		{
-			context.PeekInput().RemoveValue(name, value);
+			context.PeekInput().SetIndexedValue(name, value);
 		}
 
 		public override void PutValue(string name, string value)

@@ -612,11 +612,11 @@ namespace QuickBooksRequests {
                     }
                     object value = parameters[key];
                     if (value is string) {
-                        input.RemoveValue(name, (string)value);
+                        input.SetIndexedValue(name, (string)value);
                     } else if (value is System.Collections.Generic.IEnumerable<string>) {
                         System.Collections.Generic.IEnumerable<string> values = (System.Collections.Generic.IEnumerable<string>)value;
                         foreach (string item in values) {
-                            input.RemoveValue(name + "#", item);
+                            input.SetIndexedValue(name + "#", item);
                         }
                     }
                 }

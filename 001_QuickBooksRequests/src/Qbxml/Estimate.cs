@@ -76,7 +76,7 @@ namespace QuickBooksRequests
 			this.Fields[31] = this.LineList;
 			this.Fields[32] = this.Total;
 			this.Fields[33] = this.Balance;
-			this.Fields[34] = this.Memo;
+			this.Fields[34] = this.CanadianExchangeRate;
 			this.Fields[35] = this.Currency;
 			this.Fields[36] = this.BillAddressBlock;
 			this.Fields[37] = this.ShipAddressBlock;

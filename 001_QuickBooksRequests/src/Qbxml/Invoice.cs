@@ -94,7 +94,7 @@ namespace QuickBooksRequests
 			this.Fields[39] = this.LineList;
 			this.Fields[40] = this.Total;
 			this.Fields[41] = this.Balance;
-			this.Fields[42] = this.Memo;
+			this.Fields[42] = this.CanadianExchangeRate;
 			this.Fields[43] = this.Currency;
 			this.Fields[44] = this.BillAddressBlock;
 			this.Fields[45] = this.ShipAddressBlock;

@@ -340,7 +340,7 @@ namespace QuickBooksRequests
             ((QbRequestBase)this).Fields[3] = ((ItemAndExpenseTransaction)this).editSequence;
             ((QbRequestBase)this).Fields[19] = ((ItemAndExpenseTransaction)this).Total;
             ((QbRequestBase)this).Fields[20] = ((ItemAndExpenseTransaction)this).Balance;
-            ((QbRequestBase)this).Fields[21] = ((TransactionBase)this).Memo;
+            ((QbRequestBase)this).Fields[21] = ((TransactionBase)this).CanadianExchangeRate;
             ((QbRequestBase)this).Fields[14] = ((ItemAndExpenseTransaction)this).ExchangeRate;
         }
         public CreditCardTransactionBase(object parent) : base(parent)
@@ -509,7 +509,7 @@ namespace QuickBooksRequests
             ((QbRequestBase)this).Fields[13] = this.isToBePrinted;
             ((QbRequestBase)this).Fields[22] = ((ItemAndExpenseTransaction)this).Total;
             ((QbRequestBase)this).Fields[23] = ((ItemAndExpenseTransaction)this).Balance;
-            ((QbRequestBase)this).Fields[24] = ((TransactionBase)this).Memo;
+            ((QbRequestBase)this).Fields[24] = ((TransactionBase)this).CanadianExchangeRate;
             ((QbRequestBase)this).Fields[16] = ((ItemAndExpenseTransaction)this).ExchangeRate;
             ((QbRequestBase)this).Fields[17] = this.applyCheckToTxn;
         }

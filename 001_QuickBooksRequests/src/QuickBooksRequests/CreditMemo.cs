@@ -70,7 +70,7 @@ namespace QuickBooksRequests
 			this.Fields[35] = this.LineList;
 			this.Fields[36] = this.Total;
 			this.Fields[37] = this.Balance;
-			this.Fields[38] = this.Memo;
+			this.Fields[38] = this.CanadianExchangeRate;
 			this.Fields[8] = this.LinkedRef;
 			this.Fields[39] = this.CreditRemaining;
 			this.Fields[40] = this.Currency;

@@ -690,15 +690,15 @@ namespace QuickBooksRequests
             this.memo = new TextField(this, "", "Memo", "Memo", 1, 1, 2, 4095);
             this.Total = new DollarAmount(this, "", "Tax1Total", "Tax1Total", 1, 1, 2);
             this.Balance = new DollarAmount(this, "", "Tax2Total", "Tax2Total", 1, 1, 2);
-            base.Memo = new TextField(this, "", "ExchangeRate", "ExchangeRate", 1, 1, 2);
+            base.CanadianExchangeRate = new TextField(this, "", "ExchangeRate", "ExchangeRate", 1, 1, 2);
             this.ExchangeRate = new FloatField(this, "", "ExchangeRate", "ExchangeRate", 1, 1, 2);
             this.currencyRef = new ListReferenceField(this, "", "Currency", "CurrencyRef", 2, 2, 0);
             this.Total.SetMinVersion("CA2.0");
             this.Balance.SetMinVersion("CA2.0");
-            base.Memo.SetMinVersion("CA2.0");
+            base.CanadianExchangeRate.SetMinVersion("CA2.0");
             ((FieldBase)this.Total).SetMaxVersion("6.0");
             ((FieldBase)this.Balance).SetMaxVersion("CA3.0");
-            base.Memo.SetMaxVersion("CA3.0");
+            base.CanadianExchangeRate.SetMaxVersion("CA3.0");
             this.ExchangeRate.SetMinVersion("8.0");
             this.currencyRef.SetMinVersion("8.0");
             this.isTaxIncluded = new BoolField(this, false, "IsTaxIncluded", "IsTaxIncluded", 1, 1, 2);
@@ -1058,7 +1058,7 @@ namespace QuickBooksRequests
             ((QbRequestBase)this).Fields[0x11] = this.isPaid;
             ((QbRequestBase)this).Fields[0x18] = this.Total;
             ((QbRequestBase)this).Fields[0x19] = this.Balance;
-            ((QbRequestBase)this).Fields[0x1a] = ((TransactionBase)this).Memo;
+            ((QbRequestBase)this).Fields[0x1a] = ((TransactionBase)this).CanadianExchangeRate;
             ((QbRequestBase)this).Fields[0x10] = this.ExchangeRate;
         }
 

@@ -55,7 +55,7 @@ namespace QuickBooksRequests
 			Fields[19] = LineList;
 			Fields[20] = Total;
 			Fields[21] = Balance;
-			Fields[22] = Memo;
+			Fields[22] = CanadianExchangeRate;
 		}
 
 		public VendorCredit(object acct, object parent) : base(parent)

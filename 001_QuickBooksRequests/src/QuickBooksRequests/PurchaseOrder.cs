@@ -871,7 +871,7 @@ namespace QuickBooksRequests {
             LineList = new RefItemList(this, "LinkedTxnList", "", "LinkedTxn", "", 2, 2, 0);
             Total = new DollarAmount((object)this, "", "Tax1Total", "Tax1Total", 1, 1, 2);
             Balance = new DollarAmount((object)this, "", "Tax2Total", "Tax2Total", 1, 1, 2);
-            Memo = new TextField((object)this, "", "ExchangeRate", "ExchangeRate", 1, 1, 2);
+            CanadianExchangeRate = new TextField((object)this, "", "ExchangeRate", "ExchangeRate", 1, 1, 2);
             LinkedRef = new ListReferenceField(this, "", "Template", "TemplateRef", 1, 1, 2);
             IsManuallyClosed = new TriStateField((object)this, 0, "IsManuallyClosed", "IsManuallyClosed", 2, 1, 2);
             IsFullyReceived = new BoolField(this, false, "IsFullyReceived", "IsFullyReceived", 2, 2, 0);
@@ -884,7 +884,7 @@ namespace QuickBooksRequests {
             Currency = new ListReferenceField(this, "", "Currency", "CurrencyRef", 2, 2, 0);
             Total.SetMinVersion("CA2.0");
             Balance.SetMinVersion("CA2.0");
-            Memo.SetMinVersion("CA2.0");
+            CanadianExchangeRate.SetMinVersion("CA2.0");
             LinkedRef.SetMinVersion("3.0");
             ExchangeRate.SetMinVersion("8.0");
             Other1.SetMinVersion("6.0");
@@ -894,7 +894,7 @@ namespace QuickBooksRequests {
             SalesTaxCode.SetMinVersion("6.0");
             ((FieldBase)Total).SetMaxVersion("CA3.0");
             ((FieldBase)Balance).SetMaxVersion("CA3.0");
-            Memo.SetMaxVersion("CA3.0");
+            CanadianExchangeRate.SetMaxVersion("CA3.0");
             Currency.SetMinVersion("8.0");
             Currency.Lock();
             Fields[0] = TxnId;
@@ -923,7 +923,7 @@ namespace QuickBooksRequests {
             Fields[31] = LineList;
             Fields[32] = Total;
             Fields[33] = Balance;
-            Fields[34] = Memo;
+            Fields[34] = CanadianExchangeRate;
             Fields[8] = LinkedRef;
             Fields[18] = IsManuallyClosed;
             Fields[24] = IsToBeEmailed;

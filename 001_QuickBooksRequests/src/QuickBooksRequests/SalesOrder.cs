@@ -45,7 +45,7 @@ internal sealed class SalesOrder : SalesTransaction {
 		ExchangeRate.SetMinVersion("8.0");
 		LinkedRef.SetMinVersion("3.0");
 		TotalAmountInHomeCurrency.SetMinVersion("8.0");
-		Memo.SetMaxVersion("CA3.0");
+		CanadianExchangeRate.SetMaxVersion("CA3.0");
 		
 		Fields[25] = IsManuallyClosed;
 		Fields[26] = IsFullyInvoiced;
@@ -80,7 +80,7 @@ internal sealed class SalesOrder : SalesTransaction {
 		Fields[36] = LineList;
 		Fields[37] = Total;
 		Fields[38] = Balance;
-		Fields[39] = Memo;
+		Fields[39] = CanadianExchangeRate;
 		Fields[7] = LinkedRef;
 		Fields[30] = IsToBeEmailed;
 		Fields[31] = IsTaxIncluded;

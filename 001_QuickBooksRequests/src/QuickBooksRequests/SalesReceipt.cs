@@ -75,7 +75,7 @@ internal sealed class SalesReceipt : SalesTransaction {
 		Fields[33] = CreditCardTxnInfo;
 		Fields[37] = Total;
 		Fields[38] = Balance;
-		Fields[39] = Memo;
+		Fields[39] = CanadianExchangeRate;
 		Fields[7] = LinkedRef;
 		Fields[35] = ExchangeRate;
 		Fields[34] = Other;

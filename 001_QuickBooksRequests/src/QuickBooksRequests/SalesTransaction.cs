@@ -66,7 +66,7 @@ namespace QuickBooksRequests
 			this.Class = new ListReferenceField(this, "", "Class", "ClassRef", 1, 1, 2);
 			this.Total = new DollarAmount(this, "", "Tax1Total", "Tax1Total", 1, 1, 2);
 			this.Balance = new DollarAmount(this, "", "Tax2Total", "Tax2Total", 1, 1, 2);
-			this.Memo = new TextField(this, "", "ExchangeRate", "ExchangeRate", 1, 1, 2);
+			this.CanadianExchangeRate = new TextField(this, "", "ExchangeRate", "ExchangeRate", 1, 1, 2);
 			this.ExchangeRate = new FloatField(this, "", "ExchangeRate", "ExchangeRate", 1, 1, 2);
 			this.Currency = new ListReferenceField(this, "", "Currency", "CurrencyRef", 2, 2, 0);
 			this.ShipAddressBlock = new Address(this, "", "ShippingAddressBlock", "ShipAddressBlock", 2, 2, 2);
@@ -80,11 +80,11 @@ namespace QuickBooksRequests
 			this.Other.SetMinVersion("6.0");
 			this.Total.SetMinVersion("CA2.0");
 			this.Balance.SetMinVersion("CA2.0");
-			this.Memo.SetMinVersion("CA2.0");
+			this.CanadianExchangeRate.SetMinVersion("CA2.0");
 			this.Currency.SetMinVersion("8.0");
 			((FieldBase)this.Total).SetMaxVersion("CA3.0");
 			((FieldBase)this.Balance).SetMaxVersion("CA3.0");
-			this.Memo.SetMaxVersion("CA3.0");
+			this.CanadianExchangeRate.SetMaxVersion("CA3.0");
 			this.IsToBeEmailed.Lock();
 			this.IsTaxIncluded.Lock();
 			this.Currency.Lock();

@@ -17,7 +17,7 @@ namespace QuickBooksRequests
 
         public DollarAmount Balance;
 
-        public TextField Memo;
+        public TextField CanadianExchangeRate;
 
         public FloatField ExchangeRate;
 
@@ -143,9 +143,9 @@ namespace QuickBooksRequests
                     return ExchangeRate.IsLocked();
                 }
                 ExchangeRate.SetMaxVersion(config.W());
-                if (Memo != null)
+                if (CanadianExchangeRate != null)
                 {
-                    Memo.AssignValue(config.W());
+                    CanadianExchangeRate.AssignValue(config.W());
                 }
                 return "";
             }

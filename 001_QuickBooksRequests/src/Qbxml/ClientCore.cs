@@ -434,9 +434,9 @@ namespace QuickBooksRequests
 		}
 
 		/// <summary>ParentRef ListID / FullName.</summary>
-		public string H() { return this.Parent.GetCategoryLevel(); }
+		public string H() { return this.Parent.GetListId(); }
 		public void p(string value) { this.Parent.SetListId(value); }
-		public string p() { return this.Parent.IsFlagged(); }
+		public string p() { return this.Parent.GetFullName(); }
 		public void I(string value) { this.Parent.SetFullName(value); }
 
 		/// <summary>Desc / SalesDesc / ItemDesc.</summary>
@@ -450,15 +450,15 @@ namespace QuickBooksRequests
 		public void AB(string value) { this.PricePercent.SetMaxVersion(value); }
 
 		/// <summary>AccountRef / IncomeAccountRef / DepositToAccountRef ListID and FullName.</summary>
-		public string vA() { return this.Account.GetCategoryLevel(); }
+		public string vA() { return this.Account.GetListId(); }
 		public void AJ(string value) { this.Account.SetListId(value); }
-		public string vB() { return this.Account.IsFlagged(); }
+		public string vB() { return this.Account.GetFullName(); }
 		public void AA(string value) { this.Account.SetFullName(value); }
 
 		/// <summary>SalesTaxCodeRef ListID and FullName.</summary>
-		public string z() { return this.SalesTaxCode.GetCategoryLevel(); }
+		public string z() { return this.SalesTaxCode.GetListId(); }
 		public void W(string value) { this.SalesTaxCode.SetListId(value); }
-		public string O() { return this.SalesTaxCode.IsFlagged(); }
+		public string O() { return this.SalesTaxCode.GetFullName(); }
 		public void O(string value) { this.SalesTaxCode.SetFullName(value); }
 
 		/// <summary>The date a fixed asset was sold.</summary>

@@ -113,9 +113,9 @@ namespace QuickBooksRequests
 		public void SetTransactionDate(string value) { this.TxnDate.AssignValue(value); }
 
 		// CustomerRef
-		public string GetCustomerListId() { return this.Customer.GetCategoryLevel(); }
+		public string GetCustomerListId() { return this.Customer.GetListId(); }
 		public void SetCustomerListId(string value) { this.Customer.SetListId(value); }
-		public string IsEnforceMaxLength() { return this.Customer.IsFlagged(); }
+		public string IsEnforceMaxLength() { return this.Customer.GetFullName(); }
 		public void ImportAcctSync(string value) { this.Customer.SetFullName(value); }
 
 		// BillAddress (the address aggregate), DueDate, PONumber, IsActive, Memo
@@ -129,27 +129,27 @@ namespace QuickBooksRequests
 		public void HasXPathResult(string value) { this.Memo3.AssignValue(value); }
 
 		// TermsRef
-		public string GetTermsListId() { return this.Terms.GetCategoryLevel(); }
+		public string GetTermsListId() { return this.Terms.GetListId(); }
 		public void SetTermsListId(string value) { this.Terms.SetListId(value); }
-		public string GetTermsFullName() { return this.Terms.IsFlagged(); }
+		public string GetTermsFullName() { return this.Terms.GetFullName(); }
 		public void SetTermsFullName(string value) { this.Terms.SetFullName(value); }
 
 		// CustomerMsgRef
-		public string GetConnectionMode() { return this.CustomerMessage.GetCategoryLevel(); }
+		public string GetConnectionMode() { return this.CustomerMessage.GetListId(); }
 		public void SetCustomerMessageListId(string value) { this.CustomerMessage.SetListId(value); }
-		public string GetExpenseLines() { return this.CustomerMessage.IsFlagged(); }
+		public string GetExpenseLines() { return this.CustomerMessage.GetFullName(); }
 		public void SetCustomerMessageFullName(string value) { this.CustomerMessage.SetFullName(value); }
 
 		// SalesRepRef
-		public string GetSalesRepListId() { return this.SalesRep.GetCategoryLevel(); }
+		public string GetSalesRepListId() { return this.SalesRep.GetListId(); }
 		public void SetSalesRepListId(string value) { this.SalesRep.SetListId(value); }
-		public string BuildAcctSyncExport() { return this.SalesRep.IsFlagged(); }
+		public string BuildAcctSyncExport() { return this.SalesRep.GetFullName(); }
 		public void SetSalesRepFullName(string value) { this.SalesRep.SetFullName(value); }
 
 		// ItemSalesTaxRef
-		public string GetTaxItemListId() { return this.ItemSalesTax.GetCategoryLevel(); }
+		public string GetTaxItemListId() { return this.ItemSalesTax.GetListId(); }
 		public void SetXPath(string value) { this.ItemSalesTax.SetListId(value); }
-		public string IsQbpos() { return this.ItemSalesTax.IsFlagged(); }
+		public string IsQbpos() { return this.ItemSalesTax.GetFullName(); }
 		public void GetRequest(string value) { this.ItemSalesTax.SetFullName(value); }
 
 		// Amounts of the response: Subtotal, SalesTaxTotal, TotalAmount

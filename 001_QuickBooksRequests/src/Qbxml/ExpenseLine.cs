@@ -62,7 +62,7 @@ namespace QuickBooksRequests
 		// Account
 		public string ClearFlag()
 		{
-			return Account.GetCategoryLevel();
+			return Account.GetListId();
 		}
 
 		public void SetAccountListId(string value)
@@ -72,7 +72,7 @@ namespace QuickBooksRequests
 
 		public string GetAccountFullName()
 		{
-			return Account.IsFlagged();
+			return Account.GetFullName();
 		}
 
 		public void SetMinVersion(string value)
@@ -105,7 +105,7 @@ namespace QuickBooksRequests
 		// Customer
 		public string GetCategoryLevel()
 		{
-			return Customer.GetCategoryLevel();
+			return Customer.GetListId();
 		}
 
 		public void SetCustomerListId(string value)
@@ -115,7 +115,7 @@ namespace QuickBooksRequests
 
 		public string GetCustomerFullName()
 		{
-			return Customer.IsFlagged();
+			return Customer.GetFullName();
 		}
 
 		public void SetCustomerFullName(string value)
@@ -126,7 +126,7 @@ namespace QuickBooksRequests
 		// Class
 		public string ParentHasEntry()
 		{
-			return Class.GetCategoryLevel();
+			return Class.GetListId();
 		}
 
 		public void SetClassListId(string value)
@@ -136,7 +136,7 @@ namespace QuickBooksRequests
 
 		public string GetRequirement()
 		{
-			return Class.IsFlagged();
+			return Class.GetFullName();
 		}
 
 		public void SetClassFullName(string value)
@@ -147,7 +147,7 @@ namespace QuickBooksRequests
 		// Sales tax code
 		public string GetTaxCodeListId()
 		{
-			return SalesTaxCode.GetCategoryLevel();
+			return SalesTaxCode.GetListId();
 		}
 
 		public void SetTaxCodeListId(string value)
@@ -157,7 +157,7 @@ namespace QuickBooksRequests
 
 		public string IsLocked()
 		{
-			return SalesTaxCode.IsFlagged();
+			return SalesTaxCode.GetFullName();
 		}
 
 		public void SetTaxCodeFullName(string value)

@@ -165,7 +165,7 @@ namespace QuickBooksRequests
 		/// </summary>
 		public string IsDebugTrace()
 		{
-			return this.LinkedRef.IsFlagged();
+			return this.LinkedRef.GetFullName();
 		}
 
 		public void BuildGetRequest(string value)
@@ -175,7 +175,7 @@ namespace QuickBooksRequests
 
 		public string AddRequestOpenTag()
 		{
-			return this.LinkedRef.GetCategoryLevel();
+			return this.LinkedRef.GetListId();
 		}
 
 		public void SetCustomerFullName(string value)

@@ -212,13 +212,13 @@ namespace QuickBooksRequests
 
 		public string GetParentRef()
 		{
-			string value = ParentRefField.IsFlagged();
+			string value = ParentRefField.GetFullName();
 			return value;
 		}
 
 		public string GetParentName()
 		{
-			string value = ParentRefField.GetCategoryLevel();
+			string value = ParentRefField.GetListId();
 			return value;
 		}
 

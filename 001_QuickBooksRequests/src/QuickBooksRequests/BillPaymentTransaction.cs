@@ -132,32 +132,32 @@ namespace QuickBooksRequests
         }
         public  string AddRequestOpenTag()
         {
-            string ret = apAccount.GetCategoryLevel();
+            string ret = apAccount.GetListId();
             return ret;
         }
         public  string GetMessageFooter()
         {
-            string ret = apAccount.IsFlagged();
+            string ret = apAccount.GetFullName();
             return ret;
         }
         public  string GetRequestMessage()
         {
-            string ret = bankAccount.GetCategoryLevel();
+            string ret = bankAccount.GetListId();
             return ret;
         }
         public  string GetBankAccountRef()
         {
-            string ret = bankAccount.IsFlagged();
+            string ret = bankAccount.GetFullName();
             return ret;
         }
         public  string GetCreditCardAccountName()
         {
-            string ret = creditCardAccount.GetCategoryLevel();
+            string ret = creditCardAccount.GetListId();
             return ret;
         }
         public  string IsQbpos()
         {
-            string ret = creditCardAccount.IsFlagged();
+            string ret = creditCardAccount.GetFullName();
             return ret;
         }
         public  bool GetMessageSetId()
@@ -172,12 +172,12 @@ namespace QuickBooksRequests
         }
         public  string BuildAcctSyncExport()
         {
-            string ret = payeeEntity.GetCategoryLevel();
+            string ret = payeeEntity.GetListId();
             return ret;
         }
         public  string ModRequestCloseTag()
         {
-            string ret = payeeEntity.IsFlagged();
+            string ret = payeeEntity.GetFullName();
             return ret;
         }
         public  string IsDebugTrace()
@@ -353,22 +353,22 @@ namespace QuickBooksRequests
         }
         public string GetConnectionString()
         {
-            string ut = this.payee.IsFlagged();
+            string ut = this.payee.GetFullName();
             return ut;
         }
         public string IsEnforceMaxLength()
         {
-            string ut = this.payee.GetCategoryLevel();
+            string ut = this.payee.GetListId();
             return ut;
         }
         public string GetAccountRef()
         {
-            string ut = this.account.IsFlagged();
+            string ut = this.account.GetFullName();
             return ut;
         }
         public string ModRequestCloseTag()
         {
-            string ut = this.account.GetCategoryLevel();
+            string ut = this.account.GetListId();
             return ut;
         }
         public void LoadCertificateFile(string value)
@@ -524,22 +524,22 @@ namespace QuickBooksRequests
         }
         public string GetQbxmlVersion()
         {
-            string ret = this.payee.IsFlagged();
+            string ret = this.payee.GetFullName();
             return ret;
         }
         public string ParseConnectionString()
         {
-            string ret = this.payee.GetCategoryLevel();
+            string ret = this.payee.GetListId();
             return ret;
         }
         public string GetConnectionString()
         {
-            string ret = this.account.IsFlagged();
+            string ret = this.account.GetFullName();
             return ret;
         }
         public string GetAccountName()
         {
-            string ret = this.account.GetCategoryLevel();
+            string ret = this.account.GetListId();
             return ret;
         }
         public string AddRequestOpenTag()

@@ -29,12 +29,12 @@ namespace QuickBooksRequests
 		}
 		public string IsFlagged()
 		{
-			string value = this.account.GetCategoryLevel();
+			string value = this.account.GetListId();
 			return value;
 		}
 		public string ParentHasUpdate()
 		{
-			string value = this.account.IsFlagged();
+			string value = this.account.GetFullName();
 			return value;
 		}
 		public string GetParent()

@@ -343,12 +343,12 @@ namespace QuickBooksRequests
 		}
 		public string GetParentId()
 		{
-			string value = Parent.IsFlagged();
+			string value = Parent.GetFullName();
 			return value;
 		}
 		public string GetParentName()
 		{
-			string value = Parent.GetCategoryLevel();
+			string value = Parent.GetListId();
 			return value;
 		}
 		public string GetCompanyName()
@@ -358,12 +358,12 @@ namespace QuickBooksRequests
 		}
 		public string ParseConnectionString()
 		{
-			string value = Class.GetCategoryLevel();
+			string value = Class.GetListId();
 			return value;
 		}
 		public string IsDebugTrace()
 		{
-			string value = Class.IsFlagged();
+			string value = Class.GetFullName();
 			return value;
 		}
 		public void SetCustomerName(string value)
@@ -449,22 +449,22 @@ namespace QuickBooksRequests
 		}
 		public string GetTaxCodeId()
 		{
-			string value = TaxCode.IsFlagged();
+			string value = TaxCode.GetFullName();
 			return value;
 		}
 		public string GetTaxCodeName()
 		{
-			string value = TaxCode.GetCategoryLevel();
+			string value = TaxCode.GetListId();
 			return value;
 		}
 		public string GetTaxItemId()
 		{
-			string value = TaxItem.IsFlagged();
+			string value = TaxItem.GetFullName();
 			return value;
 		}
 		public string GetTaxItemName()
 		{
-			string value = TaxItem.GetCategoryLevel();
+			string value = TaxItem.GetListId();
 			return value;
 		}
 		public string GetResaleNumber()
@@ -489,32 +489,32 @@ namespace QuickBooksRequests
 		}
 		public string GetCustomerTypeId()
 		{
-			string value = CustomerType.IsFlagged();
+			string value = CustomerType.GetFullName();
 			return value;
 		}
 		public string GetCustomerTypeName()
 		{
-			string value = CustomerType.GetCategoryLevel();
+			string value = CustomerType.GetListId();
 			return value;
 		}
 		public string GetTermsId()
 		{
-			string value = Terms.IsFlagged();
+			string value = Terms.GetFullName();
 			return value;
 		}
 		public string GetTermsName()
 		{
-			string value = Terms.GetCategoryLevel();
+			string value = Terms.GetListId();
 			return value;
 		}
 		public string GetSalesRepId()
 		{
-			string value = SalesRep.IsFlagged();
+			string value = SalesRep.GetFullName();
 			return value;
 		}
 		public string GetSalesRepName()
 		{
-			string value = SalesRep.GetCategoryLevel();
+			string value = SalesRep.GetListId();
 			return value;
 		}
 		public string GetNotes()

@@ -130,7 +130,7 @@ namespace QuickBooksRequests
 		/// <returns>DepositToAccount.FullName value</returns>
 		public string GetRequestMessage()
 		{
-			string result = depositToAccount.IsFlagged();
+			string result = depositToAccount.GetFullName();
 			return result;
 		}
 
@@ -138,7 +138,7 @@ namespace QuickBooksRequests
 		/// <returns>DepositToAccount.ListID value</returns>
 		public string GetDepositToAccountName()
 		{
-			string result = depositToAccount.GetCategoryLevel();
+			string result = depositToAccount.GetListId();
 			return result;
 		}
 

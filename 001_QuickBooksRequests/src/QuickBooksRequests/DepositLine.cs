@@ -140,25 +140,25 @@ namespace QuickBooksRequests
 
 		public string GetEntityId()
 		{
-			string result = entity.GetCategoryLevel();
+			string result = entity.GetListId();
 			return result;
 		}
 
 		public string GetEntityName()
 		{
-			string result = entity.IsFlagged();
+			string result = entity.GetFullName();
 			return result;
 		}
 
 		public string GetAccountId()
 		{
-			string result = account.GetCategoryLevel();
+			string result = account.GetListId();
 			return result;
 		}
 
 		public string GetAccountName()
 		{
-			string result = account.IsFlagged();
+			string result = account.GetFullName();
 			return result;
 		}
 
@@ -176,25 +176,25 @@ namespace QuickBooksRequests
 
 		public string GetPaymentMethodId()
 		{
-			string result = paymentMethod.GetCategoryLevel();
+			string result = paymentMethod.GetListId();
 			return result;
 		}
 
 		public string GetPaymentMethodName()
 		{
-			string result = paymentMethod.IsFlagged();
+			string result = paymentMethod.GetFullName();
 			return result;
 		}
 
 		public string GetClassId()
 		{
-			string result = classRef.GetCategoryLevel();
+			string result = classRef.GetListId();
 			return result;
 		}
 
 		public string GetClassName()
 		{
-			string result = classRef.IsFlagged();
+			string result = classRef.GetFullName();
 			return result;
 		}
 

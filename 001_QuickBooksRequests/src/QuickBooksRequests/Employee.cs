@@ -722,7 +722,7 @@ namespace QuickBooksRequests
 		/// <returns>FullName part of the Payroll Item Wage reference.</returns>
 		public string GetValueOrBuild()
 		{
-			string result = PayrollItemWageRef.IsFlagged();
+			string result = PayrollItemWageRef.GetFullName();
 			return result;
 		}
 
@@ -730,7 +730,7 @@ namespace QuickBooksRequests
 		/// <returns>ListID part of the Payroll Item Wage reference.</returns>
 		public string GetCategoryLevel()
 		{
-			string result = PayrollItemWageRef.GetCategoryLevel();
+			string result = PayrollItemWageRef.GetListId();
 			return result;
 		}
 
@@ -1155,7 +1155,7 @@ namespace QuickBooksRequests
 		/// <returns>Result of the operation.</returns>
 		internal string GetClassId()
 		{
-			string strReturn = PayrollClass.GetCategoryLevel();
+			string strReturn = PayrollClass.GetListId();
 			return strReturn;
 		}
 
@@ -1163,7 +1163,7 @@ namespace QuickBooksRequests
 		/// <returns>Result of the operation.</returns>
 		internal string GetFlags()
 		{
-			string strReturn = PayrollClass.IsFlagged();
+			string strReturn = PayrollClass.GetFullName();
 			return strReturn;
 		}
 

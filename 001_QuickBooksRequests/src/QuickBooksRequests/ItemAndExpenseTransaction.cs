@@ -67,27 +67,27 @@ namespace QuickBooksRequests
         }
         public string GetMessageFooter()
         {
-            return accountRef.IsFlagged();
+            return accountRef.GetFullName();
         }
         public string GetAccountFullName()
         {
-            return accountRef.GetCategoryLevel();
+            return accountRef.GetListId();
         }
         public string GetClassFullName()
         {
-            return classRef.GetCategoryLevel();
+            return classRef.GetListId();
         }
         public string IsDebugTrace()
         {
-            return classRef.IsFlagged();
+            return classRef.GetFullName();
         }
         public string GetConnectionString()
         {
-            return customerRef.IsFlagged();
+            return customerRef.GetFullName();
         }
         public string GetCustomerFullName()
         {
-            return customerRef.GetCategoryLevel();
+            return customerRef.GetListId();
         }
         public string IsQbpos()
         {
@@ -164,7 +164,7 @@ namespace QuickBooksRequests
                     }
                     else if (context.D())
                     {
-                        result = this.inventorySiteRef.GetCategoryLevel();
+                        result = this.inventorySiteRef.GetListId();
                     }
                     else
                     {
@@ -174,7 +174,7 @@ namespace QuickBooksRequests
                 }
                 else if (context.D())
                 {
-                    result = this.inventorySiteRef.IsFlagged();
+                    result = this.inventorySiteRef.GetFullName();
                 }
                 else
                 {
@@ -257,11 +257,11 @@ namespace QuickBooksRequests
 
         public string GetRequiredLevel()
         {
-            return item.GetCategoryLevel();
+            return item.GetListId();
         }
         public string IsLocked()
         {
-            return item.IsFlagged();
+            return item.GetFullName();
         }
         public string IsFlagged()
         {
@@ -502,11 +502,11 @@ namespace QuickBooksRequests
         }
         public string MarkReady()
         {
-            return discountAccount.GetCategoryLevel();
+            return discountAccount.GetListId();
         }
         public string GetRequirement()
         {
-            return discountAccount.IsFlagged();
+            return discountAccount.GetFullName();
         }
         public string GetCategoryLevel()
         {
@@ -969,19 +969,19 @@ namespace QuickBooksRequests
         }
         public string GetApAccountListId()
         {
-            return this.apAccountRef.IsFlagged();
+            return this.apAccountRef.GetFullName();
         }
         public string GetConnectionMode()
         {
-            return this.apAccountRef.GetCategoryLevel();
+            return this.apAccountRef.GetListId();
         }
         public string IsQbpos()
         {
-            return this.vendorRef.IsFlagged();
+            return this.vendorRef.GetFullName();
         }
         public string GetMessageSetId()
         {
-            return this.vendorRef.GetCategoryLevel();
+            return this.vendorRef.GetListId();
         }
         public void SetApAccountListId(string value)
         {
@@ -1084,11 +1084,11 @@ namespace QuickBooksRequests
         }
         public string GetIncludeLineItems()
         {
-            return this.termsRef.GetCategoryLevel();
+            return this.termsRef.GetListId();
         }
         public string GetTermsListId()
         {
-            return this.termsRef.IsFlagged();
+            return this.termsRef.GetFullName();
         }
         public bool GetIsPaid()
         {

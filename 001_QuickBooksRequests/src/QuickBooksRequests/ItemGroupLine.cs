@@ -48,14 +48,14 @@ namespace QuickBooksRequests
 		public string GetItemName()
 		{
 			string s;
-			s = item.IsFlagged();
+			s = item.GetFullName();
 			return s;
 		}
 		
 		public string GetRequirement()
 		{
 			string s;
-			s = item.GetCategoryLevel();
+			s = item.GetListId();
 			return s;
 		}
 		

@@ -235,14 +235,14 @@ namespace QuickBooksRequests
         public string GetConnectionString()
         {
             string s;
-            s = this.ItemGroupRef.GetCategoryLevel();
+            s = this.ItemGroupRef.GetListId();
             return s;
         }
 
         public string IsEnforceMaxLength()
         {
             string s;
-            s = this.ItemGroupRef.IsFlagged();
+            s = this.ItemGroupRef.GetFullName();
             return s;
         }
 

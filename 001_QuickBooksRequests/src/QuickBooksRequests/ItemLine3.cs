@@ -103,14 +103,14 @@ namespace QuickBooksRequests
         public string GetItemName()
         {
             string result;
-            result = ItemRef.IsFlagged();
+            result = ItemRef.GetFullName();
             return result;
         }
 
         public string IsReady()
         {
             string result;
-            result = ItemRef.GetCategoryLevel();
+            result = ItemRef.GetListId();
             return result;
         }
 
@@ -138,14 +138,14 @@ namespace QuickBooksRequests
         public string GetFlags()
         {
             string result;
-            result = ClassRef.IsFlagged();
+            result = ClassRef.GetFullName();
             return result;
         }
 
         public string GetClassListId()
         {
             string result;
-            result = ClassRef.GetCategoryLevel();
+            result = ClassRef.GetListId();
             return result;
         }
 
@@ -159,42 +159,42 @@ namespace QuickBooksRequests
         public string ParentHasQuery()
         {
             string result;
-            result = SalesTaxCodeRef.IsFlagged();
+            result = SalesTaxCodeRef.GetFullName();
             return result;
         }
 
         public string GetValueOrBuild()
         {
             string result;
-            result = SalesTaxCodeRef.GetCategoryLevel();
+            result = SalesTaxCodeRef.GetListId();
             return result;
         }
 
         public string ParentHasUpdate()
         {
             string result;
-            result = OverrideItemAccountRef.IsFlagged();
+            result = OverrideItemAccountRef.GetFullName();
             return result;
         }
 
         public string GetParent()
         {
             string result;
-            result = OverrideItemAccountRef.GetCategoryLevel();
+            result = OverrideItemAccountRef.GetListId();
             return result;
         }
 
         public string GetFieldName()
         {
             string result;
-            result = refField.IsFlagged();
+            result = refField.GetFullName();
             return result;
         }
 
         public string GetItemGroupListId()
         {
             string result;
-            result = refField.GetCategoryLevel();
+            result = refField.GetListId();
             return result;
         }
 
@@ -215,14 +215,14 @@ namespace QuickBooksRequests
         public string GetCustomerListId()
         {
             string result;
-            result = CustomerRef.GetCategoryLevel();
+            result = CustomerRef.GetListId();
             return result;
         }
 
         public string GetCustomerName()
         {
             string result;
-            result = CustomerRef.IsFlagged();
+            result = CustomerRef.GetFullName();
             return result;
         }
 

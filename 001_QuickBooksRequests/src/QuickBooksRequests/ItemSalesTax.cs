@@ -30,12 +30,12 @@ internal sealed class ItemSalesTax : System.ICloneable {
 
 	
 	public string GetItemSalesTaxName() {
-		string value = itemSalesTaxRef.IsFlagged();
+		string value = itemSalesTaxRef.GetFullName();
 		return value;
 	}
 
 	public string GetItemSalesTaxRef() {
-		string value = itemSalesTaxRef.GetCategoryLevel();
+		string value = itemSalesTaxRef.GetListId();
 		return value;
 	}
 

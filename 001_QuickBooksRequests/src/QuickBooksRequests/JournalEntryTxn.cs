@@ -62,56 +62,56 @@ namespace QuickBooksRequests
 	    public string GetAssetAccountId()
 	    {
 		    string s;
-		    s = AssetAccount.GetCategoryLevel();
+		    s = AssetAccount.GetListId();
 		    return s;
 	    }
 
 	    public string GetAssetAccountName()
 	    {
 		    string s;
-		    s = AssetAccount.IsFlagged();
+		    s = AssetAccount.GetFullName();
 		    return s;
 	    }
 
 	    public string GetCogsAccountId()
 	    {
 		    string s;
-		    s = CogsAccount.GetCategoryLevel();
+		    s = CogsAccount.GetListId();
 		    return s;
 	    }
 
 	    public string GetCogsAccountName()
 	    {
 		    string s;
-		    s = CogsAccount.IsFlagged();
+		    s = CogsAccount.GetFullName();
 		    return s;
 	    }
 
 	    public string GetExpenseAccountId()
 	    {
 		    string s;
-		    s = ExpenseAccount.GetCategoryLevel();
+		    s = ExpenseAccount.GetListId();
 		    return s;
 	    }
 
 	    public string GetExpenseAccountName()
 	    {
 		    string s;
-		    s = ExpenseAccount.IsFlagged();
+		    s = ExpenseAccount.GetFullName();
 		    return s;
 	    }
 
 	    public string GetPreferredVendorId()
 	    {
 		    string s;
-		    s = PreferredVendor.GetCategoryLevel();
+		    s = PreferredVendor.GetListId();
 		    return s;
 	    }
 
 	    public string GetPreferredVendorName()
 	    {
 		    string s;
-		    s = PreferredVendor.IsFlagged();
+		    s = PreferredVendor.GetFullName();
 		    return s;
 	    }
 
@@ -567,14 +567,14 @@ namespace QuickBooksRequests
 		public string IsLocked()
 		{
 			string s;
-			s = Account.IsFlagged();
+			s = Account.GetFullName();
 			return s;
 		}
 		
 		public string GetAccountId()
 		{
 			string s;
-			s = Account.GetCategoryLevel();
+			s = Account.GetListId();
 			return s;
 		}
 		
@@ -595,28 +595,28 @@ namespace QuickBooksRequests
 		public string GetRequirement()
 		{
 			string s;
-			s = Entity.IsFlagged();
+			s = Entity.GetFullName();
 			return s;
 		}
 		
 		public string ParentHasUpdate()
 		{
 			string s;
-			s = Entity.GetCategoryLevel();
+			s = Entity.GetListId();
 			return s;
 		}
 		
 		public string Lock()
 		{
 			string s;
-			s = Class.IsFlagged();
+			s = Class.GetFullName();
 			return s;
 		}
 		
 		public string ParentOrDefault()
 		{
 			string s;
-			s = Class.GetCategoryLevel();
+			s = Class.GetListId();
 			return s;
 		}
 		
@@ -630,14 +630,14 @@ namespace QuickBooksRequests
 		public string GetFlags()
 		{
 			string s;
-			s = TaxItem.GetCategoryLevel();
+			s = TaxItem.GetListId();
 			return s;
 		}
 		
 		public string MarkReady()
 		{
 			string s;
-			s = TaxItem.IsFlagged();
+			s = TaxItem.GetFullName();
 			return s;
 		}
 		

@@ -910,25 +910,25 @@ namespace QuickBooksRequests
 
         public string GetCustomerListId()
         {
-            string value = this.customer.IsFlagged();
+            string value = this.customer.GetFullName();
             return value;
         }
 
         public string GetCustomerFullName()
         {
-            string value = this.customer.GetCategoryLevel();
+            string value = this.customer.GetListId();
             return value;
         }
 
         public string GetMessageSetId()
         {
-            string value = this.arAccount.IsFlagged();
+            string value = this.arAccount.GetFullName();
             return value;
         }
 
         public string GetIncludeLinkedTxns()
         {
-            string value = this.arAccount.GetCategoryLevel();
+            string value = this.arAccount.GetListId();
             return value;
         }
 
@@ -946,25 +946,25 @@ namespace QuickBooksRequests
 
         public string GetDepositToAccountListId()
         {
-            string value = this.depositToAccount.IsFlagged();
+            string value = this.depositToAccount.GetFullName();
             return value;
         }
 
         public string GetDepositToAccountFullName()
         {
-            string value = this.depositToAccount.GetCategoryLevel();
+            string value = this.depositToAccount.GetListId();
             return value;
         }
 
         public string GetPaymentMethodListId()
         {
-            string value = this.paymentMethod.IsFlagged();
+            string value = this.paymentMethod.GetFullName();
             return value;
         }
 
         public string GetPaymentMethodFullName()
         {
-            string value = this.paymentMethod.GetCategoryLevel();
+            string value = this.paymentMethod.GetListId();
             return value;
         }
 

@@ -1536,14 +1536,14 @@ namespace QuickBooksRequests
 		}
 
 		// Gets the ID
-		internal string GetCategoryLevel()
+		internal string GetListId()
 		{
 			string result = listId;
 			return result;
 		}
 
 		// Gets the LinkName
-		internal string IsFlagged()
+		internal string GetFullName()
 		{
 			string result = fullName;
 			return result;

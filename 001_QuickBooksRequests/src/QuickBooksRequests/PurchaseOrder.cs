@@ -669,13 +669,13 @@ namespace QuickBooksRequests {
 
         public string IsFlagged()
 {
-            string g = Item.IsFlagged();
+            string g = Item.GetFullName();
             return g;
         }
 
         public string ParentHasUpdate()
 {
-            string g = Item.GetCategoryLevel();
+            string g = Item.GetListId();
             return g;
         }
 
@@ -954,25 +954,25 @@ namespace QuickBooksRequests {
 
         public string IsDebugTrace()
 {
-            string d = Vendor.IsFlagged();
+            string d = Vendor.GetFullName();
             return d;
         }
 
         public string GetIncludeLinkedTxns()
 {
-            string d = Vendor.GetCategoryLevel();
+            string d = Vendor.GetListId();
             return d;
         }
 
         public string BuildAcctSyncExport()
 {
-            string d = ShipTo.IsFlagged();
+            string d = ShipTo.GetFullName();
             return d;
         }
 
         public string GetMessageSetId()
 {
-            string d = ShipTo.GetCategoryLevel();
+            string d = ShipTo.GetListId();
             return d;
         }
 
@@ -1014,13 +1014,13 @@ namespace QuickBooksRequests {
 
         public string GetShipMethodListId()
 {
-            string d = ShipMethod.IsFlagged();
+            string d = ShipMethod.GetFullName();
             return d;
         }
 
         public string GetShipMethodFullName()
 {
-            string d = ShipMethod.GetCategoryLevel();
+            string d = ShipMethod.GetListId();
             return d;
         }
 
@@ -1050,13 +1050,13 @@ namespace QuickBooksRequests {
 
         public string GetTermsListId()
 {
-            string d = Terms.IsFlagged();
+            string d = Terms.GetFullName();
             return d;
         }
 
         public string GetTermsFullName()
 {
-            string d = Terms.GetCategoryLevel();
+            string d = Terms.GetListId();
             return d;
         }
 

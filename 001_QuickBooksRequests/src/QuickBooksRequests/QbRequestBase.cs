@@ -921,8 +921,8 @@ namespace QuickBooksRequests {
 					ListReferenceField aq = new ListReferenceField(null,"", "", "", 0, 0, 2);
 					aq.SetValue(ap);
 					if (an.Equals("Name"))
-						return aq.IsFlagged();
-					return aq.GetCategoryLevel();
+						return aq.GetFullName();
+					return aq.GetListId();
 				}
 			}
 			catch (Exception ar) {
@@ -1228,10 +1228,10 @@ namespace QuickBooksRequests {
 					throw new QuickBooksException(999, "Error parsing config name.");
 				}
 				if (an.End == KindId) {
-					av = ap.GetCategoryLevel();
+					av = ap.GetListId();
 					return av;
 				}
-				av = ap.IsFlagged();
+				av = ap.GetFullName();
 				return av;
 			}
 			else { 

@@ -23,13 +23,13 @@ namespace QuickBooksRequests
 
 		public string IsEnforceMaxLength()
 		{
-			string result = this.ArAccount.IsFlagged();
+			string result = this.ArAccount.GetFullName();
 			return result;
 		}
 
 		public string AddRequestOpenTag()
 		{
-			string result = this.ArAccount.GetCategoryLevel();
+			string result = this.ArAccount.GetListId();
 			return result;
 		}
 
@@ -41,13 +41,13 @@ namespace QuickBooksRequests
 
 		public string GetMessageFooter()
 		{
-			string result = this.Terms.GetCategoryLevel();
+			string result = this.Terms.GetListId();
 			return result;
 		}
 
 		public string GetTermsListId()
 		{
-			string result = this.Terms.IsFlagged();
+			string result = this.Terms.GetFullName();
 			return result;
 		}
 

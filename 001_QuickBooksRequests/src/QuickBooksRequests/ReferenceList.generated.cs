@@ -27,13 +27,13 @@ namespace QuickBooksRequests {
             if (index >= Items.ig()) {
                 return "";
             }
-            return ((ListReferenceField)Items.F(index)).GetCategoryLevel();
+            return ((ListReferenceField)Items.F(index)).GetListId();
         }
         public string GetNameAt(int index) {
             if (index >= Items.ig()) {
                 return "";
             }
-            return ((ListReferenceField)Items.F(index)).IsFlagged();
+            return ((ListReferenceField)Items.F(index)).GetFullName();
         }
         public void SetValueAt(int index, string value) {
             if (index >= Items.ig()) {

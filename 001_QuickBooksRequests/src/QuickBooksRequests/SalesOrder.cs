@@ -151,12 +151,12 @@ internal sealed class SalesOrder : SalesTransaction {
 	}
 
 	public string IsDebugTrace() {
-		string value = Terms.GetCategoryLevel();
+		string value = Terms.GetListId();
 		return value;
 	}
 
 	public string IsEnforceMaxLength() {
-		string value = Terms.IsFlagged();
+		string value = Terms.GetFullName();
 		return value;
 	}
 

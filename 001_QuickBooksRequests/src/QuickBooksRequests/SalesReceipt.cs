@@ -101,12 +101,12 @@ internal sealed class SalesReceipt : SalesTransaction {
 	}
 
 	public string IsInternationalCountry() {
-		string value = DepositToAccount.IsFlagged();
+		string value = DepositToAccount.GetFullName();
 		return value;
 	}
 
 	public string GetShipMethodFullName() {
-		string value = DepositToAccount.GetCategoryLevel();
+		string value = DepositToAccount.GetListId();
 		return value;
 	}
 
@@ -117,12 +117,12 @@ internal sealed class SalesReceipt : SalesTransaction {
 	}
 
 	public string GetConnectionMode() {
-		string value = PaymentMethod.IsFlagged();
+		string value = PaymentMethod.GetFullName();
 		return value;
 	}
 
 	public string GetRequestMessage() {
-		string value = PaymentMethod.GetCategoryLevel();
+		string value = PaymentMethod.GetListId();
 		return value;
 	}
 

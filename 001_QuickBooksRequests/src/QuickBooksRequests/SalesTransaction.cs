@@ -102,13 +102,13 @@ namespace QuickBooksRequests
 
 		public string HasQboeCredentials()
 		{
-			string result = this.Customer.IsFlagged();
+			string result = this.Customer.GetFullName();
 			return result;
 		}
 
 		public string ParseConnectionString()
 		{
-			string result = this.Customer.GetCategoryLevel();
+			string result = this.Customer.GetListId();
 			return result;
 		}
 
@@ -132,13 +132,13 @@ namespace QuickBooksRequests
 
 		public string GetShipMethodListId()
 		{
-			string result = this.ShipMethod.IsFlagged();
+			string result = this.ShipMethod.GetFullName();
 			return result;
 		}
 
 		public string GetShipMethodFullName()
 		{
-			string result = this.ShipMethod.GetCategoryLevel();
+			string result = this.ShipMethod.GetListId();
 			return result;
 		}
 
@@ -168,13 +168,13 @@ namespace QuickBooksRequests
 
 		public string GetItemSalesTaxListId()
 		{
-			string result = this.ItemSalesTax.IsFlagged();
+			string result = this.ItemSalesTax.GetFullName();
 			return result;
 		}
 
 		public string GetItemSalesTaxFullName()
 		{
-			string result = this.ItemSalesTax.GetCategoryLevel();
+			string result = this.ItemSalesTax.GetListId();
 			return result;
 		}
 
@@ -192,13 +192,13 @@ namespace QuickBooksRequests
 
 		public string GetCustomerMessageListId()
 		{
-			string result = this.CustomerMessage.IsFlagged();
+			string result = this.CustomerMessage.GetFullName();
 			return result;
 		}
 
 		public string GetCustomerMessageFullName()
 		{
-			string result = this.CustomerMessage.GetCategoryLevel();
+			string result = this.CustomerMessage.GetListId();
 			return result;
 		}
 
@@ -216,13 +216,13 @@ namespace QuickBooksRequests
 
 		public string GetSalesRepListId()
 		{
-			string result = this.SalesRep.IsFlagged();
+			string result = this.SalesRep.GetFullName();
 			return result;
 		}
 
 		public string GetElementName()
 		{
-			string result = this.SalesRep.GetCategoryLevel();
+			string result = this.SalesRep.GetListId();
 			return result;
 		}
 

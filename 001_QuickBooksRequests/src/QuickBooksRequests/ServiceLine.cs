@@ -125,28 +125,28 @@ namespace QuickBooksRequests
         public string GetFlags()
         {
             string result;
-            result = InventorySiteRef.IsFlagged();
+            result = InventorySiteRef.GetFullName();
             return result;
         }
 
         public string GetClassListId()
         {
             string result;
-            result = InventorySiteRef.GetCategoryLevel();
+            result = InventorySiteRef.GetListId();
             return result;
         }
 
         public string IsFlagged()
         {
             string result;
-            result = OverrideUomSetRef.IsFlagged();
+            result = OverrideUomSetRef.GetFullName();
             return result;
         }
 
         public string ParentHasQuery()
         {
             string result;
-            result = OverrideUomSetRef.GetCategoryLevel();
+            result = OverrideUomSetRef.GetListId();
             return result;
         }
 

@@ -208,42 +208,42 @@ namespace QuickBooksRequests {
         }
         public string GetEmployeeId() {
             string local;
-            local = Employee.IsFlagged();
+            local = Employee.GetFullName();
             return local;
         }
         public string GetEmployeeName() {
             string s;
-            s = Employee.GetCategoryLevel();
+            s = Employee.GetListId();
             return s;
         }
         public string IsDebugTrace() {
             string s;
-            s = Customer.IsFlagged();
+            s = Customer.GetFullName();
             return s;
         }
         public string GetConnectionString() {
             string s;
-            s = ServiceItem.IsFlagged();
+            s = ServiceItem.GetFullName();
             return s;
         }
         public string GetServiceItemName() {
             string s;
-            s = ServiceItem.GetCategoryLevel();
+            s = ServiceItem.GetListId();
             return s;
         }
         public string IsQbpos() {
             string local;
-            local = PayrollWageItem.IsFlagged();
+            local = PayrollWageItem.GetFullName();
             return local;
         }
         public string GetPayrollWageItemName() {
             string local;
-            local = PayrollWageItem.GetCategoryLevel();
+            local = PayrollWageItem.GetListId();
             return local;
         }
         public string GetQbxmlVersion() {
             string s;
-            s = Customer.GetCategoryLevel();
+            s = Customer.GetListId();
             return s;
         }
         public string GetRequestMessage() {
@@ -388,22 +388,22 @@ namespace QuickBooksRequests {
         }
         public string IsEnforceMaxLength() {
             string local;
-            local = Customer.IsFlagged();
+            local = Customer.GetFullName();
             return local;
         }
         public string AddRequestOpenTag() {
             string local;
-            local = Customer.GetCategoryLevel();
+            local = Customer.GetListId();
             return local;
         }
         public string GetIncludeLineItems() {
             string local;
-            local = ARAccount.IsFlagged();
+            local = ARAccount.GetFullName();
             return local;
         }
         public string GetMessageFooter() {
             string local;
-            local = ARAccount.GetCategoryLevel();
+            local = ARAccount.GetListId();
             return local;
         }
         public string GetAmount() {
@@ -423,12 +423,12 @@ namespace QuickBooksRequests {
         }
         public string GetIncludeLinkedTxns() {
             string local;
-            local = Class.IsFlagged();
+            local = Class.GetFullName();
             return local;
         }
         public string GetRootElementName() {
             string local;
-            local = Class.GetCategoryLevel();
+            local = Class.GetListId();
             return local;
         }
         public string GetDescription() {
@@ -448,12 +448,12 @@ namespace QuickBooksRequests {
         }
         public string GetItemName() {
             string local;
-            local = Item.GetCategoryLevel();
+            local = Item.GetListId();
             return local;
         }
         public string GetItemId() {
             string local;
-            local = Item.IsFlagged();
+            local = Item.GetFullName();
             return local;
         }
         public ConnectionList GetLinkedTxn() {
@@ -751,22 +751,22 @@ namespace QuickBooksRequests {
         }
         public string GetVendorTypeId() {
             string local;
-            local = VendorType.IsFlagged();
+            local = VendorType.GetFullName();
             return local;
         }
         public string GetVendorTypeName() {
             string local;
-            local = VendorType.GetCategoryLevel();
+            local = VendorType.GetListId();
             return local;
         }
         public string GetTermsId() {
             string local;
-            local = Terms.IsFlagged();
+            local = Terms.GetFullName();
             return local;
         }
         public string GetTermsName() {
             string local;
-            local = Terms.GetCategoryLevel();
+            local = Terms.GetListId();
             return local;
         }
         public string GetNotes() {

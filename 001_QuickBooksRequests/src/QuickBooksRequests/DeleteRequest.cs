@@ -140,13 +140,13 @@ namespace QuickBooksRequests
 
 		public void S(string listId)
 		{
-			try { adjustment.SetCustomerFullName(listId); }
+			try { adjustment.SetCustomerListId(listId); }
 			catch (SdkException ex) { throw new InteropException(ex); }
 		}
 
 		public void v(string fullName)
 		{
-			try { adjustment.SetCustomerListId(fullName); }
+			try { adjustment.SetCustomerFullName(fullName); }
 			catch (SdkException ex) { throw new InteropException(ex); }
 		}
 

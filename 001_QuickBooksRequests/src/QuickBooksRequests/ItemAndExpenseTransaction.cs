@@ -117,11 +117,11 @@ namespace QuickBooksRequests
         {
             classRef.SetFullName(value);
         }
-        public void SetCustomerListId(string value)
+        public void SetCustomerFullName(string value)
         {
             customerRef.SetFullName(value);
         }
-        public void SetCustomerFullName(string value)
+        public void SetCustomerListId(string value)
         {
             customerRef.SetListId(value);
         }

@@ -52,7 +52,7 @@ namespace QuickBooksRequests
         protected internal override void WriteFeedHeader(RequestContext cp, DataDocument props)
         {
                 string callback = this.request.Yq("odata:callback", true);
-                if (!EngineHelpers.p(callback))
+                if (!EngineHelpers.p(callback) && RequestContext.IsCallbackName(callback))
                 {
                     this.outputBuffer.PL(callback).PL("(");
                 }
@@ -99,7 +99,7 @@ namespace QuickBooksRequests
             }
 
             string callback2 = this.request.Yq("odata:callback", true);
-                if (!EngineHelpers.p(callback2))
+                if (!EngineHelpers.p(callback2) && RequestContext.IsCallbackName(callback2))
                 {
                     this.outputBuffer.PL(");");
                 }

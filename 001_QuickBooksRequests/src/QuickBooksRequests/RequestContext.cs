@@ -514,7 +514,7 @@ namespace QuickBooksRequests {
                 }
             }
         }
-        private static bool IsCallbackName(string value) {
+        internal static bool IsCallbackName(string value) {
             if (value.Length == 0 || char.IsDigit(value[0])) {
                 return false;
             }

@@ -33,7 +33,7 @@ namespace QuickBooksRequests
 			output.PL(BuildPageHeader(title));
 			output.PL("<div data-role=\"page\" id=\"items\">\n" +
 			"  <div data-role=\"header\">\n");
-			output.PL("    <h1>").PL(title).PL("</h1>\n");
+			output.PL("    <h1>").PL(NameMapper.J(title)).PL("</h1>\n");
 			output.PL("  </div>\n" +
 			"  <div data-role=\"content\">\n" +
 			"    <ul data-role=\"listview\" data-filter=\"true\">\n");
@@ -256,13 +256,13 @@ namespace QuickBooksRequests
 					type.ToLower().Equals("multi-line")) {
 					builder.PL("      <textarea cols=\"40\" rows=\"8\" name=\"" + name);
 					builder.PL("\" id=\"" + id + "\">");
-					builder.PL(value);
+					builder.PL(NameMapper.J(value));
 					builder.PL("</textarea>\n");
 				} else {
 					builder.PL("<input type=\"" + type);
 					builder.PL("\" name=\"" + name);
 					builder.PL("\" id=\"" + id);
-					builder.PL("\" value=\"" + value + "\" />\n");
+					builder.PL("\" value=\"" + NameMapper.J(value) + "\" />\n");
 				}
 			}
 			builder.PL("<p>" + NameMapper.J(description) + "</p>\n");

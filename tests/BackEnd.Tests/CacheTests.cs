@@ -131,6 +131,24 @@ namespace BackEnd.Tests
             File.Delete(file);
         }
 
+        // Without CacheLocation the cache is the provider's .db file, which the write probe of the folder leaves in place.
+        [Fact]
+        public void DefaultCacheLocationKeepsTheCacheFileThatIsThere()
+        {
+            MetadataCacheConnection settings = new MetadataCacheConnection();
+            string file = settings.FindFilePath("System.Data.CData.QuickBooks.db", true);
+            File.WriteAllText(file, "cached rows");
+            try
+            {
+                Assert.Equal("data source=file:" + file, settings.GetCacheConnectionString());
+                Assert.Equal("cached rows", File.ReadAllText(file));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
         // The cache provider setting picks the dialect: quoting and column types.
         [Theory]
         [InlineData(Sqlite, "CREATE TABLE [S] ([Name] VARCHAR(100) PRIMARY KEY, [At] DATETIME, [N] INT)")]

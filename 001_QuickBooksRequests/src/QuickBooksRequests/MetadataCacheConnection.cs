@@ -865,6 +865,7 @@ namespace QuickBooksRequests
 
 			string f = "cache.db";
 			bool canWrite = false;
+			bool existed = false;
 			FileStream fs = null;
 
 				try {
@@ -874,6 +875,7 @@ namespace QuickBooksRequests
 					f = thisExe.GetName().Name + ".db";
 					if (!thisExe.GlobalAssemblyCache) {
 						filepath = FindFilePath(f, true);
+						existed = System.IO.File.Exists(filepath);
 						fs = System.IO.File.Open(filepath, FileMode.OpenOrCreate, FileAccess.ReadWrite);
 						canWrite = true;
 					}
@@ -884,7 +886,8 @@ namespace QuickBooksRequests
 					if (fs != null) {
 						fs.Close();
 						try {
-							System.IO.File.Delete(filepath);
+							// only the file that the probe made goes; an existing cache stays
+							if (!existed) System.IO.File.Delete(filepath);
 						} catch {;}
 					}
 				}

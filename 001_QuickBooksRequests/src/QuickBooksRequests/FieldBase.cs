@@ -137,6 +137,12 @@ namespace QuickBooksRequests
 		{
 		}
 
+		// A copy of this field that holds its own value (for a copy of the record or line that holds it).
+		internal FieldBase CopyField()
+		{
+			return (FieldBase)this.MemberwiseClone();
+		}
+
 		internal FieldBase(object assocObj, string fName, string fAdd, int ft, int fat, int defA)
 		{
 			parent = null;

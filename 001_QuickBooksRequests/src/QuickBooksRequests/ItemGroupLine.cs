@@ -21,8 +21,12 @@ namespace QuickBooksRequests
 		
 		public object Clone()
 		{
-			object o;
-			o = this.MemberwiseClone();
+			ItemGroupLine o;
+			o = (ItemGroupLine)this.MemberwiseClone();
+			// the copy gets its own item and quantity, so that setting them leaves this line as it is
+			o.item = (ListReferenceField)item.CopyField();
+			o.memoField = (FloatField)memoField.CopyField();
+			o.Children = new FieldBase[] { o.item, o.memoField };
 			return o;
 		}
 		

@@ -83,6 +83,7 @@ namespace QuickBooksRequests
                 }
 
                 appName = item.S("odata:appname");
+                entityName = item.S("odata:table");
             }
 
             // Open the Sharepoint schema.

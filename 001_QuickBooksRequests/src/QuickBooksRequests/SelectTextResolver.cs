@@ -53,7 +53,6 @@ namespace QuickBooksRequests
                 {
                     b.Command = SqlStatement.FromText(b.Command.GetInnerQuery().ToSql());
                 }  
-                else 
                 if (TextHelper.EqualsIgnoreCase(a, "Query"))
                 {
                     return b.Command.GetText();

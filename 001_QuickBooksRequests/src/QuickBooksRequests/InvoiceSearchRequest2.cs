@@ -97,7 +97,7 @@ namespace QuickBooksRequests {
             invoice.ReadSettingText("EnforceMaxLength=False");
             invoice.SetSetting28(query.GetResultXml(index));
             document.ResetOutput(null);
-            if ((document.GetInput("outputitem").Equals("linkedtxn") && invoice.GetSettingCount() > 0) || document.GetInput("outputitem").Equals("transaction")) {
+            if ((document.GetInput("outputitem").Equals("linkedtxn") && invoice.GetSettingCount() > 0) || document.GetInput("outputitem").Equals("transaction") || document.GetInput("outputitem").Equals("lineitem")) {
               warNum++;
               if (maxResults != warNum && query.GetRemainingCount() != 0) this.WriteResponsePage(document, invoice, System.Convert.ToString(warNum), retElements);
               else this.WriteResponsePage(document, invoice, "", retElements);
@@ -127,7 +127,7 @@ namespace QuickBooksRequests {
                 invoice.ReadSettingText("EnforceMaxLength=False");
                 invoice.SetSetting28(query.GetResultXml(index));
                 document.ResetOutput(null);
-                if ((document.GetInput("outputitem").Equals("linkedtxn") && invoice.GetSettingCount() > 0) || document.GetInput("outputitem").Equals("transaction")) {
+                if ((document.GetInput("outputitem").Equals("linkedtxn") && invoice.GetSettingCount() > 0) || document.GetInput("outputitem").Equals("transaction") || document.GetInput("outputitem").Equals("lineitem")) {
                   warNum++;
                   if (maxResults != warNum && query.GetRemainingCount() != 0) this.WriteResponsePage(document, invoice, System.Convert.ToString(warNum), retElements);
                   else this.WriteResponsePage(document, invoice, "", retElements);

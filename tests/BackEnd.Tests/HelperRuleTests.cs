@@ -27,5 +27,33 @@ namespace BackEnd.Tests
             Assert.Equal(new DateTime(2024, 3, 15, 18, 45, 0), utc);
             Assert.Equal(new DateTime(2024, 3, 15), (DateTime)DataHelper.ConvertValue("2024-03-15", typeof(DateTime), null, false));
         }
+
+        [Fact]
+        public void ClonedGroupLineIsSetApartFromItsOriginal()
+        {
+            ItemGroupLine line = new ItemGroupLine();
+            line.SetItemName("Widget");
+            line.SetMaxVersion("2");
+            ItemGroupLine copy = (ItemGroupLine)line.Clone();
+            copy.SetItemName("Gadget");
+            copy.SetMaxVersion("5");
+            Assert.Equal(new[] { "Widget", "2" }, new[] { line.GetItemName(), line.memoField.IsLocked() });
+            Assert.Equal(new[] { "Gadget", "5" }, new[] { copy.GetItemName(), copy.memoField.IsLocked() });
+        }
+
+        [Fact]
+        public void RequestRecordEqualsItselfAndItsKey()
+        {
+            RequestRecord record = new RequestRecord("conn1", 4);
+            Assert.True(record.Equals(record));
+            Assert.True(record.Equals("conn1"));
+        }
+
+        [Fact]
+        public void PhonePageEscapesTheValuesItWrites()
+        {
+            Assert.Contains("value=\"say &quot;hi&quot;\" />", PhonePageWriter.BuildFormField("greeting", "g", "text", "say \"hi\"", "", null));
+            Assert.Contains(">a &lt;b&gt;</textarea>", PhonePageWriter.BuildFormField("note", "n", "multiline", "a <b>", "", null));
+        }
     }
 }

@@ -74,6 +74,11 @@ namespace QuickBooksRequests
 				return false;
 			}
 
+			if (ReferenceEquals(this, obj))
+			{
+				return true;
+			}
+
 			if (obj is string)
 			{
 				if (this.Key.Equals(obj))

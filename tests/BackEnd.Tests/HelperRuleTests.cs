@@ -29,7 +29,7 @@ namespace BackEnd.Tests
         }
 
         [Fact]
-        public void ClonedGroupLineIsSetApartFromItsOriginal()
+        public void ClonedLinesAreSetApartFromTheirOriginals()
         {
             ItemGroupLine line = new ItemGroupLine();
             line.SetItemName("Widget");
@@ -39,6 +39,10 @@ namespace BackEnd.Tests
             copy.SetMaxVersion("5");
             Assert.Equal(new[] { "Widget", "2" }, new[] { line.GetItemName(), line.memoField.IsLocked() });
             Assert.Equal(new[] { "Gadget", "5" }, new[] { copy.GetItemName(), copy.memoField.IsLocked() });
+            ItemSalesTax tax = new ItemSalesTax();
+            tax.SetItemSalesTaxName("State");
+            ((ItemSalesTax)tax.Clone()).SetItemSalesTaxName("County");
+            Assert.Equal("State", tax.GetItemSalesTaxName());
         }
 
         [Fact]

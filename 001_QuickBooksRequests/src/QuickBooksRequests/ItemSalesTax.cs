@@ -15,7 +15,9 @@ internal sealed class ItemSalesTax : System.ICloneable {
 	
 	
 	public object Clone() {
-		object copy = MemberwiseClone();
+		ItemSalesTax copy = (ItemSalesTax)MemberwiseClone();
+		// the copy gets its own reference, so that setting it leaves this entry as it is
+		copy.itemSalesTaxRef = (ListReferenceField)itemSalesTaxRef.CopyField();
 		return copy;
 	}
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.CData.QuickBooks;
+using QuickBooksRequests;
 using Xunit;
 
 namespace BackEnd.Tests
@@ -43,6 +44,21 @@ namespace BackEnd.Tests
                 "SELECT * FROM JournalEntryLines WHERE ReferenceNumber='Batch:1'", "INSERT INTO JournalEntryLines (ReferenceNumber, LineType#1) VALUES ('Batch:1', 'Debit')" })
             {
                 Assert.Contains("<QBXMLMsgsRq onError=\"stopOnError\"><HostQueryRq/></QBXMLMsgsRq>", Sent(sql));
+            }
+        }
+
+        // A query's criteria reach the table operation as the script reads them (the _query item, FilterQueryTranslator):
+        // the item and class filters give their own match types.
+        [Fact]
+        public void QueryCriteriaGiveTheItemAndClassMatchTypes()
+        {
+            using (QuickBooksConnection cnn = new QuickBooksConnection(""))
+            {
+                cnn.Open();
+                SqlStatement query = SqlStatement.Parse("SELECT * FROM Customers WHERE ItemName = 'Widget' AND ClassId LIKE '80%'");
+                QueryProvider criteria = new QueryProvider(0, query, null, cnn.InternalConnection);
+                Assert.Equal("Name", criteria.GetValue("QBItemMatchType"));
+                Assert.Equal("IDWithChildren", criteria.GetValue("QBClassMatchType"));
             }
         }
 

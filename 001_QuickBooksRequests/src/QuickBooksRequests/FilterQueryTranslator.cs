@@ -24,8 +24,8 @@ namespace QuickBooksRequests
     private static string CONN_MINBALANCE = "QBMinBalance";
     private static string CONN_ACCOUNTSMATCHTYPE = "QBAccountMatchType";
     private static string CONN_ENTITIESMATCHTYPE = "QBEntityMatchType";
-    private static string CONN_ITEMSMATCHTYPE = "QBEntityMatchType";
-    private static string CONN_CLASSESMATCHTYPE = "QBEntityMatchType";
+    private static string CONN_ITEMSMATCHTYPE = "QBItemMatchType";
+    private static string CONN_CLASSESMATCHTYPE = "QBClassMatchType";
     private static string SQL_VALIDATEQUERY = "QBValidateQuery";
     private static string CONN_DELTYPE = "QBDelType";
 

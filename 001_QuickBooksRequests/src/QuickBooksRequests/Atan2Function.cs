@@ -21,18 +21,10 @@ namespace QuickBooksRequests
 			{
 				FunctionArgumentHelper.K("ATN2", args[0]);
 			}
-			if (values[0] < 0.0)
-			{
-				FunctionArgumentHelper.D("ATN2", args[0]);
-			}
 			var y = values[0];
 			if (!FunctionArgumentHelper.R(args[1], values))
 			{
 				FunctionArgumentHelper.K("ATN2", args[1]);
-			}
-			if (values[0] < 0.0)
-			{
-				FunctionArgumentHelper.D("ATN2", args[1]);
 			}
 			var x = values[0];
 			var result = string.Concat(Math.Atan2(y, x));

@@ -1,3 +1,4 @@
+using System;
 using QuickBooksRequests;
 using Xunit;
 
@@ -57,6 +58,7 @@ namespace BackEnd.Tests
             Assert.Equal("3", Eval("LOG10(1000)"));
             Assert.Equal("-1", Eval("SIGN(-3)"));
             Assert.Equal("7", Eval("EXPR('1 + 2 * 3')"));
+            Assert.Equal(Math.Atan2(-1, -1).ToString(), Eval("ATN2(-1, -1)"));
             AssertFails("The value [-1] is out of range.", "SQRT(-1)");
             AssertFails("The value [0] is out of range.", "LOG(0)");
             AssertFails("The value [] is not a valid number.", "ABS(Missing)");
@@ -72,6 +74,8 @@ namespace BackEnd.Tests
             Assert.Equal("15", Eval("DAY('2024-03-15T13:45:00')"));
             Assert.Equal("14", Eval("DATEDIFF('day', '2024-03-01', '2024-03-15')"));
             Assert.Equal("2024-02-29", Eval("EOMONTH('2024-02-10')"));
+            Assert.Equal("53", Eval("DATEPART('iso_week', '2021-01-01')"));
+            Assert.Equal("1", Eval("DATEPART('iso_week', '2024-12-30')"));
             Assert.Equal("2024-03-15 13:05:00", Eval("SMALLDATETIMEFROMPARTS(2024, 3, 15, 13, 5)"));
             Assert.Equal("13:05:07.05", Eval("TIMEFROMPARTS(13, 5, 7, 5, 2)"));
             Assert.Equal("0", Eval("ISDATE('2024-02-30')"));

@@ -156,7 +156,8 @@ namespace QuickBooksRequests
 				case 13:
 					throw MessageFormatter.i((object)StringUtil.mL(this), "TZoffset is not yet supported.", new object[0]);
 				case 14:
-					result = (CultureInfo.CurrentCulture.Calendar.GetWeekOfYear(date.v(), CalendarWeekRule.FirstDay, (DayOfWeek) (dateFirst - 1)).ToString((IFormatProvider)CultureInfo.CurrentCulture));
+					// ISO 8601: weeks start on Monday, and a week is in the year that holds its Thursday
+					result = (CultureInfo.CurrentCulture.Calendar.GetWeekOfYear(date.v().AddDays(3 - ((int)date.v().DayOfWeek + 6) % 7), CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday).ToString((IFormatProvider)CultureInfo.CurrentCulture));
 					break;
 				default:
 					throw new QbxmlException(MessageFormatter.n("Invalid date-part string.", new object[0]));

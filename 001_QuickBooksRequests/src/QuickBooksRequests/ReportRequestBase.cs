@@ -510,8 +510,8 @@ using System;
                     string aname = response.GetAttributeName(i);
                     string avalue = response.GetAttributeValue(i);
 
-                    if (avalue.Equals(qualifyingField)) {
-                        valFields[0] = Unescape(aname);
+                    if (aname.Equals(qualifyingField)) {
+                        valFields[0] = Unescape(avalue);
                         b = true;
                     }
                 }

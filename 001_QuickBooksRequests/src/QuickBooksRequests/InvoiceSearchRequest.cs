@@ -502,7 +502,7 @@ namespace QuickBooksRequests
                     }
                 }
             }
-            catch (FileReadException w)
+            catch (Exception w)
             {
                 failure = w;
             }

@@ -111,6 +111,7 @@ namespace QuickBooksRequests
 				}
 				OpenQueryConnection(document, query);
 				var queryType = document.Yh("querytype");
+				count = 0;
 				flag = queryType.ToLower().Equals("item");
 				if (flag)
 				{
@@ -133,9 +134,11 @@ namespace QuickBooksRequests
 			}
 		}
 		
+		// the rows written so far, counted across the item types of one search
+		private int count;
+
 		private void SearchDeletionType(IDocumentModel document, QueryRequest query, string deletionType, int pageSize)
 		{
-			var count = 0;
 			query.dF("DeletionType=" + deletionType);
 			query.a();
 			var index = 0;

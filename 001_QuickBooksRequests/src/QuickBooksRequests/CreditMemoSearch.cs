@@ -90,15 +90,15 @@ namespace QuickBooksRequests
 					var accountsReceivableId = document.Yh("accountsreceivableid");
 					var startDate = FormatIsoDate(document.Yh("startdate"));
 					var endDate = FormatIsoDate(document.Yh("enddate"));
-					flag = !StringUtil.wG(document.Yh("txndatestart"));
+					flag = !StringUtil.wG(document.Yh("starttxndate"));
 					if (flag)
 					{
-						startDate = FormatIsoDate(document.Yh("txndatestart"));
+						startDate = FormatIsoDate(document.Yh("starttxndate"));
 					}
-					flag = !StringUtil.wG(document.Yh("txndateend"));
+					flag = !StringUtil.wG(document.Yh("endtxndate"));
 					if (flag)
 					{
-						endDate = FormatIsoDate(document.Yh("txndateend"));
+						endDate = FormatIsoDate(document.Yh("endtxndate"));
 					}
 					var startModifiedDate = FormatRequestDate(document, document.Yh("startmodifieddate"));
 					var endModifiedDate = FormatRequestDate(document, document.Yh("endmodifieddate"));

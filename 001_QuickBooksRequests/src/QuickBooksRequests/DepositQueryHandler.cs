@@ -107,7 +107,7 @@
                         hnd.e(20);
 
                         // Parse relevant Input Parameters 
-                        string refNumber = rq.Yh("refnumber");
+                        string refNumber = rq.Yh("referencenumber");
                         string entity = rq.Yh("entity");
                         string entityId = rq.Yh("entityid");
                         string depositToAccount = rq.Yh("deposittoaccount");

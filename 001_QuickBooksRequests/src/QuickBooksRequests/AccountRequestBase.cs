@@ -167,7 +167,7 @@ namespace QuickBooksRequests {
 			}
 
 			if(fieldCount == 0 || fields.Contains("SpecialAccountType")) {
-				output.Yw("specialtype", account.y("SpecialAccountType"));
+				output.Yw("specialaccounttype", account.y("SpecialAccountType"));
 			}
 
 			if(fieldCount == 0 || fields.Contains("CashFlowClassification")) {

@@ -103,7 +103,7 @@ namespace QuickBooksRequests {
             
             String type = this._dataName != null ? this.GetPropertyType(this._dataName.ToLower()) : "";
 		    if (type.ToLower().Equals("string")) {
-                this.keyBuffer.PL("'" + EngineHelpers.J(this.keyValue) + "'");
+                this.keyBuffer.PL("'" + this.keyValue + "'");
 			} else {
                 this.keyBuffer.PL(this.keyValue);
 			}

@@ -165,8 +165,8 @@ namespace QuickBooksRequests {
         private void WriteHeader(RequestContext cp) {
             this._headerWritten = true;
             DataDocument requestProps = cp.CurrentItem();
-            string title = requestProps.S("title");
-            string link = requestProps.S("rss:link");
+            string title = requestProps != null ? requestProps.S("title") : null;
+            string link = requestProps != null ? requestProps.S("rss:link") : null;
             
             if (requestProps != null && requestProps.S("odata:title") != null) {
                 title = requestProps.S("odata:title");

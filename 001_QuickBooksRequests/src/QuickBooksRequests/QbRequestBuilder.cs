@@ -421,7 +421,7 @@ namespace QuickBooksRequests {
 						ChildTable table = new ChildTable();
 						table.TableName = tableNames[tableIndex];
 						table.AggregateColumn = aggregates[tableIndex];
-						table.LineKey = lineKeys[tableIndex];
+						table.LineKey = tableIndex < lineKeys.Length ? lineKeys[tableIndex] : "";
 						ResultRows.Clear();
 						IPropertyMap columnsRequest = Context.Pi();
 						columnsRequest.Po("query:table", table.TableName);

@@ -413,10 +413,9 @@ namespace QuickBooksRequests
 			StartWorker();
 			iCurrentOperation = 5;
 
-			WaitForWorker();
+			string returnString = WaitForWorker();
 			bThreadRunning = false;
 
-			string returnString = sResult;
 			return returnString;
 		}
 
@@ -448,10 +447,9 @@ namespace QuickBooksRequests
 
 			iCurrentOperation = 2;
 
-			WaitForWorker();
+			string returnString = WaitForWorker();
 			bThreadRunning = false;
 
-			string returnString = sResult;
 			return returnString;
 		}
 
@@ -500,7 +498,7 @@ namespace QuickBooksRequests
 				iCurrentOperation = 1;
 			}
 
-			WaitForWorker();
+			string returnString = WaitForWorker();
 
 			if (sSessionTicket.Equals(""))
 // Open needed to occur.
@@ -508,7 +506,6 @@ namespace QuickBooksRequests
 				bThreadRunning = false;
 			}
 
-			string returnString = sResult;
 			return returnString;
 		}
 

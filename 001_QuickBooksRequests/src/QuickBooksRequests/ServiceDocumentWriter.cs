@@ -248,9 +248,9 @@ namespace QuickBooksRequests {
                 LineItemList enumKeys = requestProps.Yn(null, false);
                 for (int x = 0; x < enumKeys.U(); x++) {
                     curKey = (string) enumKeys.J(x);
+                    fullKey = curKey;
                     int pos = curKey.IndexOf(':');
                     if (pos != -1) {
-                        fullKey = StringUtil2.K(curKey, 0, pos);
                         curKey = StringUtil2.t(curKey, pos + 1);
                     }
                     if (StringUtil2.W(curKey, "title")) {
@@ -259,7 +259,7 @@ namespace QuickBooksRequests {
                     }
                 }
                 if (isMetadata) {
-                    this.WriteCollection(requestProps.S(fullKey + ":" + curKey));
+                    this.WriteCollection(requestProps.S(fullKey));
                 }
 
             }

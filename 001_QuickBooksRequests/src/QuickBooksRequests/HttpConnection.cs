@@ -1136,8 +1136,9 @@ namespace QuickBooksRequests
 			{
 				fileContent = StringUtil.ReadFileBytes(Connection, fileFrom);
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				throw (new QbxmlException(ex.Message));
 			}
 
 			offset = this.Prefix.Length;

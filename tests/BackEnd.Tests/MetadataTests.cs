@@ -30,6 +30,7 @@ namespace BackEnd.Tests
             using (QuickBooksConnection connection = Open())
             {
                 Assert.Equal(new[] { "Accounts VIEW", "CompanyInfo VIEW", "Customers VIEW", "JournalEntryLines BASE TABLE" }, Names(connection.GetSchema("Tables"), "TABLE_NAME", "TABLE_TYPE"));
+                Assert.Equal(new[] { "EvdeFen QuickBooks" }, Names(connection.GetSchema("Tables"), "TABLE_CATALOG", "TABLE_SCHEMA").Distinct());
                 Assert.Equal(new[] { "Accounts", "CompanyInfo", "Customers" }, Names(connection.GetSchema("Views"), "TABLE_NAME"));
                 Assert.Equal(new[] { "CloseConnection", "CreateReportSchema", "ExecuteReport", "ExecuteStoredProcedure", "GetDeleted", "ListMerge", "TestConnection" },
                     Names(connection.GetSchema("Procedures"), "PROCEDURE_NAME"));

@@ -1026,7 +1026,7 @@ namespace QuickBooksRequests
 			string value;
 
 			string property = OperationRegistry.ConnectionSettings.g("CatalogProperty");
-			if (!StringUtil.wG(property)) {
+			if (StringUtil.wG(property)) {
 				value = GetProperty("catalog");
 			} else {
 				value = GetProperty(property);
@@ -1046,7 +1046,7 @@ namespace QuickBooksRequests
 
 			if (value1 == null || value1.Length <= 0) {
 				string property = OperationRegistry.ConnectionSettings.g("SchemaProperty");
-				if (!StringUtil.wG(property)) {
+				if (StringUtil.wG(property)) {
 					value1 = GetProperty("schema");
 				} else {
 					value1 = GetProperty(property);

@@ -78,6 +78,7 @@ namespace BackEnd.Tests
             Assert.Equal("1", Eval("DATEPART('iso_week', '2024-12-30')"));
             Assert.Equal("2024-03-15 13:05:00", Eval("SMALLDATETIMEFROMPARTS(2024, 3, 15, 13, 5)"));
             Assert.Equal("13:05:07.05", Eval("TIMEFROMPARTS(13, 5, 7, 5, 2)"));
+            Assert.Equal("2024-03-15 13:05:07.005", Eval("DATETIME2FROMPARTS(2024, 3, 15, 13, 5, 7, 5, 3)"));
             Assert.Equal("0", Eval("ISDATE('2024-02-30')"));
             Assert.Null(Eval("YEAR(Missing)"));
             AssertFails("Invalid date-time string.", "MONTH('notadate')");

@@ -256,7 +256,7 @@ namespace QuickBooksRequests
 			check = precision <= fractionText.Length;
 			if(!check){
 				for (int padding = precision - fractionText.Length; padding > 0; --padding)
-				fractionText += "0";
+				fractionText = "0" + fractionText;
 			}
 			else
 			{

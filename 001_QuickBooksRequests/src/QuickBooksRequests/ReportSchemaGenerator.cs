@@ -116,7 +116,7 @@ public void Initialize(IDocumentModel a) {
   } else {
     operationName = "qbReportGeneralDetail";
   }
-  String transactionTypes = "";
+  String transactionTypes = StringUtil.wG(a.Yh("TransactionTypes")) ? "" : a.Yh("TransactionTypes");
   String summarizeColumnsBy = StringUtil.wG(a.Yh("SummarizeColumnsBy")) ? "" : a.Yh("SummarizeColumnsBy");
   String reportPeriod = StringUtil.wG(a.Yh("ReportPeriod")) ? "" : a.Yh("ReportPeriod");
   String dateRangeMacro = StringUtil.wG(a.Yh("ReportDateRangeMacro")) ? "" : a.Yh("ReportDateRangeMacro");
@@ -237,7 +237,8 @@ public void Initialize(IDocumentModel a) {
     if (!StringUtil.wG(itemList)) this.OutputParams.Po("ItemLists", itemList);
     if (!StringUtil.wG(classListType)) this.OutputParams.Po("ClassListType", classListType);
     if (!StringUtil.wG(transactionTypes)) this.OutputParams.Po("TransactionTypes", transactionTypes);
-    if (!StringUtil.wG(modifiedDateRangeMacro)) this.OutputParams.Po("ModifiedDateRange", modifiedDateRangeMacro);
+    if (!StringUtil.wG(modifiedDateRange)) this.OutputParams.Po("ModifiedDateRange", modifiedDateRange);
+    if (!StringUtil.wG(modifiedDateRangeMacro)) this.OutputParams.Po("ModifiedDateRangeMacro", modifiedDateRangeMacro);
     if (!StringUtil.wG(detailLevel)) this.OutputParams.Po("DetailLevel", detailLevel);
     if (!StringUtil.wG(postingStatus)) this.OutputParams.Po("PostingStatus", postingStatus);
     if (!StringUtil.wG(summarizeRowsBy)) this.OutputParams.Po("SummarizeRowsBy", summarizeRowsBy);

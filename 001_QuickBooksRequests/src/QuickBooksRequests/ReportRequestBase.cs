@@ -174,7 +174,7 @@ using System;
         protected internal void ReadReportParameters(IDocumentModel connection) {
             string sReportPeriod = connection.Yh(("reportperiod"));
             string sReportType = connection.Yh(("reporttype"));
-            bool isInventoryWorksheet = sReportType == null || sReportType.Equals("PHYSICALINVENTORYWORKSHEET");
+            bool isInventoryWorksheet = sReportType != null && sReportType.Equals("PHYSICALINVENTORYWORKSHEET");
 
             if (!StringUtil.wG(sReportPeriod)) {
                 reportPeriodFilter = new DateRangeFilter("ReportPeriod", "FromReportDate", "ToReportDate");
@@ -252,9 +252,9 @@ using System;
             string sTransactionTypes = connection.Yh(("transactiontypes"));
             if (!StringUtil.wG(sTransactionTypes)) {
                 string[] types = StringUtil.kS(sTransactionTypes, ",");
+                transactionTypeFilter = new TransactionTypeFilter();
                 for (int k = 0; k < types.Length; k++) {
                     if (!StringUtil.wG(types[k].Trim())) {
-                        transactionTypeFilter = new TransactionTypeFilter();
                         transactionTypeFilter.W(TransactionTypeMapper.y(types[k].Trim()));
                     }
                 }

@@ -328,7 +328,7 @@ namespace QuickBooksRequests
             this.buffer.PL("<?xml version=\"1.0\" encoding=\"UTF-8\"?>");
             this.buffer.PL("<feed xmlns=\"http://www.w3.org/2005/Atom\" ");
             this.buffer.PL("");
-            this.buffer.PL("xmlns:=\"http://purl.org/dc/elements/1.1/\" ");
+            this.buffer.PL("xmlns:dc=\"http://purl.org/dc/elements/1.1/\" ");
             this.namespaces.l("mirorel", "xmlns:mirorel=\"http://www.melmetro.com/ns?MirorelOps/v2/\"");
             this.buffer.PL("xmlns:x=\"http://www.melmetro.com/ns?MirorelOps/v2/anonymous/\" ");
             this.namespaces.l("x", "xmlns:x=\"http://www.melmetro.com/ns?MirorelOps/v2/anonymous/\"");

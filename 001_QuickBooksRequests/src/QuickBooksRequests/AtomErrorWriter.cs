@@ -130,7 +130,7 @@ namespace QuickBooksRequests
                         if (value != null) 
                         {
                             this.stringBuilder.PL(ITEM_BASE_INDENT + "<" + colName + ">");
-                            this.stringBuilder.PL(value);
+                            this.stringBuilder.PL(EngineHelpers.J(value));
                             this.stringBuilder.PL("</" + colName + ">\r\n");
                         }
                         else

@@ -47,10 +47,10 @@ namespace BackEnd.Tests
             }
         }
 
-        // A query's criteria reach the table operation as the script reads them (the _query item, FilterQueryTranslator):
-        // the item and class filters give their own match types.
+        // A query's criteria and columns reach the table operation as the script reads them (the _query item,
+        // FilterQueryTranslator): the item and class filters give their own match types, and a nested call its own text.
         [Fact]
-        public void QueryCriteriaGiveTheItemAndClassMatchTypes()
+        public void QueryCriteriaAndColumnsReachTheTableOperation()
         {
             using (QuickBooksConnection cnn = new QuickBooksConnection(""))
             {
@@ -59,6 +59,7 @@ namespace BackEnd.Tests
                 QueryProvider criteria = new QueryProvider(0, query, null, cnn.InternalConnection);
                 Assert.Equal("Name", criteria.GetValue("QBItemMatchType"));
                 Assert.Equal("IDWithChildren", criteria.GetValue("QBClassMatchType"));
+                Assert.Equal("CONCAT(LTRIM(Name),ID)", new QueryProvider(0, SqlStatement.Parse("SELECT CONCAT(LTRIM(Name), ID) FROM Customers"), null, cnn.InternalConnection).GetValue("SelectColumns"));
             }
         }
 

@@ -578,9 +578,10 @@ namespace QuickBooksRequests
                     ColumnRef column = argumentItems.Current;
                     if (column is FunctionCall2)
                     {
-                        b.Append(((FunctionCall2)column).Name + "(");
-                        this.AppendFunctionCall((FunctionCall2)column, b);
-                        b.Append(")");
+                        TextBuilder nested = new TextBuilder();
+                        this.AppendFunctionCall((FunctionCall2)column, nested);
+                        b.Append((flag ? "" : ",") + nested.ToString());
+                        flag = false;
                         continue;
                     }
                     if (!flag)

@@ -162,11 +162,10 @@ namespace QuickBooksRequests
                     options = new IniSection();
                     options.Name = "options";
                     ini.Sections.Add(options);
-                } else {
-                    if(port != null && !port.Equals(options.Values.a("port"))) {
-                        changed = true;
-                        options.Values.l("port", port);
-                    }
+                }
+                if(port != null && !port.Equals(options.Values.a("port"))) {
+                    changed = true;
+                    options.Values.l("port", port);
                 }
                 if(StringUtil.wG((string)options.Values.a("port"))) options.Values.l("port", "2080");
                 

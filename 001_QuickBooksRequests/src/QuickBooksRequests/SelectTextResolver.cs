@@ -576,14 +576,6 @@ namespace QuickBooksRequests
                 while (argumentItems.MoveNext())
                 {
                     ColumnRef column = argumentItems.Current;
-                    if (column is FunctionCall2)
-                    {
-                        TextBuilder nested = new TextBuilder();
-                        this.AppendFunctionCall((FunctionCall2)column, nested);
-                        b.Append((flag ? "" : ",") + nested.ToString());
-                        flag = false;
-                        continue;
-                    }
                     if (!flag)
                     {
                         b.Append(",");
@@ -591,6 +583,13 @@ namespace QuickBooksRequests
                     else
                     {
                         flag = false;
+                    }
+                    if (column is FunctionCall2)
+                    {
+                        TextBuilder nested = new TextBuilder();
+                        this.AppendFunctionCall((FunctionCall2)column, nested);
+                        b.Append(nested.ToString());
+                        continue;
                     }
                     b.Append(column.Name);
                 }

@@ -81,7 +81,8 @@ namespace BackEnd.Tests
             }
         }
 
-        // The restrictions of Views and ViewColumns in the order that MetaDataCollections gives (catalog, owner, table, column),
+        // The restrictions of Views, ViewColumns, Procedures and ProcedureParameters in the order that MetaDataCollections gives
+        // (catalog, owner, table or procedure, column or parameter),
         // and the collection under the name it lists (Indexes).
         [Fact]
         public void CollectionsFollowTheMetaDataCollectionsTable()
@@ -90,6 +91,8 @@ namespace BackEnd.Tests
             {
                 Assert.Equal(new[] { "Customers" }, Names(connection.GetSchema("Views", new[] { null, null, "Customers" }), "TABLE_NAME"));
                 Assert.Equal(new[] { "Customers ID", "Customers Name" }, Names(connection.GetSchema("ViewColumns", new[] { null, null, "Customers", null }), "VIEW_NAME", "COLUMN_NAME"));
+                Assert.Equal(new[] { "GetDeleted" }, Names(connection.GetSchema("Procedures", new[] { null, null, "GetDeleted" }), "PROCEDURE_NAME"));
+                Assert.Equal(new[] { "GetDeleted" }, Names(connection.GetSchema("ProcedureParameters", new[] { null, null, "GetDeleted", null }), "ProcedureName").Distinct());
                 Assert.Contains("Customers", Names(connection.GetSchema("Indexes"), "TableName"));
             }
         }

@@ -630,7 +630,7 @@ namespace QuickBooksRequests
     protected DataTable GetProcedures(string[] restrictions)
     {
       string query = "SELECT CatalogName as PROCEDURE_CATALOG, SchemaName as PROCEDURE_SCHEMA, ProcedureName as PROCEDURE_NAME FROM sys_procedures";
-      string param = restrictions[0]; /* string, procedure name */
+      string param = restrictions.Length == 3 ? restrictions[2] : restrictions[0]; /* string, procedure name */
       if (!string.IsNullOrEmpty(param))
       {
         query += " WHERE ProcedureName=@p1";
@@ -647,7 +647,7 @@ namespace QuickBooksRequests
                        Direction as Mode, SystemDataType as DataType,
                        SystemDataType as ProviderType, Description
                      FROM sys_procedureparameters";
-      string param = restrictions[0]; /* string, procedure name */
+      string param = restrictions.Length == 4 ? restrictions[2] : restrictions[0]; /* string, procedure name */
       if (!string.IsNullOrEmpty(param))
       {
         query += " WHERE ProcedureName=@p1";

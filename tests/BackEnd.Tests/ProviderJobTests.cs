@@ -48,7 +48,8 @@ namespace BackEnd.Tests
         }
 
         // A query's criteria and columns reach the table operation as the script reads them (the _query item,
-        // FilterQueryTranslator): the item and class filters give their own match types, and a nested call its own text.
+        // FilterQueryTranslator): the item and class filters give their own match types, a deletion type its bound value, and a
+        // nested call its own text.
         [Fact]
         public void QueryCriteriaAndColumnsReachTheTableOperation()
         {
@@ -59,6 +60,9 @@ namespace BackEnd.Tests
                 QueryProvider criteria = new QueryProvider(0, query, null, cnn.InternalConnection);
                 Assert.Equal("Name", criteria.GetValue("QBItemMatchType"));
                 Assert.Equal("IDWithChildren", criteria.GetValue("QBClassMatchType"));
+                ItemList<NamedValue> type = new ItemList<NamedValue>();
+                type.Add(new NamedValue("type", "Invoice"));
+                Assert.Equal("Invoice", new QueryProvider(0, SqlStatement.Parse("SELECT * FROM Customers WHERE TxnDelType = @type"), type, cnn.InternalConnection).GetValue("QBDelType"));
                 Assert.Equal("CONCAT(LTRIM(Name),ID)", new QueryProvider(0, SqlStatement.Parse("SELECT CONCAT(LTRIM(Name), ID) FROM Customers"), null, cnn.InternalConnection).GetValue("SelectColumns"));
             }
         }

@@ -945,7 +945,7 @@ namespace QuickBooksRequests
           {
             sb.Append(",");
           }
-          sb.Append(comparison.RightOperand.Text);
+          sb.Append(ResolveValue(comparison, parameters).Text);
         }
       }
     }

@@ -235,6 +235,7 @@ public void Initialize(IDocumentModel a) {
     if (!StringUtil.wG(itemType)) this.OutputParams.Po("ItemType", itemType);
     if (!StringUtil.wG(itemListType)) this.OutputParams.Po("ItemListType", itemListType);
     if (!StringUtil.wG(itemList)) this.OutputParams.Po("ItemLists", itemList);
+    if (!StringUtil.wG(classList)) this.OutputParams.Po("ClassLists", classList);
     if (!StringUtil.wG(classListType)) this.OutputParams.Po("ClassListType", classListType);
     if (!StringUtil.wG(transactionTypes)) this.OutputParams.Po("TransactionTypes", transactionTypes);
     if (!StringUtil.wG(modifiedDateRange)) this.OutputParams.Po("ModifiedDateRange", modifiedDateRange);

@@ -71,6 +71,7 @@ namespace QuickBooksRequests {
             request.ClearItems();
          }
 
+         System.Collections.Generic.List<int> deletedIds = new System.Collections.Generic.List<int>();
          for (i = 0; i < countEarnings; i++) {
             String earningsidStr = bdata.GetParamValueString("earningsid", i);
             String earningsname = bdata.GetParamValueString("earningswagename", i);
@@ -96,11 +97,11 @@ namespace QuickBooksRequests {
                      int id = -1;
                      try {
                         id = Int32.Parse(earningsidStr);
-                        earningsId = id;
+                        earningsId = id - deletedIds.FindAll(deletedId => deletedId < id).Count;
                      }
                      catch (Exception) {
                      }
-                     if (id == -1 || id >= request.GetItemCount()) {
+                     if (id == -1 || earningsId >= request.GetItemCount()) {
                         throw new QbxmlException("The earningsid " + earningsidStr + " is not a proper id.");
                      }
                   }
@@ -112,6 +113,7 @@ namespace QuickBooksRequests {
                //Delete earnings entry using the index.
                if (earningsbehavior.ToUpper().Equals("DELETE")) {
                   request.RemoveItemAt(earningsId);
+                  deletedIds.Add(Int32.Parse(earningsidStr));
                   continue;
                }
             }

@@ -947,7 +947,7 @@ namespace QuickBooksRequests
 		public bool ReplacesInvalidDatesWithNull()
 		{
 			try {
-				GetBoolProperty("replaceinvaliddateswithnull", false);
+				return GetBoolProperty("replaceinvaliddateswithnull", false);
 			} catch (Exception) {
 				;
 			}
@@ -1622,6 +1622,8 @@ namespace QuickBooksRequests
 				else if (jy.Equals("string")) {
 					result = QuoteSqlString(result);
 				}
+			} else if (StringUtil.wG(result)) {
+				result = "''";
 			}
 			return result;
 		}
@@ -2024,7 +2026,7 @@ namespace QuickBooksRequests
 						try {
 							cd = FilterOnClient(cd, zparams, (string)zservice);
 						} catch (Exception) {
-							;
+							throw;
 						}
 					}
 				}

@@ -48,7 +48,7 @@ namespace QuickBooksRequests
         {
             index--;
             System.Data.DataRow rowContainigInformation = dataStructure.GetTable().Rows[index];
-            bool isExperession = (bool) rowContainigInformation[SchemaTableColumn.IsExpression];
+            bool isExperession = rowContainigInformation.Table.Columns.Contains(SchemaTableColumn.IsExpression) && (bool) rowContainigInformation[SchemaTableColumn.IsExpression];
             return isExperession;
         }
         

@@ -47,7 +47,7 @@ namespace QuickBooksRequests
                    this.stringBuilder.PL("\r\n" + ITEM_BASE_INDENT + "]\r\n" +BASE_INDENT +"}\r\n}");
             }
 
-            if (this.op.alu.U() <= 0)
+            if (this._rowCount <= 0)
             {
                 this.SendResponse(cp, 204);
             }
@@ -119,7 +119,7 @@ namespace QuickBooksRequests
                 this.stringBuilder.PL(", \"" + colName + "\":");
                 if (value != null)
                 {
-                    this.stringBuilder.PL("\"" + value + "\"");
+                    this.stringBuilder.PL("\"" + JsonHelper.EscapeJson(value) + "\"");
                 }
                 else
                 {

@@ -59,7 +59,7 @@ namespace QuickBooksRequests
                 this.stringBuilder.PL("</"+ Title +">");
             }
 
-			if (this.op.alu.U() <= 0)
+			if (!this._dataWritten)
 			{
                 this.SendResponse(cp, 204);
 			}
